@@ -312,7 +312,7 @@ public class AvatarWheel : MonoBehaviour
             RestConfiguration.restConfiguration.setPreference(Global.global.preference)
                 .Then(() =>
                 {
-                    Sellalia.sellalia.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player[seatNumber].GetComponent<PlayerArea>().SetAvatar(selectedAvatarNum.ToString(), false);
+                    Kpoker.kpoker.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player[seatNumber].GetComponent<PlayerArea>().SetAvatar(selectedAvatarNum.ToString(), false);
                     JSONObject setProfileData = new JSONObject();
                     setProfileData.AddField("avatar", selectedAvatarNum.ToString());
                     restAccount.raccount.SetProfile(setProfileData)
@@ -332,7 +332,7 @@ public class AvatarWheel : MonoBehaviour
         }
         else
         {
-            Sellalia.sellalia.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player[seatNumber].GetComponent<PlayerArea>().SetAvatar(selectedAvatarNum.ToString(), false);
+            Kpoker.kpoker.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player[seatNumber].GetComponent<PlayerArea>().SetAvatar(selectedAvatarNum.ToString(), false);
             JSONObject setProfileData = new JSONObject();
             setProfileData.AddField("avatar", selectedAvatarNum.ToString());
             restAccount.raccount.SetProfile(setProfileData)

@@ -9,6 +9,12 @@ using zenvazo.objects.viewobject.@base;
 /// through Kpoker.kpoker.gView by channel.
 /// </summary>
 public class BookView : MonoBehaviour {
+
+    /// <summary>
+    /// Button codes of the top-up pair re-enabled for cash and rush participants, the same codes
+    /// GamesApiPlay enables at hand start (2 and 7).
+    /// </summary>
+    public enum NAME { TOPF = 2, TOPQ = 7 }
     
     // Select Start
     public RectTransform bookView;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using lib_pokerrule;
+using static lib_pokerrule;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,5 +1,5 @@
 using lib_poker;
-using lib_pokerrule;
+using static lib_pokerrule;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -77,7 +77,7 @@ public class CommonUiKeyPad : MonoBehaviour {
         // The dot key stays off unless the table is a cash category or the cage rule allows
         // digits, and a blitz satellite always turns it off. Because && binds tighter than ||, the
         // satellite check overrides the rest.
-        isDotBtnNotAvailable = !pokerrule.isCashCategory(Sellalia.sellalia.gView[channel].GetComponent<gameModel>().category) && !pokerrule.isCageAndAllowedDigit(channel) || pokerrule.isBlitzSatellite(channel);
+        isDotBtnNotAvailable = !pokerrule.isCashCategory(Kpoker.kpoker.gView[channel].GetComponent<gameModel>().category) && !pokerrule.isCageAndAllowedDigit(channel) || pokerrule.isBlitzSatellite(channel);
         // Only real-money cash or rush tables count as real, and that flag changes how the amount
         // text is formatted.
         isReal = Format.ToString(_options["mode"]) == "real" && (Format.ToString(_options["category"]) == "cash" || Format.ToString(_options["category"]) == "rush");

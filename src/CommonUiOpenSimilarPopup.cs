@@ -37,8 +37,8 @@ public class CommonUiOpenSimilarPopup : MonoBehaviour
 
         // openTime is the countdown length in seconds taken from the tournament model. Zero or
         // less declines at once.
-        openTime = Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().timeout;
-        timestamp = Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().timestamp;
+        openTime = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().timeout;
+        timestamp = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().timestamp;
 
         isOpened = true;
         // The coroutine starts before the texts are filled in. With no time left it calls
@@ -52,21 +52,21 @@ public class CommonUiOpenSimilarPopup : MonoBehaviour
 
     public void setBuyViewReMatch() {
         int channel = GetComponentInParent<gameModel>().channel;
-        string gameTitleTextStr = Sellalia.sellalia.gView[channel].GetComponent<gameModel>().tableTitle + " ";
+        string gameTitleTextStr = Kpoker.kpoker.gView[channel].GetComponent<gameModel>().tableTitle + " ";
 
         var currency = GamesApiTournament.gamesApiTournament.getCurrency(channel, true);
 
         string buyInTypeStr = "";
         if (currency == null) {
             // With no currency info, the price is buy-in plus fee, in cents.
-            buyInTypeStr = Format.CentFixFormatWithCent(Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().buyIn +
-            Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<tournamentModel>().buyInFee, Sellalia.sellalia.gView[channel].GetComponent<gameModel>().mode == "real");
+            buyInTypeStr = Format.CentFixFormatWithCent(Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().buyIn +
+            Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<tournamentModel>().buyInFee, Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mode == "real");
         }
         else if (Format.ToString(currency["type"]) == "Tournament Dollars") {
             buyInTypeStr = Format.CentToTournamentDollorCurrencyFlexed(Format.ToLong(currency["value"]));
         }
         else if (Format.ToString(currency["type"]) == "Cash") {
-            buyInTypeStr = Format.CentFixFormatWithCent(Format.ToLong(currency["value"]), Sellalia.sellalia.gView[channel].GetComponent<gameModel>().mode == "real");
+            buyInTypeStr = Format.CentFixFormatWithCent(Format.ToLong(currency["value"]), Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mode == "real");
         }
         else if (Format.ToString(currency["type"]) == "Free") {
             // nothing
@@ -95,16 +95,16 @@ public class CommonUiOpenSimilarPopup : MonoBehaviour
         noBtnText.GetComponent<Text>().text = Format.ToString(Global.global.langGameView["common"]["no-btn"]);
 
         // The title already ends with a space, so this adds a second one before the buy-in.
-        if (Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().buyIn > 0) {
-            gameTitleTextStr = gameTitleTextStr + " " + Format.CentFixFormatWithCent(Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().buyIn, Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().mode == "real");
+        if (Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().buyIn > 0) {
+            gameTitleTextStr = gameTitleTextStr + " " + Format.CentFixFormatWithCent(Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().buyIn, Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().mode == "real");
         }
-        if (Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().buyInFee > 0) {
-            gameTitleTextStr = gameTitleTextStr + " + " + Format.CentFixFormatWithCent(Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().buyInFee, Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().mode == "real");
+        if (Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().buyInFee > 0) {
+            gameTitleTextStr = gameTitleTextStr + " + " + Format.CentFixFormatWithCent(Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().buyInFee, Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().mode == "real");
         }
         gameTitleText.GetComponent<Text>().text = gameTitleTextStr;
-        rankText.GetComponent<Text>().text = Format.ToString(Global.global.langGameView["regame"]["rank"]).Replace("%1", Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().myRank);
-        if (Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().prizeType != null && Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().prizeType != "") {
-            rankText.GetComponent<Text>().text = rankText.GetComponent<Text>().text + " " + Format.ToString(Global.global.langGameView["regame"]["prize"]) + ":" + Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().prizeType;
+        rankText.GetComponent<Text>().text = Format.ToString(Global.global.langGameView["regame"]["rank"]).Replace("%1", Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().myRank);
+        if (Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().prizeType != null && Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().prizeType != "") {
+            rankText.GetComponent<Text>().text = rankText.GetComponent<Text>().text + " " + Format.ToString(Global.global.langGameView["regame"]["prize"]) + ":" + Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().prizeType;
         }
     }
 

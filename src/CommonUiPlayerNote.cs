@@ -53,15 +53,15 @@ public class CommonUiPlayerNote : MonoBehaviour
 
         // Placement depends on the seat count of the current channel's table and the seat position
         // clicked.
-        playerNotePanel.transform.localPosition = inc_position.getPlayerNotePosition(Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponent<gameModel>().maxSeat, positionNum);
+        playerNotePanel.transform.localPosition = inc_position.getPlayerNotePosition(Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<gameModel>().maxSeat, positionNum);
     }
 
     public void playerNoteColor(int playerNum)
     {
         // Only acts in the scene named "GameScene", where the game view and player view exist.
         if (SceneManager.GetActiveScene().name != "GameScene") return;
-        string externalId = Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().getPlayerExternalId(this.playerNum);
-        string nickname = Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().getPlayerNickname(this.playerNum);
+        string externalId = Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().getPlayerExternalId(this.playerNum);
+        string nickname = Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().getPlayerNickname(this.playerNum);
 
         // The first call after load only arms the flag, so that call sends nothing; every later
         // call sends the current selection.
@@ -75,15 +75,15 @@ public class CommonUiPlayerNote : MonoBehaviour
 
                 // The toggle's object name is sent as the marker, so renaming a toggle changes the
                 // value stored for the player.
-                GamesApiPlayerNote.gamesApiPlayerNote.sendMessage_AddPlayerNote(Sellalia.sellalia.gameChannel, externalId, "", firstSelection.name);
+                GamesApiPlayerNote.gamesApiPlayerNote.sendMessage_AddPlayerNote(Kpoker.kpoker.gameChannel, externalId, "", firstSelection.name);
 
-                Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().setNoteInfo(nickname, "", firstSelection.name, true);
+                Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().setNoteInfo(nickname, "", firstSelection.name, true);
             }
             else
             {
-                GamesApiPlayerNote.gamesApiPlayerNote.sendMessage_RemovePlayerNote(Sellalia.sellalia.gameChannel, externalId);
+                GamesApiPlayerNote.gamesApiPlayerNote.sendMessage_RemovePlayerNote(Kpoker.kpoker.gameChannel, externalId);
 
-                Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().setNoteInfo(nickname, "", "Remove", false);
+                Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().setNoteInfo(nickname, "", "Remove", false);
             }
 
             // Closing is delayed by 0.1 s rather than done immediately.

@@ -73,6 +73,11 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     private const string TYPE_PRIVATE_CLOSE_CALLBACK = "TYPE_PRIVATE_CLOSE_CALLBACK";
     private const string TYPE_RESTRICTED_CALLBACK = "TYPE_RESTRICTED_CALLBACK";
     /// <summary>
+    /// Popup types for callers that name them: the error popup with one OK button (99) and with
+    /// two buttons (101), as inc_mode's ONE_BUTTON_DEFAULT and TWO_BUTTON_DEFAULT.
+    /// </summary>
+    public static class popupViewType { public const int OneButton = 99; public const int TwoButton = 101; }
+    /// <summary>
     /// Last type passed to openPopUpWithOneButton. Button dispatch reads oneBtnType and twoBtnType
     /// instead.
     /// </summary>
@@ -308,7 +313,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     public bool isOpened = false;
 
     // type = type of buttons , confirmMsg = message to display in confirm popup
-    public void openPopUpWithOneButton(string confirmMsg, int type, callbackOpenPopUpWithOneButton _callback)
+    public void openPopUpWithOneButton(string confirmMsg, int type = 0, callbackOpenPopUpWithOneButton _callback = null)
     {
         // The callback is stored before SetPopupBtn. Whether it is ever called depends on the type
         // mapping to TYPE_CALLBACK.
@@ -461,7 +466,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
         SetPopupBtn(type);
     }
 
-    public void openPopUpWithCheckBoxOneButton(string confirmMsg, string checkBoxText, int type, callbackOpenPopUpWithCheckBoxIsChecekedBtn _checkCallback, callbackOpenPopUpWithOneButton _callback)
+    public void openPopUpWithCheckBoxOneButton(string confirmMsg, string checkBoxText, int type, callbackOpenPopUpWithCheckBoxIsChecekedBtn _checkCallback, callbackOpenPopUpWithOneButton _callback = null)
     {
         isOpened = true;
         openPopUpWithCheckBoxIsChecekedBtn = _checkCallback;
@@ -488,7 +493,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     /// </summary>
     JSONObject errorCodeMap = new JSONObject();
 
-    public void onErrorPopupRequest(string errorCode, callbackOpenPopUpWithOneButton _callback, bool isLoginError = false)
+    public void onErrorPopupRequest(string errorCode, callbackOpenPopUpWithOneButton _callback = null, bool isLoginError = false)
     {
 
         // 614 shows no popup. It only stops the loading spinner.

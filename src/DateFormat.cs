@@ -203,7 +203,7 @@ public class DateFormat : MonoBehaviour
     /// Formats a millisecond span as localized "days hours minutes" text. _startsIn picks the short
     /// unit labels ("hrs", "Mins") over the long ones. The sign of the span is ignored.
     /// </summary>
-    public static string getDiffTime(long _diffTime, bool _startsIn)
+    public static string getDiffTime(long _diffTime, bool _startsIn = false)
     {
         // The long division runs first and truncates to whole seconds. 90,061,000 ms → 90,061 s →
         // 1 day 1 hour 1 minute.

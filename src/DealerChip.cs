@@ -38,7 +38,7 @@ public class DealerChip : MonoBehaviour
 
     public void setDealer(int seatNumber) // seatNumber:플레이어의 자리정보
     {
-        if (playView.GetComponent<PlayView>().player[seatNumber] == null || Sellalia.sellalia.gView[getId()] == null)
+        if (playView.GetComponent<PlayView>().player[seatNumber] == null || Kpoker.kpoker.gView[getId()] == null)
         {
             return;
         }
@@ -47,7 +47,7 @@ public class DealerChip : MonoBehaviour
         // The seat counts as the local player's when it is drawn at position 0 and holds the
         // player's own seat number; this selects the marker offset.
         bool mine = (playView.GetComponent<PlayView>().player[seatNumber].GetComponent<PlayerArea>().positionNum == 0
-            && playView.GetComponent<PlayView>().player[seatNumber].GetComponent<PlayerArea>().playerNum == Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().mySeat);
+            && playView.GetComponent<PlayView>().player[seatNumber].GetComponent<PlayerArea>().playerNum == Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().mySeat);
 
         GetComponent<SpriteRenderer>().enabled = true;
 

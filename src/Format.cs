@@ -582,7 +582,7 @@ public class Format : MonoBehaviour
     /// Input is cents; under 100 gives "ERROR". A suffix tier is picked only from 10,000 dollars
     /// up, so 1,000 to 9,999 stays unscaled.
     /// </summary>
-    public static string nFormmtter(double num, int digits)
+    public static string nFormmtter(double num, int digits = 0)
     {
 
         // ここ注意

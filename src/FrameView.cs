@@ -1,4 +1,4 @@
-using lib_sound;
+using static lib_sound;
 using UnityEngine;
 using UnityEngine.U2D;
 
@@ -276,8 +276,8 @@ public class FrameView : MonoBehaviour
         else if (name == "StartBombPotDealerAni")
         {
             // Looked up by channel, so it needs onChannel or Start to have set the channel first.
-            PlayView playView = Sellalia.sellalia.gView[channel].GetComponent<GameView>().playerView.GetComponent<PlayView>();
-            int dealerSeat = Sellalia.sellalia.gView[channel].GetComponent<gameModel>().dealerSeat;
+            PlayView playView = Kpoker.kpoker.gView[channel].GetComponent<GameView>().playerView.GetComponent<PlayView>();
+            int dealerSeat = Kpoker.kpoker.gView[channel].GetComponent<gameModel>().dealerSeat;
             // The caller's bomb-pot callback runs only after the dealer has finished dealing.
             playView.startDealerRoundForBombPot(dealerSeat, () => {
                 if (setBombPotAnimationCallback != null) setBombPotAnimationCallback();

@@ -110,7 +110,7 @@ public class GameButton : MonoBehaviour {
             // Under Rush rules, once the table is full-started, folding early gives up the hand
             // through GiveUpPlayNow instead of a normal selection. Otherwise FoldNow sends
             // nothing.
-            if (lib_pokerrule.pokerrule.isRushPoker(getId()) && !Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().lessThanFullStarted)//Rush play with people or Waitlist rush playing
+            if (lib_pokerrule.pokerrule.isRushPoker(getId()) && !Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().lessThanFullStarted)//Rush play with people or Waitlist rush playing
             {
                 padView.GetComponent<padViewController>().startDownPButtons();
                 GamesApiSelection.gamesApiSelection.sendMessage_GiveUpPlayNow(getId(), false);
@@ -131,7 +131,7 @@ public class GameButton : MonoBehaviour {
         {
             // The cost is the rebuy plus its fee, and it is doubled at send time. For example,
             // 1000 + 100 gives 2200 charged.
-            long amountOfRebuying = Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().rebuyIn + Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().rebuyInFee;
+            long amountOfRebuying = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().rebuyIn + Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().rebuyInFee;
             // The balance is fetched first so the check below uses fresh totals. The first
             // delegate runs on success and the second on failure.
             GamesApiBalance.gamesApiBalance.RequestBalanceForCustomCallbackRetry(channel,
@@ -141,21 +141,21 @@ public class GameButton : MonoBehaviour {
                     // Either the wallet for the table mode (real cash or play money) or the
                     // tournament dollars alone must cover the cost. The two are not added
                     // together.
-                    if ((Sellalia.sellalia.gView[channel].GetComponent<gameModel>().mode == "real" ? Global.global.cashAmount : Global.global.playMoney) >= amountOfRebuying * 2 || Global.global.tournamentDollars >= amountOfRebuying * 2)
+                    if ((Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mode == "real" ? Global.global.cashAmount : Global.global.playMoney) >= amountOfRebuying * 2 || Global.global.tournamentDollars >= amountOfRebuying * 2)
                     {
                         GamesApiBuy.gamesApiBuy.sendMessage_BuyChip(channel, amountOfRebuying * 2);
                     }
                     else
                     {
                         string warningText = Format.ToString(Global.global.langCommonMessage["WL-not-enough-error"]);
-                        Sellalia.sellalia.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(warningText, 99, null);
+                        Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(warningText, 99, null);
                     }
 
                 },
                 delegate {
 
                     string failedConnect = Format.ToString(Global.global.langCommonMessage["WL-interrupted"]);
-                    Sellalia.sellalia.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(failedConnect, 99, null);
+                    Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(failedConnect, 99, null);
                 });
 
             // This runs right after the request, before the balance reply, so the buttons are
@@ -167,26 +167,26 @@ public class GameButton : MonoBehaviour {
         {
             if (lib_pokerrule.pokerrule.isTournament(getId()))
             {
-                long amountOfRebuying = Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().rebuyIn + Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().rebuyInFee;
+                long amountOfRebuying = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().rebuyIn + Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().rebuyInFee;
                 GamesApiBalance.gamesApiBalance.RequestBalanceForCustomCallbackRetry(channel,
 
                     delegate {
 
-                        if ((Sellalia.sellalia.gView[channel].GetComponent<gameModel>().mode == "real" ? Global.global.cashAmount : Global.global.playMoney) >= amountOfRebuying || Global.global.tournamentDollars >= amountOfRebuying)
+                        if ((Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mode == "real" ? Global.global.cashAmount : Global.global.playMoney) >= amountOfRebuying || Global.global.tournamentDollars >= amountOfRebuying)
                         {
                             GamesApiBuy.gamesApiBuy.sendMessage_BuyChip(channel, amountOfRebuying);
                         }
                         else
                         {
                             string warningText = Format.ToString(Global.global.langCommonMessage["WL-not-enough-error"]);
-                            Sellalia.sellalia.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(warningText, 99, null);
+                            Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(warningText, 99, null);
                         }
 
                     },
                     delegate {
 
                         string failedConnect = Format.ToString(Global.global.langCommonMessage["WL-interrupted"]);
-                        Sellalia.sellalia.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(failedConnect, 99, null);
+                        Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(failedConnect, 99, null);
                     });
 
                 this.padView.GetComponent<padViewController>().startDownSButtons();
@@ -216,21 +216,21 @@ public class GameButton : MonoBehaviour {
         }
         else if (btnType == "AddOn")
         {
-            long amountOfAddon = Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().addonAmount + Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().addonFee;
+            long amountOfAddon = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().addonAmount + Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().addonFee;
             GamesApiBalance.gamesApiBalance.RequestBalanceForCustomCallbackRetry(channel,
 
                 delegate {
 
                     // An add-on shows a two-button confirm before charging. Both amounts are shown
                     // as %1 (cost) and %2 (chips given).
-                    if ((Sellalia.sellalia.gView[channel].GetComponent<gameModel>().mode == "real" ? Global.global.cashAmount : Global.global.playMoney) >= amountOfAddon || Global.global.tournamentDollars >= amountOfAddon)
+                    if ((Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mode == "real" ? Global.global.cashAmount : Global.global.playMoney) >= amountOfAddon || Global.global.tournamentDollars >= amountOfAddon)
                     {
 
                         string payConfirmStr = Format.ToString(Global.global.langCommonMessage["GT-confirm-addon-buy-chips"]);
                         payConfirmStr = payConfirmStr.Replace("%1", Format.CentFixFormat(amountOfAddon));
-                        payConfirmStr = payConfirmStr.Replace("%2", Format.CentFixFormat(Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().addonChipToCharge));
+                        payConfirmStr = payConfirmStr.Replace("%2", Format.CentFixFormat(Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().addonChipToCharge));
 
-                        Sellalia.sellalia.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithTwoButtons(
+                        Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithTwoButtons(
                             payConfirmStr,
                             5,
                             delegate {
@@ -247,14 +247,14 @@ public class GameButton : MonoBehaviour {
                     else
                     {
                         string warningText = Format.ToString(Global.global.langCommonMessage["WL-not-enough-error"]);
-                        Sellalia.sellalia.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(warningText, 99, null);
+                        Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(warningText, 99, null);
                     }
 
                 },
                 delegate {
 
                     string failedConnect = Format.ToString(Global.global.langCommonMessage["WL-interrupted"]);
-                    Sellalia.sellalia.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(failedConnect, 99, null);
+                    Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(failedConnect, 99, null);
                 });
         }
         //鎖桌重新購買//WaitList 希望進入者
@@ -270,10 +270,10 @@ public class GameButton : MonoBehaviour {
         else if (btnType == "Fold" ||
                 btnType == "FoldAndShow") // action = Fold
         {
-            if (lib_pokerrule.pokerrule.isRushPoker(getId()) && !Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().lessThanFullStarted)//Rush play with people or Waitlist rush playing
+            if (lib_pokerrule.pokerrule.isRushPoker(getId()) && !Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().lessThanFullStarted)//Rush play with people or Waitlist rush playing
             {
                 GamesApiSelection.gamesApiSelection.sendMessage_GiveUpPlayNow(getId(), true);
-                Sellalia.sellalia.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().stopTimerAnimation(Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().mySeat);
+                Kpoker.kpoker.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().stopTimerAnimation(Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().mySeat);
             }
             else
             {
@@ -361,9 +361,9 @@ public class GameButton : MonoBehaviour {
             // If a TableStat or HandResult is still queued, that result has to play out first, so
             // the give-up and queue clear are skipped.
             bool haveTableStat = false;
-            if (Sellalia.sellalia.gView[getId()].GetComponent<GameView>().delayQueue.pokerPayload.Count > 0)
+            if (Kpoker.kpoker.gView[getId()].GetComponent<GameView>().delayQueue.pokerPayload.Count > 0)
             {
-                foreach (JSONObject pokerPayload in Sellalia.sellalia.gView[getId()].GetComponent<GameView>().delayQueue.pokerPayload)
+                foreach (JSONObject pokerPayload in Kpoker.kpoker.gView[getId()].GetComponent<GameView>().delayQueue.pokerPayload)
                 {
                     String pType = Format.ToString(pokerPayload["header"]["type"]);
                     if (pType == "TableStat" || pType == "HandResult")
@@ -378,8 +378,8 @@ public class GameButton : MonoBehaviour {
             {
                 // The queue is cleared and re-enabled before the server is asked for a new hand,
                 // so stale payloads from the last hand are not replayed.
-                Sellalia.sellalia.gView[getId()].GetComponent<GameView>().delayQueue.clearQueue();
-                Sellalia.sellalia.gView[getId()].GetComponent<GameView>().delayQueue.switchOn = true;
+                Kpoker.kpoker.gView[getId()].GetComponent<GameView>().delayQueue.clearQueue();
+                Kpoker.kpoker.gView[getId()].GetComponent<GameView>().delayQueue.switchOn = true;
                 GamesApiSelection.gamesApiSelection.sendMessage_GiveUpPlayNow(getId(),false);
             }
         }
@@ -433,7 +433,7 @@ public class GameButton : MonoBehaviour {
             // The bool chooses the USD style in KeyPadCommmaFormat.
             if((((btnType == "Rebuy-In"
                   || btnType == "DoubleRebuy-In"
-                  || btnType == "AddOn"))?"USD":Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().currencyType) == "USD")
+                  || btnType == "AddOn"))?"USD":Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().currencyType) == "USD")
             {
                 betAmountStr_ = Format.KeyPadCommmaFormat(Format.CentFixFormat(this.betAmount), true);
             }
@@ -446,7 +446,7 @@ public class GameButton : MonoBehaviour {
         if (btnType == "AddOn")
         {
             // The add-on label is replaced even when chip is 0, so it always shows the template.
-            betAmountStr_ = Format.ToString(Global.global.langGameView["padbutton_new"]["addon_amount"]["text"]).Replace("%1", Format.KeyPadCommmaFormat(Format.CentFixFormat(this.betAmount), true)).Replace("%2", Format.nFormmtter(Sellalia.sellalia.gView[getId()].GetComponent<tournamentModel>().addonChipToCharge));
+            betAmountStr_ = Format.ToString(Global.global.langGameView["padbutton_new"]["addon_amount"]["text"]).Replace("%1", Format.KeyPadCommmaFormat(Format.CentFixFormat(this.betAmount), true)).Replace("%2", Format.nFormmtter(Kpoker.kpoker.gView[getId()].GetComponent<tournamentModel>().addonChipToCharge));
         }
 
         this.allInBtnType = opt_allInBtnType;
@@ -483,7 +483,7 @@ public class GameButton : MonoBehaviour {
 
         if ((((btnType == "Rebuy-In"
               || btnType == "DoubleRebuy-In"
-              || btnType == "AddOn")) ? "USD" : Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().currencyType) == "USD")
+              || btnType == "AddOn")) ? "USD" : Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().currencyType) == "USD")
         {
             if (currentOptionMode == BTN_OPTION_MODE.NONE || currentOptionMode == BTN_OPTION_MODE.ACTION)
             {
@@ -510,7 +510,7 @@ public class GameButton : MonoBehaviour {
         {
             string chipType = (btnType == "Rebuy-In"
                                || btnType == "DoubleRebuy-In"
-                               || btnType == "AddOn") ? "USD" : Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().currencyType;// "USD" or other
+                               || btnType == "AddOn") ? "USD" : Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().currencyType;// "USD" or other
 
             string betAmountStr_ = "";
             bool isUSD = (btnType == "Rebuy-In"
@@ -541,7 +541,7 @@ public class GameButton : MonoBehaviour {
                 if (chipType == "USD")
                 {
                     betAmountStr_ = betAmountStr_.Replace("%1", Format.KeyPadCommmaFormat(Format.CentFixFormat(this.betAmount), true));
-                    betAmountStr_ = betAmountStr_.Replace("%2", Format.nFormmtter(Sellalia.sellalia.gView[getId()].GetComponent<tournamentModel>().addonChipToCharge));
+                    betAmountStr_ = betAmountStr_.Replace("%2", Format.nFormmtter(Kpoker.kpoker.gView[getId()].GetComponent<tournamentModel>().addonChipToCharge));
                 }
             }
 

@@ -2,13 +2,13 @@ using Assets.lib_slot.Scripts.View.Tribal;
 using Assets.lib_sound;
 using Assets.lib_tournament_page.Scripts.View.JackpotArea.TournamentRewardWinningNumber;
 using ElRaccoone.Promises;
-using lib_sound;
+using static lib_sound;
 using System;
 using System.Numerics;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static NGuiButtonController;
+using static GameButton;
 
 public class GameView : MonoBehaviour
 {
@@ -42,7 +42,7 @@ public class GameView : MonoBehaviour
         // Seconds since allInSuspenseTimestamp, wrapped into a 6-second cycle and rounded to two
         // decimals. For example, 14000 ms elapsed gives 14, then 14 % 6 = 2, so 200 / 100 = 2.0 s.
         var musicTime= Convert.ToDouble(Math.Round(Convert.ToDecimal(
-            (DateFormat.newDateGetTime() - Sellalia.sellalia.gView[GetComponent<gameModel>().channel].GetComponent<gameModel>().allInSuspenseTimestamp) / 1000
+            (DateFormat.newDateGetTime() - Kpoker.kpoker.gView[GetComponent<gameModel>().channel].GetComponent<gameModel>().allInSuspenseTimestamp) / 1000
         ) % 6 * 100)/100);
         var adjusmentMusicTime = Convert.ToSingle(musicTime); 
         
@@ -81,7 +81,7 @@ public class GameView : MonoBehaviour
             playAllInSuspense();
         }
 
-        Sellalia.sellalia.tableInfoView.GetComponent<TableInfoViewController>().toggleXButton();
+        Kpoker.kpoker.tableInfoView.GetComponent<TableInfoViewController>().toggleXButton();
 
     }
 
@@ -117,7 +117,7 @@ public class GameView : MonoBehaviour
         boardCardLayer.GetComponent<BoardCardLayer>().initLayer();
         playerView.GetComponent<PlayView>().initLayer();
         tableView.GetComponent<tableView>().initLayer();
-        Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<GameView>().padView.GetComponent<padViewController>();
+        Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<GameView>().padView.GetComponent<padViewController>();
 
     }
     

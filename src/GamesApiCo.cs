@@ -39,7 +39,7 @@ public class GamesApiCo : MonoBehaviour
                 // All-in-or-fold pre-action buttons are raised only for accounts on the next phase
                 // and only when the original participant flag is set, so a player counted in only
                 // through wasParticipantInCurrentHand gets no buttons.
-                kpoker.gView[channel].GetComponent<GameView>().padView.GetComponent<padViewController>().startUpAOFLButtons(Models.AOFLButton.ACTION_MODE.PRE_ACTION);
+                kpoker.gView[channel].GetComponent<GameView>().padView.GetComponent<padViewController>().startUpAOFLButtons(AOFLButton.ACTION_MODE.PRE_ACTION);
             }
 
         if (payload.HasField("entryNumber"))
@@ -645,7 +645,7 @@ public class GamesApiCo : MonoBehaviour
                 GamesApiTournament.gamesApiTournament.receiveMessage_EntranceWait(channel, t);
             }
             else if (kpoker.gView[channel].GetComponent<tournamentModel>().isMysteryBounty && kpoker.gView[channel].GetComponent<tournamentModel>().randomBountyDistribution != null) {
-                kpoker.gView[channel].GetComponent<GameView>().animationView.GetComponent<AnimationView>().mysteryBountyView.GetComponent<Models.MysteryBountyView>().setMysteryBountyBoxSnapshot(Format.CentFixFormat(kpoker.gView[channel].GetComponent<tournamentModel>().bountyPool, false));
+                kpoker.gView[channel].GetComponent<GameView>().animationView.GetComponent<AnimationView>().mysteryBountyView.GetComponent<MysteryBountyView>().setMysteryBountyBoxSnapshot(Format.CentFixFormat(kpoker.gView[channel].GetComponent<tournamentModel>().bountyPool, false));
             }
 
             // The rebuy prompt needs a finite, nonzero RebuyWaiting and also a features entry
@@ -883,7 +883,7 @@ public class GamesApiCo : MonoBehaviour
 
         if (kpoker.gView[channel].GetComponent<gameModel>().isFirstJoin)
         {
-            Models.AccountApi.accountApi.setUpdatePreferenceToGs();
+            AccountApi.accountApi.setUpdatePreferenceToGs();
             kpoker.gView[channel].GetComponent<gameModel>().isFirstJoin = false;
         }
 

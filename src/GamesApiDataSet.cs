@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;
 using System.Text.RegularExpressions;
-using lib_pokerrule;
+using static lib_pokerrule;
 
 public class GamesApiDataSet : MonoBehaviour
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using lib_path;
-using lib_pokerrule;
+using static lib_path;
+using static lib_pokerrule;
 using UnityEngine;
 
 public class GamesApiTournament : MonoBehaviour
@@ -1347,7 +1347,7 @@ public class GamesApiTournament : MonoBehaviour
     /// jackpot games. For example, a buyIn of 1000 with a fee of 100 gives 1100. On re-entry with a
     /// stored reenterPayload, its currency value replaces that sum.
     /// </summary>
-    public JSONObject getCurrency(int channel, bool isReplyType, bool isReEnter = false)
+    public JSONObject getCurrency(int channel, bool isReplyType = false, bool isReEnter = false)
     {
         var buyInFee = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().isJackpot? Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().rebuyIn + Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().rebuyInFee :
             Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().buyIn + Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().buyInFee;

@@ -88,6 +88,13 @@ public class Global : MonoBehaviour
 	//Balance Switch - Maximizer
 	public bool balanceSwitchForMaximizer = false;
 
+	// lib_sound modes (inc_mode's SOUND_* numbers) under the names their callers use.
+	public enum SND { DROP_BEAST_POINT = 18, EQUITY_IMPACT = 25, ALLIN_SUSPENSE = 26 }
+	public static class SoundChannel { public const int LEVEL_UP_EFFECT = 32; }
+	// Seconds to wait before statistics are refreshed after a hand result; with a bounty
+	// distribution the wait outlasts the 2.8 s bounty publish animation.
+	public enum IDA { RESULT = 1, TOURNAMENT_END_HAND = 3 }
+
 	/// <summary>
 	/// Order matters: getAttributes reads websiteConfig["agentNumber"], so getWebsiteConfig must
 	/// run first, and the close prompt in Update reads skinInfo and langDesktopWebsiteView2 loaded
@@ -121,7 +128,7 @@ public class Global : MonoBehaviour
                 // rather than the shared lobby popup.
                 if (SceneManager.GetActiveScene().name == "GameScene")
                 {
-                    Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponentInChildren<CommonUiPopup>().openPopUpWithTwoButtons(
+                    Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiPopup>().openPopUpWithTwoButtons(
                         message, 1000,
                         () => { }, () => { });
                 }

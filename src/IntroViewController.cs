@@ -105,9 +105,9 @@ public class IntroViewController : MonoBehaviour {
     }
 
     void Update () {
-        // Runs every frame while the cash view is selected, so category visibility follows changes
+        // Runs every frame while the view is active, so category visibility follows changes
         // to preferences or restrictions without any event.
-        if (Global.global.selectedPlayView == Global.PlayView.CASH && playerRestrictions != null && disableGames != null) {
+        if (playerRestrictions != null && disableGames != null) {
             UpdateMenu();
         }
     }

@@ -1692,7 +1692,7 @@ public class LobbyperController : MonoBehaviour {
 							// leader is 1.
 							tmpRank = idMaker + 1;
 							rankItem.AddField("displayRank", tmpRank);
-							rankItem.AddField("orderRank", Common.pad(Format.ToString(tmpRank), 5, '0') + "-3" + Common.pad(idMaker.ToString(), 5, '0'));
+							rankItem.AddField("orderRank", Common.pad(tmpRank.ToString(), 5, '0') + "-3" + Common.pad(idMaker.ToString(), 5, '0'));
 						}
 						rankItem.AddField("isFinished", false);
 					}

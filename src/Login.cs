@@ -168,13 +168,13 @@ public class Login : MonoBehaviour
                 Global.global.preference["themes"].AddField("cardDeckColor", "normal");
             }
             //백카드테마 최대 17 테마 적용 하여 17번이상 테마는 모두 강제로 Default로 적용
-            if (Global.global.preference.HasField("themes") && Global.global.preference["themes"].HasField("backCardTheme") && Global.global.preference["themes"]["backCardTheme"].ToInt() > 17 && Global.global.preference["themes"]["backCardTheme"].ToInt() != 10000)
+            if (Global.global.preference.HasField("themes") && Global.global.preference["themes"].HasField("backCardTheme") && Format.ToInt(Global.global.preference["themes"]["backCardTheme"]) > 17 && Format.ToInt(Global.global.preference["themes"]["backCardTheme"]) != 10000)
             {
                 Global.global.preference["themes"].SetField("backCardTheme", 1);
             }
             // Values 2 through 5 are also reset to 1. For example, 3 becomes 1, while 1 and 6 are
             // kept.
-            if (Global.global.preference["themes"]["backCardTheme"].ToInt() >= 2 && Global.global.preference["themes"]["backCardTheme"].ToInt() <= 5)
+            if (Format.ToInt(Global.global.preference["themes"]["backCardTheme"]) >= 2 && Format.ToInt(Global.global.preference["themes"]["backCardTheme"]) <= 5)
             {
                 Global.global.preference["themes"].SetField("backCardTheme", 1);
             }

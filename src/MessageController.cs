@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
-using Kpoker;
+using static Kpoker;
 
 public class MessageController : MonoBehaviour {
 

@@ -42,7 +42,7 @@ public class MysteryBountyAniIntroCoinController : MonoBehaviour
         {
             lib_sound.sound.playSound(getId(), 27);   // play selecting card sound
 
-            Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().isMysteryBountyMusicOn = true;
+            Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().isMysteryBountyMusicOn = true;
             introCoinObject.GetComponent<Animator>().SetTrigger("IntroCoin_Run");
             lib_sound.sound.playSound(getId(), 28);
 
@@ -120,7 +120,7 @@ public class MysteryBountyAniIntroCoinController : MonoBehaviour
         introCoinObject.SetActive(true);
 
         // The bounty box button is shown only when the coin is first created.
-        Sellalia.sellalia.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBountyBoxBtn.gameObject.SetActive(true);
+        Kpoker.kpoker.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBountyBoxBtn.gameObject.SetActive(true);
 
         isIntroCoinAni = true;
     }
@@ -163,15 +163,15 @@ public class MysteryBountyAniIntroCoinController : MonoBehaviour
 
         isMoveIntroCoin = true;
 
-        var target = Sellalia.sellalia.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player;
+        var target = Kpoker.kpoker.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player;
 
         // Distance is measured to the previous target, before the new one is set below.
         float diffX = Vector2.Distance(introCoinObject.transform.position,targetMoveIntroCoinPosition);
         Vector3 worldPoint = Vector3.zero;
 
         RectTransformUtility.ScreenPointToWorldPointInRectangle(
-            Sellalia.sellalia.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBounty,
-            Sellalia.sellalia.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBounty.transform.position,
+            Kpoker.kpoker.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBounty,
+            Kpoker.kpoker.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBounty.transform.position,
             Camera.main,
             out worldPoint);
 

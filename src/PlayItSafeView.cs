@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using lib_pokerrule;
-using lib_sound;
+using static lib_pokerrule;
+using static lib_sound;
 using TMPro;
 
 /// <summary>

@@ -415,7 +415,7 @@ public class PlayView : MonoBehaviour
     /// RunItOnce and RunItTwice are ignored here. PlayItSafe is only marked on the seat; its sound
     /// plays for the local seat alone, and the seat's timer keeps running.
     /// </summary>
-    public void setPlayerAction(int playerNum, string str, long betChip, long playerAmount, bool isLast)
+    public void setPlayerAction(int playerNum, string str, long betChip, long playerAmount, bool isLast = false)
     {
         if (player[playerNum] == null)
         {

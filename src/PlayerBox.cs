@@ -629,7 +629,7 @@ public class PlayerBox : MonoBehaviour
                 if (playerArea.GetComponent<PlayerArea>().playerNum == Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().mySeat)
                 {
                     //席にいた時
-                    if (Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().sitState)
+                    if (Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().sitState >= 1)
                     {
                         return Format.ToString(Global.global.langGameView["playerinfo"]["fold"]);
                     }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PokerModel : MonoBehaviour
 {
-    public static PokerModel sellaliaModel;
+    public static PokerModel kpokerModel;
     public int reqEntryIndex = -1;
     public string entranceExpiryTime = "";
     public bool isSoundOn;
@@ -21,7 +21,7 @@ public class PokerModel : MonoBehaviour
     private void Awake()
     {
         // Each Awake replaces the instance, so the shared model is whichever instance woke last.
-        sellaliaModel = this;
+        kpokerModel = this;
     }
 
     private void Start()

@@ -1,9 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using lib_pokerrule;
+using static lib_pokerrule;
 using TMPro;
-using lib;
-using lib_sound;
+using static lib_sound;
 
 /// <summary>
 /// Pre-action toggle for one button type. btnType picks the label text and what a click does.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using lib;
 
 /// <summary>
 /// Button and notice for paid table watching. Both are shown only for accounts passing

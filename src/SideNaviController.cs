@@ -87,10 +87,10 @@ public class SideNaviController : MonoBehaviour
             }
         }
 
-        // UpdateMenu runs every frame in the desktop view, so it overrides any visibility set
+        // UpdateMenu runs every frame while the menu is active, so it overrides any visibility set
         // elsewhere, such as by setExpandPokerGames. Both JSON objects must be non-null because
         // UpdateMenu indexes them with no null checks.
-        if (Global.global.selectedPlayView == Global.PlayViews.DESKTOP && playerRestrictions != null && disableGames != null)
+        if (playerRestrictions != null && disableGames != null)
         {
             UpdateMenu();
         }

@@ -36,8 +36,8 @@ public class SocketController : MonoBehaviour
                 GetComponent<LobbyController>().setActiveView(LobbyMenu.Login);
             });
         } else {
-			((CommonUiLoading)Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponentInChildren(typeof(CommonUiLoading))).spinOff();
-			((CommonUiPopup)Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponentInChildren(typeof(CommonUiPopup))).onErrorPopupRequest("503", delegate () {
+			((CommonUiLoading)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren(typeof(CommonUiLoading))).spinOff();
+			((CommonUiPopup)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren(typeof(CommonUiPopup))).onErrorPopupRequest("503", delegate () {
                 Global.global.targetIntroView = LobbyMenu.Login;
                 SceneManager.LoadScene("IntroScene");
 			});
@@ -121,10 +121,10 @@ public class SocketController : MonoBehaviour
                     webView.EvaluateJavaScript("window.pushPacket();", delegate(UniWebViewNativeResultPayload payload) { });
                     isConnected = false;
                     if (scene.name != "GameScene") return;
-                    if (Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponentInChildren<CommonUiPopup>().mlKey == "GC-notice-another") return;
-                    PokerModel.sellaliaModel.isGetStartFirstTableState = false;
-                    Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponentInChildren<CommonUiLoading>().spinOff();
-                    Sellalia.sellalia.gView[Sellalia.sellalia.gameChannel].GetComponentInChildren<CommonUiPopup>().onErrorPopupRequest("503", delegate () {
+                    if (Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiPopup>().mlKey == "GC-notice-another") return;
+                    PokerModel.kpokerModel.isGetStartFirstTableState = false;
+                    Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiLoading>().spinOff();
+                    Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiPopup>().onErrorPopupRequest("503", delegate () {
                         Global.global.targetIntroView = LobbyMenu.Login;
                         Global.global.isFromGC = true;
                         SceneManager.LoadScene("IntroScene");
@@ -213,7 +213,7 @@ public class SocketController : MonoBehaviour
                 } else if (message.Path.Equals("callback_unjoined")) {
                     webView.EvaluateJavaScript("window.pushPacket();", delegate(UniWebViewNativeResultPayload payload) { });
                     isConnected = false;
-                    if (scene.name == "GameScene") PokerModel.sellaliaModel.isGetStartFirstTableState = false;
+                    if (scene.name == "GameScene") PokerModel.kpokerModel.isGetStartFirstTableState = false;
                 }
                 else if (message.Path.Equals("callback_getHashingAuth")) {
                     webView.EvaluateJavaScript("window.pushPacket();", delegate(UniWebViewNativeResultPayload payload) { });

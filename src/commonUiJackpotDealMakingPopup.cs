@@ -76,7 +76,7 @@ public class CommonUiJackpotDealMakingPopup : MonoBehaviour
     setDealStructure();
 
     // Passing maxSeat as the remaining count makes the counter start at "0 / maxSeat".
-    setRemained(Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().maxSeat);
+    setRemained(Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().maxSeat);
     StartCoroutine(_openPopup());
   }
 
@@ -113,8 +113,8 @@ public class CommonUiJackpotDealMakingPopup : MonoBehaviour
   {
     // Shows decisions made as maxSeat minus remained, e.g. maxSeat 3 and remained 1 gives "2 / 3".
     playerDecisions.GetComponent<Text>().text = Format.ToString(Global.global.langGameView["jackpotdeal"]["decisions"]) + string.Format("{0}",
-      Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().maxSeat - remained) +
-      string.Format(" / {0}", Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().maxSeat);
+      Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().maxSeat - remained) +
+      string.Format(" / {0}", Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().maxSeat);
   }
 
   public void onClickCloseBtn()
@@ -156,13 +156,13 @@ public class CommonUiJackpotDealMakingPopup : MonoBehaviour
 
   private void setDealStructure()
   {
-    List<JSONObject> prizes = Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<tournamentModel>().jackpotDealPrize;
-    long totalPrize = Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<tournamentModel>().prizePool;
+    List<JSONObject> prizes = Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<tournamentModel>().jackpotDealPrize;
+    long totalPrize = Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<tournamentModel>().prizePool;
 
     string prizeStr1 = "1st";
     string prizeStr2 = "2nd";
     string prizeStr3 = "3rd";
-    string mode = Sellalia.sellalia.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().mode;
+    string mode = Kpoker.kpoker.gView[GetComponentInParent<gameModel>().channel].GetComponent<gameModel>().mode;
 
     // Expects exactly six prize fractions across all entries: the first three are the no-deal
     // payouts and the last three the deal payouts for first to third place. More than six throws

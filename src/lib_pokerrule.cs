@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Sellalia;
+using static Kpoker;
 using UnityEngine;
 
 public class lib_pokerrule : MonoBehaviour
@@ -104,7 +104,7 @@ public class lib_pokerrule : MonoBehaviour
 
     public bool isRushPoker(int channel)
     {
-        if (Sellalia.sellalia.gView[channel].GetComponent<gameModel>().category == "rush")
+        if (Kpoker.kpoker.gView[channel].GetComponent<gameModel>().category == "rush")
         {
             return true;
         } return false;
@@ -112,12 +112,12 @@ public class lib_pokerrule : MonoBehaviour
 
     public bool isFixed(int channel)
     {
-        return (Sellalia.sellalia.gView[channel].GetComponent<gameModel>().limitType == "fixed");
+        return (Kpoker.kpoker.gView[channel].GetComponent<gameModel>().limitType == "fixed");
     }
 
     public bool isAllinOrFold(int channel)
     {
-        return (Sellalia.sellalia.gView[channel].GetComponent<gameModel>().limitType == "all-in or fold");
+        return (Kpoker.kpoker.gView[channel].GetComponent<gameModel>().limitType == "all-in or fold");
     }
 
     public bool isHighLow(string gameType)
@@ -770,7 +770,7 @@ public class lib_pokerrule : MonoBehaviour
 
     public bool isCapGame(int channel)
     {
-        if (Sellalia.sellalia.gView[channel].GetComponent<gameModel>().capMultiple > 0)
+        if (Kpoker.kpoker.gView[channel].GetComponent<gameModel>().capMultiple > 0)
         {
             return true;
         } return false;
@@ -779,7 +779,7 @@ public class lib_pokerrule : MonoBehaviour
     public bool isTournament(int channel)
     {
         var result = false;
-        var category = Sellalia.sellalia.gView[channel].GetComponent<gameModel>().category;
+        var category = Kpoker.kpoker.gView[channel].GetComponent<gameModel>().category;
 
         // Any category not listed here, including null, counts as not a tournament.
         switch (category)
@@ -800,7 +800,7 @@ public class lib_pokerrule : MonoBehaviour
     public bool isCashGame(int channel)
     {
         var result = false;
-        var category = Sellalia.sellalia.gView[channel].GetComponent<gameModel>().category;
+        var category = Kpoker.kpoker.gView[channel].GetComponent<gameModel>().category;
 
         if (category == "rush" || category == "cash")
             result = true;
@@ -826,20 +826,20 @@ public class lib_pokerrule : MonoBehaviour
 
     public bool isVenom(int channel)
     {
-        var tournamentModel = Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>();
+        var tournamentModel = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>();
         return tournamentModel.isMultiDay;
     }
 
     public bool isCageAndAllowedDigit(int channel)
     {
-        var tournamentModel = Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>();
+        var tournamentModel = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>();
 
         return tournamentModel.isTimeBasedPlayOption && tournamentModel.isChipsInDecimals;
     }
 
     public bool isBlitzSatellite(int channel)
     {
-        return Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>() != null && Sellalia.sellalia.gView[channel].GetComponent<tournamentModel>().isBlitzSatellite;
+        return Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>() != null && Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().isBlitzSatellite;
     }
 
     public JSONObject sortingHoleCards(int channel, JSONObject cards, bool isMySeat)
@@ -887,7 +887,7 @@ public class lib_pokerrule : MonoBehaviour
 
         if (isMySeat == true)
         {
-            Sellalia.sellalia.gView[channel].GetComponent<gameModel>().myHoleCards = pairlist;
+            Kpoker.kpoker.gView[channel].GetComponent<gameModel>().myHoleCards = pairlist;
         }
 
         foreach (JSONObject pair in pairlist)

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Sellalia;
+using static Kpoker;
 using UnityEngine;
 
 // name 		: mode
@@ -32,6 +32,11 @@ public class lib_sound : MonoBehaviour
 	public Dictionary<string, AudioPlayer> clips;
 	public Dictionary<int, string> clipNames;
 	public AudioSource audioSourceForOneShot;
+
+	// Modes from the table above under the names their callers use: all-in is the all-in animation
+	// sound, final table the tournament theme (winning-DON), the bet-type names play the Bet clip.
+	public enum SOUND { HOLDEM_CHECK = 0, HOLDEM_BET = 1, HOLDEM_RAISE = 2, HOLDEM_FOLD = 7, POT_BET = 14, COMMON_ALLIN = 24, FINAL_TABLE = 172 }
+	public enum Sound { bombPotDealer = 21, playItSafe = 23 }
 
 	/// <summary>
 	/// Each AudioPlayer adds its own AudioSource to the singleton's object, so every clip plays and
@@ -194,7 +199,7 @@ public class lib_sound : MonoBehaviour
 	
 	public void playSound(int channel, int mode)
 	{
-		var onPlayingRoom = channel == sellalia.gameChannel;
+		var onPlayingRoom = channel == kpoker.gameChannel;
 		// Mode 27 still plays when its channel is not the game in view. Every other mode plays
 		// only for the current game channel.
 		var notSlotBeat127Playing = mode != 27;

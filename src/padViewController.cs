@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using lib_pokerrule;
+using static lib_pokerrule;
 using TMPro;
 
 /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using lib_pokerrule;
+using static lib_pokerrule;
 using TMPro;
 
 /// <summary>
@@ -92,9 +92,9 @@ public class sliderController : MonoBehaviour
     void OnDisable()
     {
         // Closes a keypad popup left open so it does not outlive the disabled slider.
-        if (Sellalia.sellalia.gView[getId()].GetComponentInChildren<CommonUiKeyPad>().keyPadPanel.gameObject.activeSelf == true)
+        if (Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiKeyPad>().keyPadPanel.gameObject.activeSelf == true)
         {
-            Sellalia.sellalia.gView[getId()].GetComponentInChildren<CommonUiKeyPad>().CloseKeyPadPopup();
+            Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiKeyPad>().CloseKeyPadPopup();
         }
     }
 
@@ -213,7 +213,7 @@ public class sliderController : MonoBehaviour
                 value = maxValue;
                 break;
             case "cap":
-                value = Sellalia.sellalia.gView[channel].GetComponent<gameModel>().capAmount;
+                value = Kpoker.kpoker.gView[channel].GetComponent<gameModel>().capAmount;
                 break;
         }
 
@@ -288,7 +288,7 @@ public class sliderController : MonoBehaviour
     private void UpdateValue()
     {
         // cage 표기가 아닌 경우 소숫점 버림
-        if ((pokerrule.isCashCategory(Sellalia.sellalia.gView[getId()].GetComponent<gameModel>().category) == false
+        if ((pokerrule.isCashCategory(Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().category) == false
         && pokerrule.isCageAndAllowedDigit(getId()) == false)
         || pokerrule.isBlitzSatellite(getId()) == true)
         {
@@ -358,11 +358,11 @@ public class sliderController : MonoBehaviour
         JSONObject data = new JSONObject(JSONObject.Type.OBJECT);
         data.AddField("min", minValue);
         data.AddField("max", maxValue);
-        data.AddField("category", Sellalia.sellalia.gView[channel].GetComponent<gameModel>().category);
-        data.AddField("mode", Sellalia.sellalia.gView[channel].GetComponent<gameModel>().mode);
+        data.AddField("category", Kpoker.kpoker.gView[channel].GetComponent<gameModel>().category);
+        data.AddField("mode", Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mode);
         data.AddField("channel", getId());
 
-        Sellalia.sellalia.gView[getId()].GetComponentInChildren<CommonUiKeyPad>().OpenKeyPadPopup(Format.CentFixFormat(_value, false), data, (keyPadValue) =>
+        Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiKeyPad>().OpenKeyPadPopup(Format.CentFixFormat(_value, false), data, (keyPadValue) =>
         {
             // The keypad returns whole currency units; multiplying by 100 converts to minor units,
             // e.g. 12.5 becomes 1250.

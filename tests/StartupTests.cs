@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("client")]
+public class StartupTests
+{
+	// S1 and S2: the first scene reads the four kinds of config file, asks the server for the skin and the
+	// attributes, and goes on to the login scene when no newer version is out.
+	[Fact]
+	public void StartLoadsSettingsAndGoesToIntroScene()
+	{
+		Client.Start();
+		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
+		var global = Global.global;
+		Assert.Equal("poker", Format.ToString(global.websiteConfig["agentKey"]));
+		Assert.Equal("http://127.0.0.1:5180", Format.ToString(global.skinInfo["host"]));
+		Assert.True(global.langCommonMessage.Count > 0);
+		Assert.True(global.colorConfig.HasField("common"));
+		Client.RunUntil(() => global.attributes != null, "attributes");
+	}
+}
