@@ -16,7 +16,11 @@ public sealed class ServerFixture : IDisposable
 	public ServerFixture()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "poker-client-tests-" + Environment.ProcessId));
-		App = ServerHost.StartAsync().GetAwaiter().GetResult();
+		// GAMESERVER_PORT moves the server and the client's skin (its host and socket address) to another local port.
+		string port = Environment.GetEnvironmentVariable("GAMESERVER_PORT") ?? "5180";
+		string skin = Path.Combine(AppContext.BaseDirectory, "Assets/StreamingAssets/local_www/skin-info/mobile-skin.json");
+		File.WriteAllText(skin, File.ReadAllText(skin).Replace("127.0.0.1:5180", "127.0.0.1:" + port));
+		App = ServerHost.StartAsync("http://127.0.0.1:" + port).GetAwaiter().GetResult();
 		Scenes.Register();
 	}
 

@@ -3,8 +3,26 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-public class SerializableDictionaryBase<TKey, TValue, TValueStorage> : Dictionary<TKey, TValue>
+public class SerializableDictionaryBase<TKey, TValue, TValueStorage> : Dictionary<TKey, TValue>, ISceneDictionary
 {
+    // The inspector filled the entries of a scene's dictionary; on a scene object a missing entry is supplied as any
+    // other scene lookup is (see UnityEngine's Serialization).
+    Func<TKey, TValue> supply;
+
+    void ISceneDictionary.SupplyFrom(Func<string, Type, object> supplier) =>
+        supply = key => supplier(key.ToString(), typeof(TValue)) is TValue value ? value : default;
+
+    public new TValue this[TKey key]
+    {
+        get
+        {
+            if (!TryGetValue(key, out TValue value) && supply != null)
+                base[key] = value = supply(key);
+            return supply != null ? value : base[key];
+        }
+        set => base[key] = value;
+    }
+
     // Replaces the entries with those of dict.
     public void CopyFrom(IDictionary<TKey, TValue> dict)
     {
@@ -12,6 +30,11 @@ public class SerializableDictionaryBase<TKey, TValue, TValueStorage> : Dictionar
         foreach (KeyValuePair<TKey, TValue> entry in dict)
             this[entry.Key] = entry.Value;
     }
+}
+
+internal interface ISceneDictionary
+{
+    void SupplyFrom(Func<string, Type, object> supplier);
 }
 
 [Serializable]

@@ -113,7 +113,12 @@ namespace UnityEngine
             if (IsList(t))
                 return IsSerializable(t.GetGenericArguments()[0]) ? Activator.CreateInstance(t) : null;
             if (t.IsClass && !t.IsAbstract && IsProject(t) && Marked(t) && !typeof(Delegate).IsAssignableFrom(t))
-                return New(t);
+            {
+                object made = New(t);
+                if (made is ISceneDictionary dictionary)
+                    dictionary.SupplyFrom((key, valueType) => Supply(go, key, valueType));
+                return made;
+            }
             return null;
         }
 
