@@ -19,4 +19,25 @@ public class StartupTests
 		Assert.True(global.colorConfig.HasField("common"));
 		Client.RunUntil(() => global.attributes != null, "attributes");
 	}
+
+	// S1: a newer version on the server stops at the update popup instead of going on.
+	[Fact]
+	public void NewerVersionShowsTheUpdatePopup()
+	{
+		var state = GameServer.ServerHost.State;
+		lock (state.Sync) state.Skin["version"] = "1.1.0";
+		try
+		{
+			Client.Start();
+			Client.RunUntil(() => CommonUiPopup.popup.isOpened, "the update popup");
+			Assert.Equal("Ver. 1.0.0", GameObject.Find("Canvas/LiveUpdate").GetComponent<LiveUpdate>().verTxt.text);
+			Assert.Contains("v1.1.0", CommonUiPopup.popup.bodyText.text);
+			Engine.RunFor(0.5);
+			Assert.True(Client.InScene(Scenes.First));
+		}
+		finally
+		{
+			lock (state.Sync) state.Skin["version"] = "1.0.0";
+		}
+	}
 }
