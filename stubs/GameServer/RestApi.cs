@@ -272,11 +272,17 @@ public static class RestApi
 			{
 				acc = User(s, req);
 				if (acc == null) return Error(401, "Unauthorized");
-				// A new ban starts now; a ban already held keeps its start time.
+				// A ban cannot be lifted: the body's games are added to those held (the limits' PUT sends none).
+				// A new ban starts now; a ban already held keeps its start time. Limits are replaced as sent.
+				var held = acc.PlayRestriction["games"] as JsonObject ?? new JsonObject();
 				if (body["games"] is JsonObject games)
-					foreach (var (game, ban) in games)
-						if (ban is JsonObject b && b["dateTime"] == null)
-							b["dateTime"] = (string)acc.PlayRestriction["games"]?[game]?["dateTime"] ?? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+					foreach (var (game, ban) in games.ToList())
+						if (ban is JsonObject b)
+						{
+							b["dateTime"] ??= (string)held[game]?["dateTime"] ?? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+							held[game] = b.DeepClone();
+						}
+				body["games"] = held.DeepClone();
 				acc.PlayRestriction = body;
 			}
 			await s.Push(acc.Id, "PlayerRestrictions", new JsonObject { ["enabled"] = SocketHub.EnabledRestrictions(acc) });
