@@ -91,4 +91,36 @@ public class AccountTests
 		}
 		Dump();
 	}
+
+	// L11: the messages come with the login (footer badge), show in the inbox, and a tapped one is read on the server.
+	[Fact]
+	public void L11_MessagesFetchedOnLoginAndRead()
+	{
+		LogIn();
+		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
+		Client.RunUntil(() => badge.newMessage.gameObject.activeSelf, "unread badge");
+		Assert.Equal("3", badge.newMessageCntText.text);
+		badge.OnClickInbox();
+		var center = Lobby.messageCenterView.GetComponent<MessageCenterController>();
+		Client.RunUntil(() => center.contents.childCount == 3, "three rows");
+		var first = center.contents.GetChild(0);
+		Assert.Equal("Your ticket", first.Find("title").GetComponent<TextMeshProUGUI>().text);
+		first.GetComponent<Button>().onClick.Invoke();
+		Client.RunUntil(() => badge.newMessageCntText.text == "2", "two unread");
+		lock (State.Sync) Assert.Contains(3, State.Accounts["alice"].ReadMessages);
+		Assert.False(center.contents.GetChild(0).Find("newIcon").gameObject.activeSelf);
+		// A new message: the server's notice makes the client fetch what is newer than the newest it holds.
+		lock (State.Sync) State.ClientMessages.Add(new JsonObject { ["number"] = 4, ["title"] = "Bonus", ["content"] = "A bonus.", ["dateTime"] = "2024-01-07T00:00:00Z" });
+		try
+		{
+			State.Push("alice", "NotifyClientMessage", new JsonObject()).Wait();
+			Client.RunUntil(() => badge.newMessageCntText.text == "3" && center.contents.childCount == 4, "the new message");
+			Assert.Equal("Bonus", center.contents.GetChild(0).Find("title").GetComponent<TextMeshProUGUI>().text);
+		}
+		finally
+		{
+			lock (State.Sync) { State.ClientMessages.RemoveAt(3); State.Accounts["alice"].ReadMessages.Clear(); }
+		}
+		Dump();
+	}
 }
