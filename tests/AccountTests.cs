@@ -123,4 +123,24 @@ public class AccountTests
 		}
 		Dump();
 	}
+
+	// S7: "Log out" in the side menu: the server's session ends, the tokens are cleared and the login view shows.
+	[Fact]
+	public void S7_LogOut()
+	{
+		LogIn();
+		string token = Global.global.internalToken;
+		var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
+		side.openSideNavigation();
+		Engine.RunFor(0.1);
+		var logOut = side.LogOutContent.GetComponentInChildren<SideNaviMainMenuController>();
+		logOut.logOutPanel.onClick.Invoke();
+		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Login, "login view");
+		Assert.Null(Global.global.internalToken);
+		Assert.Null(Global.global.sessionToken);
+		Assert.True(Canvas.GetComponent<LoginButton>().loginPanel.gameObject.activeInHierarchy);
+		Assert.False(Lobby.introView.gameObject.activeSelf);
+		lock (State.Sync) Assert.Null(State.ByInternalToken(token));
+		Dump();
+	}
 }
