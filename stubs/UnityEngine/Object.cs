@@ -71,6 +71,9 @@ namespace UnityEngine
         /// it; its clones are in the scene.</summary>
         public bool isPrefab;
 
+        /// <summary>Set on an object that a scene object's null field was filled with (not listed by the scene).</summary>
+        internal bool forField;
+
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }

@@ -85,14 +85,21 @@ namespace UnityEngine
 
         static object Supply(GameObject go, string name, Type t)
         {
-            // An object that the scene lists by the field's name, under this object or an ancestor, is the one referenced.
+            // An object of the scene named as the field is the one referenced: the nearest of this object, its
+            // ancestors and their children (a clone goes by its original's name). Objects supplied for other
+            // components' fields are not the scene's: they are not matched.
             GameObject named = null;
             for (Transform up = go.transform; up != null && named == null; up = up.parent)
-                named = up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed);
+                named = up != go.transform && up.go.name.Replace("(Clone)", "") == name && !up.go.forField ? up.go
+                    : up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed && !k.forField);
             if (named != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
                 return t == typeof(GameObject) ? named : typeof(Transform).IsAssignableFrom(t) ? named.transform : named.GetComponent(t);
             if (t == typeof(GameObject))
-                return NewSceneObject(name, go.transform);
+            {
+                GameObject made = NewSceneObject(name, go.transform);
+                made.forField = true;
+                return made;
+            }
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (IsProject(t))
@@ -104,6 +111,7 @@ namespace UnityEngine
                 if (t.IsAbstract || t.IsInterface)
                     return null;
                 GameObject child = NewSceneObject(name, go.transform);
+                child.forField = true;
                 return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
             }
             if (typeof(Object).IsAssignableFrom(t))
@@ -177,7 +185,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(source.name, source.transform.GetType()) { isSceneObject = source.isSceneObject, layer = source.layer };
+            var go = new GameObject(source.name, source.transform.GetType()) { isSceneObject = source.isSceneObject, forField = source.forField, layer = source.layer };
             go.SetActiveRaw(source.activeSelf);
             go.transform.CopyFrom(source.transform);
             map[source] = go;
