@@ -18,8 +18,10 @@ public static class Scenes
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow",
 	};
 
-	// Objects that the scene holds inactive: the side menu and the settings' panels until their buttons open them.
-	static readonly HashSet<string> inactive = new HashSet<string> { "LobbyCanvas/SideNavigation", "LobbyCanvas/Settings" };
+	// Objects that a scene holds hidden (inactive) until the code shows them, by their name under a listed object.
+	static readonly HashSet<string> hidden = new HashSet<string> { "SideNavigation", "Settings", "playingExperience", "gamePlay",
+		"soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming",
+		"banGamesPanel", "confirmPopupPanel", "disableAccountPanel", "disableAccountPopupPanel", "gameRestrictionPanel", "disableGamesPanel" };
 
 	// The sound sets (Resources/Audio/<set>) in the order of the sound settings' dropdowns.
 	static readonly string[] soundSets = { "Default", "Outer Space", "Western Cowboy" };
@@ -43,7 +45,7 @@ public static class Scenes
 		},
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
-				"LobbyController", "SocketController lobbyCanvas=@LobbyCanvas", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
+				"LobbyController", "SocketController lobbyCanvas=.", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "RegisteredGamesController" }),
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
@@ -54,11 +56,10 @@ public static class Scenes
 	};
 
 	// The lobby's settings (opened over the lobby): the panels that SettingController shows, each with its controller.
-	// "@path" in a field value refers to that object of the scene.
 	static (string, string[])[] Settings(string path)
 	{
 		var list = new List<(string, string[])> {
-			(path, new[] { "SettingController settings=@" + path }),
+			(path, new[] { "SettingController settings=." }),
 			(path + "/languageSettingPrefab", new[] { "LanguageSettingController" }),
 			(path + "/soundsSetting", new[] { "SoundController" }),
 			(path + "/soundsSetting/generalSoundPrefab", new[] { "SoundPrefabController" }),
@@ -69,28 +70,23 @@ public static class Scenes
 			(path + "/playingToolsGamePlay", new[] { "PlayingToolsGamePlayController" }),
 			(path + "/buyInAndTopUp", new[] { "BuyInAndTopUpController" }),
 			(path + "/banGamesPanel", new[] { "BanGamesController" }),
-			(path + "/banGamesPanel/confirmPopupPanel", new[] { "BanGamesConfirmPopupController banGamesConfirmPopupPanel=@" + path + "/banGamesPanel/confirmPopupPanel banGamesTransform=@" + path + "/banGamesPanel" }),
-			(path + "/disableAccountPanel", new[] { "DisableAccountController lobbyCanvas=@LobbyCanvas" }),
-			(path + "/disableAccountPanel/disableAccountPopupPanel", new[] { "DisableAccountPopupController disableAccountConfirmPopupPanel=@" + path + "/disableAccountPanel/disableAccountPopupPanel" }),
+			(path + "/banGamesPanel/confirmPopupPanel", new[] { "BanGamesConfirmPopupController banGamesConfirmPopupPanel=. banGamesTransform=.." }),
+			(path + "/disableAccountPanel", new[] { "DisableAccountController lobbyCanvas=../.." }),
+			(path + "/disableAccountPanel/disableAccountPopupPanel", new[] { "DisableAccountPopupController disableAccountConfirmPopupPanel=." }),
 			(path + "/gameRestrictionPanel", new[] { "GameRestrictionsController" }),
-			(path + "/disableGamesPanel", new[] { "DisableGamesController lobbyCanvas=@LobbyCanvas" }),
+			(path + "/disableGamesPanel", new[] { "DisableGamesController lobbyCanvas=../.." }),
 			(path + "/disableGamesPanel/disableGameItemRow", new[] { "DisableGameItemController" }),
+			(path + "/playingExperience", new string[0]),
+			(path + "/languageSetting", new string[0]),
+			(path + "/playingTools", new string[0]),
+			(path + "/responsibleGaming", new string[0]),
 		};
 		foreach (var game in new[] { "Casino", "Poker", "Sports" })
-			list.Add((path + "/banGamesPanel/" + game, new[] { "BanGamesItemController banGamesTransform=@" + path + "/banGamesPanel" }));
+			list.Add((path + "/banGamesPanel/" + game, new[] { "BanGamesItemController banGamesTransform=.." }));
 		foreach (var period in new[] { "P1D", "P7D", "P30D" })
-			list.Add((path + "/gameRestrictionPanel/" + period, new[] { "GameRestrictionItemController gameRestrictionMode=" + period + " gameRestrictionTransform=@" + path + "/gameRestrictionPanel" }));
+			list.Add((path + "/gameRestrictionPanel/" + period, new[] { "GameRestrictionItemController gameRestrictionMode=" + period + " gameRestrictionTransform=.." }));
 		foreach (var playType in new[] { "Scheduled", "SitGo", "Cash" })
-			list.Add((path + "/gameRestrictionPanel/" + playType, new[] { "StakeRestrictionItemController stakeRestrictionMode=" + playType + " gameRestrictionTransform=@" + path + "/gameRestrictionPanel" }));
-		// The panels start hidden; SettingController's buttons show them.
-		foreach (var panel in new[] { "playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions",
-			"playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel",
-			"disableAccountPanel", "disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel", "disableGamesPanel" })
-		{
-			inactive.Add(path + "/" + panel);
-			if (!list.Any(o => o.Item1 == path + "/" + panel))
-				list.Add((path + "/" + panel, new string[0]));
-		}
+			list.Add((path + "/gameRestrictionPanel/" + playType, new[] { "StakeRestrictionItemController stakeRestrictionMode=" + playType + " gameRestrictionTransform=.." }));
 		return list.ToArray();
 	}
 
@@ -112,7 +108,7 @@ public static class Scenes
 			Transform parent = slash < 0 ? null : made[path.Substring(0, slash)].transform;
 			var go = Engine.NewSceneObject(path.Substring(slash + 1), parent);
 			go.isPrefab = prefabs.Contains(path);
-			go.SetActive(!inactive.Contains(path));
+			if (hidden.Contains(go.name)) go.SetActive(false);
 			made[path] = go;
 			foreach (var spec in components)
 			{
@@ -125,15 +121,21 @@ public static class Scenes
 				{
 					var field = type.GetField(word.Split('=')[0]);
 					string value = word.Split('=')[1];
-					field.SetValue(component, value.StartsWith("@") ? Reference(made[value.Substring(1)], field.FieldType) : Convert.ChangeType(value, field.FieldType));
+					field.SetValue(component, typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)
+						? Reference(go.transform, value, field.FieldType) : Convert.ChangeType(value, field.FieldType));
 				}
 			}
 			if (sceneData.TryGetValue(path, out var data)) data(go);
 		}
 	}
 
-	static object Reference(GameObject go, Type type) =>
-		type == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(type) ? go.transform : go.GetComponent(type);
+	// A field's reference: a path from the object ("." itself, ".." its parent, names its children).
+	static object Reference(Transform from, string path, Type type)
+	{
+		foreach (var part in path.Split('/'))
+			from = part == ".." ? from.parent : part == "." ? from : from.Find(part);
+		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
+	}
 
 	static Type FindType(string name)
 	{
