@@ -98,8 +98,8 @@ public class AccountTests
 	{
 		LogIn();
 		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
-		Client.RunUntil(() => badge.newMessage.gameObject.activeSelf, "unread badge");
-		Assert.Equal("3", badge.newMessageCntText.text);
+		Client.RunUntil(() => badge.newMessageCntText.text == "3", "unread count");
+		Assert.True(badge.newMessage.gameObject.activeSelf);
 		badge.OnClickInbox();
 		var center = Lobby.messageCenterView.GetComponent<MessageCenterController>();
 		Client.RunUntil(() => center.contents.childCount == 3, "three rows");
@@ -141,6 +141,37 @@ public class AccountTests
 		Assert.True(Canvas.GetComponent<LoginButton>().loginPanel.gameObject.activeInHierarchy);
 		Assert.False(Lobby.introView.gameObject.activeSelf);
 		lock (State.Sync) Assert.Null(State.ByInternalToken(token));
+		Dump();
+	}
+
+	static SettingController OpenSettings()
+	{
+		Lobby.OnClickSettings();
+		var settings = Canvas.transform.Find("Settings").GetComponent<SettingController>();
+		Engine.RunFor(0.2);
+		return settings;
+	}
+
+	// L12: a language row saves the language to the profile, and the lobby's texts are read again in it.
+	[Fact]
+	public void L12_LanguageChangeRelabelsTheLobby()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		Assert.Equal("Options", settings.settingsHeader.text);
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickLanguageSetting();
+		var rows = settings.languageContents.GetComponentsInChildren<LanguageSettingController>();
+		Client.RunUntil(() => rows[0].checkButtonImg.gameObject.activeSelf, "English checked");
+		var spanish = rows.Single(r => r.languageType == "spa");
+		Assert.Equal("Español", spanish.title.text);
+		spanish.languageSettingPanel.onClick.Invoke();
+		Client.RunUntil(() => settings.settingsHeader.text == "Opciones", "Spanish texts");
+		lock (State.Sync) Assert.Equal("spa", State.Accounts["alice"].Language);
+		Assert.True(spanish.checkButtonImg.gameObject.activeSelf);
+		Assert.False(rows[0].checkButtonImg.gameObject.activeSelf);
+		Assert.Equal("Idioma", settings.language.GetComponentInChildren<TextMeshProUGUI>().text);
+		lock (State.Sync) State.Accounts["alice"].Language = "eng";
 		Dump();
 	}
 }
