@@ -31,6 +31,9 @@ public static class Scenes
 	{
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
 		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		// Volumes are 0 to 100.
+		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 	};
 
 	// scene name -> (object path, components)
@@ -65,6 +68,8 @@ public static class Scenes
 			(path + "/soundsSetting/generalSoundPrefab", new[] { "SoundPrefabController" }),
 			(path + "/soundsSetting/generalSoundPrefab/dropdown", new[] { "TMPro.TMP_Dropdown" }),
 			(path + "/soundsSetting/changeAllSoundsToDropdown", new[] { "TMPro.TMP_Dropdown" }),
+			(path + "/soundsSetting/generalSoundPrefab/slider", new[] { "UnityEngine.UI.Slider" }),
+			(path + "/soundsSetting/masterVolumeSlider", new[] { "UnityEngine.UI.Slider" }),
 			(path + "/gamePlay", new[] { "GamePlayController" }),
 			(path + "/AllinOptions", new[] { "AllInOptionsController" }),
 			(path + "/playingToolsGamePlay", new[] { "PlayingToolsGamePlayController" }),
