@@ -162,9 +162,9 @@ public class lib_sound : MonoBehaviour
 		var masterVolume = Format.ToFloat(_preference["sounds"]["master-volume"]);
 		var allSounds = _preference["sounds"]["sound-list-v2"];
 
-		// Volumes are first scaled to 100, then the per-sound values are set as fractions (0-1).
+		// Volumes are first reset to full, then the per-sound values are set as fractions (0-1).
 		// The master value is then applied to every source afterward.
-		setAllVolumes(100f); // volume을 잡은 상태에서 clip을 변경해도 이때부터 변경된 clip에 volume이 set됨, 조작은 내부에서만 일어나기 때문에 밖에서 알 필요 없음
+		foreach (var player in clips) setVolumeByAudioSource(player.Value.audioSource, 1f); // volume을 잡은 상태에서 clip을 변경해도 이때부터 변경된 clip에 volume이 set됨, 조작은 내부에서만 일어나기 때문에 밖에서 알 필요 없음
 		
 		foreach (var command in clipNumberForPreference)
 		{
