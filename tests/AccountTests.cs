@@ -174,4 +174,51 @@ public class AccountTests
 		lock (State.Sync) State.Accounts["alice"].Language = "eng";
 		Dump();
 	}
+
+	// L13: a sound's volume and set, the master volume and an all-in option, applied: saved in the preference and
+	// applied to the sounds.
+	[Fact]
+	public void L13_SoundAndAllInOptionsSavedAndApplied()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickSoundsSetting();
+		var sounds = settings.soundsSetting.GetComponent<SoundController>();
+		Engine.RunFor(0.1);
+		var fold = sounds.generalSoundsContainer.GetComponentsInChildren<SoundPrefabController>().Single(r => r.audioClipName == "fold");
+		fold.slider.value = 40;
+		fold.onSliderValueChanged();
+		fold.dropdown.value = 1;
+		fold.onDropdownValueChanged();
+		sounds.masterVolumeSlider.value = 50;
+		sounds.OnMasterVolumeChanged();
+		sounds.OnApplyBtnClicked();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
+		Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
+		Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
+		Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
+		float Volume(string clip) => lib_sound.sound.clips[clip].audioSource.volume;
+		Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
+		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+		Assert.Equal("FoldingCard", lib_sound.sound.clips["FoldingCard"].getClip().name);
+
+		settings.OnClickSoundsSettingBackButton();
+		settings.OnClickPlayingExperienceBackButton();
+		settings.OnClickPlayingToolsSetting();
+		settings.OnClickAllinOptionsSetting();
+		Engine.RunFor(0.1);
+		var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
+		Assert.True(allIn.neverRunitTwice.isOn);
+		allIn.alwaysRunitTwice.isOn = true;
+		allIn.checkPreferenceDifference();
+		allIn.OnClickApplyBtn();
+		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
+		// Each save applies the sounds again: the master volume scales every sound once, not once per save.
+		Engine.RunFor(0.3);
+		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		Dump();
+	}
 }
