@@ -56,7 +56,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>One frame: posted callbacks, time, Start, Update, coroutines, Invoke timers, LateUpdate, then the
+        /// <summary>One frame: time, Start, posted callbacks, Update, coroutines, Invoke timers, LateUpdate, then the
         /// destroy queue and a pending scene load.</summary>
         public static void Frame()
         {
@@ -66,7 +66,6 @@ namespace UnityEngine
             delta = Math.Min(real - lastReal, 1.0 / 3.0) * TimeScale;
             lastReal = real;
             now += delta;
-            context.Drain();
             Behaviour[] list = behaviours.ToArray();
             foreach (Behaviour b in list)
             {
@@ -76,6 +75,8 @@ namespace UnityEngine
                     Call(b, M(b).Start);
                 }
             }
+            // As in Unity, what the network and async code posted runs in the update phase, after the Starts.
+            context.Drain();
             foreach (Behaviour b in list)
                 if (!b.destroyed && b.started && b.enableSent)
                     Call(b, M(b).Update);
