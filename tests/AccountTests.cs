@@ -221,4 +221,51 @@ public class AccountTests
 		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
 		Dump();
 	}
+
+	static SettingController OpenResponsibleGaming(string panel)
+	{
+		var settings = OpenSettings();
+		settings.OnClickResponsibleGaming("responsibleGaming");
+		settings.OnClickResponsibleGaming(panel);
+		Engine.RunFor(0.3);
+		return settings;
+	}
+
+	static JsonNode Restrictions()
+	{
+		lock (State.Sync) return State.Accounts["alice"].PlayRestriction.DeepClone();
+	}
+
+	// L14: a temporary ban of poker, typed in days and confirmed with the confirm word: saved, shown back with its time
+	// remaining, and the poker categories hidden.
+	[Fact]
+	public void L14_TemporaryBan()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
+		var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
+		try
+		{
+			poker.temporaryBanDayInput.text = "7";
+			poker.OnValueChangedTemporaryBanDayInput();
+			Assert.True(poker.okBtn.interactable);
+			poker.OnClickTemporaryBan();
+			var popup = panel.confirmPopupPanel.GetComponent<BanGamesConfirmPopupController>();
+			Assert.True(popup.banGamesConfirmPopupPanel.gameObject.activeSelf);
+			Engine.RunFor(0.1);
+			popup.confirmWordInput.text = "restrict";
+			popup.OnValueChangedConfirmWordInput();
+			popup.OnClickActionBtn();
+			Client.RunUntil(() => poker.timeRemainingDaysValue.text == "7", "time remaining");
+			Assert.Equal("P7D", (string)Restrictions()["games"]["Poker"]["duration"]);
+			Assert.False(poker.temporaryBanDayInput.interactable);
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "poker hidden");
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
 }
