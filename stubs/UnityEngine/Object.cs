@@ -134,7 +134,7 @@ namespace UnityEngine
             Component found = InChildren(type, includeInactive) ?? (isSceneObject ? InChildren(type, true) : null);
             if (found != null || !CanSupply(type, this))
                 return found;
-            return Engine.NewSceneObject(type.Name, transform).AddComponent(type);
+            return Engine.NewSceneObject(type.Name, transform).AddComponent(Concrete(type));
         }
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
@@ -229,9 +229,12 @@ namespace UnityEngine
         }
 
         static bool CanSupply(Type type, GameObject go) => go.isSceneObject && typeof(Component).IsAssignableFrom(type)
-            && !type.IsAbstract && !type.IsInterface && !typeof(Transform).IsAssignableFrom(type);
+            && !Concrete(type).IsAbstract && !type.IsInterface && !typeof(Transform).IsAssignableFrom(type);
 
-        static Component Supply(Type type, GameObject go) => CanSupply(type, go) ? go.AddComponent(type) : null;
+        static Component Supply(Type type, GameObject go) => CanSupply(type, go) ? go.AddComponent(Concrete(type)) : null;
+
+        /// <summary>The kind a canvas holds for an abstract type that a scene is asked for (TMP_Text: TextMeshProUGUI).</summary>
+        internal static Type Concrete(Type type) => type == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : type;
     }
 
     public class Component : Object

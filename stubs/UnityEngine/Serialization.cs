@@ -56,7 +56,8 @@ namespace UnityEngine
 
         /// <summary>On a scene object, fills the null serialized fields of a project component: a component from
         /// an ancestor (or self) that has the project type, else a new child scene object named after the field;
-        /// blank assets; empty arrays, lists and strings; new [Serializable] project objects.</summary>
+        /// blank assets; component arrays from the child named after the field; empty arrays, lists and strings;
+        /// new [Serializable] project objects.</summary>
         static void Fill(Component c)
         {
             if (c.filled)
@@ -76,10 +77,16 @@ namespace UnityEngine
 
         static object Supply(GameObject go, string name, Type t)
         {
+            // A reference named after the object itself or an ancestor (lobbyCanvas on LobbyCanvas) is that object.
+            if (t == typeof(GameObject) || typeof(Transform).IsAssignableFrom(t))
+                for (Transform a = go.transform; a != null; a = a.parent)
+                    if (string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
+                        return t == typeof(GameObject) ? a.gameObject : a;
             if (t == typeof(GameObject))
                 return NewSceneObject(name, go.transform);
             if (typeof(Component).IsAssignableFrom(t))
             {
+                t = GameObject.Concrete(t);
                 if (IsProject(t))
                 {
                     Component found = go.GetComponentInParent(t, false);
@@ -101,6 +108,16 @@ namespace UnityEngine
             }
             if (t == typeof(string))
                 return "";
+            if (t.IsArray && typeof(Component).IsAssignableFrom(t.GetElementType()))
+            {
+                // A scene's list of components: those under the child named after the field, when the scene has it.
+                Transform holder = go.transform.children.FirstOrDefault(c => c.go.name == name);
+                Component[] parts = holder == null ? new Component[0]
+                    : holder.go.Tree(true).SelectMany(o => o.components.Where(t.GetElementType().IsInstanceOfType)).ToArray();
+                var list = Array.CreateInstance(t.GetElementType(), parts.Length);
+                Array.Copy(parts, list, parts.Length);
+                return list;
+            }
             if (t.IsArray)
             {
                 // A scene's asset lists (sprites, clips) hold at least one asset: one blank one stands in.
