@@ -1,7 +1,8 @@
 // The scenes of the project, as the start builds them: Unity would load them from its scene files, which are not
 // here. Each scene is its root objects with the project's components that the scene starts; a component is named
 // as its class, as a scene file names its scripts. Children that the code finds by name or by type are supplied by
-// the stand-in (scene objects), so only the objects that carry the project's own scripts are listed.
+// the stand-in (scene objects), so only the objects that carry the project's own scripts are listed, and the
+// elements of a component array (under a child named after the array's field).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,7 +24,12 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup" }),
+			// The one-time-code popup's six digit boxes (CommonUiOTPPopup.inputFields).
+			("LobbyCanvas/inputFields", new string[0]),
+			("LobbyCanvas/inputFields/1", new[] { "TMPro.TMP_InputField" }), ("LobbyCanvas/inputFields/2", new[] { "TMPro.TMP_InputField" }),
+			("LobbyCanvas/inputFields/3", new[] { "TMPro.TMP_InputField" }), ("LobbyCanvas/inputFields/4", new[] { "TMPro.TMP_InputField" }),
+			("LobbyCanvas/inputFields/5", new[] { "TMPro.TMP_InputField" }), ("LobbyCanvas/inputFields/6", new[] { "TMPro.TMP_InputField" }),
 		},
 		["GameScene"] = new[] {
 			("Kpoker", new[] { "Kpoker" }),
