@@ -5,6 +5,7 @@
 // elements of a component array (under a child named after the array's field).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Scenes
@@ -25,16 +26,22 @@ public static class Scenes
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup" }),
-			// The one-time-code popup's six digit boxes (CommonUiOTPPopup.inputFields).
-			("LobbyCanvas/inputFields", new string[0]),
-			("LobbyCanvas/inputFields/1", new[] { "TMPro.TMP_InputField" }), ("LobbyCanvas/inputFields/2", new[] { "TMPro.TMP_InputField" }),
-			("LobbyCanvas/inputFields/3", new[] { "TMPro.TMP_InputField" }), ("LobbyCanvas/inputFields/4", new[] { "TMPro.TMP_InputField" }),
-			("LobbyCanvas/inputFields/5", new[] { "TMPro.TMP_InputField" }), ("LobbyCanvas/inputFields/6", new[] { "TMPro.TMP_InputField" }),
-		},
+			("LobbyCanvas/popupPanel", new string[0]),
+			("LobbyCanvas/OTPPopupObj", new string[0]),
+		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
+			.Concat(List("LobbyCanvas/verifyingFrames", 12)).ToArray(), // and the twelve frames of its "verifying" animation
 		["GameScene"] = new[] {
 			("Kpoker", new[] { "Kpoker" }),
 		},
 	};
+
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups.
+	static readonly HashSet<string> hidden = new HashSet<string> { "LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj" };
+
+	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
+	// count numbered children carrying the components.
+	static IEnumerable<(string, string[])> List(string path, int count, params string[] components) =>
+		new[] { (path, new string[0]) }.Concat(Enumerable.Range(1, count).Select(i => (path + "/" + i, components)));
 
 	public static void Register()
 	{
@@ -53,6 +60,7 @@ public static class Scenes
 			int slash = path.LastIndexOf('/');
 			Transform parent = slash < 0 ? null : made[path.Substring(0, slash)].transform;
 			var go = Engine.NewSceneObject(path.Substring(slash + 1), parent);
+			go.SetActive(!hidden.Contains(path));
 			made[path] = go;
 			foreach (var name in components)
 			{

@@ -55,9 +55,9 @@ namespace UnityEngine
         }
 
         /// <summary>On a scene object, fills the null serialized fields of a project component: a component from
-        /// an ancestor (or self) that has the project type, else a new child scene object named after the field;
-        /// blank assets; component arrays from the child named after the field; empty arrays, lists and strings;
-        /// new [Serializable] project objects.</summary>
+        /// an ancestor (or self) that has the project type, else the child scene object named after the field (made
+        /// when the scene does not list it); blank assets; arrays from the child named after the field (else one
+        /// blank asset, or empty); empty lists and strings; new [Serializable] project objects.</summary>
         static void Fill(Component c)
         {
             if (c.filled)
@@ -82,8 +82,10 @@ namespace UnityEngine
                 for (Transform a = go.transform; a != null; a = a.parent)
                     if (string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
                         return t == typeof(GameObject) ? a.gameObject : a;
+            // The child named after the field when the scene lists one, else a new one.
+            GameObject Child() => go.transform.children.FirstOrDefault(c => c.go.name == name)?.go ?? NewSceneObject(name, go.transform);
             if (t == typeof(GameObject))
-                return NewSceneObject(name, go.transform);
+                return Child();
             if (typeof(Component).IsAssignableFrom(t))
             {
                 t = GameObject.Concrete(t);
@@ -95,8 +97,8 @@ namespace UnityEngine
                 }
                 if (t.IsAbstract || t.IsInterface)
                     return null;
-                GameObject child = NewSceneObject(name, go.transform);
-                return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
+                GameObject child = Child();
+                return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.GetComponent(t);
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
@@ -108,23 +110,22 @@ namespace UnityEngine
             }
             if (t == typeof(string))
                 return "";
-            if (t.IsArray && typeof(Component).IsAssignableFrom(t.GetElementType()))
-            {
-                // A scene's list of components: those under the child named after the field, when the scene has it.
-                Transform holder = go.transform.children.FirstOrDefault(c => c.go.name == name);
-                Component[] parts = holder == null ? new Component[0]
-                    : holder.go.Tree(true).SelectMany(o => o.components.Where(t.GetElementType().IsInstanceOfType)).ToArray();
-                var list = Array.CreateInstance(t.GetElementType(), parts.Length);
-                Array.Copy(parts, list, parts.Length);
-                return list;
-            }
             if (t.IsArray)
             {
-                // A scene's asset lists (sprites, clips) hold at least one asset: one blank one stands in.
                 Type e = t.GetElementType();
-                bool asset = typeof(Object).IsAssignableFrom(e) && !typeof(Component).IsAssignableFrom(e) && e != typeof(GameObject);
-                var array = IsSerializable(e) ? Array.CreateInstance(e, asset ? 1 : 0) : null;
-                if (asset) array.SetValue(Supply(go, name, e), 0);
+                bool component = typeof(Component).IsAssignableFrom(e);
+                bool asset = typeof(Object).IsAssignableFrom(e) && !component && e != typeof(GameObject);
+                // A scene's list (digit boxes, animation frames) as the child named after the field holds it: the
+                // components under it, or a blank asset per object under it. Without that child an asset list holds
+                // one blank asset (a scene's asset lists hold at least one), any other list none.
+                Transform holder = component || asset ? go.transform.children.FirstOrDefault(c => c.go.name == name) : null;
+                object[] items = holder == null ? (asset ? new[] { Supply(go, name, e) } : new object[0])
+                    : component ? holder.go.Tree(true).SelectMany(o => o.components.Where(e.IsInstanceOfType)).ToArray<object>()
+                    : holder.children.Select(c => Supply(c.go, c.go.name, e)).ToArray();
+                if (!IsSerializable(e))
+                    return null;
+                var array = Array.CreateInstance(e, items.Length);
+                Array.Copy(items, array, items.Length);
                 return array;
             }
             if (IsList(t))
