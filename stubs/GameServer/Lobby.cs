@@ -53,11 +53,11 @@ public static class Lobby
 		}
 	}
 
-	static string Text(JsonNode n) => n is JsonValue v && v.TryGetValue<string>(out var str) ? str : n?.ToJsonString();
+	public static string Text(JsonNode n) => n is JsonValue v && v.TryGetValue<string>(out var str) ? str : n?.ToJsonString();
 
-	static int? Number(JsonNode n) => int.TryParse(Text(n), out int i) ? i : null;
+	public static int? Number(JsonNode n) => int.TryParse(Text(n), out int i) ? i : null;
 
-	static long Long(JsonNode n) => long.TryParse(Text(n), out long l) ? l : 0;
+	public static long Long(JsonNode n) => long.TryParse(Text(n), out long l) ? l : 0;
 
 	static JsonArray Array(IEnumerable<JsonNode> items) => new(items.ToArray());
 
@@ -118,6 +118,8 @@ public static class Lobby
 			foreach (var t in s.Tournaments.Where(t => (string)t.Game["playType"] == playType && Has(t.Game["displayGroup"], "Zone") == zone && (game == null || t.GameNumber == game)))
 				Add(t.GameNumber.ToString(), GameElement(t));
 		}
+		else if (C(0) == "waiting-list" && Tables.Find(s, Number(C(2)), Number(C(3))) is CashTable cash)
+			elements = cash.WaitingElements();
 		else if (FindTournament(s, game ?? Number(C(3))) is Tournament t)
 		{
 			switch (C(0))

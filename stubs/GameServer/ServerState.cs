@@ -126,6 +126,10 @@ public class ServerState
 	public Dictionary<string, (string AccountId, string Iv, int Tries)> OtpChallenges { get; } = new();
 	public Dictionary<string, int> OtpResends { get; } = new();
 	public List<Connection> Connections { get; } = new();
+	/// <summary>The cash tables being played ("gameNumber-tableNumber"), made on the first Enter or Watch.</summary>
+	public Dictionary<string, CashTable> CashTables { get; } = new();
+	/// <summary>The next server channel of a table (0-3 are the client's own channel numbers).</summary>
+	public int NextChannel = 100;
 
 	public static ServerState Load(string path)
 	{

@@ -85,7 +85,11 @@ public static class SocketHub
 		catch (WebSocketException) { }
 		finally
 		{
-			lock (s.Sync) s.Connections.Remove(conn);
+			lock (s.Sync)
+			{
+				s.Connections.Remove(conn);
+				Tables.Drop(s, conn);
+			}
 			if (conn.Socket.State == WebSocketState.CloseReceived)
 				await conn.Socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
 		}
@@ -123,7 +127,8 @@ public static class SocketHub
 					acc.GamePreference = payload["preference"]?.DeepClone() as JsonObject;
 					break;
 				default:
-					Lobby.Handle(s, conn, acc, type, payload, replies);
+					if (!Tables.Handle(s, conn, acc, type, channel, payload, replies))
+						Lobby.Handle(s, conn, acc, type, payload, replies);
 					break;
 			}
 		}
