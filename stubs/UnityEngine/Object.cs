@@ -66,6 +66,11 @@ namespace UnityEngine
         /// a lookup that finds nothing supplies what was asked, as the scene would have held it.</summary>
         public bool isSceneObject;
 
+        /// <summary>Set on a prefab that a scene references (the start builds it): it is not in the scene, so it
+        /// and its children count as inactive, their components stay asleep and lookups through the scene skip
+        /// it; its clones are in the scene.</summary>
+        public bool isPrefab;
+
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
@@ -93,7 +98,7 @@ namespace UnityEngine
             get
             {
                 for (Transform t = transform; t != null; t = t.parent)
-                    if (!t.go.active)
+                    if (!t.go.active || t.go.isPrefab)
                         return false;
                 return true;
             }
@@ -199,7 +204,7 @@ namespace UnityEngine
                 yield return go;
                 List<Transform> kids = go.transform.children;
                 for (int i = kids.Count - 1; i >= 0; i--)
-                    if (includeInactive || kids[i].go.active)
+                    if ((includeInactive || kids[i].go.active) && !kids[i].go.isPrefab)
                         stack.Push(kids[i].go);
             }
         }

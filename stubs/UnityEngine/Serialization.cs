@@ -66,7 +66,16 @@ namespace UnityEngine
                 return;
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
-                if (!IsProject(f.DeclaringType) || f.GetValue(c) != null)
+                if (!IsProject(f.DeclaringType))
+                    continue;
+                if (f.GetValue(c) is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+                {
+                    // A scene's list of references holds one object in each of its slots.
+                    for (int i = 0; i < a.Length; i++)
+                        if (a.GetValue(i) == null)
+                            a.SetValue(Supply(c.go, f.Name + i, a.GetType().GetElementType()), i);
+                }
+                if (f.GetValue(c) != null)
                     continue;
                 object v = Supply(c.go, f.Name, f.FieldType);
                 if (v != null)
@@ -76,6 +85,12 @@ namespace UnityEngine
 
         static object Supply(GameObject go, string name, Type t)
         {
+            // An object that the scene lists by the field's name, under this object or an ancestor, is the one referenced.
+            GameObject named = null;
+            for (Transform up = go.transform; up != null && named == null; up = up.parent)
+                named = up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed);
+            if (named != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
+                return t == typeof(GameObject) ? named : typeof(Transform).IsAssignableFrom(t) ? named.transform : named.GetComponent(t);
             if (t == typeof(GameObject))
                 return NewSceneObject(name, go.transform);
             if (typeof(Component).IsAssignableFrom(t))
