@@ -4,6 +4,7 @@
 // the stand-in (scene objects), so only the objects that carry the project's own scripts are listed.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Scenes
@@ -22,12 +23,41 @@ public static class Scenes
 		},
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
-				"LobbyController", "SocketController", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
+				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager" }),
 		},
 		["GameScene"] = new[] {
+			("GameController", new[] { "MessageController", "SocketController", "Login", "restAccount", "AccountApi", "RestCash",
+				"RestConfiguration", "SessionController", "CtrLog", "PokerModel", "RegisteredGamesController", "GamesApi",
+				"GamesApiBalance", "GamesApiBuy", "GamesApiCo", "GamesApiConnect", "GamesApiDataSet", "GamesApiPlay",
+				"GamesApiPlayerNote", "GamesApiSelection", "GamesApiSyncBreak", "GamesApiSys", "GamesApiTournament", "CtrUI",
+				"CtrUIAniCombination", "CtrUiCondition", "CtrUiPopup", "CtrUiPreference", "CtrUiSeat", "lib_path", "lib_pokerrule",
+				"lib_util", "Lib_sprite" }),
 			("Kpoker", new[] { "Kpoker" }),
-		},
+			("Kpoker/tableInfoView", new[] { "TableInfoViewController" }),
+			("Kpoker/multiTableBarView", new[] { "MultiTableBarView" }),
+			("Kpoker/multiTableBarView/table0", new[] { "MultiTable channel=0" }),
+			("Kpoker/multiTableBarView/table1", new[] { "MultiTable channel=1" }),
+			("Kpoker/multiTableBarView/table2", new[] { "MultiTable channel=2" }),
+			("Kpoker/multiTableBarView/table3", new[] { "MultiTable channel=3" }),
+		}.Concat(TableView("Kpoker/gameView")).Concat(TableView("Kpoker/gViewPrefab")).ToArray(),
+	};
+
+	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
+	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab" };
+
+	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
+	static (string, string[])[] TableView(string path) => new[] {
+		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
+		(path + "/playerView", new[] { "PlayView" }),
+		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
+		(path + "/padView", new[] { "padViewController" }),
+		(path + "/tableView", new[] { "tableView" }),
+		(path + "/frameView", new[] { "FrameView" }),
+		(path + "/animationView", new[] { "AnimationView" }),
+		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
+			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
+			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
 	};
 
 	public static void Register()
@@ -47,12 +77,20 @@ public static class Scenes
 			int slash = path.LastIndexOf('/');
 			Transform parent = slash < 0 ? null : made[path.Substring(0, slash)].transform;
 			var go = Engine.NewSceneObject(path.Substring(slash + 1), parent);
+			go.isPrefab = prefabs.Contains(path);
 			made[path] = go;
-			foreach (var name in components)
+			foreach (var spec in components)
 			{
-				var type = FindType(name);
-				if (type == null) Debug.LogWarning("Scene " + path + ": no class " + name + " in the build");
-				else go.AddComponent(type);
+				// "Class field=value ...": the values the scene file holds for the component's fields.
+				string[] words = spec.Split(' ');
+				var type = FindType(words[0]);
+				if (type == null) { Debug.LogWarning("Scene " + path + ": no class " + words[0] + " in the build"); continue; }
+				var component = go.AddComponent(type);
+				foreach (var word in words.Skip(1))
+				{
+					var field = type.GetField(word.Split('=')[0]);
+					field.SetValue(component, Convert.ChangeType(word.Split('=')[1], field.FieldType));
+				}
 			}
 		}
 	}
