@@ -9,7 +9,7 @@ using UnityEngine;
 public class gameModel : MonoBehaviour
 {
     // table
-    public int channel;
+    public int channel = -1;
     public int gameNumber = -1;
     public int tableNumber = -1;
     public int prevTableNumber;
@@ -25,7 +25,7 @@ public class gameModel : MonoBehaviour
     public string tableTitle;
     public string tableStateType;
     public string betSpeedType;
-    public int maxSeat;
+    public int maxSeat = -1;
     public bool isObserved;
     public bool isInvite;
     public int inviteWaitTimeout;
