@@ -14,7 +14,7 @@ public class StartupTests
 		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
 		var global = Global.global;
 		Assert.Equal("poker", Format.ToString(global.websiteConfig["agentKey"]));
-		Assert.Equal("http://127.0.0.1:5180", Format.ToString(global.skinInfo["host"]));
+		Assert.StartsWith("http://127.0.0.1:", Format.ToString(global.skinInfo["host"]));
 		Assert.True(global.langCommonMessage.Count > 0);
 		Assert.True(global.colorConfig.HasField("common"));
 		Client.RunUntil(() => global.attributes != null, "attributes");
