@@ -26,8 +26,8 @@ public static class Scenes
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup" }),
-			("LobbyCanvas/popupPanel", new string[0]),
-			("LobbyCanvas/OTPPopupObj", new string[0]),
+			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
+			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
 			.Concat(List("LobbyCanvas/verifyingFrames", 12)).ToArray(), // and the twelve frames of its "verifying" animation
 		["GameScene"] = new[] {
@@ -35,8 +35,9 @@ public static class Scenes
 		},
 	};
 
-	// Objects that the scenes hold hidden until the code shows them: the lobby's popups.
-	static readonly HashSet<string> hidden = new HashSet<string> { "LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj" };
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices.
+	static readonly HashSet<string> hidden = new HashSet<string> {
+		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.
