@@ -66,6 +66,9 @@ namespace UnityEngine
         /// a lookup that finds nothing supplies what was asked, as the scene would have held it.</summary>
         public bool isSceneObject;
 
+        /// <summary>Made for one serialized field (not listed by the scene): a field of the same name elsewhere gets its own.</summary>
+        internal bool supplied;
+
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }

@@ -83,7 +83,15 @@ namespace UnityEngine
                     if (string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
                         return t == typeof(GameObject) ? a.gameObject : a;
             // The child named after the field when the scene lists one, else a new one.
-            GameObject Child() => go.transform.children.FirstOrDefault(c => c.go.name == name)?.go ?? NewSceneObject(name, go.transform);
+            GameObject Child()
+            {
+                GameObject listed = go.transform.children.FirstOrDefault(c => c.go.name == name && !c.go.supplied)?.go;
+                if (listed != null)
+                    return listed;
+                GameObject made = NewSceneObject(name, go.transform);
+                made.supplied = true;
+                return made;
+            }
             if (t == typeof(GameObject))
                 return Child();
             if (typeof(Component).IsAssignableFrom(t))
@@ -118,7 +126,7 @@ namespace UnityEngine
                 // A scene's list (digit boxes, animation frames) as the child named after the field holds it: the
                 // components under it, or a blank asset per object under it. Without that child an asset list holds
                 // one blank asset (a scene's asset lists hold at least one), any other list none.
-                Transform holder = component || asset ? go.transform.children.FirstOrDefault(c => c.go.name == name) : null;
+                Transform holder = component || asset ? go.transform.children.FirstOrDefault(c => c.go.name == name && !c.go.supplied) : null;
                 object[] items = holder == null ? (asset ? new[] { Supply(go, name, e) } : new object[0])
                     : component ? holder.go.Tree(true).SelectMany(o => o.components.Where(e.IsInstanceOfType)).ToArray<object>()
                     : holder.children.Select(c => Supply(c.go, c.go.name, e)).ToArray();
