@@ -69,6 +69,11 @@ namespace UnityEngine
         /// <summary>Made for one serialized field (not listed by the scene): a field of the same name elsewhere gets its own.</summary>
         internal bool supplied;
 
+        /// <summary>Set on a prefab that a scene references (the start builds it): it is not in the scene, so it
+        /// and its children count as inactive, their components stay asleep and lookups through the scene skip
+        /// it; its clones are in the scene.</summary>
+        public bool isPrefab;
+
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
@@ -96,7 +101,7 @@ namespace UnityEngine
             get
             {
                 for (Transform t = transform; t != null; t = t.parent)
-                    if (!t.go.active)
+                    if (!t.go.active || t.go.isPrefab)
                         return false;
                 return true;
             }
@@ -202,7 +207,7 @@ namespace UnityEngine
                 yield return go;
                 List<Transform> kids = go.transform.children;
                 for (int i = kids.Count - 1; i >= 0; i--)
-                    if (includeInactive || kids[i].go.active)
+                    if ((includeInactive || kids[i].go.active) && !kids[i].go.isPrefab)
                         stack.Push(kids[i].go);
             }
         }

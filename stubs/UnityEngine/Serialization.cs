@@ -67,7 +67,16 @@ namespace UnityEngine
                 return;
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
-                if (!IsProject(f.DeclaringType) || f.GetValue(c) != null)
+                if (!IsProject(f.DeclaringType))
+                    continue;
+                if (f.GetValue(c) is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+                {
+                    // A scene's list of references holds one object in each of its slots.
+                    for (int i = 0; i < a.Length; i++)
+                        if (a.GetValue(i) == null)
+                            a.SetValue(Supply(c.go, f.Name + i, a.GetType().GetElementType()), i);
+                }
+                if (f.GetValue(c) != null)
                     continue;
                 object v = Supply(c.go, f.Name, f.FieldType);
                 if (v != null)
@@ -82,16 +91,19 @@ namespace UnityEngine
                 for (Transform a = go.transform; a != null; a = a.parent)
                     if (string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
                         return t == typeof(GameObject) ? a.gameObject : a;
-            // The child named after the field when the scene lists one, else a new one.
+            // A new child named after the field, its own (a scene-listed object of that name is shared, below).
             GameObject Child()
             {
-                GameObject listed = go.transform.children.FirstOrDefault(c => c.go.name == name && !c.go.supplied)?.go;
-                if (listed != null)
-                    return listed;
                 GameObject made = NewSceneObject(name, go.transform);
                 made.supplied = true;
                 return made;
             }
+            // An object that the scene lists by the field's name, under this object or an ancestor, is the one referenced.
+            GameObject named = null;
+            for (Transform up = go.transform; up != null && named == null; up = up.parent)
+                named = up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed && !k.supplied);
+            if (named != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
+                return t == typeof(GameObject) ? named : typeof(Transform).IsAssignableFrom(t) ? named.transform : named.GetComponent(t);
             if (t == typeof(GameObject))
                 return Child();
             if (typeof(Component).IsAssignableFrom(t))
