@@ -107,6 +107,7 @@ public static class RestApi
 			lock (s.Sync)
 			{
 				if (Agent(s, agentKey) == null) return Error(404, "Unknown agent");
+				if (s.IsDownTime) return Error(503, "Down time");
 				var acc = CheckCredentials(s, req, out var failure);
 				if (acc == null) return failure;
 				string device = req.Query["new_device"];
