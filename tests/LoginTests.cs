@@ -61,14 +61,30 @@ public class LoginTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// A refused login shows its reason and stays at the login view: a wrong password, a suspended account, down time.
 	[Fact]
-	public void S3_WrongPasswordShowsTheLoginError()
+	public void S3_RefusedLoginShowsWhy()
 	{
 		StartAtLogin();
-		LogIn("alice", "secret2");
-		Assert.Equal(Lang("WL-login-incorrect"), Popup(Lang("WL-login-incorrect")));
-		Assert.True(AtLogin());
-		Assert.True(string.IsNullOrEmpty(Global.global.internalToken));
+		void Refused(string id, string password, string message)
+		{
+			LogIn(id, password);
+			Assert.Equal(message, Popup(message));
+			CommonUiPopup.popup.OnClickOneButton();
+			Assert.True(AtLogin());
+			Assert.True(string.IsNullOrEmpty(Global.global.internalToken));
+		}
+		Refused("alice", "secret2", Lang("WL-login-incorrect"));
+		Refused("dave", "secret4", Lang("ML-account-suspended"));
+		lock (ServerHost.State.Sync) ServerHost.State.IsDownTime = true;
+		try
+		{
+			Refused("alice", "secret1", Lang("WL-downtime"));
+		}
+		finally
+		{
+			lock (ServerHost.State.Sync) ServerHost.State.IsDownTime = false;
+		}
 	}
 
 	[Fact]
