@@ -111,7 +111,7 @@ public class LoginTests
 		code.text = "654321";
 		otp.onInputValueChanged();
 		Client.RunUntil(() => otp.wrongCode.gameObject.activeInHierarchy, "the wrong-code notice");
-		Assert.Equal("The code is incorrect.", otp.wrongCode.GetComponent<TMPro.TMP_Text>().text);
+		Assert.Equal(Format.ToString(Global.global.langDesktopWebsiteView2["login"]["otp-failed"]), otp.wrongCode.GetComponent<TMPro.TMP_Text>().text);
 		otp.onResendCodeClicked();
 		Client.RunUntil(() => otp.resendRequested.gameObject.activeInHierarchy, "the new-code notice");
 		Assert.False(otp.wrongCode.gameObject.activeInHierarchy);
