@@ -19,6 +19,8 @@ public static class ServerHost
 		app.UseWebSockets();
 		RestApi.Map(app, state);
 		SocketHub.Map(app, state);
+		// Stopping drops the open sockets (else the stop waits for the clients to close them).
+		app.Lifetime.ApplicationStopping.Register(() => { lock (state.Sync) foreach (var c in state.Connections) c.Socket.Abort(); });
 		await app.StartAsync();
 		State = state;
 		return app;
