@@ -66,6 +66,9 @@ namespace UnityEngine
         /// a lookup that finds nothing supplies what was asked, as the scene would have held it.</summary>
         public bool isSceneObject;
 
+        /// <summary>Made for one serialized field (not listed by the scene): a field of the same name elsewhere gets its own.</summary>
+        internal bool supplied;
+
         /// <summary>Set on a prefab that a scene references (the start builds it): it is not in the scene, so it
         /// and its children count as inactive, their components stay asleep and lookups through the scene skip
         /// it; its clones are in the scene.</summary>

@@ -91,11 +91,17 @@ namespace UnityEngine
                 for (Transform a = go.transform; a != null; a = a.parent)
                     if (string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
                         return t == typeof(GameObject) ? a.gameObject : a;
-            GameObject Child() => NewSceneObject(name, go.transform);
+            // A new child named after the field, its own (a scene-listed object of that name is shared, below).
+            GameObject Child()
+            {
+                GameObject made = NewSceneObject(name, go.transform);
+                made.supplied = true;
+                return made;
+            }
             // An object that the scene lists by the field's name, under this object or an ancestor, is the one referenced.
             GameObject named = null;
             for (Transform up = go.transform; up != null && named == null; up = up.parent)
-                named = up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed);
+                named = up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed && !k.supplied);
             if (named != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
                 return t == typeof(GameObject) ? named : typeof(Transform).IsAssignableFrom(t) ? named.transform : named.GetComponent(t);
             if (t == typeof(GameObject))
@@ -132,7 +138,7 @@ namespace UnityEngine
                 // A scene's list (digit boxes, animation frames) as the child named after the field holds it: the
                 // components under it, or a blank asset per object under it. Without that child an asset list holds
                 // one blank asset (a scene's asset lists hold at least one), any other list none.
-                Transform holder = component || asset ? go.transform.children.FirstOrDefault(c => c.go.name == name) : null;
+                Transform holder = component || asset ? go.transform.children.FirstOrDefault(c => c.go.name == name && !c.go.supplied) : null;
                 object[] items = holder == null ? (asset ? new[] { Supply(go, name, e) } : new object[0])
                     : component ? holder.go.Tree(true).SelectMany(o => o.components.Where(e.IsInstanceOfType)).ToArray<object>()
                     : holder.children.Select(c => Supply(c.go, c.go.name, e)).ToArray();
