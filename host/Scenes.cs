@@ -1,7 +1,8 @@
 // The scenes of the project, as the start builds them: Unity would load them from its scene files, which are not
 // here. Each scene is its root objects with the project's components that the scene starts; a component is named
 // as its class, as a scene file names its scripts. Children that the code finds by name or by type are supplied by
-// the stand-in (scene objects), so only the objects that carry the project's own scripts are listed.
+// the stand-in (scene objects), so only the objects that carry the project's own scripts are listed, and the
+// elements of a component array (under a child named after the array's field).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,30 +12,6 @@ using UnityEngine;
 public static class Scenes
 {
 	public const string First = "LiveUpdate";
-
-	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
-	static readonly HashSet<string> prefabs = new HashSet<string> {
-		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
-		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow",
-	};
-
-	// Objects that a scene holds hidden (inactive) until the code shows them, by their name under a listed object.
-	static readonly HashSet<string> hidden = new HashSet<string> { "SideNavigation", "Settings", "playingExperience", "gamePlay",
-		"soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming",
-		"banGamesPanel", "confirmPopupPanel", "disableAccountPanel", "disableAccountPopupPanel", "gameRestrictionPanel", "disableGamesPanel" };
-
-	// The sound sets (Resources/Audio/<set>) in the order of the sound settings' dropdowns.
-	static readonly string[] soundSets = { "Default", "Outer Space", "Western Cowboy" };
-
-	// Values of the scene file that are not fields of the project's components.
-	static readonly Dictionary<string, Action<GameObject>> sceneData = new Dictionary<string, Action<GameObject>>
-	{
-		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
-		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
-		// Volumes are 0 to 100.
-		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
-		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
-	};
 
 	// scene name -> (object path, components)
 	static readonly Dictionary<string, (string path, string[] components)[]> scenes = new Dictionary<string, (string, string[])[]>
@@ -48,14 +25,77 @@ public static class Scenes
 		},
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
-				"LobbyController", "SocketController lobbyCanvas=.", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "RegisteredGamesController" }),
+				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "RegisteredGamesController" }),
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
-		}.Concat(Settings("LobbyCanvas/Settings")).ToArray(),
+			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
+			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
+		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
+			.Concat(List("LobbyCanvas/verifyingFrames", 12)) // and the twelve frames of its "verifying" animation
+			.Concat(Settings("LobbyCanvas/Settings")).ToArray(),
 		["GameScene"] = new[] {
+			("GameController", new[] { "MessageController", "SocketController", "Login", "restAccount", "AccountApi", "RestCash",
+				"RestConfiguration", "SessionController", "CtrLog", "PokerModel", "RegisteredGamesController", "GamesApi",
+				"GamesApiBalance", "GamesApiBuy", "GamesApiCo", "GamesApiConnect", "GamesApiDataSet", "GamesApiPlay",
+				"GamesApiPlayerNote", "GamesApiSelection", "GamesApiSyncBreak", "GamesApiSys", "GamesApiTournament", "CtrUI",
+				"CtrUIAniCombination", "CtrUiCondition", "CtrUiPopup", "CtrUiPreference", "CtrUiSeat", "lib_path", "lib_pokerrule",
+				"lib_util", "Lib_sprite" }),
 			("Kpoker", new[] { "Kpoker" }),
-		},
+			("Kpoker/tableInfoView", new[] { "TableInfoViewController" }),
+			("Kpoker/multiTableBarView", new[] { "MultiTableBarView" }),
+			("Kpoker/multiTableBarView/table0", new[] { "MultiTable channel=0" }),
+			("Kpoker/multiTableBarView/table1", new[] { "MultiTable channel=1" }),
+			("Kpoker/multiTableBarView/table2", new[] { "MultiTable channel=2" }),
+			("Kpoker/multiTableBarView/table3", new[] { "MultiTable channel=3" }),
+		}.Concat(TableView("Kpoker/gameView")).Concat(TableView("Kpoker/gViewPrefab")).ToArray(),
+	};
+
+	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
+	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab",
+		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
+		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
+
+	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
+	static (string, string[])[] TableView(string path) => new[] {
+		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
+		(path + "/playerView", new[] { "PlayView" }),
+		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
+		(path + "/padView", new[] { "padViewController" }),
+		(path + "/tableView", new[] { "tableView" }),
+		(path + "/frameView", new[] { "FrameView" }),
+		(path + "/animationView", new[] { "AnimationView" }),
+		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
+			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
+			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
+	};
+
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices,
+	// the side menu, the settings and their panels.
+	static readonly HashSet<string> hidden = new HashSet<string> {
+		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
+		"LobbyCanvas/SideNavigation", "LobbyCanvas/Settings" }.Concat(new[] { "playingExperience", "gamePlay", "soundsSetting",
+		"languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming", "banGamesPanel",
+		"banGamesPanel/confirmPopupPanel", "disableAccountPanel", "disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel",
+		"disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
+
+	// The sound sets (Resources/Audio/<set>) in the order of the sound settings' dropdowns.
+	static readonly string[] soundSets = { "Default", "Outer Space", "Western Cowboy" };
+
+
+	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
+	// count numbered children carrying the components.
+	static IEnumerable<(string, string[])> List(string path, int count, params string[] components) =>
+		new[] { (path, new string[0]) }.Concat(Enumerable.Range(1, count).Select(i => (path + "/" + i, components)));
+
+	// Values of the scene file that are not fields of the project's components.
+	static readonly Dictionary<string, Action<GameObject>> sceneData = new Dictionary<string, Action<GameObject>>
+	{
+		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		// Volumes are 0 to 100.
+		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 	};
 
 	// The lobby's settings (opened over the lobby): the panels that SettingController shows, each with its controller.
@@ -112,8 +152,8 @@ public static class Scenes
 			int slash = path.LastIndexOf('/');
 			Transform parent = slash < 0 ? null : made[path.Substring(0, slash)].transform;
 			var go = Engine.NewSceneObject(path.Substring(slash + 1), parent);
+			go.SetActive(!hidden.Contains(path));
 			go.isPrefab = prefabs.Contains(path);
-			if (hidden.Contains(go.name)) go.SetActive(false);
 			made[path] = go;
 			foreach (var spec in components)
 			{
