@@ -370,9 +370,8 @@ public class GameRestrictionsController : MonoBehaviour
 		{
 			foreach(string key in restrictionPayload[DEBITS_RESTRICTION_TYPE].keys)
 			{
-				// AddField with an existing key is relied on to update the local copy. The merge
-				// is key by key, so a category the server dropped is not removed here.
-				playRestrictionData[DEBITS_RESTRICTION_TYPE].AddField(key, restrictionPayload[DEBITS_RESTRICTION_TYPE][key]);
+				// The merge is key by key, so a category the server dropped is not removed here.
+				playRestrictionData[DEBITS_RESTRICTION_TYPE].SetField(key, restrictionPayload[DEBITS_RESTRICTION_TYPE][key]);
 			}
 		}
 
@@ -412,15 +411,15 @@ public class GameRestrictionsController : MonoBehaviour
 
                 if (debitsData.HasField("max"))
                 {
-                    gameRestrictionsData[key].AddField("max", Format.centToDollar(Format.ToInt(debitsData["max"]["value"])));
+                    gameRestrictionsData[key].SetField("max", Format.centToDollar(Format.ToInt(debitsData["max"]["value"])));
                 }
                 if (debitsData.HasField("available"))
                 {
-                    gameRestrictionsData[key].AddField("available", Format.centToDollar(Format.ToInt(debitsData["available"]["value"])));
+                    gameRestrictionsData[key].SetField("available", Format.centToDollar(Format.ToInt(debitsData["available"]["value"])));
                 }
                 if (debitsData.HasField("remainDate"))
                 {
-                    gameRestrictionsData[key].AddField("countDown", DateFormat.getCountDownByPTValue(DateFormat.getPTValue(Format.ToString(debitsData["remainDate"]))));
+                    gameRestrictionsData[key].SetField("countDown", DateFormat.getCountDownByPTValue(DateFormat.getPTValue(Format.ToString(debitsData["remainDate"]))));
                 }
             }
         }
