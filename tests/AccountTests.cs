@@ -268,4 +268,48 @@ public class AccountTests
 		}
 		Dump();
 	}
+
+	// L14: a daily loss limit and a cash stake limit typed in dollars: saved in cents, shown back with the amount still
+	// available; then the loss limit raised.
+	[Fact]
+	public void L14_LossAndStakeLimits()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("gameRestrictions").gameRestrictionPanel.GetComponent<GameRestrictionsController>();
+		var daily = panel.gameRestrictionsItems["P1D"].GetComponent<GameRestrictionItemController>();
+		var cash = panel.stakeRestrictionsItems["Cash"].GetComponent<StakeRestrictionItemController>();
+		try
+		{
+			daily.restrictionInput.text = "100";
+			daily.OnValueChangedRestrictionInput();
+			Assert.True(daily.okBtn.interactable);
+			daily.onClickRGGameRestrictions("add");
+			Client.RunUntil(() => daily.balanceValue.text == "$100", "available amount");
+			Assert.Equal(10000, (long)Restrictions()["debits"]["P1D"]["max"]["value"]);
+			Assert.Equal("100", daily.restrictionInput.text);
+			Assert.True(daily.editBtn.gameObject.activeSelf);
+
+			cash.restrictionInput.text = "5";
+			cash.OnValueChangedRestrictionInput();
+			cash.onClickRGGameRestrictions("add");
+			Client.RunUntil(() => Restrictions()["stakes"]?["Cash"] != null, "stake limit saved");
+			Assert.Equal(500, (long)Restrictions()["stakes"]["Cash"]["maxStake"]["value"]);
+			Assert.Equal(10000, (long)Restrictions()["debits"]["P1D"]["max"]["value"]);
+			Client.RunUntil(() => cash.editBtn.gameObject.activeSelf, "stake limit shown");
+			Assert.Equal("5", cash.restrictionInput.text);
+
+			daily.restrictionInput.text = "150";
+			daily.OnValueChangedRestrictionInput();
+			Assert.True(daily.editBtn.interactable);
+			daily.onClickRGGameRestrictions("edit");
+			Client.RunUntil(() => (long)Restrictions()["debits"]["P1D"]["max"]["value"] == 15000, "raised limit saved");
+			Client.RunUntil(() => daily.balanceValue.text == "$150", "raised limit shown");
+			Assert.Equal("150", daily.restrictionInput.text);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
 }
