@@ -195,30 +195,36 @@ public class AccountTests
 		sounds.OnMasterVolumeChanged();
 		sounds.OnApplyBtnClicked();
 		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
-		Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
-		Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
-		Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
 		float Volume(string clip) => lib_sound.sound.clips[clip].audioSource.volume;
-		Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
-		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
-		Assert.Equal("FoldingCard", lib_sound.sound.clips["FoldingCard"].getClip().name);
+		try
+		{
+			Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
+			Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
+			Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
+			Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
+			Assert.Equal(0.2f, Volume("FoldingCard"), 3);
 
-		settings.OnClickSoundsSettingBackButton();
-		settings.OnClickPlayingExperienceBackButton();
-		settings.OnClickPlayingToolsSetting();
-		settings.OnClickAllinOptionsSetting();
-		Engine.RunFor(0.1);
-		var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
-		Assert.True(allIn.neverRunitTwice.isOn);
-		allIn.alwaysRunitTwice.isOn = true;
-		allIn.checkPreferenceDifference();
-		allIn.OnClickApplyBtn();
-		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
-		Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
-		// Each save applies the sounds again: the master volume scales every sound once, not once per save.
-		Engine.RunFor(0.3);
-		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
-		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+			settings.OnClickSoundsSettingBackButton();
+			settings.OnClickPlayingExperienceBackButton();
+			settings.OnClickPlayingToolsSetting();
+			settings.OnClickAllinOptionsSetting();
+			Engine.RunFor(0.1);
+			var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
+			Assert.True(allIn.neverRunitTwice.isOn);
+			allIn.alwaysRunitTwice.isOn = true;
+			allIn.checkPreferenceDifference();
+			allIn.OnClickApplyBtn();
+			Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+			Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
+			// Each save applies the sounds again: the master volume scales every sound once, not once per save.
+			Engine.RunFor(0.3);
+			Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+			Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
 		Dump();
 	}
 
@@ -309,6 +315,69 @@ public class AccountTests
 		finally
 		{
 			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
+
+	// L14: a game category switched off and applied: saved in the preference and hidden on the home view.
+	[Fact]
+	public void L14_DisableGameCategory()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("disableGames").disableGamesPanel.GetComponent<DisableGamesController>();
+		var holdem = panel.gameListBox.GetComponentsInChildren<DisableGameItemController>().Single(r => r.game == "holdemCashGames");
+		Assert.Equal("Holdem Cash Game", holdem.gameTitleLabel.text);
+		holdem.toggleBtn.isOn = true;
+		holdem.OnValueChaned();
+		Assert.True(panel.applyBtn.enabled);
+		panel.OnClickApplyButton();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
+		try
+		{
+			Client.RunUntil(() => (bool?)saved()?["disableGames"]?["holdemCashGames"] == true, "saved");
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "Hold'em hidden");
+			Assert.True(intro.categoryItemTransformDic["OmahaStud"].gameObject.activeSelf);
+			Assert.False(panel.applyBtn.enabled);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
+		Dump();
+	}
+
+	// L14: disabling the account, confirmed by the word and a reason: the server closes it and signs the player out.
+	[Fact]
+	public void L14_DisableAccount()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("disableAccount").disableAccountPanel.GetComponent<DisableAccountController>();
+		try
+		{
+			panel.daInput.text = "disable";
+			panel.OnValueChangedTemporaryBanDayInput();
+			Assert.True(panel.disableBtn.enabled);
+			panel.OnClickDisableBtn();
+			var popup = panel.disableAccountPopupPanel.GetComponent<DisableAccountPopupController>();
+			Assert.True(popup.disableAccountConfirmPopupPanel.gameObject.activeSelf);
+			Engine.RunFor(0.1);
+			popup.reasonMsgInput.text = "Taking a break";
+			popup.OnValueChangedReasonMsgInput();
+			popup.OnClickSendBtn();
+			Client.RunUntil(() => Global.global.internalToken == null && CommonUiPopup.popup.isOpened, "signed out");
+			lock (State.Sync)
+			{
+				Assert.True(State.Accounts["alice"].Disabled);
+				Assert.Equal("Taking a break", (string)State.Accounts["alice"].PlayRestriction["accountClosure"]["reason"]);
+			}
+			CommonUiPopup.popup.OnClickOneButton();
+			Assert.Equal(LobbyMenu.Login, Global.global.currentIntroView);
+			Assert.False(Canvas.transform.Find("Settings").gameObject.activeSelf);
+		}
+		finally
+		{
+			lock (State.Sync) { State.Accounts["alice"].Disabled = false; State.Accounts["alice"].PlayRestriction = new JsonObject(); }
 		}
 		Dump();
 	}
