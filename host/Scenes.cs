@@ -93,10 +93,22 @@ public static class Scenes
 	{
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
 		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		// The auto buy-in and top-up toggles, by the names the code reads them.
+		["LobbyCanvas/Settings/buyInAndTopUp"] = go => go.GetComponent<BuyInAndTopUpController>().buyInTopUp = Toggles(go, "isAutoBuyIn",
+			"BuyInNLPL", "BuyInFixedLimit", "BuyInMin", "BuyInMax", "BuyInBigBlinds", "isAutoTopUp", "TopUpNLPL", "TopUpFixedLimit", "TopUpMin",
+			"TopUpMax", "TopUpBigBlinds"),
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 	};
+
+	static ToggleBtnDictionary Toggles(GameObject go, params string[] names)
+	{
+		var toggles = new ToggleBtnDictionary();
+		foreach (var name in names)
+			toggles[name] = Engine.NewSceneObject(name, go.transform).AddComponent<UnityEngine.UI.Toggle>();
+		return toggles;
+	}
 
 	// The lobby's settings (opened over the lobby): the panels that SettingController shows, each with its controller.
 	static (string, string[])[] Settings(string path)
