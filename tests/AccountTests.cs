@@ -381,4 +381,44 @@ public class AccountTests
 		}
 		Dump();
 	}
+
+	// L15: auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
+	// preference.
+	[Fact]
+	public void L15_AutoBuyInAndTopUpSaved()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		settings.OnClickPlayingToolsSetting();
+		settings.OnClickBuyInAndTopUp();
+		Engine.RunFor(0.1);
+		var panel = settings.buyInAndTopUp.GetComponent<BuyInAndTopUpController>();
+		Assert.True(panel.buyInDim.gameObject.activeSelf);
+		panel.buyInTopUp["isAutoBuyIn"].isOn = true;
+		panel.buyInTopUp["BuyInNLPL"].isOn = true;
+		panel.buyInTopUp["isAutoTopUp"].isOn = true;
+		panel.buyInTopUp["TopUpNLPL"].isOn = true;
+		panel.buyInTopUp["TopUpBigBlinds"].isOn = true;
+		panel.topUpInputNLPL.text = "30";
+		Assert.False(panel.buyInDim.gameObject.activeSelf);
+		Assert.True(panel.applyBtn.enabled);
+		panel.OnClickApplyButton();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?["buyInTopUp"]?.DeepClone(); }
+		try
+		{
+			Client.RunUntil(() => (bool?)saved()?["isAutoTopUp"] == true, "saved");
+			Assert.True((bool)saved()["isAutoBuyIn"]);
+			Assert.True((bool)saved()["buyIn"]["isNLPL"]);
+			Assert.Equal("Min", (string)saved()["buyIn"]["NLPLType"]);
+			Assert.True((bool)saved()["topUp"]["isNLPL"]);
+			Assert.Equal("BigBlinds", (string)saved()["topUp"]["NLPLType"]);
+			Assert.Equal("30", saved()["topUp"]["NLPLBlinds"].ToString());
+			Client.RunUntil(() => !panel.applyBtn.enabled, "apply done");
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
+		Dump();
+	}
 }
