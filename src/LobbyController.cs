@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -20,13 +21,20 @@ public class LobbyController : MonoBehaviour {
 	public Transform headerView;
 	public Transform footerView;
 
-	/// <summary>
-	/// Without a session, or when a scene asked for Login, the login view shows. Back from the game
-	/// scene with a session, nothing shows until the server's welcome (ConnectedServer) opens
-	/// targetIntroView.
-	/// </summary>
 	void Start()
 	{
+		StartCoroutine(setFirstView());
+	}
+
+	/// <summary>
+	/// A frame later, so that every view has run its Start (IntroViewController's sets up the
+	/// restrictions and game preferences it is handed later) before it is hidden. Without a session,
+	/// or when a scene asked for Login, the login view shows. Back from the game scene with a session,
+	/// nothing shows until the server's welcome (ConnectedServer) opens targetIntroView.
+	/// </summary>
+	IEnumerator setFirstView()
+	{
+		yield return null;
 		if (Global.global.targetIntroView == LobbyMenu.Login || string.IsNullOrEmpty(Global.global.internalToken))
 		{
 			setActiveView(LobbyMenu.Login);

@@ -199,7 +199,9 @@ public class TournamentGamesController : MonoBehaviour {
     }
 
     private static bool isCategory(JSONObject item, TournamentCategory category) {
-        if (category == TournamentCategory.Satellite) {
+        if (category == TournamentCategory.Guaranteed) {
+            return getString(item, "isGuaranteed") == "true" || hasGroup(item, "Guaranteed");
+        } else if (category == TournamentCategory.Satellite) {
             return hasGroup(item, "Satellite") || item.HasField("satelliteNumber");
         } else if (category == TournamentCategory.Freeroll) {
             return hasGroup(item, "Freeroll") || getTotalBuyIn(item) == 0;
@@ -216,21 +218,21 @@ public class TournamentGamesController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stakes bands on buy-in plus fee in cents: micro below 500, low 500-1999, medium 2000-9999,
-    /// high 10000 or more. Play-money games match only the play band.
+    /// The cash list's stakes bands, on buy-in plus fee in cents: micro below 25, low 25-99, medium
+    /// 100-499, high 500 or more. Play-money games match only the play band.
     /// </summary>
     private bool filterStakesType(JSONObject item) {
         string stakes = Global.global.selectedTournamentStakesFilterCategory;
         bool isPlayMoney = getString(item, "buyInToPayout") == "PlayToPlay";
         long buyIn = getTotalBuyIn(item);
         if (stakes == "high") {
-            return !isPlayMoney && buyIn >= 10000;
+            return !isPlayMoney && buyIn >= 500;
         } else if (stakes == "medium") {
-            return !isPlayMoney && buyIn >= 2000 && buyIn < 10000;
+            return !isPlayMoney && buyIn >= 100 && buyIn < 500;
         } else if (stakes == "low") {
-            return !isPlayMoney && buyIn >= 500 && buyIn < 2000;
+            return !isPlayMoney && buyIn >= 25 && buyIn < 100;
         } else if (stakes == "micro") {
-            return !isPlayMoney && buyIn < 500;
+            return !isPlayMoney && buyIn < 25;
         }
         return isPlayMoney;
     }
