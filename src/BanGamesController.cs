@@ -296,12 +296,12 @@ public class BanGamesController : MonoBehaviour
     }
 
     /// <summary>
-    /// Empty strings let the item controller see the fields as present.
+    /// Without banDays and duration the item controller shows the row as not banned.
     /// </summary>
     private void _unBan(string restrictionType, string banGameType)
     {
-        this.banGames[restrictionType][banGameType].AddField("banDays", "");
-        this.banGames[restrictionType][banGameType].AddField("duration", "");
+        this.banGames[restrictionType][banGameType].RemoveField("banDays");
+        this.banGames[restrictionType][banGameType].RemoveField("duration");
         this.banGames[restrictionType][banGameType].AddField("isBanned", false);
     }
 
