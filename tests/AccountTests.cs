@@ -421,4 +421,31 @@ public class AccountTests
 		}
 		Dump();
 	}
+
+	// L14: the ban view shows a ban that ran out as none (open to a new one) and the rows after it still show theirs.
+	[Fact]
+	public void L14_EndedBanShowsAsNone()
+	{
+		lock (State.Sync)
+			State.Accounts["alice"].PlayRestriction = new JsonObject { ["games"] = new JsonObject {
+				["Poker"] = new JsonObject { ["duration"] = "P1D", ["dateTime"] = "2024-01-01T00:00:00Z" },
+				["Sports"] = new JsonObject { ["duration"] = "Inf", ["dateTime"] = "2024-01-01T00:00:00Z" } } };
+		try
+		{
+			LogIn();
+			var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
+			var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
+			var sports = panel.banGamesItems["Sports"].GetComponent<BanGamesItemController>();
+			Client.RunUntil(() => !sports.permanentBanBtnTransform.gameObject.activeSelf, "Sports shown banned");
+			Assert.True(sports.bannedLabel.gameObject.activeSelf);
+			Assert.True(poker.temporaryBanDayInput.interactable);
+			Assert.Equal("", poker.temporaryBanDayInput.text);
+			Assert.True(poker.permanentBanBtnTransform.gameObject.activeSelf);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
 }
