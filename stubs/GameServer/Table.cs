@@ -41,8 +41,8 @@ public class CashTable
 	public readonly List<TableWatcher> Watchers = new();
 	/// <summary>Accounts waiting for a seat, first come first served.</summary>
 	public readonly List<string> WaitList = new();
-	/// <summary>Milliseconds the server's own players think before they act.</summary>
-	public int BotDelay = 800;
+	/// <summary>The table's pauses (dealing, the server's players thinking, between hands) in percent of the normal.</summary>
+	public int Pace = 100;
 	public int HandNumber;
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
 	List<TableSeat> hand = new();
@@ -440,7 +440,7 @@ public class CashTable
 		}
 	}
 
-	Task Pause(int ms) => Task.Delay(ms);
+	Task Pause(int ms) => Task.Delay(ms * Pace / 100);
 
 	async Task PlayHand()
 	{
@@ -468,7 +468,7 @@ public class CashTable
 			});
 			round = "ForcedBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
-			var sb = hand.Count == 2 ? Seat(dealer) : Next(dealer);
+			var sb = hand.Count == 2 ? hand.First(x => x.No == dealer) : Next(dealer);
 			var bb = Next(sb.No);
 			Post(sb, "SmallBlind", SmallBlind);
 			Post(bb, "BigBlind", BigBlind);
@@ -520,8 +520,6 @@ public class CashTable
 		}
 		lock (s.Sync) Showdown();
 	}
-
-	TableSeat Seat(int no) => hand.First(x => x.No == no);
 
 	/// <summary>The next seat after no that is in the hand.</summary>
 	TableSeat Next(int no) => Rotation(no).First();
@@ -633,7 +631,7 @@ public class CashTable
 
 	async Task<(string, long)> BotAct(TableSeat x)
 	{
-		await Pause(BotDelay);
+		await Pause(800);
 		lock (s.Sync)
 		{
 			if (x.Folded) return ("Fold", 0);
