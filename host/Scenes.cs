@@ -50,6 +50,7 @@ public static class Scenes
 	static (string, string[])[] TableView(string path) => new[] {
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
 		(path + "/playerView", new[] { "PlayView" }),
+		(path + "/playerView/dealerChip", new[] { "DealerChip playView=.." }),
 		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
 		(path + "/padView", new[] { "padViewController" }),
 		(path + "/tableView", new[] { "tableView" }),
@@ -89,10 +90,20 @@ public static class Scenes
 				foreach (var word in words.Skip(1))
 				{
 					var field = type.GetField(word.Split('=')[0]);
-					field.SetValue(component, Convert.ChangeType(word.Split('=')[1], field.FieldType));
+					string value = word.Split('=')[1];
+					field.SetValue(component, typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)
+						? Reference(go.transform, value, field.FieldType) : Convert.ChangeType(value, field.FieldType));
 				}
 			}
 		}
+	}
+
+	// A reference to another object of the scene, by a path from this object ("..": the parent).
+	static object Reference(Transform from, string path, Type type)
+	{
+		foreach (var part in path.Split('/'))
+			from = part == ".." ? from.parent : from.Find(part);
+		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
 	}
 
 	static Type FindType(string name)
