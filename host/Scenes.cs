@@ -46,6 +46,9 @@ public static class Scenes
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab" };
 
+	// Objects that a scene holds hidden (inactive) until the code shows them, by their name under a listed object.
+	static readonly HashSet<string> hidden = new HashSet<string> { "keyPadPanel" };
+
 	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
 	static (string, string[])[] TableView(string path) => new[] {
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
@@ -59,6 +62,7 @@ public static class Scenes
 		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
+		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
 	};
 
 	public static void Register()
@@ -79,6 +83,7 @@ public static class Scenes
 			Transform parent = slash < 0 ? null : made[path.Substring(0, slash)].transform;
 			var go = Engine.NewSceneObject(path.Substring(slash + 1), parent);
 			go.isPrefab = prefabs.Contains(path);
+			if (hidden.Contains(go.name)) go.SetActive(false);
 			made[path] = go;
 			foreach (var spec in components)
 			{

@@ -192,7 +192,7 @@ public class RegisteredGamesController : MonoBehaviour
                     var gameState = this.registeredGames[i].HasField("gameState") ? Format.ToString(this.registeredGames[i]["gameState"]) : "";
                     var entryIndexes = this.registeredGames[i].HasField("entryIndexes") ? this.registeredGames[i]["entryIndexes"] : null;
 
-                    this.registeredGames.AddField("isChecked", playType == "SitGo");
+                    this.registeredGames[i].AddField("isChecked", playType == "SitGo");
 
                     // An entry goes to at most one bucket: the first branch that matches wins. An
                     // Announced SitGo that allows unjoin and has entries counts as registered.

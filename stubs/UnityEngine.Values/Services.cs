@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's services (Unity is not here): Debug (prints to the console), Application, SystemInfo,
-// Screen (a fixed size), Input (no device: nothing is ever pressed or touched) and their enums, RectTransformUtility.
+// Screen (a fixed size), Input (no device: nothing is touched; the start and the tests tap with the mouse) and their enums, RectTransformUtility.
 using System;
 using System.IO;
 
@@ -94,12 +94,26 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        static Vector3 pointer = Vector3.zero;
+        static long downFrame = -1, upFrame = -1;
+
+        /// <summary>There is no device: the start and the tests tap. The left button goes down at this screen point in
+        /// the next frame and up in the one after.</summary>
+        public static void Tap(Vector3 position)
+        {
+            pointer = position;
+            downFrame = Engine.frame + 1;
+            upFrame = Engine.frame + 2;
+        }
+
+        internal static void Clear() => downFrame = upFrame = -1;
+
+        public static Vector3 mousePosition { get { return pointer; } }
         public static int touchCount { get { return 0; } }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.frame == downFrame; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.frame == upFrame; }
     }
 
     public static class RectTransformUtility

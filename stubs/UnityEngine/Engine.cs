@@ -166,6 +166,7 @@ namespace UnityEngine
             TimeScale = 1f;
             now = delta = 0;
             frame = 0;
+            Input.Clear();
             lastReal = clock.Elapsed.TotalSeconds;
             PlayerPrefs.ReloadFromDisk();
             Errors.Clear();

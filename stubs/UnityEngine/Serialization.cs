@@ -85,10 +85,12 @@ namespace UnityEngine
 
         static object Supply(GameObject go, string name, Type t)
         {
-            // An object that the scene lists by the field's name, under this object or an ancestor, is the one referenced.
+            // An object of the scene named as the field is the one referenced: the nearest of this object, its
+            // ancestors and their children (a clone goes by its original's name).
             GameObject named = null;
             for (Transform up = go.transform; up != null && named == null; up = up.parent)
-                named = up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed);
+                named = up != go.transform && up.go.name.Replace("(Clone)", "") == name ? up.go
+                    : up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed);
             if (named != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
                 return t == typeof(GameObject) ? named : typeof(Transform).IsAssignableFrom(t) ? named.transform : named.GetComponent(t);
             if (t == typeof(GameObject))
