@@ -56,6 +56,23 @@ public static class Scenes
 		(path + "/playerView/dealerChip", new[] { "DealerChip playView=.." }),
 		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
 		(path + "/padView", new[] { "padViewController" }),
+		(path + "/padView/BTN_ACTION_FOLD", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_FOLD_STAY", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_CALL", new[] { "GameButton btnType=Call" }),
+		(path + "/padView/BTN_ACTION_CHECK", new[] { "GameButton btnType=Check" }),
+		(path + "/padView/BTN_ACTION_BET", new[] { "GameButton btnType=Bet" }),
+		(path + "/padView/BTN_ACTION_RAISE", new[] { "GameButton btnType=RaiseTo" }),
+		(path + "/padView/BTN_ACTION_ALLIN", new[] { "GameButton btnType=AllIn" }),
+		(path + "/padView/BTN_ACTION_SIT_OUT", new[] { "GameButton btnType=SitOut" }),
+		(path + "/padView/BTN_ACTION_POSTBLIND", new[] { "GameButton btnType=PostBlind" }),
+		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
+		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
+		(path + "/padView/bookView", new[] { "BookView" }),
+		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
+		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
+		(path + "/padView/bookView/runItTwice", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=RunItTwice" }),
+	}.Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
+		"Skip", "Unregister" }.Select(type => (path + "/padView/" + type, new[] { "GameButton btnType=" + type }))).Concat(new[] {
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),
@@ -63,7 +80,7 @@ public static class Scenes
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
-	};
+	}).ToArray();
 
 	public static void Register()
 	{

@@ -38,6 +38,8 @@ public class TableTests
 	static gameModel Model(int channel = 0) => Kpoker.kpoker.gView[channel].GetComponent<gameModel>();
 	static PlayView Seats(int channel = 0) => View(channel).playerView.GetComponent<PlayView>();
 	static PlayerBox Box(int seat, int channel = 0) => Seats(channel).player[seat].GetComponent<PlayerArea>().playerBox.GetComponent<PlayerBox>();
+	/// A button of a group that the code shows and hides as a whole.
+	static bool Shown(Transform group, Transform button) => group.gameObject.activeSelf && button.gameObject.activeSelf;
 	static string Text(Transform t) => t.GetComponent<TextMeshPro>().text;
 	static string Dollars(long cents) => cents % 100 == 0 ? "$" + cents / 100 : "$" + (cents / 100m).ToString("0.00");
 
@@ -64,5 +66,48 @@ public class TableTests
 		Client.RunUntil(() => Model().dealerSeat >= 0 && Seats().dealerChip.GetComponent<SpriteRenderer>().enabled, "the dealer button");
 		lock (ServerHost.State.Sync)
 			Assert.NotNull(table.Seats[Model().dealerSeat]);
+	}
+
+	// G2: a tap on an empty seat reserves it, the buy-in popup sends the typed amount; sit out next hand (then fold),
+	// I'm back, and leave through the close-table confirmation, back to the lobby with the stack returned.
+	[Fact]
+	public void SeatBuyInSitOutBackAndLeave()
+	{
+		OpenTable(1002, 1);
+		var table = ServerTable(1002, 1);
+		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
+		int seat;
+		lock (ServerHost.State.Sync)
+			seat = Array.FindIndex(table.Seats, x => x == null);
+		long cash;
+		lock (ServerHost.State.Sync)
+			cash = ServerHost.State.FindAccount("alice").Cash;
+		Input.Tap(Box(seat).transform.position);
+		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
+		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
+		buyIn.buyInAmountValueInput.text = "50";
+		buyIn.OnClickedBuyInBtn();
+		Client.RunUntil(() => Model().mySeat == seat && Text(Box(seat).infoText) == "$50", "seated with $50");
+		lock (ServerHost.State.Sync)
+			Assert.Equal(cash - 5000, ServerHost.State.FindAccount("alice").Cash);
+		var pad = View().padView.GetComponent<padViewController>();
+		var sitOut = pad.bookView.GetComponent<BookView>().sitOutNextHand.GetComponent<PreCheckButton>();
+		sitOut.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_FOLD), "my turn", 40);
+		pad.BTN_ACTION_FOLD.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Shown(pad.showButtons, pad.showBtns["ImBack"].transform), "I'm back", 40);
+		Assert.Equal(2, Model().sitState);
+		pad.showBtns["ImBack"].btnFrame.onClick.Invoke();
+		Client.RunUntil(() => !pad.showBtns["ImBack"].gameObject.activeSelf && Model().sitState == 1, "back in");
+		lock (ServerHost.State.Sync)
+			Assert.True(table.Seats[seat].SitIn);
+		Kpoker.kpoker.closeTable();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		Assert.True(popup.isOpened);
+		popup.OnClickTwoButtonRight();
+		Client.RunUntil(() => Client.InScene("IntroScene"), "back in the lobby");
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.Seats[seat] == null; }, "the seat freed");
+		lock (ServerHost.State.Sync)
+			Assert.True(ServerHost.State.FindAccount("alice").Cash > cash - 5000, "the stack back in the balance");
 	}
 }
