@@ -1,7 +1,8 @@
 // The scenes of the project, as the start builds them: Unity would load them from its scene files, which are not
 // here. Each scene is its root objects with the project's components that the scene starts; a component is named
 // as its class, as a scene file names its scripts. Children that the code finds by name or by type are supplied by
-// the stand-in (scene objects), so only the objects that carry the project's own scripts are listed.
+// the stand-in (scene objects), so only the objects that carry the project's own scripts are listed, and the
+// elements of a component array (under a child named after the array's field).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,8 +25,11 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager" }),
-		},
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup" }),
+			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
+			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
+		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
+			.Concat(List("LobbyCanvas/verifyingFrames", 12)).ToArray(), // and the twelve frames of its "verifying" animation
 		["GameScene"] = new[] {
 			("GameController", new[] { "MessageController", "SocketController", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestConfiguration", "SessionController", "CtrLog", "PokerModel", "RegisteredGamesController", "GamesApi",
@@ -82,6 +86,15 @@ public static class Scenes
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
 	}).ToArray();
 
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices.
+	static readonly HashSet<string> hidden = new HashSet<string> {
+		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested" };
+
+	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
+	// count numbered children carrying the components.
+	static IEnumerable<(string, string[])> List(string path, int count, params string[] components) =>
+		new[] { (path, new string[0]) }.Concat(Enumerable.Range(1, count).Select(i => (path + "/" + i, components)));
+
 	public static void Register()
 	{
 		foreach (var scene in scenes)
@@ -99,6 +112,7 @@ public static class Scenes
 			int slash = path.LastIndexOf('/');
 			Transform parent = slash < 0 ? null : made[path.Substring(0, slash)].transform;
 			var go = Engine.NewSceneObject(path.Substring(slash + 1), parent);
+			go.SetActive(!hidden.Contains(path));
 			go.isPrefab = prefabs.Contains(path);
 			if (hidden.Contains(go.name)) go.SetActive(false);
 			made[path] = go;

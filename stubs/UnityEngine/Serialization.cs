@@ -55,8 +55,9 @@ namespace UnityEngine
         }
 
         /// <summary>On a scene object, fills the null serialized fields of a project component: a component from
-        /// an ancestor (or self) that has the project type, else a new child scene object named after the field;
-        /// blank assets; empty arrays, lists and strings; new [Serializable] project objects.</summary>
+        /// an ancestor (or self) that has the project type, else the child scene object named after the field (made
+        /// when the scene does not list it); blank assets; arrays from the child named after the field (else one
+        /// blank asset, or empty); empty lists and strings; new [Serializable] project objects.</summary>
         static void Fill(Component c)
         {
             if (c.filled)
@@ -85,18 +86,30 @@ namespace UnityEngine
 
         static object Supply(GameObject go, string name, Type t)
         {
-            // An object of the scene named as the field is the one referenced: the nearest of this object, its
-            // ancestors and their children (a clone goes by its original's name).
+            // A reference named after the object itself or an ancestor (lobbyCanvas on LobbyCanvas) is that object; a
+            // clone goes by its original's name (a seat's playerArea on "playerArea(Clone)").
+            if (t == typeof(GameObject) || typeof(Transform).IsAssignableFrom(t))
+                for (Transform a = go.transform; a != null; a = a.parent)
+                    if (string.Equals(a.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
+                        return t == typeof(GameObject) ? a.gameObject : a;
+            // A new child named after the field, its own (a scene-listed object of that name is shared, below).
+            GameObject Child()
+            {
+                GameObject made = NewSceneObject(name, go.transform);
+                made.supplied = true;
+                return made;
+            }
+            // An object that the scene lists by the field's name, under this object or an ancestor, is the one referenced.
             GameObject named = null;
             for (Transform up = go.transform; up != null && named == null; up = up.parent)
-                named = up != go.transform && up.go.name.Replace("(Clone)", "") == name ? up.go
-                    : up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed);
+                named = up.children.Select(k => k.go).FirstOrDefault(k => k.name == name && !k.destroyed && !k.supplied);
             if (named != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
                 return t == typeof(GameObject) ? named : typeof(Transform).IsAssignableFrom(t) ? named.transform : named.GetComponent(t);
             if (t == typeof(GameObject))
-                return NewSceneObject(name, go.transform);
+                return Child();
             if (typeof(Component).IsAssignableFrom(t))
             {
+                t = GameObject.Concrete(t);
                 if (IsProject(t))
                 {
                     Component found = go.GetComponentInParent(t, false);
@@ -105,8 +118,8 @@ namespace UnityEngine
                 }
                 if (t.IsAbstract || t.IsInterface)
                     return null;
-                GameObject child = NewSceneObject(name, go.transform);
-                return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
+                GameObject child = Child();
+                return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.GetComponent(t);
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
@@ -120,11 +133,20 @@ namespace UnityEngine
                 return "";
             if (t.IsArray)
             {
-                // A scene's asset lists (sprites, clips) hold at least one asset: one blank one stands in.
                 Type e = t.GetElementType();
-                bool asset = typeof(Object).IsAssignableFrom(e) && !typeof(Component).IsAssignableFrom(e) && e != typeof(GameObject);
-                var array = IsSerializable(e) ? Array.CreateInstance(e, asset ? 1 : 0) : null;
-                if (asset) array.SetValue(Supply(go, name, e), 0);
+                bool component = typeof(Component).IsAssignableFrom(e);
+                bool asset = typeof(Object).IsAssignableFrom(e) && !component && e != typeof(GameObject);
+                // A scene's list (digit boxes, animation frames) as the child named after the field holds it: the
+                // components under it, or a blank asset per object under it. Without that child an asset list holds
+                // one blank asset (a scene's asset lists hold at least one), any other list none.
+                Transform holder = component || asset ? go.transform.children.FirstOrDefault(c => c.go.name == name && !c.go.supplied) : null;
+                object[] items = holder == null ? (asset ? new[] { Supply(go, name, e) } : new object[0])
+                    : component ? holder.go.Tree(true).SelectMany(o => o.components.Where(e.IsInstanceOfType)).ToArray<object>()
+                    : holder.children.Select(c => Supply(c.go, c.go.name, e)).ToArray();
+                if (!IsSerializable(e))
+                    return null;
+                var array = Array.CreateInstance(e, items.Length);
+                Array.Copy(items, array, items.Length);
                 return array;
             }
             if (IsList(t))
