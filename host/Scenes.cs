@@ -50,9 +50,6 @@ public static class Scenes
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab" };
 
-	// Objects that a scene holds hidden (inactive) until the code shows them, by their name under a listed object.
-	static readonly HashSet<string> hidden = new HashSet<string> { "keyPadPanel" };
-
 	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
 	static (string, string[])[] TableView(string path) => new[] {
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
@@ -86,9 +83,11 @@ public static class Scenes
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
 	}).ToArray();
 
-	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices.
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
+	// table's keypad.
 	static readonly HashSet<string> hidden = new HashSet<string> {
-		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested" };
+		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
+		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.
@@ -114,7 +113,6 @@ public static class Scenes
 			var go = Engine.NewSceneObject(path.Substring(slash + 1), parent);
 			go.SetActive(!hidden.Contains(path));
 			go.isPrefab = prefabs.Contains(path);
-			if (hidden.Contains(go.name)) go.SetActive(false);
 			made[path] = go;
 			foreach (var spec in components)
 			{
