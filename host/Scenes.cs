@@ -68,6 +68,7 @@ public static class Scenes
 		(path + "/padView/BTN_ACTION_POSTBLIND", new[] { "GameButton btnType=PostBlind" }),
 		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
 		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
+		(path + "/padView/sliderLayer", new[] { "sliderController" }),
 		(path + "/padView/bookView", new[] { "BookView" }),
 		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
 		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
@@ -81,13 +82,14 @@ public static class Scenes
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
-	}).ToArray();
+	}).Concat(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "dot", "del" }.Select(key => "KeyPadBtn_" + key).Append("OKBtn")
+		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" }))).ToArray();
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// table's keypad.
+	// table's bet slider.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
-		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
+		"Kpoker/gameView/padView/sliderLayer", "Kpoker/gViewPrefab/padView/sliderLayer" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.
