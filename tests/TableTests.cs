@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using TMPro;
@@ -26,6 +27,30 @@ public class TableTests
 		Global.global.selectedItem = row;
 		gameTable.gtable.gameStart(row, null);
 		Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
+	}
+
+	/// Opens the table and takes its first empty seat with a $50 buy-in, as the user taps the seat and the popup's button.
+	static CashTable SitDown(int gameNumber, int tableNumber, out int seat)
+	{
+		OpenTable(gameNumber, tableNumber);
+		var table = ServerTable(gameNumber, tableNumber);
+		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
+		long cash;
+		lock (ServerHost.State.Sync)
+		{
+			seat = Array.FindIndex(table.Seats, x => x == null);
+			cash = ServerHost.State.FindAccount("alice").Cash;
+		}
+		Input.Tap(Box(seat).transform.position);
+		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
+		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
+		buyIn.buyInAmountValueInput.text = "50";
+		buyIn.OnClickedBuyInBtn();
+		int mine = seat;
+		Client.RunUntil(() => Model().mySeat == mine && Text(Box(mine).infoText) == "$50", "seated with $50");
+		lock (ServerHost.State.Sync)
+			Assert.Equal(cash - 5000, ServerHost.State.FindAccount("alice").Cash);
+		return table;
 	}
 
 	static CashTable ServerTable(int gameNumber, int tableNumber)
@@ -73,23 +98,10 @@ public class TableTests
 	[Fact]
 	public void SeatBuyInSitOutBackAndLeave()
 	{
-		OpenTable(1002, 1);
-		var table = ServerTable(1002, 1);
-		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
-		int seat;
-		lock (ServerHost.State.Sync)
-			seat = Array.FindIndex(table.Seats, x => x == null);
+		var table = SitDown(1002, 1, out int seat);
 		long cash;
 		lock (ServerHost.State.Sync)
-			cash = ServerHost.State.FindAccount("alice").Cash;
-		Input.Tap(Box(seat).transform.position);
-		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
-		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
-		buyIn.buyInAmountValueInput.text = "50";
-		buyIn.OnClickedBuyInBtn();
-		Client.RunUntil(() => Model().mySeat == seat && Text(Box(seat).infoText) == "$50", "seated with $50");
-		lock (ServerHost.State.Sync)
-			Assert.Equal(cash - 5000, ServerHost.State.FindAccount("alice").Cash);
+			cash = ServerHost.State.FindAccount("alice").Cash + 5000;
 		var pad = View().padView.GetComponent<padViewController>();
 		var sitOut = pad.bookView.GetComponent<BookView>().sitOutNextHand.GetComponent<PreCheckButton>();
 		sitOut.btnFrame.onClick.Invoke();
@@ -109,5 +121,81 @@ public class TableTests
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.Seats[seat] == null; }, "the seat freed");
 		lock (ServerHost.State.Sync)
 			Assert.True(ServerHost.State.FindAccount("alice").Cash > cash - 5000, "the stack back in the balance");
+	}
+
+	// The server's hand names and the language keys the table shows them with (inc_serverdefine.PKHAND_STRING; a high
+	// card has no name).
+	static readonly Dictionary<string, string> PokerruleKeys = new Dictionary<string, string> {
+		["OnePair"] = "ch-onepair", ["TwoPair"] = "ch-twopair", ["ThreeOfAKind"] = "ch-threecard",
+		["Straight"] = "ch-straight", ["Flush"] = "ch-flush", ["FullHouse"] = "ch-fullhouse", ["FourOfAKind"] = "ch-fourcard",
+		["StraightFlush"] = "ch-straightflush", ["RoyalFlush"] = "ch-royalflush" };
+
+	static string[] Board() => View().boardCardLayer.GetComponentsInChildren<Card>(true).Select(c => c.myCard).Where(c => !string.IsNullOrEmpty(c)).ToArray();
+
+	/// Taps the pad's button when the turn shows it (true), else runs a frame.
+	static bool TapWhenShown(padViewController pad, RectTransform button)
+	{
+		if (!Shown(pad.gameButtons, button))
+		{
+			Engine.Frame();
+			System.Threading.Thread.Sleep(2);
+			return false;
+		}
+		button.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+		Engine.Frame();
+		return true;
+	}
+
+	static bool Sent(string flag, long chip = -1)
+	{
+		lock (ServerHost.State.Sync)
+			return ServerHost.State.Received.Any(r => (string)r.Packet["header"]["type"] == "Selection" && (string)r.Packet["payload"]["action"]["flag"] == flag
+				&& (chip < 0 || (long?)r.Packet["payload"]["action"]["chip"] == chip));
+	}
+
+	// G3: a hand played through the pad: a raise to the keypad's amount, then check or call to the end: the player's
+	// cards, the board, the hand strength, the pot, and after the result every stack as the server holds it; a fold in
+	// the next hand.
+	[Fact]
+	public void PlayAHand()
+	{
+		var table = SitDown(1001, 1, out int seat);
+		lock (ServerHost.State.Sync)
+			table.BotDelay = 100;
+		var pad = View().padView.GetComponent<padViewController>();
+		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_RAISE), "my turn", 40);
+		int hand = Model().handNumber;
+		var raise = pad.BTN_ACTION_RAISE.GetComponent<GameButton>();
+		raise.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => pad.sliderLayer.gameObject.activeSelf, "the bet slider");
+		Engine.Frame();
+		pad.sliderLayer.GetComponent<sliderController>().keyPadBtn.onClick.Invoke();
+		var keypad = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiKeyPad>();
+		keypad.OnKeyPadBtnClicked("1");
+		keypad.OnOKBtnClicked();
+		Assert.Equal(100, raise.betAmount);
+		raise.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Sent("RaiseTo", 100), "the raise");
+		string strength = null;
+		string[] river = null, mine = null;
+		List<string> hole;
+		lock (ServerHost.State.Sync)
+			hole = table.Seats[seat].Hole.ToList();
+		while (Model().handNumber == hand)
+		{
+			if (Board().Length == 5 && Shown(pad.gameButtons, pad.BTN_ACTION_CHECK))
+			{
+				(strength, river, mine) = (pad.handStrength.text, Board(), Seats().player[seat].GetComponent<PlayerArea>().GetPlayerCard());
+			}
+			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK))
+				TapWhenShown(pad, pad.BTN_ACTION_CALL);
+		}
+		Assert.Equal(hole.OrderBy(c => c), mine.OrderBy(c => c));
+		Assert.Equal(5, river.Distinct().Count());
+		string name = HandEvaluator.Best(hole, river).Name;
+		Assert.StartsWith(name == "HighCard" ? " " : Format.ToString(Global.global.langGameView["pokerrule"][PokerruleKeys[name]]), strength);
+		Client.RunUntil(() => SeatsShowServer(table), "the stacks after the hand");
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_FOLD), "my turn in the next hand", 40);
+		Client.RunUntil(() => Sent("Fold"), "the fold");
 	}
 }
