@@ -60,21 +60,43 @@ public static class Scenes
 	static (string, string[])[] TableView(string path) => new[] {
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
 		(path + "/playerView", new[] { "PlayView" }),
+		(path + "/playerView/dealerChip", new[] { "DealerChip playView=.." }),
 		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
 		(path + "/padView", new[] { "padViewController" }),
+		(path + "/padView/BTN_ACTION_FOLD", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_FOLD_STAY", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_CALL", new[] { "GameButton btnType=Call" }),
+		(path + "/padView/BTN_ACTION_CHECK", new[] { "GameButton btnType=Check" }),
+		(path + "/padView/BTN_ACTION_BET", new[] { "GameButton btnType=Bet" }),
+		(path + "/padView/BTN_ACTION_RAISE", new[] { "GameButton btnType=RaiseTo" }),
+		(path + "/padView/BTN_ACTION_ALLIN", new[] { "GameButton btnType=AllIn" }),
+		(path + "/padView/BTN_ACTION_SIT_OUT", new[] { "GameButton btnType=SitOut" }),
+		(path + "/padView/BTN_ACTION_POSTBLIND", new[] { "GameButton btnType=PostBlind" }),
+		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
+		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
+		(path + "/padView/sliderLayer", new[] { "sliderController" }),
+		(path + "/padView/bookView", new[] { "BookView" }),
+		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
+		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
+		(path + "/padView/bookView/runItTwice", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=RunItTwice" }),
+	}.Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
+		"Skip", "Unregister" }.Select(type => (path + "/padView/" + type, new[] { "GameButton btnType=" + type }))).Concat(new[] {
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),
 		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
-	};
+		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
+	}).Concat(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "dot", "del" }.Select(key => "KeyPadBtn_" + key).Append("OKBtn")
+		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" }))).ToArray();
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices,
-	// the side menu, the settings and their panels.
+	// the side menu, the settings and their panels, the table's bet slider.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
-		"LobbyCanvas/SideNavigation", "LobbyCanvas/Settings" }.Concat(new[] { "playingExperience", "gamePlay", "soundsSetting",
+		"LobbyCanvas/SideNavigation", "LobbyCanvas/Settings",
+		"Kpoker/gameView/padView/sliderLayer", "Kpoker/gViewPrefab/padView/sliderLayer" }.Concat(new[] { "playingExperience", "gamePlay", "soundsSetting",
 		"languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming", "banGamesPanel",
 		"banGamesPanel/confirmPopupPanel", "disableAccountPanel", "disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel",
 		"disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
