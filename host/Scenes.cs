@@ -25,10 +25,30 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
+				"Ws_common" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
-		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
+			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
+			("LobbyCanvas/introView", new[] { "IntroViewController" }),
+			("LobbyCanvas/cashGamesView", new[] { "CashGamesController" }),
+			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
+		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
+			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
+			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
+			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
+			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
+				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
+			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
+			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
+			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
+			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
+			("LobbyCanvas/SideNavigation/SubMenuPrefab", new[] { "SideNaviSubMenuController" }),
+			("LobbyCanvas/footerView", new[] { "FooterController" }),
+		}).Concat(new[] { "Home", "Profile", "Cashier", "Inbox", "Refer" }.Select(tab => ("LobbyCanvas/footerView/" + tab.ToLower(),
+			new[] { "UnityEngine.UI.Button", "FooterButtonController menu=" + tab }))).Concat(new[] {
+			("LobbyCanvas/headerView", new[] { "HeaderController footer=../footerView sideNavigationView=../SideNavigation introView=../introView" }),
+		}).Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
 			.Concat(List("LobbyCanvas/verifyingFrames", 12)).ToArray(), // and the twelve frames of its "verifying" animation
 		["GameScene"] = new[] {
 			("GameController", new[] { "MessageController", "SocketController", "Login", "restAccount", "AccountApi", "RestCash",
@@ -48,7 +68,8 @@ public static class Scenes
 	};
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
-	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab" };
+	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
+		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab" };
 
 	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
 	static (string, string[])[] TableView(string path) => new[] {
@@ -84,9 +105,11 @@ public static class Scenes
 	}).ToArray();
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// table's keypad.
+	// lobby's views, side menu and filter panel, the table's keypad.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
+		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
+		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
 		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
