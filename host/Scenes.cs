@@ -39,7 +39,10 @@ public static class Scenes
 			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
+			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
 			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
+		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
+			"AllInOrFold" }.Select(key => ("LobbyCanvas/CashFilter/" + key, new[] { "UnityEngine.UI.Toggle isOn=True" }))).Concat(new[] {
 			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
@@ -147,9 +150,12 @@ public static class Scenes
 				foreach (var word in words.Skip(1))
 				{
 					var field = type.GetField(word.Split('=')[0]);
+					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // a widget's value (Toggle.isOn)
+					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
-					field.SetValue(component, typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)
-						? Reference(go.transform, value, field.FieldType) : Convert.ChangeType(value, field.FieldType));
+					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
+						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
+					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
 				}
 			}
 		}
