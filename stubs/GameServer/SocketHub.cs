@@ -156,7 +156,7 @@ public static class SocketHub
 			.Sum(g => g.Players.Count(p => p["rank"] == null));
 		var holdem = Node("Holdem", Seated("Holdem"),
 			Node("No Limit", Seated("Holdem", "No Limit")), Node("Pot Limit", Seated("Holdem", "Pot Limit")), Node("Fixed Limit", Seated("Holdem", "Fixed Limit")));
-		var games = new[] { "Omaha", "Omaha H/L", "5 Card Omaha", "5 Card Omaha H/L", "7 Stud", "7 Stud H/L" };
+		var games = new[] { "Omaha", "Omaha H/L", "5Card Omaha", "5Card Omaha H/L", "7Stud", "7Stud H/L" };
 		var ring = Node("Ring", cash.Sum(t => (int?)t["sitters"] ?? 0), new[] { holdem }.Concat(games.Select(g => Node(g, Seated(g)))).ToArray());
 		int scheduled = Entries("Scheduled"), sng = Entries("SitGo");
 		return Node("All", ring["livePlayers"].GetValue<int>() + blitz + scheduled + sng,

@@ -68,7 +68,7 @@ public class CashTable
 	bool Real => (string)Data["buyInToPayout"] == "RealToReal";
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
-	int HoleCount => (string)Data["gameType"] == "5 Card Omaha" ? 5 : Omaha ? 4 : 2;
+	int HoleCount => (string)Data["gameType"] == "5Card Omaha" ? 5 : Omaha ? 4 : 2;
 
 	public CashTable(ServerState s, JsonObject data)
 	{
