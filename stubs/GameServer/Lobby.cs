@@ -80,6 +80,9 @@ public static class Lobby
 
 	static long PrizePool(Tournament t) => Math.Max(t.Guarantee, t.Players.Count * BuyIn(t));
 
+	/// <summary>A bounty game's part of the pool: each entry's bounty.</summary>
+	static long BountyPool(Tournament t) => (bool?)t.Game["bountyEnable"] == true ? t.Players.Count * Long(t.Game["bounty"]) : 0;
+
 	static List<JsonObject> Live(Tournament t) => t.Players.Where(p => p["rank"] == null).ToList();
 
 	// ---- DataSet ----
@@ -125,7 +128,7 @@ public static class Lobby
 			switch (C(0))
 			{
 				case "game-details":
-					Add(t.GameNumber.ToString(), Details(t));
+					Add(t.GameNumber.ToString(), Details(s, t));
 					break;
 				case "prize-structure":
 					Add(t.GameNumber.ToString(), new JsonObject { ["gameNumber"] = t.GameNumber, ["prizeStructure"] = t.PrizeStructure.DeepClone() });
@@ -158,11 +161,14 @@ public static class Lobby
 		return e;
 	}
 
-	static JsonObject Details(Tournament t)
+	static JsonObject Details(ServerState s, Tournament t)
 	{
 		var d = t.Details.DeepClone().AsObject();
 		d["gameNumber"] = t.GameNumber;
 		d["prizePool"] = new JsonObject { ["clazz"] = Real(t.Game) ? "Real" : "Play", ["value"] = PrizePool(t) };
+		if (BountyPool(t) > 0) d["bountyPool"] = BountyPool(t);
+		var lower = t.Qualifiers.Select(q => FindTournament(s, q)).Where(q => q != null).Select(q => (JsonNode)GameElement(q)).ToArray();
+		if (lower.Length > 0) d["lowerTournaments"] = new JsonArray(lower);
 		var live = Live(t);
 		if (t.State == "Running" && live.Count > 0)
 		{
@@ -173,7 +179,8 @@ public static class Lobby
 		return d;
 	}
 
-	/// <summary>The payouts of the enrolment band that holds the current entry count: "2 - 6": {"1": "65 / 100", ...}.</summary>
+	/// <summary>The payouts of the enrolment band that holds the current entry count: "2 - 6": {"1": "65 / 100", ...}.
+	/// The places share the pool less the bounties; the client works out each place's rate from the prize and the pool.</summary>
 	static List<JsonObject> Prizes(Tournament t)
 	{
 		var list = new List<JsonObject>();
@@ -181,14 +188,14 @@ public static class Lobby
 		int n = t.Players.Count;
 		var band = bands.FirstOrDefault(b => { var p = b.Key.Split(" - "); return n >= int.Parse(p[0]) && n <= int.Parse(p[1]); });
 		if (band.Value == null) band = bands.First();
-		long pool = PrizePool(t);
+		long pool = PrizePool(t) - BountyPool(t);
 		foreach (var (places, rate) in band.Value.AsObject())
 		{
 			var r = Text(rate).Split(" / ");
 			long numerator = long.Parse(r[0]), denominator = long.Parse(r[1]);
 			list.Add(new JsonObject
 			{
-				["places"] = places, ["rate"] = numerator * 10000 / denominator,
+				["places"] = places.Contains(" - ") ? places : places + " - " + places, // a single place as the range "3 - 3"
 				["prizes"] = new JsonArray(new JsonObject { ["type"] = "Cash", ["value"] = pool * numerator / denominator })
 			});
 		}
@@ -206,14 +213,19 @@ public static class Lobby
 		return 0;
 	}
 
-	/// <summary>Entries still in by chips, then the busted ones by finishing place (with their prize).</summary>
+	/// <summary>Entries still in by chips (with their table while running), then the busted ones by finishing place
+	/// (with their prize).</summary>
 	static List<JsonObject> Ranks(Tournament t)
 	{
 		var prizes = Prizes(t);
+		var live = Live(t);
+		int seats = (int?)t.Game["seats"] ?? 9;
 		var list = new List<JsonObject>();
 		foreach (var p in t.Players.OrderBy(p => p["rank"] == null ? 0 : 1).ThenByDescending(p => Long(p["chips"])).ThenBy(p => (int?)p["rank"] ?? 0))
 		{
-			var r = new JsonObject { ["name"] = (string)p["name"], ["chip"] = Long(p["chips"]), ["reEnterCount"] = (int?)p["reEnterCount"] ?? 0 };
+			var r = new JsonObject { ["name"] = (string)p["name"], ["chip"] = Long(p["chips"]) };
+			if ((int?)p["reEnterCount"] > 0) r["reEnterCount"] = (int)p["reEnterCount"]; // a re-entry shows as "name * 2"
+			if (p["rank"] == null && t.State == "Running") r["tableNumber"] = live.IndexOf(p) / seats + 1; // seated as TournamentTables seats them
 			if (p["rank"] != null)
 			{
 				int rank = (int)p["rank"];
@@ -238,7 +250,7 @@ public static class Lobby
 			var at = live.Skip(i * seats).Take(seats).ToList();
 			list.Add(new JsonObject
 			{
-				["gameNumber"] = t.GameNumber, ["tableNumber"] = i + 1, ["players"] = at.Count,
+				["gameNumber"] = t.GameNumber, ["tableNumber"] = i + 1, ["sitters"] = at.Count,
 				["largestStack"] = at.Max(p => Long(p["chips"])), ["smallestStack"] = at.Min(p => Long(p["chips"]))
 			});
 		}

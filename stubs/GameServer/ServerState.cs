@@ -34,6 +34,8 @@ public class Tournament
 	public JsonArray Breaks { get; set; } = new();
 	public string Password { get; set; }
 	public long Guarantee { get; set; }
+	/// <summary>The satellites whose winners get a seat here (the details' lowerTournaments).</summary>
+	public List<int> Qualifiers { get; set; } = new();
 	public List<JsonObject> Players { get; set; } = new();
 	public int GameNumber => (int)Game["gameNumber"];
 	public string State => (string)Game["state"];
