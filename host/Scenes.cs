@@ -29,7 +29,26 @@ public static class Scenes
 				"Ws_common" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
-		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
+			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
+			("LobbyCanvas/introView", new[] { "IntroViewController" }),
+			("LobbyCanvas/cashGamesView", new[] { "CashGamesController" }),
+			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
+		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
+			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
+			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
+			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
+			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
+				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
+			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
+			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
+			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
+			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
+			("LobbyCanvas/SideNavigation/SubMenuPrefab", new[] { "SideNaviSubMenuController" }),
+			("LobbyCanvas/footerView", new[] { "FooterController" }),
+		}).Concat(new[] { "Home", "Profile", "Cashier", "Inbox", "Refer" }.Select(tab => ("LobbyCanvas/footerView/" + tab.ToLower(),
+			new[] { "UnityEngine.UI.Button", "FooterButtonController menu=" + tab }))).Concat(new[] {
+			("LobbyCanvas/headerView", new[] { "HeaderController footer=../footerView sideNavigationView=../SideNavigation introView=../introView" }),
+		}).Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
 			.Concat(List("LobbyCanvas/verifyingFrames", 12)).ToArray(), // and the twelve frames of its "verifying" animation
 		["GameScene"] = new[] {
 			("GameController", new[] { "MessageController", "SocketController", "Login", "restAccount", "AccountApi", "RestCash",
@@ -49,25 +68,49 @@ public static class Scenes
 	};
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
-	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab" };
+	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
+		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab" };
 
 	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
 	static (string, string[])[] TableView(string path) => new[] {
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
 		(path + "/playerView", new[] { "PlayView" }),
+		(path + "/playerView/dealerChip", new[] { "DealerChip playView=.." }),
 		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
 		(path + "/padView", new[] { "padViewController" }),
+		(path + "/padView/BTN_ACTION_FOLD", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_FOLD_STAY", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_CALL", new[] { "GameButton btnType=Call" }),
+		(path + "/padView/BTN_ACTION_CHECK", new[] { "GameButton btnType=Check" }),
+		(path + "/padView/BTN_ACTION_BET", new[] { "GameButton btnType=Bet" }),
+		(path + "/padView/BTN_ACTION_RAISE", new[] { "GameButton btnType=RaiseTo" }),
+		(path + "/padView/BTN_ACTION_ALLIN", new[] { "GameButton btnType=AllIn" }),
+		(path + "/padView/BTN_ACTION_SIT_OUT", new[] { "GameButton btnType=SitOut" }),
+		(path + "/padView/BTN_ACTION_POSTBLIND", new[] { "GameButton btnType=PostBlind" }),
+		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
+		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
+		(path + "/padView/bookView", new[] { "BookView" }),
+		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
+		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
+		(path + "/padView/bookView/runItTwice", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=RunItTwice" }),
+	}.Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
+		"Skip", "Unregister" }.Select(type => (path + "/padView/" + type, new[] { "GameButton btnType=" + type }))).Concat(new[] {
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),
 		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
-	};
+		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
+	}).ToArray();
 
-	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices.
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
+	// lobby's views, side menu and filter panel, the table's keypad.
 	static readonly HashSet<string> hidden = new HashSet<string> {
-		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested" };
+		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
+		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
+		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
+		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.
@@ -104,10 +147,20 @@ public static class Scenes
 				foreach (var word in words.Skip(1))
 				{
 					var field = type.GetField(word.Split('=')[0]);
-					field.SetValue(component, Convert.ChangeType(word.Split('=')[1], field.FieldType));
+					string value = word.Split('=')[1];
+					field.SetValue(component, typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)
+						? Reference(go.transform, value, field.FieldType) : Convert.ChangeType(value, field.FieldType));
 				}
 			}
 		}
+	}
+
+	// A reference to another object of the scene, by a path from this object ("..": the parent).
+	static object Reference(Transform from, string path, Type type)
+	{
+		foreach (var part in path.Split('/'))
+			from = part == ".." ? from.parent : from.Find(part);
+		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
 	}
 
 	static Type FindType(string name)
