@@ -81,7 +81,9 @@ public static class Scenes
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
-	}).ToArray();
+		(path + "/commonUiRootPanel/ToggleGroup", new[] { "UnityEngine.UI.ToggleGroup" }), // the player note's markers
+	}).Concat(new[] { "Down", "Brown", "Exclamation", "Basic", "Up", "Darkgreen", "Dot", "Darkblue", "X", "Question" }
+		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" }))).ToArray();
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
 	// table's keypad.
@@ -124,9 +126,12 @@ public static class Scenes
 				foreach (var word in words.Skip(1))
 				{
 					var field = type.GetField(word.Split('=')[0]);
+					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // (a widget's group)
+					var valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
-					field.SetValue(component, typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)
-						? Reference(go.transform, value, field.FieldType) : Convert.ChangeType(value, field.FieldType));
+					object v = typeof(UnityEngine.Object).IsAssignableFrom(valueType) ? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
+					if (field != null) field.SetValue(component, v);
+					else property.SetValue(component, v);
 				}
 			}
 		}

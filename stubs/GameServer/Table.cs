@@ -94,7 +94,7 @@ public class CashTable
 
 	long Stamp() => stamp = Math.Max(stamp + 1, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 
-	void Send(TableWatcher w, string type, JsonNode payload) => outbox.Writer.TryWrite((w.Conn, ServerState.Packet(type, payload, w.Channel)));
+	public void Send(TableWatcher w, string type, JsonNode payload) => outbox.Writer.TryWrite((w.Conn, ServerState.Packet(type, payload, w.Channel)));
 
 	void All(string type, Func<TableWatcher, JsonNode> payload)
 	{
@@ -891,6 +891,7 @@ public static class Tables
 				return true;
 			}
 			table.Open(conn, type == "Enter" ? acc.Id : null, s.NextChannel++);
+			TableExtras.Entered(table, table.Watchers.Last(), acc);
 			return true;
 		}
 		if (channel == null) return false;
@@ -900,7 +901,7 @@ public static class Tables
 			if (w == null) continue;
 			if (type == "DataSet" || type == "FetchRailTableTickets" || type == "UpdatePreference") return false;
 			if (type == "Unwatch") table.Watchers.Remove(w);
-			else table.Handle(w, acc, type, payload);
+			else if (!TableExtras.Handle(table, w, acc, type, payload)) table.Handle(w, acc, type, payload);
 			return true;
 		}
 		return false;
