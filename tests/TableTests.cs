@@ -10,7 +10,7 @@ public class TableTests
 {
 	/// Logs in as alice and opens the cash table as the lobby row's tap does (BodyRowController.OnClickRow ->
 	/// gameTable.gameStart with the row's data set).
-	static void OpenTable(int gameNumber, int tableNumber)
+	internal static void OpenTable(int gameNumber, int tableNumber)
 	{
 		Client.Start();
 		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
@@ -28,23 +28,23 @@ public class TableTests
 		Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
 	}
 
-	static CashTable ServerTable(int gameNumber, int tableNumber)
+	internal static CashTable ServerTable(int gameNumber, int tableNumber)
 	{
 		lock (ServerHost.State.Sync)
 			return Tables.Find(ServerHost.State, gameNumber, tableNumber);
 	}
 
-	static GameView View(int channel = 0) => Kpoker.kpoker.gView[channel].GetComponent<GameView>();
-	static gameModel Model(int channel = 0) => Kpoker.kpoker.gView[channel].GetComponent<gameModel>();
-	static PlayView Seats(int channel = 0) => View(channel).playerView.GetComponent<PlayView>();
-	static PlayerBox Box(int seat, int channel = 0) => Seats(channel).player[seat].GetComponent<PlayerArea>().playerBox.GetComponent<PlayerBox>();
+	internal static GameView View(int channel = 0) => Kpoker.kpoker.gView[channel].GetComponent<GameView>();
+	internal static gameModel Model(int channel = 0) => Kpoker.kpoker.gView[channel].GetComponent<gameModel>();
+	internal static PlayView Seats(int channel = 0) => View(channel).playerView.GetComponent<PlayView>();
+	internal static PlayerBox Box(int seat, int channel = 0) => Seats(channel).player[seat].GetComponent<PlayerArea>().playerBox.GetComponent<PlayerBox>();
 	/// A button of a group that the code shows and hides as a whole.
 	static bool Shown(Transform group, Transform button) => group.gameObject.activeSelf && button.gameObject.activeSelf;
 	static string Text(Transform t) => t.GetComponent<TextMeshPro>().text;
 	static string Dollars(long cents) => cents % 100 == 0 ? "$" + cents / 100 : "$" + (cents / 100m).ToString("0.00");
 
 	/// Each seat as the server holds it: empty, or the player's id with the stack.
-	static bool SeatsShowServer(CashTable table, int channel = 0)
+	internal static bool SeatsShowServer(CashTable table, int channel = 0)
 	{
 		lock (ServerHost.State.Sync)
 			return Seats(channel).player.Length == table.Seats.Length && table.Seats.Select((x, i) => x == null
