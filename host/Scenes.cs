@@ -81,15 +81,19 @@ public static class Scenes
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
+		(path + "/commonUiRootPanel/wheelPanel", new string[0]), (path + "/commonUiRootPanel/playerNotePanel", new string[0]),
 		(path + "/commonUiRootPanel/ToggleGroup", new[] { "UnityEngine.UI.ToggleGroup" }), // the player note's markers
 	}).Concat(new[] { "Down", "Brown", "Exclamation", "Basic", "Up", "Darkgreen", "Dot", "Darkblue", "X", "Question" }
-		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" }))).ToArray();
+		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" })))
+		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// table's keypad.
+	// table's keypad, avatar wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
-		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
+		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel",
+		"Kpoker/gameView/commonUiRootPanel/wheelPanel", "Kpoker/gViewPrefab/commonUiRootPanel/wheelPanel",
+		"Kpoker/gameView/commonUiRootPanel/playerNotePanel", "Kpoker/gViewPrefab/commonUiRootPanel/playerNotePanel" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.
