@@ -21,7 +21,7 @@ public class TableExtrasTests
 		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
 		buyIn.buyInAmountValueInput.text = "50";
 		buyIn.OnClickedBuyInBtn();
-		Client.RunUntil(() => Model().mySeat == seat, "seated");
+		Client.RunUntil(() => Model().mySeat == seat && !buyIn.isCompletelyOpened, "seated");
 		return seat;
 	}
 
@@ -30,8 +30,8 @@ public class TableExtrasTests
 	[Fact]
 	public void PlayerNoteSavedAndShown()
 	{
-		OpenTable(1001, 1);
-		var table = ServerTable(1001, 1);
+		OpenTable(1008, 1);
+		var table = ServerTable(1008, 1);
 		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
 		int mine = SitDown(table);
 		Client.RunUntil(() => Model().isGetCard, "dealt in", 40); // notes are for the players of my hand
@@ -54,5 +54,28 @@ public class TableExtrasTests
 		Input.Tap(Box(seat).transform.position);
 		Client.RunUntil(() => Note().playerNotePopUp, "the notes");
 		Assert.True(Note().Up.isOn, "the saved marker on");
+	}
+
+	// G10: a tap on my own seat opens the avatar wheel; the face chosen is my seat's avatar, saved in the profile and
+	// told to the table.
+	[Fact]
+	public void AvatarChanged()
+	{
+		OpenTable(1005, 1);
+		var table = ServerTable(1005, 1);
+		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
+		int mine = SitDown(table);
+		Client.RunUntil(() => Seats().player[mine].GetComponent<PlayerArea>().model_isSeat, "my seat shown");
+		var wheel = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiAvatarWheelPopup>();
+		Input.Tap(Box(mine).transform.position);
+		Client.RunUntil(() => !wheel.getHidden(), "the avatar wheel");
+		wheel.changeAvatar("right");
+		wheel.OnFaceClicked(4);
+		wheel.OnCenterFaceClicked();
+		Assert.True(wheel.getHidden());
+		var area = Seats().player[mine].GetComponent<PlayerArea>();
+		Client.RunUntil(() => area.avatarNumber % 10 == 4, "my new avatar shown");
+		string avatar = area.avatarNumber.ToString();
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return ServerHost.State.FindAccount("alice").Avatar == avatar && table.Seats[mine].Avatar == avatar; }, "the avatar saved");
 	}
 }
