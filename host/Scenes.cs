@@ -111,17 +111,23 @@ public static class Scenes
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
+		(path + "/commonUiRootPanel/wheelPanel", new string[0]), (path + "/commonUiRootPanel/playerNotePanel", new string[0]),
+		(path + "/commonUiRootPanel/ToggleGroup", new[] { "UnityEngine.UI.ToggleGroup" }), // the player note's markers
 	}).Concat(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "dot", "del" }.Select(key => "KeyPadBtn_" + key).Append("OKBtn")
-		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" }))).ToArray();
+		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" })))
+		.Concat(new[] { "Down", "Brown", "Exclamation", "Basic", "Up", "Darkgreen", "Dot", "Darkblue", "X", "Question" }
+		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" })))
+		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider and keypad.
+	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, keypad, avatar
+	// wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
-		"LobbyCanvas/Settings", "Kpoker/gameView/padView/sliderLayer", "Kpoker/gViewPrefab/padView/sliderLayer",
-		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" }.Concat(new[] {
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/keyPadPanel", "commonUiRootPanel/wheelPanel",
+		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
 		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
 		"disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel", "disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
