@@ -120,13 +120,13 @@ public static class Scenes
 		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, keypad, avatar
+	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, avatar
 	// wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
-		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/keyPadPanel", "commonUiRootPanel/wheelPanel",
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
 		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
