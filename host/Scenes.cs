@@ -26,12 +26,34 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "RegisteredGamesController" }),
-			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
-			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
+				"Ws_common" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
-		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
+			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
+			("LobbyCanvas/introView", new[] { "IntroViewController" }),
+			("LobbyCanvas/cashGamesView", new[] { "CashGamesController" }),
+			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
+		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
+			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
+			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
+			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
+			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
+				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
+			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
+			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
+		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
+			"AllInOrFold" }.Select(key => ("LobbyCanvas/CashFilter/" + key, new[] { "UnityEngine.UI.Toggle isOn=True" }))).Concat(new[] {
+			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
+			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
+			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
+			("LobbyCanvas/SideNavigation/SubMenuPrefab", new[] { "SideNaviSubMenuController" }),
+			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
+			("LobbyCanvas/footerView", new[] { "FooterController" }),
+		}).Concat(new[] { "Home", "Profile", "Cashier", "Inbox", "Refer" }.Select(tab => ("LobbyCanvas/footerView/" + tab.ToLower(),
+			new[] { "UnityEngine.UI.Button", "FooterButtonController menu=" + tab }))).Concat(new[] {
+			("LobbyCanvas/headerView", new[] { "HeaderController footer=../footerView sideNavigationView=../SideNavigation introView=../introView" }),
+		}).Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
 			.Concat(List("LobbyCanvas/verifyingFrames", 12)) // and the twelve frames of its "verifying" animation
 			.Concat(Settings("LobbyCanvas/Settings")).ToArray(),
 		["GameScene"] = new[] {
@@ -52,7 +74,8 @@ public static class Scenes
 	};
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
-	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab",
+	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
+		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
 		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
 
@@ -60,24 +83,54 @@ public static class Scenes
 	static (string, string[])[] TableView(string path) => new[] {
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
 		(path + "/playerView", new[] { "PlayView" }),
+		(path + "/playerView/dealerChip", new[] { "DealerChip playView=.." }),
 		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
 		(path + "/padView", new[] { "padViewController" }),
+		(path + "/padView/BTN_ACTION_FOLD", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_FOLD_STAY", new[] { "GameButton btnType=Fold" }),
+		(path + "/padView/BTN_ACTION_CALL", new[] { "GameButton btnType=Call" }),
+		(path + "/padView/BTN_ACTION_CHECK", new[] { "GameButton btnType=Check" }),
+		(path + "/padView/BTN_ACTION_BET", new[] { "GameButton btnType=Bet" }),
+		(path + "/padView/BTN_ACTION_RAISE", new[] { "GameButton btnType=RaiseTo" }),
+		(path + "/padView/BTN_ACTION_ALLIN", new[] { "GameButton btnType=AllIn" }),
+		(path + "/padView/BTN_ACTION_SIT_OUT", new[] { "GameButton btnType=SitOut" }),
+		(path + "/padView/BTN_ACTION_POSTBLIND", new[] { "GameButton btnType=PostBlind" }),
+		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
+		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
+		(path + "/padView/sliderLayer", new[] { "sliderController" }),
+		(path + "/padView/bookView", new[] { "BookView" }),
+		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
+		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
+		(path + "/padView/bookView/runItTwice", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=RunItTwice" }),
+	}.Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
+		"Skip", "Unregister" }.Select(type => (path + "/padView/" + type, new[] { "GameButton btnType=" + type }))).Concat(new[] {
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),
 		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
-	};
+		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
+		(path + "/commonUiRootPanel/wheelPanel", new string[0]), (path + "/commonUiRootPanel/playerNotePanel", new string[0]),
+		(path + "/commonUiRootPanel/ToggleGroup", new[] { "UnityEngine.UI.ToggleGroup" }), // the player note's markers
+	}).Concat(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "dot", "del" }.Select(key => "KeyPadBtn_" + key).Append("OKBtn")
+		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" })))
+		.Concat(new[] { "Down", "Brown", "Exclamation", "Basic", "Up", "Darkgreen", "Dot", "Darkblue", "X", "Question" }
+		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" })))
+		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
-	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices,
-	// the side menu, the settings and their panels.
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
+	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, avatar
+	// wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
-		"LobbyCanvas/SideNavigation", "LobbyCanvas/Settings" }.Concat(new[] { "playingExperience", "gamePlay", "soundsSetting",
-		"languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming", "banGamesPanel",
-		"banGamesPanel/confirmPopupPanel", "disableAccountPanel", "disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel",
-		"disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
+		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
+		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/wheelPanel",
+		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
+		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
+		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
+		"disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel", "disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
 
 	// The sound sets (Resources/Audio/<set>) in the order of the sound settings' dropdowns.
 	static readonly string[] soundSets = { "Default", "Outer Space", "Western Cowboy" };
@@ -177,9 +230,12 @@ public static class Scenes
 				foreach (var word in words.Skip(1))
 				{
 					var field = type.GetField(word.Split('=')[0]);
+					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // a widget's value (Toggle.isOn)
+					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
-					field.SetValue(component, typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)
-						? Reference(go.transform, value, field.FieldType) : Convert.ChangeType(value, field.FieldType));
+					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
+						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
+					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
 				}
 			}
 			if (sceneData.TryGetValue(path, out var data)) data(go);

@@ -86,10 +86,11 @@ namespace UnityEngine
 
         static object Supply(GameObject go, string name, Type t)
         {
-            // A reference named after the object itself or an ancestor (lobbyCanvas on LobbyCanvas) is that object.
+            // A reference named after the object itself or an ancestor (lobbyCanvas on LobbyCanvas) is that object; a
+            // clone goes by its original's name (a seat's playerArea on "playerArea(Clone)").
             if (t == typeof(GameObject) || typeof(Transform).IsAssignableFrom(t))
                 for (Transform a = go.transform; a != null; a = a.parent)
-                    if (string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
+                    if (string.Equals(a.name.Replace("(Clone)", ""), name, StringComparison.OrdinalIgnoreCase) && t.IsInstanceOfType(t == typeof(GameObject) ? a.gameObject : a))
                         return t == typeof(GameObject) ? a.gameObject : a;
             // A new child named after the field, its own (a scene-listed object of that name is shared, below).
             GameObject Child()
