@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
@@ -280,6 +281,8 @@ public class AccountTests
 	[Fact]
 	public void L14_LossAndStakeLimits()
 	{
+		List<(System.DateTime, long)> spent;
+		lock (State.Sync) { spent = State.Accounts["alice"].Debits.ToList(); State.Accounts["alice"].Debits.Clear(); } // nothing spent yet today
 		LogIn();
 		var panel = OpenResponsibleGaming("gameRestrictions").gameRestrictionPanel.GetComponent<GameRestrictionsController>();
 		var daily = panel.gameRestrictionsItems["P1D"].GetComponent<GameRestrictionItemController>();
@@ -314,7 +317,7 @@ public class AccountTests
 		}
 		finally
 		{
-			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+			lock (State.Sync) { State.Accounts["alice"].PlayRestriction = new JsonObject(); State.Accounts["alice"].Debits.AddRange(spent); }
 		}
 		Dump();
 	}
