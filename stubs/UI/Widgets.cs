@@ -65,7 +65,7 @@ namespace UnityEngine.UI
         {
         }
 
-        private bool m_IsOn;
+        private bool m_IsOn = true; // a new Toggle is on, as Unity makes it
         private ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
