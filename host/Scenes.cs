@@ -155,11 +155,15 @@ public static class Scenes
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 	};
 
+	// Toggles saved off (the panel sets them from the preference).
 	static ToggleBtnDictionary Toggles(GameObject go, params string[] names)
 	{
 		var toggles = new ToggleBtnDictionary();
 		foreach (var name in names)
+		{
 			toggles[name] = Engine.NewSceneObject(name, go.transform).AddComponent<UnityEngine.UI.Toggle>();
+			toggles[name].isOn = false;
+		}
 		return toggles;
 	}
 
