@@ -386,9 +386,9 @@ public class AccountTests
 	}
 
 	// L15: auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
-	// preference.
+	// preference, then at a cash table the seat bought by itself and the top-up sent to the game server.
 	[Fact]
-	public void L15_AutoBuyInAndTopUpSaved()
+	public void L15_AutoBuyInAndTopUpSavedAndSent()
 	{
 		LogIn();
 		var settings = OpenSettings();
@@ -417,6 +417,21 @@ public class AccountTests
 			Assert.Equal("BigBlinds", (string)saved()["topUp"]["NLPLType"]);
 			Assert.Equal("30", saved()["topUp"]["NLPLBlinds"].ToString());
 			Client.RunUntil(() => !panel.applyBtn.enabled, "apply done");
+
+			// At a cash table a seat's tap buys in by itself; seated, the client tells the game server its auto top-up.
+			TableTests.OpenTable(1003, 1);
+			var table = TableTests.ServerTable(1003, 1);
+			Client.RunUntil(() => TableTests.SeatsShowServer(table), "the server's seats");
+			int seat;
+			lock (State.Sync) seat = System.Array.FindIndex(table.Seats, x => x == null);
+			Input.Tap(TableTests.Box(seat).transform.position);
+			Client.RunUntil(() => TableTests.Model().mySeat == seat, "seated");
+			lock (State.Sync) Assert.Equal(40000, table.Seats[seat].Chips); // the table's minimum
+			JsonNode sent() { lock (State.Sync) return State.Received.LastOrDefault(r => r.AccountId == "alice" && (string)r.Packet["header"]["type"] == "UpdatePreference").Packet?.DeepClone(); }
+			Client.RunUntil(() => sent()?["payload"]?["preference"]?["autoTopUp"] != null, "UpdatePreference sent");
+			var autoTopUp = sent()["payload"]["preference"]["autoTopUp"];
+			Assert.True((bool)autoTopUp["enable"]);
+			Assert.Equal(30, (int)autoTopUp["otherLimit"]["onMultiplier"]);
 		}
 		finally
 		{
