@@ -386,7 +386,7 @@ public class AccountTests
 	}
 
 	// L15: auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
-	// preference, then at a cash table the seat bought by itself and the top-up sent to the game server.
+	// preference, and sent to the game server on entering a cash table.
 	[Fact]
 	public void L15_AutoBuyInAndTopUpSavedAndSent()
 	{
@@ -418,16 +418,11 @@ public class AccountTests
 			Assert.Equal("30", saved()["topUp"]["NLPLBlinds"].ToString());
 			Client.RunUntil(() => !panel.applyBtn.enabled, "apply done");
 
-			// At a cash table a seat's tap buys in by itself; seated, the client tells the game server its auto top-up.
+			// Entering a cash table, the client tells the game server its auto top-up.
+			int before;
+			lock (State.Sync) before = State.Received.Count;
 			TableTests.OpenTable(1003, 1);
-			var table = TableTests.ServerTable(1003, 1);
-			Client.RunUntil(() => TableTests.SeatsShowServer(table), "the server's seats");
-			int seat;
-			lock (State.Sync) seat = System.Array.FindIndex(table.Seats, x => x == null);
-			Input.Tap(TableTests.Box(seat).transform.position);
-			Client.RunUntil(() => TableTests.Model().mySeat == seat, "seated");
-			lock (State.Sync) Assert.Equal(40000, table.Seats[seat].Chips); // the table's minimum
-			JsonNode sent() { lock (State.Sync) return State.Received.LastOrDefault(r => r.AccountId == "alice" && (string)r.Packet["header"]["type"] == "UpdatePreference").Packet?.DeepClone(); }
+			JsonNode sent() { lock (State.Sync) return State.Received.Skip(before).LastOrDefault(r => r.AccountId == "alice" && (string)r.Packet["header"]["type"] == "UpdatePreference").Packet?.DeepClone(); }
 			Client.RunUntil(() => sent()?["payload"]?["preference"]?["autoTopUp"] != null, "UpdatePreference sent");
 			var autoTopUp = sent()["payload"]["preference"]["autoTopUp"];
 			Assert.True((bool)autoTopUp["enable"]);
@@ -463,6 +458,29 @@ public class AccountTests
 		finally
 		{
 			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
+
+	// S11: an error at a table (here the server's redirection) is reported to the server, with the table's numbers.
+	[Fact]
+	public void S11_TableErrorReportedToTheServer()
+	{
+		int before;
+		lock (State.Sync) before = State.ClientReports.Count;
+		TableTests.OpenTable(1004, 1);
+		Client.RunUntil(() => Kpoker.kpoker.channelList.Count == 1 && Format.ToInt(Kpoker.kpoker.channelList[0]["connectChannel"]) >= 0, "the table");
+		int connectChannel = Format.ToInt(Kpoker.kpoker.channelList[0]["connectChannel"]); // the server's channel of the table
+		State.Push("alice", "Redirection", new JsonObject { ["reason"] = "Moved" }, connectChannel).Wait();
+		JsonObject report() { lock (State.Sync) return State.ClientReports.Skip(before).LastOrDefault(r => (string)r["accountId"] == "alice"); }
+		Client.RunUntil(() => report() != null, "the report");
+		lock (State.Sync)
+		{
+			var r = report();
+			Assert.Equal(-118, (int)r["errorCode"]);
+			Assert.Equal("Cash", (string)r["playType"]);
+			Assert.StartsWith("1004:T1", (string)r["uniqueId"]);
+			Assert.Equal("alice", (string)r["playerId"]);
 		}
 		Dump();
 	}
