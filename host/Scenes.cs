@@ -69,6 +69,14 @@ public static class Scenes
 		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
 		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
 		(path + "/padView/sliderLayer", new[] { "sliderController" }),
+		(path + "/padView/gameButtons", new string[0]),
+		(path + "/padView/preActionButtons", new string[0]),
+		(path + "/padView/PREACTION_FOLD", new[] { "PreCheckButton btnType=Fold" }),
+		(path + "/padView/PREACTION_CHECKFOLD", new[] { "PreCheckButton btnType=CheckFold" }),
+		(path + "/padView/PREACTION_CALL", new[] { "PreCheckButton btnType=Call" }),
+		(path + "/padView/PREACTION_CHECK", new[] { "PreCheckButton btnType=Check" }),
+		(path + "/padView/PREACTION_RAISE", new[] { "PreCheckButton btnType=Raise" }),
+		(path + "/padView/PREACTION_BET", new[] { "PreCheckButton btnType=Bet" }),
 		(path + "/padView/bookView", new[] { "BookView" }),
 		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
 		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
@@ -86,10 +94,12 @@ public static class Scenes
 		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" }))).ToArray();
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// table's bet slider.
+	// table's bet slider and button groups.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
-		"Kpoker/gameView/padView/sliderLayer", "Kpoker/gViewPrefab/padView/sliderLayer" };
+		"Kpoker/gameView/padView/sliderLayer", "Kpoker/gViewPrefab/padView/sliderLayer",
+		"Kpoker/gameView/padView/gameButtons", "Kpoker/gViewPrefab/padView/gameButtons",
+		"Kpoker/gameView/padView/preActionButtons", "Kpoker/gViewPrefab/padView/preActionButtons" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.

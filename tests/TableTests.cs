@@ -29,8 +29,9 @@ public class TableTests
 		Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
 	}
 
-	/// Opens the table and takes its first empty seat with a $50 buy-in, as the user taps the seat and the popup's button.
-	static CashTable SitDown(int gameNumber, int tableNumber, out int seat)
+	/// Opens the table and takes its first empty seat with a buy-in of so many dollars, as the user taps the seat and the
+	/// popup's button. (The server keeps a seat when the socket goes: each test sits at a table of its own.)
+	static CashTable SitDown(int gameNumber, int tableNumber, out int seat, int dollars = 50)
 	{
 		OpenTable(gameNumber, tableNumber);
 		var table = ServerTable(gameNumber, tableNumber);
@@ -44,12 +45,12 @@ public class TableTests
 		Input.Tap(Box(seat).transform.position);
 		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
 		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
-		buyIn.buyInAmountValueInput.text = "50";
+		buyIn.buyInAmountValueInput.text = dollars.ToString();
 		buyIn.OnClickedBuyInBtn();
 		int mine = seat;
-		Client.RunUntil(() => Model().mySeat == mine && Text(Box(mine).infoText) == "$50", "seated with $50");
+		Client.RunUntil(() => Model().mySeat == mine && Text(Box(mine).infoText) == "$" + dollars, "seated with the buy-in");
 		lock (ServerHost.State.Sync)
-			Assert.Equal(cash - 5000, ServerHost.State.FindAccount("alice").Cash);
+			Assert.Equal(cash - dollars * 100, ServerHost.State.FindAccount("alice").Cash);
 		return table;
 	}
 
@@ -197,5 +198,21 @@ public class TableTests
 		Client.RunUntil(() => SeatsShowServer(table), "the stacks after the hand");
 		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_FOLD), "my turn in the next hand", 40);
 		Client.RunUntil(() => Sent("Fold"), "the fold");
+	}
+
+	// G4: a pre-action ticked while others act (fold, or check/fold) is sent by itself when the turn comes.
+	[Fact]
+	public void PreActionIsSentWhenTheTurnComes()
+	{
+		var table = SitDown(1006, 1, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		RectTransform ticked = null;
+		Client.RunUntil(() => (ticked = new[] { pad.PREACTION_CHECKFOLD, pad.PREACTION_FOLD }.FirstOrDefault(b => Shown(pad.preActionButtons, b))) != null,
+			"a pre-action while another player acts", 40);
+		var button = ticked.GetComponent<PreCheckButton>();
+		button.btnFrame.onClick.Invoke();
+		Assert.True(button.isChecked);
+		Client.RunUntil(() => Sent("Fold") || Sent("Check"), "the pre-action sent on my turn", 40);
+		Client.RunUntil(() => !button.isChecked, "the pre-action done");
 	}
 }
