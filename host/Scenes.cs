@@ -100,6 +100,7 @@ public static class Scenes
 		(path + "/padView/sliderLayer", new[] { "sliderController" }),
 		(path + "/padView/gameButtons", new string[0]),
 		(path + "/padView/preActionButtons", new string[0]),
+		(path + "/padView/showButtons", new string[0]),
 		(path + "/padView/PREACTION_FOLD", new[] { "PreCheckButton btnType=Fold" }),
 		(path + "/padView/PREACTION_CHECKFOLD", new[] { "PreCheckButton btnType=CheckFold" }),
 		(path + "/padView/PREACTION_CALL", new[] { "PreCheckButton btnType=Call" }),
@@ -134,7 +135,7 @@ public static class Scenes
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
-		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "commonUiRootPanel/wheelPanel",
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "padView/showButtons", "commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
 		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",

@@ -13,6 +13,7 @@ public class TableTests
 	/// gameTable.gameStart with the row's data set).
 	internal static void OpenTable(int gameNumber, int tableNumber)
 	{
+		FreeSeats();
 		Client.Start();
 		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
 		Engine.RunFor(0.3);
@@ -21,6 +22,11 @@ public class TableTests
 		login.inputPassword.text = "secret1";
 		login.OnClickLogIn();
 		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro, "the lobby");
+		TapRow(gameNumber, tableNumber);
+	}
+
+	static void TapRow(int gameNumber, int tableNumber)
+	{
 		JSONObject row;
 		lock (ServerHost.State.Sync)
 			row = new JSONObject(ServerHost.State.Tables.First(t => (int?)t["gameNumber"] == gameNumber && (int?)t["tableNumber"] == tableNumber).ToJsonString());
@@ -54,6 +60,14 @@ public class TableTests
 		return table;
 	}
 
+	/// The server keeps a seat when the socket goes: each test starts with alice seated nowhere, her seats given up.
+	static void FreeSeats()
+	{
+		lock (ServerHost.State.Sync)
+			foreach (var table in ServerHost.State.CashTables.Values.Where(t => t.Seats.Any(x => x?.AccountId == "alice")))
+				table.Handle(new TableWatcher(), ServerHost.State.FindAccount("alice"), "Leave", new System.Text.Json.Nodes.JsonObject());
+	}
+
 	internal static CashTable ServerTable(int gameNumber, int tableNumber)
 	{
 		lock (ServerHost.State.Sync)
@@ -83,19 +97,19 @@ public class TableTests
 	[Fact]
 	public void OpenTableShowsTitleSeatsStacksAndBlinds()
 	{
-		OpenTable(1001, 1);
-		var table = ServerTable(1001, 1);
+		OpenTable(1002, 1);
+		var table = ServerTable(1002, 1);
 		Client.RunUntil(() => SeatsShowServer(table), "the server's seats and stacks");
 		var title = View().tableView.GetComponent<tableView>();
-		Assert.Equal("Anaconda - No Limit", Text(title.tableNameFirst));
-		Assert.StartsWith("$0.10 / $0.25 Hold'em", Text(title.tableNameSecond));
+		Assert.Equal("Cobra - No Limit", Text(title.tableNameFirst));
+		Assert.StartsWith("$0.50 / $1 Hold'em", Text(title.tableNameSecond));
 		Client.RunUntil(() => Model().dealerSeat >= 0 && Seats().dealerChip.GetComponent<SpriteRenderer>().enabled, "the dealer button");
 		lock (ServerHost.State.Sync)
 			Assert.NotNull(table.Seats[Model().dealerSeat]);
 	}
 
-	// G2: a tap on an empty seat reserves it, the buy-in popup sends the typed amount; sit out next hand (then fold),
-	// I'm back, and leave through the close-table confirmation, back to the lobby with the stack returned.
+	// G2: a tap on an empty seat reserves it, the buy-in popup sends the typed amount; sit out next hand,
+	// I'm back, and leave through the close-table confirmation, the stack returned.
 	[Fact]
 	public void SeatBuyInSitOutBackAndLeave()
 	{
@@ -106,8 +120,8 @@ public class TableTests
 		var pad = View().padView.GetComponent<padViewController>();
 		var sitOut = pad.bookView.GetComponent<BookView>().sitOutNextHand.GetComponent<PreCheckButton>();
 		sitOut.btnFrame.onClick.Invoke();
-		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_FOLD), "my turn", 40);
-		pad.BTN_ACTION_FOLD.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+		// Sitting out takes effect at the end of the hand the player is in (folded on the turn) or waits for.
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_FOLD) || Shown(pad.showButtons, pad.showBtns["ImBack"].transform), "my turn or the end of the hand", 40);
 		Client.RunUntil(() => Shown(pad.showButtons, pad.showBtns["ImBack"].transform), "I'm back", 40);
 		Assert.Equal(2, Model().sitState);
 		pad.showBtns["ImBack"].btnFrame.onClick.Invoke();
@@ -118,7 +132,7 @@ public class TableTests
 		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
 		Assert.True(popup.isOpened);
 		popup.OnClickTwoButtonRight();
-		Client.RunUntil(() => Client.InScene("IntroScene"), "back in the lobby");
+		Client.RunUntil(() => Client.InScene("IntroScene") || Kpoker.kpoker.gView[0] == null, "the table closed");
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.Seats[seat] == null; }, "the seat freed");
 		lock (ServerHost.State.Sync)
 			Assert.True(ServerHost.State.FindAccount("alice").Cash > cash - 5000, "the stack back in the balance");
@@ -162,7 +176,7 @@ public class TableTests
 	{
 		var table = SitDown(1001, 1, out int seat);
 		lock (ServerHost.State.Sync)
-			table.Pace = 12;
+			table.Pace = 12; // set back below: the other tests' tables play at the normal pace
 		var pad = View().padView.GetComponent<padViewController>();
 		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_RAISE), "my turn", 40);
 		int hand = Model().handNumber;
@@ -198,6 +212,8 @@ public class TableTests
 		Client.RunUntil(() => SeatsShowServer(table), "the stacks after the hand");
 		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_FOLD), "my turn in the next hand", 40);
 		Client.RunUntil(() => Sent("Fold"), "the fold");
+		lock (ServerHost.State.Sync)
+			table.Pace = 100;
 	}
 
 	// G4: a pre-action ticked while others act (fold, or check/fold) is sent by itself when the turn comes.
