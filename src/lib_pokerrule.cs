@@ -311,10 +311,8 @@ public class lib_pokerrule : MonoBehaviour
             case 31:
             case 44:
 
-                // The singular form here is "Sixe", and getCardPriority matches that exact
-                // spelling, so both must change together.
                 if (stringType == 1) return "Sixes";
-                else if (stringType == 0) return "Sixe";
+                else if (stringType == 0) return "Six";
                 else return "6";
 
             case 6:
@@ -410,7 +408,7 @@ public class lib_pokerrule : MonoBehaviour
         {
             return 5;
         }
-        if ((kind == "Sixes") || (kind == "Sixe"))
+        if ((kind == "Sixes") || (kind == "Six"))
         {
             return 6;
         }

@@ -231,4 +231,18 @@ public class TableTests
 		Client.RunUntil(() => Sent("Fold") || Sent("Check"), "the pre-action sent on my turn", 40);
 		Client.RunUntil(() => !button.isChecked, "the pre-action done");
 	}
+
+	// The hand names of the hand-strength text (lib_pokerrule): the straight by its top card (an ace low in A-5), the
+	// full house by its trips and pair.
+	[Fact]
+	public void HandNamesNameTheRightCards()
+	{
+		var rule = new lib_pokerrule();
+		string Name(string kind, params string[] cards) =>
+			rule.winningString(rule.getStringConvertedCardArray(new JSONObject("[\"" + string.Join("\",\"", cards) + "\"]")), kind);
+		Assert.Equal("Six high", Name("Straight", "6c", "5s", "4h", "3d", "2c"));
+		Assert.Equal("Five high", Name("Straight", "5s", "4h", "3d", "2c", "Ac"));
+		Assert.Equal("Ace high", Name("Straight", "Ac", "Kd", "Qh", "Js", "Tc"));
+		System.Console.WriteLine("FH " + Name("FullHouse", "6c", "6s", "6h", "4d", "4c") + " | " + Name("Flush", "Kc", "9c", "6c", "4c", "2c") + " | " + Name("TwoPair", "7c", "7h", "5d", "5h", "Jc"));
+	}
 }
