@@ -232,8 +232,8 @@ public class TableTests
 		Client.RunUntil(() => !button.isChecked, "the pre-action done");
 	}
 
-	// The hand names of the hand-strength text (lib_pokerrule): the straight by its top card (an ace low in A-5), the
-	// full house by its trips and pair.
+	// The hand names of the hand-strength text (lib_pokerrule): a straight by its top card (an ace low in A-5), a full
+	// house by its trips and pair, a flush by its top card, two pair by the pairs (slip S11: a six read "Sixe").
 	[Fact]
 	public void HandNamesNameTheRightCards()
 	{
@@ -243,6 +243,8 @@ public class TableTests
 		Assert.Equal("Six high", Name("Straight", "6c", "5s", "4h", "3d", "2c"));
 		Assert.Equal("Five high", Name("Straight", "5s", "4h", "3d", "2c", "Ac"));
 		Assert.Equal("Ace high", Name("Straight", "Ac", "Kd", "Qh", "Js", "Tc"));
-		System.Console.WriteLine("FH " + Name("FullHouse", "6c", "6s", "6h", "4d", "4c") + " | " + Name("Flush", "Kc", "9c", "6c", "4c", "2c") + " | " + Name("TwoPair", "7c", "7h", "5d", "5h", "Jc"));
+		Assert.Equal("Six full of Four", Name("FullHouse", "6c", "6s", "6h", "4d", "4c"));
+		Assert.Equal("King high", Name("Flush", "Kc", "9c", "6c", "4c", "2c"));
+		Assert.Equal("Sevens and Fives", Name("TwoPair", "7c", "7h", "5d", "5h", "Jc"));
 	}
 }
