@@ -72,9 +72,9 @@ public static class Lobby
 	public static int ZonePlayers(ServerState s, JsonObject pool) =>
 		((int?)pool["players"] ?? 0) + (s.ZoneEntries.TryGetValue((int)pool["gameNumber"], out var e) ? e.Count : 0);
 
-	static long BuyIn(Tournament t) => Long(t.Game["buyInMethods"]?["buyIn"]);
+	public static long BuyIn(Tournament t) => Long(t.Game["buyInMethods"]?["buyIn"]);
 
-	static long Fee(Tournament t) => Long(t.Game["buyInMethods"]?["buyInFee"]);
+	public static long Fee(Tournament t) => Long(t.Game["buyInMethods"]?["buyInFee"]);
 
 	static bool Real(JsonObject game) => (string)game["buyInToPayout"] == "RealToReal";
 
@@ -174,7 +174,7 @@ public static class Lobby
 	}
 
 	/// <summary>The payouts of the enrolment band that holds the current entry count: "2 - 6": {"1": "65 / 100", ...}.</summary>
-	static List<JsonObject> Prizes(Tournament t)
+	public static List<JsonObject> Prizes(Tournament t)
 	{
 		var list = new List<JsonObject>();
 		if (t.PrizeStructure["ratesPerEnrollments"] is not JsonObject bands || bands.Count == 0) return list;
@@ -196,7 +196,7 @@ public static class Lobby
 	}
 
 	/// <summary>Cash prize of a finishing place, from the prizes list ("4 - 6" covers places 4 to 6).</summary>
-	static long PrizeFor(List<JsonObject> prizes, int rank)
+	public static long PrizeFor(List<JsonObject> prizes, int rank)
 	{
 		foreach (var p in prizes)
 		{
@@ -317,7 +317,7 @@ public static class Lobby
 
 	static JsonObject Failure(int? gameNumber, string failure) => new() { ["gameNumber"] = gameNumber, ["failure"] = failure };
 
-	static JsonObject TryJoin(ServerState s, Account acc, JsonObject payload)
+	public static JsonObject TryJoin(ServerState s, Account acc, JsonObject payload)
 	{
 		int? g = Number(payload["gameNumber"]);
 		var request = payload["request"] as JsonObject ?? new JsonObject();

@@ -209,6 +209,7 @@ public static class RestApi
 				if (acc == null) return Error(401, "Unauthorized");
 				if (body["language"] != null) acc.Language = (string)body["language"];
 				if (body["avatar"] != null) acc.Avatar = body["avatar"].ToString();
+				if (body["avatar"] != null) Tables.AvatarChanged(s, acc);
 				if (body["nickname"] != null) acc.Nickname = (string)body["nickname"];
 				return J(acc.Profile());
 			}

@@ -62,6 +62,8 @@ public class Account
 	public List<string> Devices { get; set; } = new();
 	public List<int> ReadMessages { get; set; } = new();
 	public JsonObject GamePreference { get; set; }
+	/// <summary>The account's notes on other players: externalId → {text, styles}.</summary>
+	public JsonObject PlayerNotes { get; set; } = new();
 	/// <summary>Real-money buy-ins (for the debit limits of the play restrictions).</summary>
 	public List<(DateTime Time, long Amount)> Debits = new();
 

@@ -1,7 +1,9 @@
-// Stand-in for the game server's cash tables (the real server is not here): one CashTable per tables/cash element,
-// with seats for the accounts and for the server's own simple players (seated from the element's "sitters"), real
-// hands (shuffled deck, blinds, four betting rounds, side pots, showdown with HandEvaluator) and the packets of the
-// table channel that the client's GamesApi* handlers read. Each Enter or Watch opens a new server channel (100 and up).
+// Stand-in for the game server's tables (the real server is not here): one CashTable per tables/cash element, with
+// seats for the accounts and for the server's own simple players (seated from the element's "sitters"), real hands
+// (shuffled deck, blinds, four betting rounds, side pots, showdown with HandEvaluator) and the packets of the table
+// channel that the client's GamesApi* handlers read. Each Enter or Watch opens a new server channel (100 and up).
+// A Sit & Go, jackpot or scheduled tournament runs on the same table with its entries' chips: levels, antes, breaks,
+// eliminations with their ranks and prizes, the offer to play a similar game again, and the end of the game.
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 using System.Threading.Channels;
@@ -14,10 +16,12 @@ public class TableSeat
 	/// <summary>The seated account, or null for one of the server's own players.</summary>
 	public string AccountId;
 	public string Id, Name, Avatar = "1";
-	public long Chips, Bet, Committed, PendingTopUp;
+	public long Chips, Bet, Committed, PendingTopUp, StartChips;
 	public bool SitIn, Reserved, InHand, Folded, AllIn, Acted, SitOutNext;
 	public int TimeBank = 30;
 	public List<string> Hole = new();
+	/// <summary>The tournament entry the seat plays ({name, chips, account, entryIndex, rank}).</summary>
+	public JsonObject Entry;
 	public DateTime ReservedUntil;
 	public bool Bot => AccountId == null;
 }
@@ -44,6 +48,12 @@ public class CashTable
 	/// <summary>The table's pauses (dealing, the server's players thinking, between hands) in percent of the normal.</summary>
 	public int Pace = 100;
 	public int HandNumber;
+	/// <summary>The tournament played at this table, or null for a cash table.</summary>
+	public readonly Tournament Tour;
+	public int Level;
+	DateTime levelStart, started;
+	int breaksTaken;
+	bool finished;
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
 	List<TableSeat> hand = new();
 	List<string> deck = new(), board = new();
@@ -66,6 +76,7 @@ public class CashTable
 	long Max => (long)Data["buyInMethods"]["max"];
 	long Default => (long)Data["buyInMethods"]["default"];
 	bool Real => (string)Data["buyInToPayout"] == "RealToReal";
+	long Ante => Tour == null ? 0 : Lobby.Long(Tour.Levels[Level]["ante"]);
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
 	int HoleCount => (string)Data["gameType"] == "5 Card Omaha" ? 5 : Omaha ? 4 : 2;
@@ -84,6 +95,66 @@ public class CashTable
 		}
 		_ = Pump();
 		_ = Run();
+	}
+
+	/// <summary>A tournament's table: its entries still in (the account's own among them), seated in order.</summary>
+	public CashTable(ServerState s, Tournament t, string accountId)
+	{
+		this.s = s;
+		Tour = t;
+		Data = new JsonObject
+		{
+			["gameNumber"] = t.GameNumber, ["tableNumber"] = 1, ["seats"] = (int?)t.Game["seats"] ?? 9, ["gameType"] = t.Game["gameType"]?.DeepClone(),
+			["betLimitType"] = t.Game["betLimitType"]?.DeepClone(), ["buyInToPayout"] = t.Game["buyInToPayout"]?.DeepClone(),
+			["buyInMethods"] = new JsonObject { ["min"] = 0, ["max"] = 0, ["default"] = 0 }
+		};
+		Seats = new TableSeat[(int)Data["seats"]];
+		var live = t.Players.Where(p => p["rank"] == null).ToList();
+		var mine = live.FirstOrDefault(p => accountId != null && (string)p["account"] == accountId);
+		var at = live.Where(p => p != mine).Take(Seats.Length - (mine == null ? 0 : 1)).Append(mine).Where(p => p != null).ToList();
+		at = live.Where(at.Contains).ToList();
+		for (int i = 0; i < at.Count; i++)
+		{
+			var acc = s.FindAccount((string)at[i]["account"]);
+			string name = (string)at[i]["name"];
+			Seats[i] = new TableSeat
+			{
+				No = i, AccountId = acc?.Id, Id = acc?.ExternalId ?? "bot-" + name.ToLowerInvariant(), Name = acc?.Nickname ?? name, Avatar = acc?.Avatar ?? ((i % 9) + 1).ToString(),
+				Chips = Lobby.Long(at[i]["chips"]), SitIn = true, Entry = at[i]
+			};
+		}
+		started = levelStart = DateTime.UtcNow;
+		SetLevel(0);
+		_ = Pump();
+		_ = Run();
+	}
+
+	JsonObject LevelView(int i) => new()
+	{
+		["level"] = Tour.Levels[i]["ordinal"]?.DeepClone() ?? i + 1, ["smallBlind"] = Lobby.Long(Tour.Levels[i]["smallBlind"]), ["bigBlind"] = Lobby.Long(Tour.Levels[i]["bigBlind"]),
+		["ante"] = Lobby.Long(Tour.Levels[i]["ante"])
+	};
+
+	void SetLevel(int i)
+	{
+		Level = i;
+		levelStart = DateTime.UtcNow;
+		Data["smallBlind"] = Lobby.Long(Tour.Levels[i]["smallBlind"]);
+		Data["bigBlind"] = Lobby.Long(Tour.Levels[i]["bigBlind"]);
+	}
+
+	/// <summary>Seconds of a tournament's minutes at the table's pace.</summary>
+	double Minutes(JsonNode minutes) => Lobby.Long(minutes) * 60 * Pace / 100.0;
+
+	int LevelLeft() => (int)Math.Max(0, Minutes(Tour.Levels[Level]["interval"]) - (DateTime.UtcNow - levelStart).TotalSeconds);
+
+	JsonObject NextLevel()
+	{
+		if (Level + 1 >= Tour.Levels.Count) return null;
+		var n = LevelView(Level + 1);
+		n["remainedTime"] = LevelLeft();
+		n["nextLevel"] = n["level"].DeepClone();
+		return n;
 	}
 
 	async Task Pump()
@@ -114,7 +185,7 @@ public class CashTable
 		else acc.PlayMoney += amount;
 	}
 
-	List<TableSeat> Active() => Seats.Where(x => x != null && x.SitIn && !x.Reserved && x.Chips > 0).ToList();
+	List<TableSeat> Active() => Seats.Where(x => x != null && (x.SitIn || Tour != null) && !x.Reserved && x.Chips > 0).ToList();
 
 	JsonObject SeatView(TableSeat x) => new()
 	{
@@ -146,6 +217,23 @@ public class CashTable
 		var w = new TableWatcher { Conn = conn, Channel = channel, AccountId = accountId };
 		Watchers.Add(w);
 		Send(w, "TableState", TableState(w));
+		if (s.FindAccount(accountId) is Account acc) SendNotes(w, acc);
+	}
+
+	/// <summary>The account's notes on the players at this table (all of them: a full update).</summary>
+	void SendNotes(TableWatcher w, Account acc)
+	{
+		var notes = new JsonObject();
+		foreach (var (id, note) in acc.PlayerNotes)
+			if (Seats.Any(x => x != null && x.Id == id)) notes[id] = note.DeepClone();
+		Send(w, "PlayerNotes", new JsonObject { ["notes"] = notes });
+	}
+
+	public void AvatarChanged(Account acc)
+	{
+		if (SeatOf(acc.Id) is not TableSeat x) return;
+		x.Avatar = acc.Avatar;
+		All("ChangedAvatar", new JsonObject { ["seat"] = x.No, ["avatar"] = x.Avatar });
 	}
 
 	JsonObject TableState(TableWatcher w)
@@ -162,7 +250,7 @@ public class CashTable
 		if (hand.Count > 0)
 			play["holeCards"] = new JsonArray(hand.Where(x => !x.Folded && x.Hole.Count > 0).Select(x => (JsonNode)HoleView(x, mine)).ToArray());
 		if (turn >= 0) play["turnSeat"] = new JsonObject { ["seats"] = new JsonArray(turn), ["timeout"] = TurnTimeout };
-		var level = new JsonObject { ["smallBlind"] = SmallBlind, ["bigBlind"] = BigBlind, ["ante"] = 0 };
+		var level = Tour != null ? LevelView(Level) : new JsonObject { ["smallBlind"] = SmallBlind, ["bigBlind"] = BigBlind, ["ante"] = 0 };
 		if (Data["minStakes"] != null) level["minStakes"] = Data["minStakes"].DeepClone();
 		if (Data["maxStakes"] != null) level["maxStakes"] = Data["maxStakes"].DeepClone();
 		var t = new JsonObject
@@ -174,6 +262,11 @@ public class CashTable
 			["features"] = new JsonObject(), ["states"] = new JsonObject(), ["level"] = level, ["timestamp"] = Stamp()
 		};
 		if (mine != null) t["mySeat"] = mine.No;
+		if (Tour != null && NextLevel() is JsonObject next)
+		{
+			t["nextLevel"] = next;
+			t["states"]["LevelUpReady"] = LevelLeft();
+		}
 		return t;
 	}
 
@@ -232,7 +325,19 @@ public class CashTable
 			case "Leave":
 				Watchers.Remove(w);
 				WaitList.Remove(acc.Id);
-				if (mine != null) Leave(mine);
+				if (mine != null && Tour == null) Leave(mine);
+				else if (mine != null) SitOut(mine);
+				break;
+			case "AddPlayerNote":
+				acc.PlayerNotes[Lobby.Text(payload["externalId"]) ?? ""] = payload["note"]?.DeepClone() ?? new JsonObject();
+				SendNotes(w, acc);
+				break;
+			case "RemovePlayerNote":
+				acc.PlayerNotes.Remove(Lobby.Text(payload["externalId"]) ?? "");
+				SendNotes(w, acc);
+				break;
+			case "ReplayConfirmation":
+				if (payload["currency"] is JsonObject currency) Replay(w, acc, currency);
 				break;
 			case "OneTimeTopUp":
 				TopUp(w, mine, Lobby.Long(payload["currency"]?["value"]));
@@ -245,6 +350,7 @@ public class CashTable
 
 	void TryJoin(TableWatcher w, Account acc, JsonObject payload)
 	{
+		if (Tour != null) return;
 		var request = payload["request"] as JsonObject ?? new JsonObject();
 		JsonObject Result(JsonObject result) => new() { ["gameNumber"] = GameNumber, ["result"] = result };
 		void Fail(string failure) => Send(w, "JoinResult", new JsonObject { ["gameNumber"] = GameNumber, ["failure"] = failure });
@@ -411,7 +517,7 @@ public class CashTable
 
 	async Task Run()
 	{
-		while (true)
+		while (!finished)
 		{
 			bool ready;
 			lock (s.Sync)
@@ -459,6 +565,7 @@ public class CashTable
 				x.InHand = true;
 				x.Folded = x.AllIn = x.Acted = false;
 				x.Bet = x.Committed = 0;
+				x.StartChips = x.Chips;
 				x.Hole.Clear();
 			}
 			All("DealerSeat", new JsonObject { ["dealerSeat"] = dealer });
@@ -468,6 +575,12 @@ public class CashTable
 			});
 			round = "ForcedBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
+			currentBet = 0;
+			if (Ante > 0)
+			{
+				foreach (var x in Rotation(dealer)) Post(x, "PostAnte", Ante);
+				Gather();
+			}
 			var sb = hand.Count == 2 ? hand.First(x => x.No == dealer) : Next(dealer);
 			var bb = Next(sb.No);
 			Post(sb, "SmallBlind", SmallBlind);
@@ -653,6 +766,8 @@ public class CashTable
 			lock (s.Sync)
 			{
 				if (x.Folded || Seats[x.No] != x) return ("Fold", 0);
+				// A tournament player who sat out or left is dealt in and folds (checks when free) at once.
+				if (Tour != null && (!x.SitIn || !Watchers.Any(w => w.AccountId == x.AccountId))) return (currentBet > x.Bet ? "Fold" : "Check", 0);
 				pending = tcs;
 				requestStamp = Stamp().ToString();
 				var offer = Offer(x);
@@ -834,6 +949,11 @@ public class CashTable
 				if (awaitingReady.Count == 0 || Watchers.Count == 0) break;
 			await Pause(200);
 		}
+		if (Tour != null)
+		{
+			await TournamentStep();
+			return;
+		}
 		lock (s.Sync)
 		{
 			foreach (var x in Seats.Where(x => x != null && !x.Reserved).ToList())
@@ -851,6 +971,100 @@ public class CashTable
 			if (WaitList.Count > 0 && Seats.Any(x => x == null) && invited != WaitList[0])
 				_ = s.Push(invited = WaitList[0], "Invite", new JsonObject { ["playType"] = "Cash", ["gameNumber"] = GameNumber, ["tableNumber"] = TableNumber, ["timeout"] = 10, ["timestamp"] = Stamp() });
 		}
+	}
+
+	/// <summary>After a tournament hand: the busted entries get their rank and prize (Rankings), the last one wins and
+	/// the game completes; the level rises when its time is up (LevelUp, LevelUpReady); a break when one is due.</summary>
+	async Task TournamentStep()
+	{
+		int breakSeconds = 0;
+		lock (s.Sync)
+		{
+			foreach (var x in Seats.Where(x => x != null)) x.Entry["chips"] = x.Chips;
+			var prizes = Lobby.Prizes(Tour);
+			int left = Tour.Players.Count(p => p["rank"] == null);
+			var ranks = new JsonArray();
+			// Of those busted in one hand, the one who started it with more chips finishes higher.
+			var busted = Seats.Where(x => x != null && x.Chips == 0).OrderBy(x => x.StartChips).ToList();
+			foreach (var x in busted) ranks.Add(Rank(x, left--, prizes));
+			var rest = Seats.Where(x => x != null && x.Chips > 0).ToList();
+			if (rest.Count == 1 && left == 1)
+			{
+				ranks.Add(Rank(rest[0], 1, prizes));
+				finished = true;
+				Tour.Game["state"] = "Finished";
+				Tour.Game["registrationState"] = "Completed";
+			}
+			if (ranks.Count > 0) All("Rankings", new JsonObject { ["ranks"] = ranks });
+			foreach (var x in busted)
+			{
+				Empty(x);
+				if (!x.Bot && (string)Tour.Game["playType"] == "SitGo")
+					foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
+						Send(w, "RequestReplayConfirmation", new JsonObject
+						{
+							["buyInMethods"] = Tour.Game["buyInMethods"]?.DeepClone(), ["timeout"] = 20, ["timestamp"] = Stamp()
+						});
+			}
+			if (!finished && LevelLeft() == 0 && Level + 1 < Tour.Levels.Count)
+			{
+				SetLevel(Level + 1);
+				All("LevelUp", LevelView(Level));
+				if (NextLevel() is JsonObject next) All("LevelUpReady", next);
+			}
+			if (!finished && breaksTaken < Tour.Breaks.Count && (DateTime.UtcNow - started).TotalSeconds >= Minutes(Tour.Breaks[breaksTaken]["interval"]) * (breaksTaken + 1))
+			{
+				breakSeconds = (int)Minutes(Tour.Breaks[breaksTaken]["duration"]);
+				breaksTaken++;
+				All("BreakTime", new JsonObject { ["remainedTime"] = breakSeconds });
+			}
+		}
+		if (finished)
+		{
+			await Pause(3000);
+			lock (s.Sync) All("GameCompletion", new JsonObject { ["gameNumber"] = GameNumber });
+		}
+		else if (breakSeconds > 0) await Task.Delay(breakSeconds * 1000);
+	}
+
+	/// <summary>An entry's finishing place: its rank and the place's prize, paid to the account.</summary>
+	JsonObject Rank(TableSeat x, int rank, List<JsonObject> prizes)
+	{
+		x.Entry["rank"] = rank;
+		x.Entry["chips"] = x.Chips;
+		var r = new JsonObject { ["seat"] = x.No, ["rank"] = rank, ["name"] = x.Name };
+		long prize = Lobby.PrizeFor(prizes, rank);
+		if (prize > 0)
+		{
+			r["prizes"] = new JsonArray(new JsonObject { ["type"] = "Cash", ["value"] = prize });
+			if (!x.Bot) Credit(x, prize);
+		}
+		return r;
+	}
+
+	/// <summary>Play a similar game again: an open Sit &amp; Go at the same price (a new one like this when none is open),
+	/// paid in the chosen currency.</summary>
+	void Replay(TableWatcher w, Account acc, JsonObject currency)
+	{
+		var similar = s.Tournaments.FirstOrDefault(t => t != Tour && t.State == "Announced" && (string)t.Game["playType"] == (string)Tour.Game["playType"]
+			&& t.Game["displayGroup"]?.ToJsonString() == Tour.Game["displayGroup"]?.ToJsonString()
+			&& Lobby.BuyIn(t) + Lobby.Fee(t) == Lobby.BuyIn(Tour) + Lobby.Fee(Tour) && t.Players.All(p => (string)p["account"] != acc.Id));
+		if (similar == null)
+		{
+			similar = new Tournament
+			{
+				Game = Tour.Game.DeepClone().AsObject(), Details = Tour.Details.DeepClone().AsObject(), PrizeStructure = Tour.PrizeStructure.DeepClone().AsObject(),
+				Levels = Tour.Levels.DeepClone().AsArray(), Breaks = Tour.Breaks.DeepClone().AsArray(), Password = Tour.Password, Guarantee = Tour.Guarantee
+			};
+			similar.Game["gameNumber"] = s.Tournaments.Max(t => t.GameNumber) + 1;
+			similar.Game["state"] = "Announced";
+			similar.Game["registrationState"] = "Registering";
+			s.Tournaments.Add(similar);
+		}
+		var joined = Lobby.TryJoin(s, acc, new JsonObject { ["gameNumber"] = similar.GameNumber, ["request"] = new JsonObject { ["currency"] = currency.DeepClone() } });
+		Send(w, "ReplayConfirmationResult", joined["failure"] != null ? new JsonObject { ["failure"] = joined["failure"].DeepClone() }
+			: new JsonObject { ["registration"] = new JsonObject { ["gameNumber"] = similar.GameNumber } });
+		if (joined["failure"] == null) _ = Tables.StartSoon(s, similar.GameNumber);
 	}
 
 	/// <summary>The accounts on the wait list, as the waiting-list DataSet gives them.</summary>
@@ -879,14 +1093,54 @@ public static class Tables
 
 	/// <summary>Handles the table packets: Enter and Watch open a channel; others on a table channel go to its table.
 	/// False when the packet is not a table's.</summary>
+	/// <summary>A running tournament's table (made with the account's entry among its seats).</summary>
+	public static CashTable FindTournament(ServerState s, Tournament t, string accountId)
+	{
+		string key = t.GameNumber.ToString();
+		if (s.CashTables.TryGetValue(key, out var table)) return table;
+		return t.State == "Running" ? s.CashTables[key] = new CashTable(s, t, accountId) : null;
+	}
+
+	/// <summary>Starts a Sit &amp; Go: the server's own players fill the free places, the game runs, every account with
+	/// an entry gets an Invite to its table.</summary>
+	public static CashTable Start(ServerState s, Tournament t)
+	{
+		string[] names = { "Rex", "Mia", "Ozzy", "Lena", "Kai", "Nora", "Ivo", "Tess", "Ugo", "Vera", "Walt", "Xena" };
+		int max = (int?)t.Game["maxRegistrationPlayers"] ?? t.Players.Count;
+		for (int i = 0; t.Players.Count < Math.Min(max, (int?)t.Game["seats"] ?? 9) && i < names.Length; i++)
+			if (t.Players.All(p => (string)p["name"] != names[i])) t.Players.Add(new JsonObject { ["name"] = names[i], ["chips"] = Lobby.Long(t.Details["startChip"]) });
+		t.Game["state"] = "Running";
+		t.Game["registrationState"] = "Closed";
+		t.Game["startedTime"] = ServerState.Time(DateTime.UtcNow);
+		var table = FindTournament(s, t, null);
+		foreach (var p in t.Players.Where(p => p["account"] != null))
+			_ = s.Push((string)p["account"], "Invite", new JsonObject
+			{
+				["playType"] = t.Game["playType"]?.DeepClone(), ["gameNumber"] = t.GameNumber, ["entryIndex"] = p["entryIndex"]?.DeepClone(), ["timeout"] = 10,
+				["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
+			});
+		return table;
+	}
+
+	/// <summary>A Sit &amp; Go with an account's entry starts two seconds after the registration.</summary>
+	public static async Task StartSoon(ServerState s, int? gameNumber)
+	{
+		await Task.Delay(2000);
+		lock (s.Sync)
+			if (Lobby.FindTournament(s, gameNumber) is Tournament t && (string)t.Game["playType"] == "SitGo" && t.State == "Announced" && t.Players.Any(p => p["account"] != null))
+				Start(s, t);
+	}
+
 	public static bool Handle(ServerState s, Connection conn, Account acc, string type, int? channel, JsonObject payload, List<(string Type, JsonNode Payload)> replies)
 	{
+		if (type == "TryJoin" && payload["gameNumber"] != null) _ = StartSoon(s, Lobby.Number(payload["gameNumber"]));
 		if (type == "Enter" || type == "Watch")
 		{
-			var table = Find(s, Lobby.Number(payload["gameNumber"]), Lobby.Number(payload["tableNumber"]));
+			int? g = Lobby.Number(payload["gameNumber"]);
+			var table = Find(s, g, Lobby.Number(payload["tableNumber"]))
+				?? (Lobby.FindTournament(s, g) is Tournament t ? FindTournament(s, t, acc.Id) : null);
 			if (table == null)
 			{
-				if (Lobby.FindTournament(s, Lobby.Number(payload["gameNumber"])) != null) return false;
 				replies.Add((type + "Failure", new JsonObject { ["gameNumber"] = payload["gameNumber"]?.DeepClone(), ["failure"] = "605 Unknown table" }));
 				return true;
 			}
@@ -904,6 +1158,12 @@ public static class Tables
 			return true;
 		}
 		return false;
+	}
+
+	/// <summary>A new avatar shows at every table where the account sits (ChangedAvatar).</summary>
+	public static void AvatarChanged(ServerState s, Account acc)
+	{
+		foreach (var table in s.CashTables.Values) table.AvatarChanged(acc);
 	}
 
 	/// <summary>A closed socket follows no table any more.</summary>
