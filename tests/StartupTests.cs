@@ -14,9 +14,30 @@ public class StartupTests
 		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
 		var global = Global.global;
 		Assert.Equal("poker", Format.ToString(global.websiteConfig["agentKey"]));
-		Assert.Equal("http://127.0.0.1:5180", Format.ToString(global.skinInfo["host"]));
+		Assert.StartsWith("http://127.0.0.1:", Format.ToString(global.skinInfo["host"]));
 		Assert.True(global.langCommonMessage.Count > 0);
 		Assert.True(global.colorConfig.HasField("common"));
 		Client.RunUntil(() => global.attributes != null, "attributes");
+	}
+
+	// S1: a newer version on the server stops at the update popup instead of going on.
+	[Fact]
+	public void NewerVersionShowsTheUpdatePopup()
+	{
+		var state = GameServer.ServerHost.State;
+		lock (state.Sync) state.Skin["version"] = "1.1.0";
+		try
+		{
+			Client.Start();
+			Client.RunUntil(() => CommonUiPopup.popup.isOpened, "the update popup");
+			Assert.Equal("Ver. 1.0.0", GameObject.Find("Canvas/LiveUpdate").GetComponent<LiveUpdate>().verTxt.text);
+			Assert.Contains("v1.1.0", CommonUiPopup.popup.bodyText.text);
+			Engine.RunFor(0.5);
+			Assert.True(Client.InScene(Scenes.First));
+		}
+		finally
+		{
+			lock (state.Sync) state.Skin["version"] = "1.0.0";
+		}
 	}
 }

@@ -107,6 +107,7 @@ public static class RestApi
 			lock (s.Sync)
 			{
 				if (Agent(s, agentKey) == null) return Error(404, "Unknown agent");
+				if (s.IsDownTime) return Error(503, "Down time");
 				var acc = CheckCredentials(s, req, out var failure);
 				if (acc == null) return failure;
 				string device = req.Query["new_device"];
@@ -208,8 +209,11 @@ public static class RestApi
 				var acc = User(s, req);
 				if (acc == null) return Error(401, "Unauthorized");
 				if (body["language"] != null) acc.Language = (string)body["language"];
-				if (body["avatar"] != null) acc.Avatar = body["avatar"].ToString();
-				if (body["avatar"] != null) Tables.AvatarChanged(s, acc);
+				if (body["avatar"] != null)
+				{
+					acc.Avatar = body["avatar"].ToString();
+					TableExtras.AvatarChanged(s, acc);
+				}
 				if (body["nickname"] != null) acc.Nickname = (string)body["nickname"];
 				return J(acc.Profile());
 			}
@@ -273,11 +277,17 @@ public static class RestApi
 			{
 				acc = User(s, req);
 				if (acc == null) return Error(401, "Unauthorized");
-				// A new ban starts now; a ban already held keeps its start time.
+				// A ban cannot be lifted: the body's games are added to those held (the limits' PUT sends none).
+				// A new ban starts now; a ban already held keeps its start time. Limits are replaced as sent.
+				var held = acc.PlayRestriction["games"] as JsonObject ?? new JsonObject();
 				if (body["games"] is JsonObject games)
-					foreach (var (game, ban) in games)
-						if (ban is JsonObject b && b["dateTime"] == null)
-							b["dateTime"] = (string)acc.PlayRestriction["games"]?[game]?["dateTime"] ?? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+					foreach (var (game, ban) in games.ToList())
+						if (ban is JsonObject b)
+						{
+							b["dateTime"] ??= (string)held[game]?["dateTime"] ?? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+							held[game] = b.DeepClone();
+						}
+				body["games"] = held.DeepClone();
 				acc.PlayRestriction = body;
 			}
 			await s.Push(acc.Id, "PlayerRestrictions", new JsonObject { ["enabled"] = SocketHub.EnabledRestrictions(acc) });

@@ -79,7 +79,7 @@ public class CashTable
 	long Ante => Tour == null ? 0 : Lobby.Long(Tour.Levels[Level]["ante"]);
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
-	int HoleCount => (string)Data["gameType"] == "5 Card Omaha" ? 5 : Omaha ? 4 : 2;
+	int HoleCount => (string)Data["gameType"] == "5Card Omaha" ? 5 : Omaha ? 4 : 2;
 
 	public CashTable(ServerState s, JsonObject data)
 	{
@@ -165,7 +165,7 @@ public class CashTable
 
 	long Stamp() => stamp = Math.Max(stamp + 1, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 
-	void Send(TableWatcher w, string type, JsonNode payload) => outbox.Writer.TryWrite((w.Conn, ServerState.Packet(type, payload, w.Channel)));
+	public void Send(TableWatcher w, string type, JsonNode payload) => outbox.Writer.TryWrite((w.Conn, ServerState.Packet(type, payload, w.Channel)));
 
 	void All(string type, Func<TableWatcher, JsonNode> payload)
 	{
@@ -217,23 +217,6 @@ public class CashTable
 		var w = new TableWatcher { Conn = conn, Channel = channel, AccountId = accountId };
 		Watchers.Add(w);
 		Send(w, "TableState", TableState(w));
-		if (s.FindAccount(accountId) is Account acc) SendNotes(w, acc);
-	}
-
-	/// <summary>The account's notes on the players at this table (all of them: a full update).</summary>
-	void SendNotes(TableWatcher w, Account acc)
-	{
-		var notes = new JsonObject();
-		foreach (var (id, note) in acc.PlayerNotes)
-			if (Seats.Any(x => x != null && x.Id == id)) notes[id] = note.DeepClone();
-		Send(w, "PlayerNotes", new JsonObject { ["notes"] = notes });
-	}
-
-	public void AvatarChanged(Account acc)
-	{
-		if (SeatOf(acc.Id) is not TableSeat x) return;
-		x.Avatar = acc.Avatar;
-		All("ChangedAvatar", new JsonObject { ["seat"] = x.No, ["avatar"] = x.Avatar });
 	}
 
 	JsonObject TableState(TableWatcher w)
@@ -327,14 +310,6 @@ public class CashTable
 				WaitList.Remove(acc.Id);
 				if (mine != null && Tour == null) Leave(mine);
 				else if (mine != null) SitOut(mine);
-				break;
-			case "AddPlayerNote":
-				acc.PlayerNotes[Lobby.Text(payload["externalId"]) ?? ""] = payload["note"]?.DeepClone() ?? new JsonObject();
-				SendNotes(w, acc);
-				break;
-			case "RemovePlayerNote":
-				acc.PlayerNotes.Remove(Lobby.Text(payload["externalId"]) ?? "");
-				SendNotes(w, acc);
 				break;
 			case "ReplayConfirmation":
 				if (payload["currency"] is JsonObject currency) Replay(w, acc, currency);
@@ -1145,6 +1120,7 @@ public static class Tables
 				return true;
 			}
 			table.Open(conn, type == "Enter" ? acc.Id : null, s.NextChannel++);
+			TableExtras.Entered(table, table.Watchers.Last(), acc);
 			return true;
 		}
 		if (channel == null) return false;
@@ -1154,16 +1130,10 @@ public static class Tables
 			if (w == null) continue;
 			if (type == "DataSet" || type == "FetchRailTableTickets" || type == "UpdatePreference") return false;
 			if (type == "Unwatch") table.Watchers.Remove(w);
-			else table.Handle(w, acc, type, payload);
+			else if (!TableExtras.Handle(table, w, acc, type, payload)) table.Handle(w, acc, type, payload);
 			return true;
 		}
 		return false;
-	}
-
-	/// <summary>A new avatar shows at every table where the account sits (ChangedAvatar).</summary>
-	public static void AvatarChanged(ServerState s, Account acc)
-	{
-		foreach (var table in s.CashTables.Values) table.AvatarChanged(acc);
 	}
 
 	/// <summary>A closed socket follows no table any more.</summary>

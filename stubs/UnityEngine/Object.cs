@@ -66,6 +66,14 @@ namespace UnityEngine
         /// a lookup that finds nothing supplies what was asked, as the scene would have held it.</summary>
         public bool isSceneObject;
 
+        /// <summary>Made for one serialized field (not listed by the scene): a field of the same name elsewhere gets its own.</summary>
+        internal bool supplied;
+
+        /// <summary>Set on a prefab that a scene references (the start builds it): it is not in the scene, so it
+        /// and its children count as inactive, their components stay asleep and lookups through the scene skip
+        /// it; its clones are in the scene.</summary>
+        public bool isPrefab;
+
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
@@ -93,7 +101,7 @@ namespace UnityEngine
             get
             {
                 for (Transform t = transform; t != null; t = t.parent)
-                    if (!t.go.active)
+                    if (!t.go.active || t.go.isPrefab)
                         return false;
                 return true;
             }
@@ -134,7 +142,7 @@ namespace UnityEngine
             Component found = InChildren(type, includeInactive) ?? (isSceneObject ? InChildren(type, true) : null);
             if (found != null || !CanSupply(type, this))
                 return found;
-            return Engine.NewSceneObject(type.Name, transform).AddComponent(type);
+            return Engine.NewSceneObject(type.Name, transform).AddComponent(Concrete(type));
         }
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
@@ -199,7 +207,7 @@ namespace UnityEngine
                 yield return go;
                 List<Transform> kids = go.transform.children;
                 for (int i = kids.Count - 1; i >= 0; i--)
-                    if (includeInactive || kids[i].go.active)
+                    if ((includeInactive || kids[i].go.active) && !kids[i].go.isPrefab)
                         stack.Push(kids[i].go);
             }
         }
@@ -229,9 +237,12 @@ namespace UnityEngine
         }
 
         static bool CanSupply(Type type, GameObject go) => go.isSceneObject && typeof(Component).IsAssignableFrom(type)
-            && !type.IsAbstract && !type.IsInterface && !typeof(Transform).IsAssignableFrom(type);
+            && !Concrete(type).IsAbstract && !type.IsInterface && !typeof(Transform).IsAssignableFrom(type);
 
-        static Component Supply(Type type, GameObject go) => CanSupply(type, go) ? go.AddComponent(type) : null;
+        static Component Supply(Type type, GameObject go) => CanSupply(type, go) ? go.AddComponent(Concrete(type)) : null;
+
+        /// <summary>The kind a canvas holds for an abstract type that a scene is asked for (TMP_Text: TextMeshProUGUI).</summary>
+        internal static Type Concrete(Type type) => type == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : type;
     }
 
     public class Component : Object

@@ -1,0 +1,271 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Xunit.Abstractions;
+
+[Collection("client")]
+public class AccountTests
+{
+	readonly ITestOutputHelper output;
+	public AccountTests(ITestOutputHelper output) { this.output = output; }
+
+	static GameObject Canvas => GameObject.Find("LobbyCanvas");
+	static LobbyController Lobby => Canvas.GetComponent<LobbyController>();
+	static ServerState State => ServerHost.State;
+
+	static void StartAtLogin()
+	{
+		Client.Start();
+		Client.RunUntil(() => Client.InScene("IntroScene") && Global.global.currentIntroView == LobbyMenu.Login && SocketController.socketManager.webViewLoaded, "login view");
+	}
+
+	/// Logs in through the login view and waits for the home view.
+	static void LogIn(string id = "alice", string password = "secret1")
+	{
+		StartAtLogin();
+		var login = Canvas.GetComponent<LoginButton>();
+		login.inputId.text = id;
+		login.inputPassword.text = password;
+		login.OnClickLogIn();
+		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "home view");
+	}
+
+	void Dump()
+	{
+		foreach (var e in Engine.Errors) output.WriteLine(e.ToString());
+	}
+
+	// S8: a version published while the app runs gives the update notice 101; the balance is fetched again.
+	[Fact]
+	public void S8_SessionKeepsBalanceAndNoticesNewVersion()
+	{
+		LogIn();
+		lock (State.Sync) { State.Accounts["alice"].Cash = 123400; State.Skin["version"] = "1.0.1"; }
+		try
+		{
+			Engine.TimeScale = 1000; // the 5- and 10-minute timers in a second
+			Client.RunUntil(() => Global.global.cashAmount == 123400, "balance refresh");
+			Client.RunUntil(() => CommonUiPopup.popup.isOpened, "update popup");
+			Assert.Contains("v1.0.1", CommonUiPopup.popup.bodyText.text);
+		}
+		finally
+		{
+			lock (State.Sync) { State.Skin["version"] = "1.0.0"; State.Accounts["alice"].Cash = 100000; }
+		}
+		Dump();
+	}
+
+	// S10: a ban that the server pushes (PlayerRestrictions) hides the poker categories of the home view and the side menu.
+	[Fact]
+	public void S10_PushedRestrictionHidesPoker()
+	{
+		LogIn();
+		var intro = Lobby.introView.GetComponent<IntroViewController>();
+		Assert.True(intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf);
+		Account alice;
+		lock (State.Sync)
+		{
+			alice = State.Accounts["alice"];
+			alice.PlayRestriction["games"] = new JsonObject { ["Poker"] = new JsonObject { ["duration"] = "P7D", ["dateTime"] = ServerState.Time(System.DateTime.UtcNow) } };
+		}
+		try
+		{
+			State.Push("alice", "PlayerRestrictions", new JsonObject { ["enabled"] = SocketHub.EnabledRestrictions(alice) }).Wait();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "Hold'em hidden");
+			Assert.False(intro.categoryItemTransformDic["Tourney"].gameObject.activeSelf);
+			Assert.True(intro.categoryItemTransformDic["Casino"].gameObject.activeSelf);
+			var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
+			side.openSideNavigation();
+			Engine.RunFor(0.2);
+			var rows = side.contents.GetComponentsInChildren<SideNaviMainMenuController>(true);
+			Assert.False(rows.Single(r => r.menuType == "Poker Games").gameObject.activeSelf);
+			Assert.True(rows.Single(r => r.menuType == "Settings").gameObject.activeSelf);
+		}
+		finally
+		{
+			lock (State.Sync) alice.PlayRestriction.Remove("games");
+		}
+		Dump();
+	}
+
+	// L11: the messages come with the login (footer badge), show in the inbox, and a tapped one is read on the server.
+	[Fact]
+	public void L11_MessagesFetchedOnLoginAndRead()
+	{
+		LogIn();
+		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
+		Client.RunUntil(() => badge.newMessageCntText.text == "3", "unread count");
+		Assert.True(badge.newMessage.gameObject.activeSelf);
+		badge.OnClickInbox();
+		var center = Lobby.messageCenterView.GetComponent<MessageCenterController>();
+		Client.RunUntil(() => center.contents.childCount == 3, "three rows");
+		var first = center.contents.GetChild(0);
+		Assert.Equal("Your ticket", first.Find("title").GetComponent<TextMeshProUGUI>().text);
+		first.GetComponent<Button>().onClick.Invoke();
+		Client.RunUntil(() => badge.newMessageCntText.text == "2", "two unread");
+		lock (State.Sync) Assert.Contains(3, State.Accounts["alice"].ReadMessages);
+		Assert.False(center.contents.GetChild(0).Find("newIcon").gameObject.activeSelf);
+		// A new message: the server's notice makes the client fetch what is newer than the newest it holds.
+		lock (State.Sync) State.ClientMessages.Add(new JsonObject { ["number"] = 4, ["title"] = "Bonus", ["content"] = "A bonus.", ["dateTime"] = "2024-01-07T00:00:00Z" });
+		try
+		{
+			State.Push("alice", "NotifyClientMessage", new JsonObject()).Wait();
+			Client.RunUntil(() => badge.newMessageCntText.text == "3" && center.contents.childCount == 4, "the new message");
+			Assert.Equal("Bonus", center.contents.GetChild(0).Find("title").GetComponent<TextMeshProUGUI>().text);
+		}
+		finally
+		{
+			lock (State.Sync) { State.ClientMessages.RemoveAt(3); State.Accounts["alice"].ReadMessages.Clear(); }
+		}
+		Dump();
+	}
+
+	// S7: "Log out" in the side menu: the server's session ends, the tokens are cleared and the login view shows.
+	[Fact]
+	public void S7_LogOut()
+	{
+		LogIn();
+		string token = Global.global.internalToken;
+		var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
+		side.openSideNavigation();
+		Engine.RunFor(0.1);
+		var logOut = side.LogOutContent.GetComponentInChildren<SideNaviMainMenuController>();
+		logOut.logOutPanel.onClick.Invoke();
+		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Login, "login view");
+		Assert.Null(Global.global.internalToken);
+		Assert.Null(Global.global.sessionToken);
+		Assert.True(Canvas.GetComponent<LoginButton>().loginPanel.gameObject.activeInHierarchy);
+		Assert.False(Lobby.introView.gameObject.activeSelf);
+		lock (State.Sync) Assert.Null(State.ByInternalToken(token));
+		Dump();
+	}
+
+	static SettingController OpenSettings()
+	{
+		Lobby.OnClickSettings();
+		var settings = Canvas.transform.Find("Settings").GetComponent<SettingController>();
+		Engine.RunFor(0.2);
+		return settings;
+	}
+
+	// L12: a language row saves the language to the profile, and the lobby's texts are read again in it.
+	[Fact]
+	public void L12_LanguageChangeRelabelsTheLobby()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		Assert.Equal("Options", settings.settingsHeader.text);
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickLanguageSetting();
+		var rows = settings.languageContents.GetComponentsInChildren<LanguageSettingController>();
+		Client.RunUntil(() => rows[0].checkButtonImg.gameObject.activeSelf, "English checked");
+		var spanish = rows.Single(r => r.languageType == "spa");
+		Assert.Equal("Español", spanish.title.text);
+		spanish.languageSettingPanel.onClick.Invoke();
+		Client.RunUntil(() => settings.settingsHeader.text == "Opciones", "Spanish texts");
+		lock (State.Sync) Assert.Equal("spa", State.Accounts["alice"].Language);
+		Assert.True(spanish.checkButtonImg.gameObject.activeSelf);
+		Assert.False(rows[0].checkButtonImg.gameObject.activeSelf);
+		Assert.Equal("Idioma", settings.language.GetComponentInChildren<TextMeshProUGUI>().text);
+		lock (State.Sync) State.Accounts["alice"].Language = "eng";
+		Dump();
+	}
+
+	// L13: a sound's volume and set, the master volume and an all-in option, applied: saved in the preference and
+	// applied to the sounds.
+	[Fact]
+	public void L13_SoundAndAllInOptionsSavedAndApplied()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickSoundsSetting();
+		var sounds = settings.soundsSetting.GetComponent<SoundController>();
+		Engine.RunFor(0.1);
+		var fold = sounds.generalSoundsContainer.GetComponentsInChildren<SoundPrefabController>().Single(r => r.audioClipName == "fold");
+		fold.slider.value = 40;
+		fold.onSliderValueChanged();
+		fold.dropdown.value = 1;
+		fold.onDropdownValueChanged();
+		sounds.masterVolumeSlider.value = 50;
+		sounds.OnMasterVolumeChanged();
+		sounds.OnApplyBtnClicked();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
+		Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
+		Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
+		Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
+		float Volume(string clip) => lib_sound.sound.clips[clip].audioSource.volume;
+		Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
+		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+		Assert.Equal("FoldingCard", lib_sound.sound.clips["FoldingCard"].getClip().name);
+
+		settings.OnClickSoundsSettingBackButton();
+		settings.OnClickPlayingExperienceBackButton();
+		settings.OnClickPlayingToolsSetting();
+		settings.OnClickAllinOptionsSetting();
+		Engine.RunFor(0.1);
+		var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
+		Assert.True(allIn.neverRunitTwice.isOn);
+		allIn.alwaysRunitTwice.isOn = true;
+		allIn.checkPreferenceDifference();
+		allIn.OnClickApplyBtn();
+		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
+		// Each save applies the sounds again: the master volume scales every sound once, not once per save.
+		Engine.RunFor(0.3);
+		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		Dump();
+	}
+
+	static SettingController OpenResponsibleGaming(string panel)
+	{
+		var settings = OpenSettings();
+		settings.OnClickResponsibleGaming("responsibleGaming");
+		settings.OnClickResponsibleGaming(panel);
+		Engine.RunFor(0.3);
+		return settings;
+	}
+
+	static JsonNode Restrictions()
+	{
+		lock (State.Sync) return State.Accounts["alice"].PlayRestriction.DeepClone();
+	}
+
+	// L14: a temporary ban of poker, typed in days and confirmed with the confirm word: saved, shown back with its time
+	// remaining, and the poker categories hidden.
+	[Fact]
+	public void L14_TemporaryBan()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
+		var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
+		try
+		{
+			poker.temporaryBanDayInput.text = "7";
+			poker.OnValueChangedTemporaryBanDayInput();
+			Assert.True(poker.okBtn.interactable);
+			poker.OnClickTemporaryBan();
+			var popup = panel.confirmPopupPanel.GetComponent<BanGamesConfirmPopupController>();
+			Assert.True(popup.banGamesConfirmPopupPanel.gameObject.activeSelf);
+			Engine.RunFor(0.1);
+			popup.confirmWordInput.text = "restrict";
+			popup.OnValueChangedConfirmWordInput();
+			popup.OnClickActionBtn();
+			Client.RunUntil(() => poker.timeRemainingDaysValue.text == "7", "time remaining");
+			Assert.Equal("P7D", (string)Restrictions()["games"]["Poker"]["duration"]);
+			Assert.False(poker.temporaryBanDayInput.interactable);
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "poker hidden");
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
+}
