@@ -51,7 +51,7 @@ public class CashTable
 	/// <summary>The tournament played at this table, or null for a cash table.</summary>
 	public readonly Tournament Tour;
 	public int Level;
-	DateTime levelStart, started;
+	DateTime levelStart, started, entranceUntil;
 	int breaksTaken;
 	bool finished;
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
@@ -77,6 +77,7 @@ public class CashTable
 	long Default => (long)Data["buyInMethods"]["default"];
 	bool Real => (string)Data["buyInToPayout"] == "RealToReal";
 	long Ante => Tour == null ? 0 : Lobby.Long(Tour.Levels[Level]["ante"]);
+	bool RandomBounty => Tour?.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "RandomBounty");
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
 	int HoleCount => (string)Data["gameType"] == "5Card Omaha" ? 5 : Omaha ? 4 : 2;
@@ -124,6 +125,8 @@ public class CashTable
 			};
 		}
 		started = levelStart = DateTime.UtcNow;
+		// A mystery bounty game opens with its intro: no hand for ten seconds (EntranceWaiting).
+		entranceUntil = RandomBounty ? started.AddSeconds(10.0 * Pace / 100) : started;
 		SetLevel(0);
 		_ = Pump();
 		_ = Run();
@@ -250,6 +253,7 @@ public class CashTable
 			t["nextLevel"] = next;
 			t["states"]["LevelUpReady"] = LevelLeft();
 		}
+		if (DateTime.UtcNow < entranceUntil) t["states"]["EntranceWaiting"] = Math.Max(1, (int)(entranceUntil - DateTime.UtcNow).TotalSeconds);
 		return t;
 	}
 
@@ -498,7 +502,7 @@ public class CashTable
 			lock (s.Sync)
 			{
 				foreach (var x in Seats.Where(x => x != null && x.Reserved && x.ReservedUntil < DateTime.UtcNow).ToList()) Empty(x);
-				ready = Watchers.Count > 0 && Active().Count >= 2;
+				ready = Watchers.Count > 0 && Active().Count >= 2 && DateTime.UtcNow >= entranceUntil;
 			}
 			if (!ready)
 			{
@@ -891,6 +895,7 @@ public class CashTable
 			result["loserHands"] = new JsonArray(live.Where(x => !won.ContainsKey(x)).Select(x => (JsonNode)new JsonObject { ["seat"] = x.No, ["holeCards"] = Cards(x.Hole) }).ToArray());
 			result["boardCards"] = Cards(board);
 		}
+		if ((bool?)Tour?.Game["bountyEnable"] == true) Bounties();
 		var lastChips = new JsonObject();
 		foreach (var x in hand.Where(x => Seats[x.No] == x)) lastChips[x.No.ToString()] = x.Chips;
 		result["lastChips"] = lastChips;
@@ -900,6 +905,42 @@ public class CashTable
 		All("HandResult", result);
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
+	}
+
+	/// <summary>A bounty game: each player knocked out gives a bounty (the game's, or a mystery one drawn from the
+	/// details' randomBountyDistribution) to the winner of the last pot the player was in (Bounties, before HandResult).</summary>
+	void Bounties()
+	{
+		var pots = Pots();
+		var won = new Dictionary<TableSeat, (List<int> From, long Value)>();
+		foreach (var x in hand.Where(x => x.Chips == 0 && Seats[x.No] == x))
+		{
+			var pot = pots.Last(p => p.Eligible.Contains(x) || p == pots[0]);
+			var best = pot.Eligible.Max(p => HandEvaluator.Best(p.Hole, board, Omaha).Score);
+			var knocker = Rotation(dealer).First(p => pot.Eligible.Contains(p) && HandEvaluator.Best(p.Hole, board, Omaha).Score == best);
+			if (knocker.Chips == 0) continue;
+			long bounty = Lobby.Long(Tour.Game["bounty"]);
+			if (RandomBounty && Tour.Details["randomBountyDistribution"] is JsonArray draw && draw.Count > 0)
+			{
+				var tickets = draw.SelectMany(d => Enumerable.Repeat(Lobby.Long(d["bounty"]), Math.Max(1, (int?)d["count"] ?? 1))).ToList();
+				bounty = tickets[RandomNumberGenerator.GetInt32(tickets.Count)];
+			}
+			var (from, value) = won.GetValueOrDefault(knocker, (new List<int>(), 0));
+			from.Add(x.No);
+			won[knocker] = (from, value + bounty);
+		}
+		if (won.Count == 0) return;
+		foreach (var (k, (_, value)) in won)
+			if (!k.Bot) Credit(k, value);
+		All("Bounties", new JsonObject
+		{
+			["seat"] = won.Keys.First().No,
+			["bounties"] = new JsonArray(won.Select(kv => (JsonNode)new JsonObject
+			{
+				["seat"] = kv.Key.No, ["acquiredFrom"] = new JsonArray(kv.Value.From.Select(n => (JsonNode)n).ToArray()),
+				["prize"] = new JsonObject { ["type"] = "Cash", ["value"] = kv.Value.Value }
+			}).ToArray())
+		});
 	}
 
 	void EndHand()
