@@ -18,7 +18,9 @@ public class TableSeat
 	public string Id, Name, Avatar = "1";
 	public long Chips, Bet, Committed, PendingTopUp, StartChips;
 	public bool SitIn, Reserved, InHand, Folded, AllIn, Acted, SitOutNext;
-	public int TimeBank = 30;
+	public int TimeBank = 30, Rebuys;
+	/// <summary>A busted tournament player offered a rebuy, until the answer or the time-out.</summary>
+	public bool OnRebuy;
 	public List<string> Hole = new();
 	/// <summary>The tournament entry the seat plays ({name, chips, account, entryIndex, rank}).</summary>
 	public JsonObject Entry;
@@ -284,6 +286,7 @@ public class CashTable
 				break;
 			case "BuyChip":
 				if (mine != null && mine.Reserved) BuyIn(w, acc, mine, payload);
+				else if (mine != null && mine.OnRebuy) Rebuy(w, acc, mine, payload);
 				break;
 			case "Selection":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(payload);
@@ -994,6 +997,7 @@ public class CashTable
 	async Task TournamentStep()
 	{
 		int breakSeconds = 0;
+		await RebuyTime();
 		lock (s.Sync)
 		{
 			foreach (var x in Seats.Where(x => x != null)) x.Entry["chips"] = x.Chips;
@@ -1041,6 +1045,65 @@ public class CashTable
 			lock (s.Sync) All("GameCompletion", new JsonObject { ["gameNumber"] = GameNumber });
 		}
 		else if (breakSeconds > 0) await Task.Delay(breakSeconds * 1000);
+	}
+
+	/// <summary>The details' rebuyOption {allowedCount, allowedLevel [from, to], chipToCharge, buyInMethods {buyIn,
+	/// buyInFee}}: a busted account within the levels and count is offered a rebuy (Rebuy to the table, RequestBuyChip
+	/// to the player) and the next hand waits up to 15 s for its BuyChip.</summary>
+	async Task RebuyTime()
+	{
+		lock (s.Sync)
+		{
+			if (Tour.Details["rebuyOption"] is not JsonObject option) return;
+			int allowed = (int?)option["allowedCount"] ?? 0, lastLevel = (int?)option["allowedLevel"]?[1] ?? 0;
+			var busted = Seats.Where(x => x != null && !x.Bot && x.Chips == 0 && x.Rebuys < allowed && Level + 1 <= lastLevel && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
+			if (busted.Count == 0) return;
+			All("Rebuy", new JsonObject { ["remainedTime"] = 15, ["seatsOnRebuy"] = new JsonArray(busted.Select(x => (JsonNode)x.No).ToArray()) });
+			foreach (var x in busted)
+			{
+				x.OnRebuy = true;
+				var methods = option["buyInMethods"]?.DeepClone().AsObject() ?? new JsonObject();
+				methods["specification"] = "Rebuy";
+				methods["type"] = "TournamentBuyInMethods";
+				methods["methods"] = Tour.Game["buyInMethods"]?["methods"]?.DeepClone() ?? new JsonArray("Cash");
+				foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
+					Send(w, "RequestBuyChip", new JsonObject { ["buyInMethods"] = methods.DeepClone(), ["remainedRebuyOrAddonCount"] = allowed - x.Rebuys, ["timeout"] = 15, ["timestamp"] = Stamp() });
+			}
+		}
+		for (var until = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < until; await Task.Delay(200))
+			lock (s.Sync)
+				if (!Seats.Any(x => x != null && x.OnRebuy)) break;
+		lock (s.Sync)
+			foreach (var x in Seats.Where(x => x != null && x.OnRebuy)) x.OnRebuy = false;
+	}
+
+	/// <summary>A rebuy paid in cash (or tournament dollars) for one or two rebuys' chips; no currency declines.</summary>
+	void Rebuy(TableWatcher w, Account acc, TableSeat x, JsonObject payload)
+	{
+		x.OnRebuy = false;
+		var option = Tour.Details["rebuyOption"];
+		long price = Lobby.Long(option["buyInMethods"]?["buyIn"]) + Lobby.Long(option["buyInMethods"]?["buyInFee"]), paid = Lobby.Long(payload["currency"]?["value"]);
+		if (paid <= 0 || price <= 0)
+		{
+			Send(w, "BuyChipResult", new JsonObject());
+			return;
+		}
+		int count = (int)Math.Clamp(paid / price, 1, 2);
+		bool dollars = Lobby.Text(payload["currency"]?["type"]) == "Tournament Dollars";
+		if ((dollars ? acc.TournamentDollars : Real ? acc.Cash : acc.PlayMoney) < price * count)
+		{
+			Send(w, "BuyChipResult", new JsonObject { ["failure"] = "901 Not enough money" });
+			return;
+		}
+		if (dollars) acc.TournamentDollars -= price * count;
+		else if (Real) acc.Cash -= price * count;
+		else acc.PlayMoney -= price * count;
+		long chips = Lobby.Long(option["chipToCharge"]) * count;
+		x.Rebuys += count;
+		x.Chips += chips;
+		x.Entry["chips"] = x.Chips;
+		Send(w, "BuyChipResult", new JsonObject { ["amount"] = chips });
+		SendSeat(x);
 	}
 
 	/// <summary>An entry's finishing place: its rank and the place's prize, paid to the account.</summary>
