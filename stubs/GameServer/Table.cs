@@ -21,6 +21,8 @@ public class TableSeat
 	public int TimeBank = 30, Rebuys;
 	/// <summary>A busted tournament player offered a rebuy, until the answer or the time-out.</summary>
 	public bool OnRebuy;
+	/// <summary>The seat's answer to a jackpot deal: null while open.</summary>
+	public bool? Deal;
 	public List<string> Hole = new();
 	/// <summary>The tournament entry the seat plays ({name, chips, account, entryIndex, rank}).</summary>
 	public JsonObject Entry;
@@ -55,7 +57,7 @@ public class CashTable
 	public int Level;
 	DateTime levelStart, started, entranceUntil;
 	int breaksTaken;
-	bool finished;
+	bool finished, dealOffered, dealOpen;
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
 	List<TableSeat> hand = new();
 	List<string> deck = new(), board = new();
@@ -317,6 +319,13 @@ public class CashTable
 				WaitList.Remove(acc.Id);
 				if (mine != null && Tour == null) Leave(mine);
 				else if (mine != null) SitOut(mine);
+				break;
+			case "DealMakingConfirmation":
+				if (mine != null && mine.Deal == null && dealOpen)
+				{
+					mine.Deal = (bool?)payload["accepted"] ?? false;
+					All("DealMakingConfirmationResult", new JsonObject { ["remained"] = Seats.Count(x => x != null && x.Deal == null) });
+				}
 				break;
 			case "ReplayConfirmation":
 				if (payload["currency"] is JsonObject currency) Replay(w, acc, currency);
@@ -1039,6 +1048,7 @@ public class CashTable
 				All("BreakTime", new JsonObject { ["remainedTime"] = breakSeconds });
 			}
 		}
+		if (!finished) await DealMaking();
 		if (finished)
 		{
 			await Pause(3000);
@@ -1075,6 +1085,54 @@ public class CashTable
 				if (!Seats.Any(x => x != null && x.OnRebuy)) break;
 		lock (s.Sync)
 			foreach (var x in Seats.Where(x => x != null && x.OnRebuy)) x.OnRebuy = false;
+	}
+
+	/// <summary>A jackpot whose details' lotteries hold a secondaryPrizeOption offers, once, a deal on its rates:
+	/// RequestDealMakingConfirmation and TurnSeat (status DealMaking) for 15 s; the server's players accept; all
+	/// accepting ends the game with the deal's prizes by chip count (Rankings), one refusal plays on.</summary>
+	async Task DealMaking()
+	{
+		JsonObject rates;
+		lock (s.Sync)
+		{
+			rates = (Tour.Details["lotteries"] as JsonArray)?.Select(l => l?["secondaryPrizeOption"]?["rates"]).OfType<JsonObject>().FirstOrDefault();
+			var seated = Seats.Where(x => x != null && x.Chips > 0).ToList();
+			if (rates == null || dealOffered || seated.Count < 2) return;
+			dealOffered = dealOpen = true;
+			foreach (var x in seated) x.Deal = x.Bot ? true : null;
+			All("TurnSeat", new JsonObject { ["seats"] = new JsonArray(seated.Select(x => (JsonNode)x.No).ToArray()), ["timeout"] = 15, ["status"] = "DealMaking" });
+			All("RequestDealMakingConfirmation", new JsonObject { ["timeout"] = 15, ["timestamp"] = Stamp() });
+		}
+		for (var until = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < until; await Task.Delay(200))
+			lock (s.Sync)
+				if (Seats.All(x => x == null || x.Deal != null)) break;
+		lock (s.Sync)
+		{
+			dealOpen = false;
+			bool accomplished = Seats.All(x => x == null || x.Deal == true);
+			All("DealMakingConfirmationResult", new JsonObject { ["accomplished"] = accomplished });
+			if (!accomplished) return;
+			long pool = Lobby.Prizes(Tour).Sum(p => Lobby.Long(p["prizes"]?[0]?["value"]));
+			var ranks = new JsonArray();
+			var order = Seats.Where(x => x != null).OrderByDescending(x => x.Chips).ToList();
+			for (int i = 0; i < order.Count; i++)
+			{
+				var r = rates[(i + 1).ToString()] is JsonNode rate ? Lobby.Text(rate).Split('/') : new[] { "0", "1" };
+				long prize = pool * long.Parse(r[0].Trim()) / long.Parse(r[1].Trim());
+				order[i].Entry["rank"] = i + 1;
+				var e = new JsonObject { ["seat"] = order[i].No, ["rank"] = i + 1, ["name"] = order[i].Name };
+				if (prize > 0)
+				{
+					e["prizes"] = new JsonArray(new JsonObject { ["type"] = "Cash", ["value"] = prize });
+					if (!order[i].Bot) Credit(order[i], prize);
+				}
+				ranks.Add(e);
+			}
+			All("Rankings", new JsonObject { ["ranks"] = ranks });
+			finished = true;
+			Tour.Game["state"] = "Finished";
+			Tour.Game["registrationState"] = "Completed";
+		}
 	}
 
 	/// <summary>A rebuy paid in cash (or tournament dollars) for one or two rebuys' chips; no currency declines.</summary>
