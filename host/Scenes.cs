@@ -98,6 +98,14 @@ public static class Scenes
 		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
 		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
 		(path + "/padView/sliderLayer", new[] { "sliderController" }),
+		(path + "/padView/gameButtons", new string[0]),
+		(path + "/padView/preActionButtons", new string[0]),
+		(path + "/padView/PREACTION_FOLD", new[] { "PreCheckButton btnType=Fold" }),
+		(path + "/padView/PREACTION_CHECKFOLD", new[] { "PreCheckButton btnType=CheckFold" }),
+		(path + "/padView/PREACTION_CALL", new[] { "PreCheckButton btnType=Call" }),
+		(path + "/padView/PREACTION_CHECK", new[] { "PreCheckButton btnType=Check" }),
+		(path + "/padView/PREACTION_RAISE", new[] { "PreCheckButton btnType=Raise" }),
+		(path + "/padView/PREACTION_BET", new[] { "PreCheckButton btnType=Bet" }),
 		(path + "/padView/bookView", new[] { "BookView" }),
 		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
 		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
@@ -120,13 +128,13 @@ public static class Scenes
 		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, avatar
-	// wheel and player notes.
+	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, button
+	// groups, avatar wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
-		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/wheelPanel",
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
 		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
