@@ -25,7 +25,7 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "CommonUiBuyInPopup", "ws_cash", "ws_tournament",
 				"Ws_common" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
@@ -39,6 +39,8 @@ public static class Scenes
 			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
+			// The Blitz buy-in popup's slider sets the amount to join with.
+			("LobbyCanvas/betSlider", new[] { "UnityEngine.UI.Slider onValueChanged=..:CommonUiBuyInPopup.OnValueChanged" }),
 			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
 			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
 		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
@@ -153,6 +155,11 @@ public static class Scenes
 					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // a widget's value (Toggle.isOn)
 					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
+					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(valueType))
+					{
+						Wire(property.GetValue(component), go.transform, value);
+						continue;
+					}
 					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
 						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
 					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
@@ -167,6 +174,15 @@ public static class Scenes
 		foreach (var part in path.Split('/'))
 			from = part == ".." ? from.parent : from.Find(part);
 		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
+	}
+
+	// A widget's event wired in the scene to a method of a component ("onValueChanged=..:CommonUiBuyInPopup.OnValueChanged").
+	static void Wire(object evt, Transform from, string value)
+	{
+		string[] target = value.Split(':')[1].Split('.');
+		var add = evt.GetType().GetMethod("AddListener");
+		add.Invoke(evt, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType,
+			Reference(from, value.Split(':')[0], FindType(target[0])), target[1]) });
 	}
 
 	static Type FindType(string name)
