@@ -443,13 +443,13 @@ public class CashFilterController : MonoBehaviour
                 break;
             }
         }
-        // These resets depend on the toggle references, not on whether a match was found.
-        if (searchStakes_MinChecked == null)
+        // An unmatched bound resets to index 0, the value 2.
+        if (isMinInit == false)
         {
             searchStakes_Min.value = 0;
             searchStakes_MinValue = values[0];
         }
-        if (searchStakes_MaxChecked == null)
+        if (isMaxInit == false)
         {
             searchStakes_Max.value = 0;
             searchStakes_MaxValue = values[0];
