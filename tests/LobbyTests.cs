@@ -1,0 +1,234 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+// L1-L5: the lobby of IntroScene after a login, against the server stand-in.
+[Collection("client")]
+public class LobbyTests
+{
+	static GameObject Canvas => GameObject.Find("LobbyCanvas");
+	static LobbyController Lobby => Canvas.GetComponent<LobbyController>();
+	static HeaderController Header => Lobby.headerView.GetComponent<HeaderController>();
+	static CashGamesController Cash => Lobby.cashGamesView.GetComponent<CashGamesController>();
+	static CashFilterController Filter => Canvas.transform.Find("CashFilter").GetComponent<CashFilterController>();
+	static ServerState State => ServerHost.State;
+
+	static void LogIn()
+	{
+		Client.Start();
+		Client.RunUntil(() => Client.InScene("IntroScene") && SocketController.socketManager.webViewLoaded, "the login view");
+		var login = Canvas.GetComponent<LoginButton>();
+		login.inputId.text = "alice";
+		login.inputPassword.text = "secret1";
+		login.OnClickLogIn();
+		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "the home view");
+	}
+
+	static string Title => Header.headerTitle.gameObject.activeSelf ? Header.headerTitle.GetComponent<TextMeshProUGUI>().text : null;
+
+	// The titles of the rows the list shows, top down.
+	static string[] Rows() => Cash.contents.GetComponentsInChildren<BodyRowController>().Select(r => r.title.text.Split(" - ")[0]).ToArray();
+
+	/// Opens the Hold'em list of a limit, as the home view's Hold'em and limit buttons do, with one stakes chip tapped.
+	static void OpenHoldem(string stakes, params string[] expected)
+	{
+		Lobby.OnClickCashGames();
+		Lobby.OnClickLimitType("No Limit");
+		Cash.transform.Find("stakes" + stakes + "Btn").GetComponent<CategoryButtonController>().OnClickButton();
+		WaitRows(expected);
+	}
+
+	static void WaitRows(params string[] expected)
+	{
+		Engine.RunUntil(() => Rows().SequenceEqual(expected), 20);
+		Assert.Equal(expected, Rows());
+	}
+
+	static T Row<T>(string title) where T : Component =>
+		Cash.contents.GetComponentsInChildren<BodyRowController>().Single(r => r.title.text.StartsWith(title + " ")).GetComponent<T>();
+
+	// L1: the side menu's Hold'em entry, a limit, back twice, the footer's inbox and home: each shows its view and title.
+	[Fact]
+	public void L1_SideMenuHeaderAndFooterSwitchViews()
+	{
+		LogIn();
+		Client.RunUntil(() => Header.avatarBalanceText.text == "$1.0K", "the balance");
+		Assert.Null(Title);
+		Header.OnClickSideNavigationButton();
+		var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
+		Client.RunUntil(() => side.contents.childCount > 0, "the side menu");
+		Engine.Frame(); // its rows start listening to their taps
+		side.contents.GetComponentsInChildren<SideNaviMainMenuController>().Single(r => r.menuType == "Poker Games").menuPanel.onClick.Invoke();
+		side.contents.GetComponentsInChildren<SideNaviSubMenuController>().Single(r => r.menuType == "Holdem").menuPanel.onClick.Invoke();
+		var intro = Lobby.introView.GetComponent<IntroViewController>();
+		Assert.Equal(LobbyMenu.CashGamesIntro, Global.global.currentIntroView);
+		Assert.True(intro.cashGamesIntroGroup.gameObject.activeInHierarchy);
+		Assert.Equal("Hold'em", Title);
+		Assert.True(Header.backButton.gameObject.activeSelf);
+		Client.RunUntil(() => !side.gameObject.activeSelf, "the side menu closed");
+		Lobby.OnClickLimitType("No Limit");
+		Assert.True(Lobby.cashGamesView.gameObject.activeInHierarchy);
+		Assert.False(Lobby.introView.gameObject.activeInHierarchy);
+		Assert.Equal("Hold'em", Title);
+		Header.OnClickBackButton();
+		Assert.Equal(LobbyMenu.CashGamesIntro, Global.global.currentIntroView);
+		Assert.True(intro.cashGamesIntroGroup.gameObject.activeInHierarchy);
+		Header.OnClickBackButton();
+		Assert.Equal(LobbyMenu.Intro, Global.global.currentIntroView);
+		Assert.False(intro.cashGamesIntroGroup.gameObject.activeInHierarchy);
+		Assert.Null(Title);
+		Assert.True(Header.sideNaviButton.gameObject.activeSelf);
+		var footer = Lobby.footerView.GetComponent<FooterController>();
+		footer.inbox.GetComponent<FooterButtonController>().OnClickInbox();
+		Assert.True(Lobby.messageCenterView.gameObject.activeInHierarchy);
+		Assert.Equal("Message Center", Title);
+		Assert.True(footer.inbox.GetComponent<FooterButtonController>().iconOn.gameObject.activeSelf);
+		footer.home.GetComponent<FooterButtonController>().onClickHome();
+		Assert.True(Lobby.introView.gameObject.activeInHierarchy);
+		Assert.True(footer.home.GetComponent<FooterButtonController>().iconOn.gameObject.activeSelf);
+		Assert.False(footer.inbox.GetComponent<FooterButtonController>().iconOn.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// L2: the home view's balance, the live player counts of the server's tables, and the games the preference disables hidden.
+	[Fact]
+	public void L2_HomeShowsBalanceLiveCountsAndHidesDisabledGames()
+	{
+		var alice = State.Accounts["alice"];
+		lock (State.Sync) alice.Preference = new JsonObject { ["general"] = new JsonObject(), ["disableGames"] = new JsonObject { ["blitz"] = true, ["casino"] = true } };
+		try
+		{
+			LogIn();
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => intro.holdemPlayers.text != "", "the live counts");
+			Assert.Equal("$1,000", intro.balanceAvailableAmountText.text);
+			Assert.Equal("31", intro.holdemPlayers.text); // the seated players of the Hold'em tables
+			Assert.Equal("28", intro.noLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
+			Assert.Equal("3", intro.fixedLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
+			Assert.Equal("7", intro.omahaStudPlayers.text); // Omaha and 5-card Omaha
+			Assert.Equal("49", intro.blitzPlayers.text); // the two Blitz pools
+			var shown = intro.categoryItemTransformDic.Where(c => c.Value.gameObject.activeSelf).Select(c => c.Key);
+			Assert.Equal(new[] { "Holdem", "OmahaStud", "Tourney", "SitGo", "Jackpots", "Sports" }, shown.OrderBy(k => System.Array.IndexOf(
+				new[] { "Holdem", "OmahaStud", "Blitz", "Tourney", "SitGo", "Jackpots", "Casino", "Sports" }, k)));
+		}
+		finally
+		{
+			lock (State.Sync) alice.Preference = null;
+		}
+	}
+
+	// L3: the No Limit Hold'em list: the high-stakes row with its texts; the micro chip shows the micro tables, busiest first;
+	// a player seated on the server shows at the next poll.
+	[Fact]
+	public void L3_CashListRowsNarrowedByStakesChipAndPolled()
+	{
+		LogIn();
+		OpenHoldem("High", "Dragon");
+		var dragon = Row<BodyRowController>("Dragon");
+		Assert.Equal(new[] { "NO LIMIT", "$5/$10", "3/6", "30%", "61", "$310" },
+			new[] { dragon.limitType, dragon.stakes, dragon.players, dragon.plfl, dragon.hr, dragon.avgPot }.Select(t => t.text));
+		Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
+		WaitRows("Boa", "Anaconda", "Finch", "Eagle");
+		Assert.True(Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().checkedIcon.gameObject.activeSelf);
+		Assert.False(Cash.stakesHighBtn.GetComponent<CategoryButtonController>().checkedIcon.gameObject.activeSelf);
+		Assert.True(Format.ToBool(new JSONObject(PlayerPrefs.GetString("pokerCashBasicFilter5"))["stakesTypeV2"]["holdem"]["micro"]));
+		var eagle = State.Tables.First(t => (int)t["gameNumber"] == 1004);
+		lock (State.Sync) eagle["sitters"] = 1;
+		try
+		{
+			Client.RunUntil(() => Row<BodyRowController>("Eagle").players.text == "1/9", "the next poll");
+		}
+		finally
+		{
+			lock (State.Sync) eagle["sitters"] = 0;
+		}
+		Assert.Empty(Engine.Errors);
+	}
+
+	// L3: the filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
+	// "hide full tables" then hides the full table, and is kept for the next visit.
+	[Fact]
+	public void L3_FilterPanelHidesFullTables()
+	{
+		LogIn();
+		OpenHoldem("Micro", "Boa", "Anaconda", "Finch", "Eagle");
+		Filter.openCashFilter();
+		Engine.Frame();
+		Filter.OnClickFilterButton();
+		WaitRows("Finch", "Eagle");
+		Filter.openCashFilter();
+		Engine.Frame();
+		Filter.searchHideTables_FullTables.isOn = true;
+		Filter.OnClickFilterButton();
+		WaitRows("Eagle");
+		Assert.True(Format.ToBool(new JSONObject(PlayerPrefs.GetString("pokerCashFilter5"))["hideTables"]["FullTable"]));
+		Lobby.setActiveView(LobbyMenu.Intro);
+		OpenHoldem("Micro", "Eagle");
+	}
+
+	// The filter panel shows a saved minimum stake that its list no longer holds as the list's first entry, and applies that.
+	[Fact]
+	public void CashFilterUnknownSavedStakeFallsBackToTheShownEntry()
+	{
+		LogIn();
+		PlayerPrefs.SetString("pokerCashFilter5", "{\"title\":\"\",\"maxPlayers\":{\"HeadsUp\":true,\"3Players\":true,\"4Players\":true,\"6Players\":true,"
+			+ "\"8Players\":true,\"9Players\":true},\"hideTables\":{\"FullTable\":false,\"EmptyTable\":false},\"buyinType\":{\"7Day\":true,\"Short\":true,"
+			+ "\"Standard\":true,\"Cap\":true,\"BombPot\":true,\"AllInOrFold\":true},\"stakes\":{\"Min\":true,\"Max\":false,\"MinValue\":300,\"MaxValue\":200},"
+			+ "\"seatedPlayer\":{\"Min\":false,\"Max\":false,\"MinValue\":2,\"MaxValue\":9}}");
+		OpenHoldem("Micro");
+		Filter.openCashFilter();
+		Engine.Frame();
+		Assert.Equal("$0.01/$0.02", Filter.searchStakes_Min.options[Filter.searchStakes_Min.value].text);
+		Filter.OnClickFilterButton();
+		WaitRows("Finch", "Eagle");
+	}
+
+	// L4: a tap on a cash row opens GameScene with that game and table.
+	[Fact]
+	public void L4_RowTapOpensTheTable()
+	{
+		LogIn();
+		OpenHoldem("Micro", "Boa", "Anaconda", "Finch", "Eagle");
+		Row<BodyRowController>("Anaconda").btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
+		Assert.Equal((1001, 1, "Cash", false), (Global.global.gameNumber, Global.global.tableNumber, Global.global.playType, Global.global.isRush));
+		Assert.Equal("Anaconda", Format.ToString(Global.global.selectedItem["title"]["text"]));
+	}
+
+	// L5: a Blitz pool's row opens the buy-in popup; two tables at the default $25 join the pool and open GameScene.
+	[Fact]
+	public void L5_BlitzJoinsTwoTables()
+	{
+		LogIn();
+		var alice = State.Accounts["alice"];
+		long cash = alice.Cash;
+		try
+		{
+			Lobby.OnClickBlitzGames();
+			Assert.Equal("Blitz Poker", Title);
+			Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
+			WaitRows("Blitz Poker");
+			Assert.Equal("37", Row<BodyRowController>("Blitz").players.text);
+			Row<BodyRowController>("Blitz").btnFrame.onClick.Invoke();
+			var popup = CommonUiBuyInPopup.buyInPopup;
+			Client.RunUntil(() => popup.isCompletelyOpened, "the buy-in popup");
+			Assert.Equal(("$25", "$10", "$50", "1"), (popup.buyInAmountValueInput.text, popup.minValueText.text, popup.maxValueText.text, popup.tableEntryValueText.text));
+			popup.OnClickedTableNumberBtn("plus");
+			popup.OnClickedBuyInBtn();
+			Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
+			Assert.Equal((5001, true, "[0,1]"), (Global.global.gameNumber, Global.global.isRush, Global.global.entryIndexes.ToString()));
+			lock (State.Sync)
+			{
+				Assert.Equal(cash - 5000, alice.Cash);
+				Assert.Equal(2, State.ZoneEntries[5001].Count(e => (string)e["account"] == "alice"));
+			}
+		}
+		finally
+		{
+			lock (State.Sync) { State.ZoneEntries.Remove(5001); alice.Cash = cash; }
+		}
+	}
+}
