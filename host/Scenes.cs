@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 
 public static class Scenes
@@ -49,12 +50,14 @@ public static class Scenes
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
 			("LobbyCanvas/SideNavigation/SubMenuPrefab", new[] { "SideNaviSubMenuController" }),
+			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
 			("LobbyCanvas/footerView", new[] { "FooterController" }),
 		}).Concat(new[] { "Home", "Profile", "Cashier", "Inbox", "Refer" }.Select(tab => ("LobbyCanvas/footerView/" + tab.ToLower(),
 			new[] { "UnityEngine.UI.Button", "FooterButtonController menu=" + tab }))).Concat(new[] {
 			("LobbyCanvas/headerView", new[] { "HeaderController footer=../footerView sideNavigationView=../SideNavigation introView=../introView" }),
 		}).Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
-			.Concat(List("LobbyCanvas/verifyingFrames", 12)).ToArray(), // and the twelve frames of its "verifying" animation
+			.Concat(List("LobbyCanvas/verifyingFrames", 12)) // and the twelve frames of its "verifying" animation
+			.Concat(Settings("LobbyCanvas/Settings")).ToArray(),
 		["GameScene"] = new[] {
 			("GameController", new[] { "MessageController", "SocketController", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestConfiguration", "SessionController", "CtrLog", "PokerModel", "RegisteredGamesController", "GamesApi",
@@ -74,7 +77,9 @@ public static class Scenes
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
-		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab" };
+		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
+		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
+		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
 
 	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
 	static (string, string[])[] TableView(string path) => new[] {
@@ -94,6 +99,7 @@ public static class Scenes
 		(path + "/padView/BTN_ACTION_POSTBLIND", new[] { "GameButton btnType=PostBlind" }),
 		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
 		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
+		(path + "/padView/sliderLayer", new[] { "sliderController" }),
 		(path + "/padView/bookView", new[] { "BookView" }),
 		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
 		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
@@ -107,20 +113,82 @@ public static class Scenes
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
 		(path + "/commonUiRootPanel/keyPadPanel", new string[0]),
-	}).ToArray();
+		(path + "/commonUiRootPanel/wheelPanel", new string[0]), (path + "/commonUiRootPanel/playerNotePanel", new string[0]),
+		(path + "/commonUiRootPanel/ToggleGroup", new[] { "UnityEngine.UI.ToggleGroup" }), // the player note's markers
+	}).Concat(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "dot", "del" }.Select(key => "KeyPadBtn_" + key).Append("OKBtn")
+		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" })))
+		.Concat(new[] { "Down", "Brown", "Exclamation", "Basic", "Up", "Darkgreen", "Dot", "Darkblue", "X", "Question" }
+		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" })))
+		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// lobby's views, side menu and filter panel, the table's keypad.
+	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, avatar
+	// wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
-		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/wheelPanel",
+		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
+		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
+		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
+		"disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel", "disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
+
+	// The sound sets (Resources/Audio/<set>) in the order of the sound settings' dropdowns.
+	static readonly string[] soundSets = { "Default", "Outer Space", "Western Cowboy" };
+
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.
 	static IEnumerable<(string, string[])> List(string path, int count, params string[] components) =>
 		new[] { (path, new string[0]) }.Concat(Enumerable.Range(1, count).Select(i => (path + "/" + i, components)));
+
+	// Values of the scene file that are not fields of the project's components.
+	static readonly Dictionary<string, Action<GameObject>> sceneData = new Dictionary<string, Action<GameObject>>
+	{
+		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		// Volumes are 0 to 100.
+		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+	};
+
+	// The lobby's settings (opened over the lobby): the panels that SettingController shows, each with its controller.
+	static (string, string[])[] Settings(string path)
+	{
+		var list = new List<(string, string[])> {
+			(path, new[] { "SettingController settings=." }),
+			(path + "/languageSettingPrefab", new[] { "LanguageSettingController" }),
+			(path + "/soundsSetting", new[] { "SoundController" }),
+			(path + "/soundsSetting/generalSoundPrefab", new[] { "SoundPrefabController" }),
+			(path + "/soundsSetting/generalSoundPrefab/dropdown", new[] { "TMPro.TMP_Dropdown" }),
+			(path + "/soundsSetting/changeAllSoundsToDropdown", new[] { "TMPro.TMP_Dropdown" }),
+			(path + "/soundsSetting/generalSoundPrefab/slider", new[] { "UnityEngine.UI.Slider" }),
+			(path + "/soundsSetting/masterVolumeSlider", new[] { "UnityEngine.UI.Slider" }),
+			(path + "/gamePlay", new[] { "GamePlayController" }),
+			(path + "/AllinOptions", new[] { "AllInOptionsController" }),
+			(path + "/playingToolsGamePlay", new[] { "PlayingToolsGamePlayController" }),
+			(path + "/buyInAndTopUp", new[] { "BuyInAndTopUpController" }),
+			(path + "/banGamesPanel", new[] { "BanGamesController" }),
+			(path + "/banGamesPanel/confirmPopupPanel", new[] { "BanGamesConfirmPopupController banGamesConfirmPopupPanel=. banGamesTransform=.." }),
+			(path + "/disableAccountPanel", new[] { "DisableAccountController lobbyCanvas=../.." }),
+			(path + "/disableAccountPanel/disableAccountPopupPanel", new[] { "DisableAccountPopupController disableAccountConfirmPopupPanel=." }),
+			(path + "/gameRestrictionPanel", new[] { "GameRestrictionsController" }),
+			(path + "/disableGamesPanel", new[] { "DisableGamesController lobbyCanvas=../.." }),
+			(path + "/disableGamesPanel/disableGameItemRow", new[] { "DisableGameItemController" }),
+			(path + "/playingExperience", new string[0]),
+			(path + "/languageSetting", new string[0]),
+			(path + "/playingTools", new string[0]),
+			(path + "/responsibleGaming", new string[0]),
+		};
+		foreach (var game in new[] { "Casino", "Poker", "Sports" })
+			list.Add((path + "/banGamesPanel/" + game, new[] { "BanGamesItemController banGamesTransform=.." }));
+		foreach (var period in new[] { "P1D", "P7D", "P30D" })
+			list.Add((path + "/gameRestrictionPanel/" + period, new[] { "GameRestrictionItemController gameRestrictionMode=" + period + " gameRestrictionTransform=.." }));
+		foreach (var playType in new[] { "Scheduled", "SitGo", "Cash" })
+			list.Add((path + "/gameRestrictionPanel/" + playType, new[] { "StakeRestrictionItemController stakeRestrictionMode=" + playType + " gameRestrictionTransform=.." }));
+		return list.ToArray();
+	}
 
 	public static void Register()
 	{
@@ -165,14 +233,15 @@ public static class Scenes
 					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
 				}
 			}
+			if (sceneData.TryGetValue(path, out var data)) data(go);
 		}
 	}
 
-	// A reference to another object of the scene, by a path from this object ("..": the parent).
+	// A field's reference: a path from the object ("." itself, ".." its parent, names its children).
 	static object Reference(Transform from, string path, Type type)
 	{
 		foreach (var part in path.Split('/'))
-			from = part == ".." ? from.parent : from.Find(part);
+			from = part == ".." ? from.parent : part == "." ? from : from.Find(part);
 		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
 	}
 

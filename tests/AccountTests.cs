@@ -98,8 +98,8 @@ public class AccountTests
 	{
 		LogIn();
 		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
-		Client.RunUntil(() => badge.newMessage.gameObject.activeSelf, "unread badge");
-		Assert.Equal("3", badge.newMessageCntText.text);
+		Client.RunUntil(() => badge.newMessageCntText.text == "3", "unread count");
+		Assert.True(badge.newMessage.gameObject.activeSelf);
 		badge.OnClickInbox();
 		var center = Lobby.messageCenterView.GetComponent<MessageCenterController>();
 		Client.RunUntil(() => center.contents.childCount == 3, "three rows");
@@ -120,6 +120,151 @@ public class AccountTests
 		finally
 		{
 			lock (State.Sync) { State.ClientMessages.RemoveAt(3); State.Accounts["alice"].ReadMessages.Clear(); }
+		}
+		Dump();
+	}
+
+	// S7: "Log out" in the side menu: the server's session ends, the tokens are cleared and the login view shows.
+	[Fact]
+	public void S7_LogOut()
+	{
+		LogIn();
+		string token = Global.global.internalToken;
+		var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
+		side.openSideNavigation();
+		Engine.RunFor(0.1);
+		var logOut = side.LogOutContent.GetComponentInChildren<SideNaviMainMenuController>();
+		logOut.logOutPanel.onClick.Invoke();
+		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Login, "login view");
+		Assert.Null(Global.global.internalToken);
+		Assert.Null(Global.global.sessionToken);
+		Assert.True(Canvas.GetComponent<LoginButton>().loginPanel.gameObject.activeInHierarchy);
+		Assert.False(Lobby.introView.gameObject.activeSelf);
+		lock (State.Sync) Assert.Null(State.ByInternalToken(token));
+		Dump();
+	}
+
+	static SettingController OpenSettings()
+	{
+		Lobby.OnClickSettings();
+		var settings = Canvas.transform.Find("Settings").GetComponent<SettingController>();
+		Engine.RunFor(0.2);
+		return settings;
+	}
+
+	// L12: a language row saves the language to the profile, and the lobby's texts are read again in it.
+	[Fact]
+	public void L12_LanguageChangeRelabelsTheLobby()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		Assert.Equal("Options", settings.settingsHeader.text);
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickLanguageSetting();
+		var rows = settings.languageContents.GetComponentsInChildren<LanguageSettingController>();
+		Client.RunUntil(() => rows[0].checkButtonImg.gameObject.activeSelf, "English checked");
+		var spanish = rows.Single(r => r.languageType == "spa");
+		Assert.Equal("Español", spanish.title.text);
+		spanish.languageSettingPanel.onClick.Invoke();
+		Client.RunUntil(() => settings.settingsHeader.text == "Opciones", "Spanish texts");
+		lock (State.Sync) Assert.Equal("spa", State.Accounts["alice"].Language);
+		Assert.True(spanish.checkButtonImg.gameObject.activeSelf);
+		Assert.False(rows[0].checkButtonImg.gameObject.activeSelf);
+		Assert.Equal("Idioma", settings.language.GetComponentInChildren<TextMeshProUGUI>().text);
+		lock (State.Sync) State.Accounts["alice"].Language = "eng";
+		Dump();
+	}
+
+	// L13: a sound's volume and set, the master volume and an all-in option, applied: saved in the preference and
+	// applied to the sounds.
+	[Fact]
+	public void L13_SoundAndAllInOptionsSavedAndApplied()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickSoundsSetting();
+		var sounds = settings.soundsSetting.GetComponent<SoundController>();
+		Engine.RunFor(0.1);
+		var fold = sounds.generalSoundsContainer.GetComponentsInChildren<SoundPrefabController>().Single(r => r.audioClipName == "fold");
+		fold.slider.value = 40;
+		fold.onSliderValueChanged();
+		fold.dropdown.value = 1;
+		fold.onDropdownValueChanged();
+		sounds.masterVolumeSlider.value = 50;
+		sounds.OnMasterVolumeChanged();
+		sounds.OnApplyBtnClicked();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
+		Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
+		Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
+		Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
+		float Volume(string clip) => lib_sound.sound.clips[clip].audioSource.volume;
+		Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
+		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+		Assert.Equal("FoldingCard", lib_sound.sound.clips["FoldingCard"].getClip().name);
+
+		settings.OnClickSoundsSettingBackButton();
+		settings.OnClickPlayingExperienceBackButton();
+		settings.OnClickPlayingToolsSetting();
+		settings.OnClickAllinOptionsSetting();
+		Engine.RunFor(0.1);
+		var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
+		Assert.True(allIn.neverRunitTwice.isOn);
+		allIn.alwaysRunitTwice.isOn = true;
+		allIn.checkPreferenceDifference();
+		allIn.OnClickApplyBtn();
+		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
+		// Each save applies the sounds again: the master volume scales every sound once, not once per save.
+		Engine.RunFor(0.3);
+		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		Dump();
+	}
+
+	static SettingController OpenResponsibleGaming(string panel)
+	{
+		var settings = OpenSettings();
+		settings.OnClickResponsibleGaming("responsibleGaming");
+		settings.OnClickResponsibleGaming(panel);
+		Engine.RunFor(0.3);
+		return settings;
+	}
+
+	static JsonNode Restrictions()
+	{
+		lock (State.Sync) return State.Accounts["alice"].PlayRestriction.DeepClone();
+	}
+
+	// L14: a temporary ban of poker, typed in days and confirmed with the confirm word: saved, shown back with its time
+	// remaining, and the poker categories hidden.
+	[Fact]
+	public void L14_TemporaryBan()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
+		var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
+		try
+		{
+			poker.temporaryBanDayInput.text = "7";
+			poker.OnValueChangedTemporaryBanDayInput();
+			Assert.True(poker.okBtn.interactable);
+			poker.OnClickTemporaryBan();
+			var popup = panel.confirmPopupPanel.GetComponent<BanGamesConfirmPopupController>();
+			Assert.True(popup.banGamesConfirmPopupPanel.gameObject.activeSelf);
+			Engine.RunFor(0.1);
+			popup.confirmWordInput.text = "restrict";
+			popup.OnValueChangedConfirmWordInput();
+			popup.OnClickActionBtn();
+			Client.RunUntil(() => poker.timeRemainingDaysValue.text == "7", "time remaining");
+			Assert.Equal("P7D", (string)Restrictions()["games"]["Poker"]["duration"]);
+			Assert.False(poker.temporaryBanDayInput.interactable);
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "poker hidden");
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
 		}
 		Dump();
 	}

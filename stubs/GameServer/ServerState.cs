@@ -34,6 +34,8 @@ public class Tournament
 	public JsonArray Breaks { get; set; } = new();
 	public string Password { get; set; }
 	public long Guarantee { get; set; }
+	/// <summary>The satellites whose winners get a seat here (the details' lowerTournaments).</summary>
+	public List<int> Qualifiers { get; set; } = new();
 	public List<JsonObject> Players { get; set; } = new();
 	public int GameNumber => (int)Game["gameNumber"];
 	public string State => (string)Game["state"];
@@ -62,6 +64,8 @@ public class Account
 	public List<string> Devices { get; set; } = new();
 	public List<int> ReadMessages { get; set; } = new();
 	public JsonObject GamePreference { get; set; }
+	/// <summary>The account's notes on other players: externalId -> {text, styles}.</summary>
+	public JsonObject PlayerNotes { get; set; } = new();
 	/// <summary>Real-money buy-ins (for the debit limits of the play restrictions).</summary>
 	public List<(DateTime Time, long Amount)> Debits = new();
 
