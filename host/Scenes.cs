@@ -42,10 +42,11 @@ public static class Scenes
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
 			// The Blitz buy-in popup's slider sets the amount to join with.
 			("LobbyCanvas/betSlider", new[] { "UnityEngine.UI.Slider onValueChanged=..:CommonUiBuyInPopup.OnValueChanged" }),
-			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
+			// The cash filter panel; its check boxes for hiding tables and for the stakes and seated-players bounds start off.
 			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
-		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
-			"AllInOrFold" }.Select(key => ("LobbyCanvas/CashFilter/" + key, new[] { "UnityEngine.UI.Toggle isOn=True" }))).Concat(new[] {
+		}).Concat(new[] { "searchHideTables_FullTables", "searchHideTables_EmptyTables", "searchStakes_MinChecked", "searchStakes_MaxChecked",
+			"searchSeatedPlayers_MinChecked", "searchSeatedPlayers_MaxChecked" }.Select(box => ("LobbyCanvas/CashFilter/" + box,
+			new[] { "UnityEngine.UI.Toggle isOn=False" }))).Concat(new[] {
 			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
