@@ -45,6 +45,7 @@ public class LobbyTests
 	{
 		Engine.RunUntil(() => Rows().SequenceEqual(expected), 20);
 		Assert.Equal(expected, Rows());
+		Engine.Frame(); // new rows start listening to their taps
 	}
 
 	static T Row<T>(string title) where T : Component =>
