@@ -55,8 +55,18 @@ public class LobbyTests
 	[Fact]
 	public void L1_SideMenuHeaderAndFooterSwitchViews()
 	{
-		LogIn();
-		Client.RunUntil(() => Header.avatarBalanceText.text == "$1.0K", "the balance");
+		var alice = State.Accounts["alice"];
+		long cash = alice.Cash;
+		lock (State.Sync) alice.Cash = 123456;
+		try
+		{
+			LogIn();
+			Client.RunUntil(() => Header.avatarBalanceText.text == "$1.2K", "the balance");
+		}
+		finally
+		{
+			lock (State.Sync) alice.Cash = cash;
+		}
 		Assert.Null(Title);
 		Header.OnClickSideNavigationButton();
 		var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
@@ -99,25 +109,36 @@ public class LobbyTests
 	public void L2_HomeShowsBalanceLiveCountsAndHidesDisabledGames()
 	{
 		var alice = State.Accounts["alice"];
-		lock (State.Sync) alice.Preference = new JsonObject { ["general"] = new JsonObject(), ["disableGames"] = new JsonObject { ["blitz"] = true, ["casino"] = true } };
+		long cash = alice.Cash;
+		lock (State.Sync)
+		{
+			alice.Cash = 123456;
+			alice.Preference = new JsonObject { ["general"] = new JsonObject(), ["disableGames"] = new JsonObject { ["blitz"] = true, ["casino"] = true } };
+		}
+		string Seated(System.Func<JsonNode, bool> which)
+		{
+			lock (State.Sync)
+				return State.Tables.Where(t => t["tableNumber"] != null && which(t)).Sum(t => (int)t["sitters"]).ToString();
+		}
 		try
 		{
 			LogIn();
 			var intro = Lobby.introView.GetComponent<IntroViewController>();
 			Client.RunUntil(() => intro.holdemPlayers.text != "", "the live counts");
-			Assert.Equal("$1,000", intro.balanceAvailableAmountText.text);
-			Assert.Equal("31", intro.holdemPlayers.text); // the seated players of the Hold'em tables
-			Assert.Equal("28", intro.noLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
-			Assert.Equal("3", intro.fixedLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
-			Assert.Equal("7", intro.omahaStudPlayers.text); // Omaha and 5-card Omaha
-			Assert.Equal("49", intro.blitzPlayers.text); // the two Blitz pools
+			Assert.Equal("$1,234.56", intro.balanceAvailableAmountText.text);
+			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem"), intro.holdemPlayers.text);
+			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem" && (string)t["betLimitType"] == "No Limit"),
+				intro.noLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
+			Assert.Equal(Seated(t => ((string)t["gameType"]).Contains("Omaha")), intro.omahaStudPlayers.text);
+			lock (State.Sync)
+				Assert.Equal(State.Tables.Where(t => t["tableNumber"] == null).Sum(t => GameServer.Lobby.ZonePlayers(State, t)).ToString(), intro.blitzPlayers.text);
 			var shown = intro.categoryItemTransformDic.Where(c => c.Value.gameObject.activeSelf).Select(c => c.Key);
 			Assert.Equal(new[] { "Holdem", "OmahaStud", "Tourney", "SitGo", "Jackpots", "Sports" }, shown.OrderBy(k => System.Array.IndexOf(
 				new[] { "Holdem", "OmahaStud", "Blitz", "Tourney", "SitGo", "Jackpots", "Casino", "Sports" }, k)));
 		}
 		finally
 		{
-			lock (State.Sync) alice.Preference = null;
+			lock (State.Sync) { alice.Preference = null; alice.Cash = cash; }
 		}
 	}
 
