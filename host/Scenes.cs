@@ -26,7 +26,7 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "CommonUiBuyInPopup", "ws_cash", "ws_tournament",
 				"Ws_common" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
@@ -40,10 +40,13 @@ public static class Scenes
 			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
-			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
+			// The Blitz buy-in popup's slider sets the amount to join with.
+			("LobbyCanvas/betSlider", new[] { "UnityEngine.UI.Slider onValueChanged=..:CommonUiBuyInPopup.OnValueChanged" }),
+			// The cash filter panel; its check boxes for hiding tables and for the stakes and seated-players bounds start off.
 			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
-		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
-			"AllInOrFold" }.Select(key => ("LobbyCanvas/CashFilter/" + key, new[] { "UnityEngine.UI.Toggle isOn=True" }))).Concat(new[] {
+		}).Concat(new[] { "searchHideTables_FullTables", "searchHideTables_EmptyTables", "searchStakes_MinChecked", "searchStakes_MaxChecked",
+			"searchSeatedPlayers_MinChecked", "searchSeatedPlayers_MaxChecked" }.Select(box => ("LobbyCanvas/CashFilter/" + box,
+			new[] { "UnityEngine.UI.Toggle isOn=False" }))).Concat(new[] {
 			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
@@ -245,6 +248,11 @@ public static class Scenes
 					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // a widget's value (Toggle.isOn)
 					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
+					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(valueType))
+					{
+						Wire(property.GetValue(component), go.transform, value);
+						continue;
+					}
 					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
 						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
 					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
@@ -260,6 +268,15 @@ public static class Scenes
 		foreach (var part in path.Split('/'))
 			from = part == ".." ? from.parent : part == "." ? from : from.Find(part);
 		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
+	}
+
+	// A widget's event wired in the scene to a method of a component ("onValueChanged=..:CommonUiBuyInPopup.OnValueChanged").
+	static void Wire(object evt, Transform from, string value)
+	{
+		string[] target = value.Split(':')[1].Split('.');
+		var add = evt.GetType().GetMethod("AddListener");
+		add.Invoke(evt, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType,
+			Reference(from, value.Split(':')[0], FindType(target[0])), target[1]) });
 	}
 
 	static Type FindType(string name)
