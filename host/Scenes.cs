@@ -26,8 +26,11 @@ public static class Scenes
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
-				"Ws_common" }),
+				"Ws_common", "TournamentTableService", "CommonUiTonyRegisterPopup", "CommonUiJackpotRegisterPopup" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
+			// The register popups of the tournament lobby and the jackpots.
+			("LobbyCanvas/tonyRegisterPopupPanel", new string[0]), ("LobbyCanvas/reEnterPopupPanel", new string[0]),
+			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),
@@ -110,6 +113,7 @@ public static class Scenes
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
+		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
 		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
