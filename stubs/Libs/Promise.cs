@@ -52,7 +52,7 @@ namespace ElRaccoone.Promises
                 Run(h);
         }
 
-        // A throwing handler is logged like Unity's console and the others still run.
+        // A throwing handler is logged like Unity's console (and kept in Engine.Errors) and the others still run.
         static void Run(Action h)
         {
             try
@@ -61,7 +61,7 @@ namespace ElRaccoone.Promises
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogException(e);
+                UnityEngine.Engine.Report(e);
             }
         }
 
