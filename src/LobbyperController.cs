@@ -1912,6 +1912,7 @@ public class LobbyperController : MonoBehaviour {
 				// Each tables reply also restarts the polling timer, so polling continues only
 				// while table replies keep coming.
 				tableDataSetOrigin = Ws_common.wscommon.dataSetOriginListItem(tableDataSetOrigin, packet["payload"]);
+				tableDataSet.Clear();
 				for (int i = 0; i < tableDataSetOrigin.Count; i++) {
 					tableDataSet.Add(tableDataSetOrigin[i]);
 				}
