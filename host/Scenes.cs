@@ -30,7 +30,8 @@ public static class Scenes
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			// The register popups of the tournament lobby and the jackpots.
 			("LobbyCanvas/tonyRegisterPopupPanel", new string[0]), ("LobbyCanvas/reEnterPopupPanel", new string[0]),
-			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]),
+			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]), ("LobbyCanvas/privatePopup", new string[0]), // and the password prompt
+			("LobbyCanvas/incorrectPasswordText", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),
@@ -114,6 +115,7 @@ public static class Scenes
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
 		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
+		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText",
 		"Kpoker/gameView/commonUiRootPanel/keyPadPanel", "Kpoker/gViewPrefab/commonUiRootPanel/keyPadPanel" };
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
