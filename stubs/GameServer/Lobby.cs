@@ -158,6 +158,7 @@ public static class Lobby
 	{
 		var e = t.Game.DeepClone().AsObject();
 		e["registeredPlayers"] = t.Players.Count;
+		e["passwordProtected"] = t.Password != null;
 		return e;
 	}
 
