@@ -1,65 +1,135 @@
+using System;
 using System.Linq;
-using System.Text.Json.Nodes;
 using GameServer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
+// L7, L8, L10: the tournament lobby of a game from the lobby canvas, logged in as alice against the server stand-in.
 [Collection("client")]
 public class TournamentLobbyTests
 {
-	readonly ITestOutputHelper output;
-	public TournamentLobbyTests(ITestOutputHelper output) { this.output = output; }
-
 	static GameObject Canvas => GameObject.Find("LobbyCanvas");
 	static LobbyController Lobby => Canvas.GetComponent<LobbyController>();
+	static LobbyperController Page => Lobby.bigLobbyView.GetComponent<LobbyperController>();
+	static ServerState State => ServerHost.State;
+	static CommonUiPopup Popup => CommonUiPopup.popup;
+	static CommonUiTonyRegisterPopup Register => CommonUiTonyRegisterPopup.tonyRegisterPopup;
 
-	static void LogIn(string id = "alice", string password = "secret1")
+	static string Lang(string section, string key) => Format.ToString(Global.global.langDesktopWebsiteView2[section][key]);
+
+	internal static void LogIn()
 	{
 		Client.Start();
 		Client.RunUntil(() => Client.InScene("IntroScene") && Global.global.currentIntroView == LobbyMenu.Login && SocketController.socketManager.webViewLoaded, "login view");
 		var login = Canvas.GetComponent<LoginButton>();
-		login.inputId.text = id;
-		login.inputPassword.text = password;
+		login.inputId.text = "alice";
+		login.inputPassword.text = "secret1";
 		login.OnClickLogIn();
 		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "home view");
 	}
 
-	System.Collections.Generic.HashSet<string> seen = new();
-	void Dump(GameObject root, bool onlyNew = false)
+	/// The server's data file as it starts, for the tests that change it.
+	static void ResetServer()
 	{
-		if (!onlyNew) seen.Clear();
-		foreach (var e in Engine.Errors) W("ERR " + e);
-		foreach (var t in root.GetComponentsInChildren<Text>(true)) if (!string.IsNullOrEmpty(t.text)) W(Path(t.gameObject) + (t.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + t.text);
-		foreach (var t in root.GetComponentsInChildren<TMP_Text>(true)) if (!string.IsNullOrEmpty(t.text)) W(Path(t.gameObject) + (t.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + t.text);
+		var fresh = ServerState.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "server-data.json"));
+		lock (State.Sync)
+		{
+			State.Tournaments.Clear();
+			State.Tournaments.AddRange(fresh.Tournaments);
+			State.Accounts["alice"] = fresh.Accounts["alice"];
+		}
 	}
 
-	void W(string line) { if (seen.Add(line)) output.WriteLine(line); }
+	// A row of the lobby (a tournament's number and type set, as a list row does before it opens the lobby).
+	static LobbyperController Open(int game, string playType = "Scheduled")
+	{
+		Global.global.selectedBigLobbyGameNumber = game;
+		Global.global.selectedBigLobbyTournamentType = playType;
+		Lobby.OnClickBigLobby();
+		Client.RunUntil(() => Text(Page.gameNumberValueTransform) == game.ToString() && !CommonUiLoading.loading.loadingPanel.gameObject.activeSelf, "the lobby of " + game);
+		return Page;
+	}
 
-	static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+	static string Text(Component c) => c.GetComponent<TMP_Text>().text;
 
+	// A panel's rows once the frame has ended (the rows it replaced are destroyed then).
+	static string[] Rows<T>(Component panel, Func<T, string> row) where T : Component
+	{
+		Engine.Frame();
+		return panel.GetComponentsInChildren<T>().Where(r => r.name.EndsWith("(Clone)")).Select(row).ToArray();
+	}
+
+	static string Shown(Func<string, bool> what)
+	{
+		Client.RunUntil(() => Popup.popupPanel.gameObject.activeSelf && what(Popup.bodyText.text), "the popup");
+		return Popup.bodyText.text;
+	}
+
+	static (long cash, long td, bool ticketUsed, int entries) Alice(int game)
+	{
+		lock (State.Sync)
+		{
+			var a = State.Accounts["alice"];
+			return (a.Cash, a.TournamentDollars, a.Tickets.First(t => t.Serial == "1000002").Used,
+				Lobby_Entries(game));
+		}
+	}
+
+	static int Lobby_Entries(int game) => State.Tournaments.First(t => t.GameNumber == game).Players.Count(p => (string)p["account"] == "alice" && p["rank"] == null);
+
+	// L7: the lobby of a running tournament and its panels, as the server holds it.
 	[Fact]
-	public void Scratch()
+	public void L7_TournamentLobbyShowsTheGameAndItsPanels()
 	{
 		LogIn();
-		Global.global.selectedBigLobbyGameNumber = int.Parse(System.Environment.GetEnvironmentVariable("GAME") ?? "2001");
-		Global.global.selectedBigLobbyTournamentType = System.Environment.GetEnvironmentVariable("PLAYTYPE") ?? "Scheduled";
-		Lobby.OnClickBigLobby();
-		Engine.RunUntil(() => false, 3);
-		var lp = Lobby.bigLobbyView.GetComponent<LobbyperController>();
-		Dump(Lobby.bigLobbyView.gameObject);
-		foreach (var (name, open) in new (string, System.Action)[] { ("structure", lp.OnClickStructureBtn), ("prizepool", lp.OnClickPrizePoolBtn), ("tables", lp.OnClickTablesAndPlayersBtn), ("ranking", lp.OnClickRankingBtn), ("qualifiers", lp.OnClickQualifiersBtn) }.Where(p => p.Item1 != "qualifiers" || lp.qualifierRowTransform.gameObject.activeSelf))
-		{
-			output.WriteLine("=== " + name);
-			open();
-			Engine.RunUntil(() => false, 1);
-			Dump(Lobby.bigLobbyView.gameObject, true);
-		}
-		Engine.RunUntil(() => false, 3);
-		lp.OnClickTablesAndPlayersBtn();
-		Engine.RunUntil(() => false, 0.5);
-		output.WriteLine("table rows after a poll: " + Lobby.bigLobbyView.GetComponentsInChildren<TournamentTableController>().Count(c => c.gameObject.name.Contains("Clone")));
+		var page = Open(2003);
+		Client.RunUntil(() => Text(page.levelValueTransform) != "" && Text(page.remainingValueTransform) != "", "the level and the ranks");
+		Client.RunUntil(() => { lock (State.Sync) return State.Received.Any(r => r.Packet["payload"]?.ToJsonString().Contains("prize-structure") == true); }, "the prize structure asked for");
+		Engine.RunFor(0.5);
+		Assert.Equal("Late Night Deepstack", page.titleTransform.text);
+		Assert.Equal(("13", "12", "$5+$0.50", "2"), (Text(page.entrantsValueTransform), Text(page.remainingValueTransform), Text(page.buyInValueTransform), Text(page.reEntriesValueTransform)));
+		Assert.Equal("LEVEL 3: 40/80 (Ante 8)", Text(page.levelValueTransform));
+		Assert.Equal(("300", "4,200"), (Text(page.smallestStackValueTransform), Text(page.largestStackValueTransform)));
+		Assert.Equal("$65", page.prizePoolAmount.text);
+
+		page.OnClickStructureBtn();
+		var structure = page.structurePanelTransform.GetComponent<TournamentStructurePanelController>();
+		var rows = Rows<TournamentStructureDataSetController>(structure, r => r.name.StartsWith("blind") ? r.blindStructureBlinds.text : r.prizeStructurePlace.text + " " + r.prizeStructureAward.text);
+		Assert.Equal(new[] { "10/20", "20/40", "40/80" }, rows.Take(3));
+		Assert.Equal(new[] { "20,480/40,960", "1 50%", "2 30%", "3 20%" }, rows.Skip(11));
+
+		page.OnClickPrizePoolBtn();
+		var prizes = page.prizePoolPanelTransform.GetComponent<TournamentPrizePoolPanelController>();
+		Assert.Equal(new[] { "1 $32.50", "2 $19.50", "3 $13" }, Rows<TournamentPrizePoolDataController>(prizes, r => r.place.text + " " + r.award.text));
+
+		page.OnClickTablesAndPlayersBtn();
+		var tables = page.tablesAndPlayersPanelTransform.GetComponent<TournamentTablesAndPlayersPanelController>();
+		string[] Tables() => Rows<TournamentTableController>(tables, r => r.tableNumberText.text + ": " + r.players.text + " " + r.mostChips.text + "-" + r.leastChips.text);
+		Assert.Equal(new[] { "1: 9 4,200-1,200", "2: 3 900-300" }, Tables());
+
+		page.OnClickRankingBtn();
+		var ranks = Rows<TournamentRankController>(page.rankingTransform, r => r.rank.text + " " + r.player.text + " " + r.chips.text);
+		Assert.Equal(13, ranks.Length);
+		Assert.Equal(("1 Rex 4,200", "13 Alice " + Lang("tournament", "Finished")), (ranks[0], ranks[12]));
+
+		Assert.StartsWith("1,500", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
+		Assert.EndsWith("Late Night Deepstack: good luck at the tables.", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// S4: the lobby asks again every 10 seconds; the tables panel then still lists each table once.
+	[Fact]
+	public void S4_TablesStayOnceAfterThePoll()
+	{
+		LogIn();
+		var page = Open(2003);
+		int polls() { lock (State.Sync) return State.Received.Count(r => r.Packet["payload"]?.ToJsonString().Contains("\"tables\"") == true); }
+		int before = polls();
+		Client.RunUntil(() => polls() > before, "the next poll");
+		Engine.RunFor(0.5);
+		page.OnClickTablesAndPlayersBtn();
+		Assert.Equal(new[] { "1", "2" }, Rows<TournamentTableController>(page.tablesAndPlayersPanelTransform, r => r.tableNumberText.text));
 	}
 }
