@@ -2069,7 +2069,7 @@ public class LobbyperController : MonoBehaviour {
 						valueStr = " - " + Format.ToString(Global.global.langDesktopWebsiteView2["tournament"]["TournamentTicket"]) + ticketDisplayNameStr;
 					}
 					popupStr = popupStr.Replace("%1", valueStr);
-					if (!PlayerPrefs.HasKey("isDontShowCheckBox_successfully_registered") || (PlayerPrefs.HasKey("isDontShowCheckBox_successfully_registered") && !bool.Parse(PlayerPrefs.GetString("isDontShowCheckBox_successfully_registered")))) {
+					if (!PlayerPrefs.HasKey("isDontShowCheckBox_successfully-unregistered") || (PlayerPrefs.HasKey("isDontShowCheckBox_successfully-unregistered") && !bool.Parse(PlayerPrefs.GetString("isDontShowCheckBox_successfully-unregistered")))) {
 						CommonUiPopup.popup.openPopUpWithCheckBoxOneButton(popupStr, Format.ToString(Global.global.langCommonMessage["GT-jackpot-rejoin-check"]), 99, (isChecked) => {
 							PlayerPrefs.SetString("isDontShowCheckBox_successfully-unregistered", isChecked.ToString());
 						});
