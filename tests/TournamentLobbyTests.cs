@@ -30,15 +30,17 @@ public class TournamentLobbyTests
 		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "home view");
 	}
 
-	/// The server's data file as it starts, for the tests that change it.
-	static void ResetServer()
+	/// The tournaments and alice's money and tickets as the server's data file has them, for the tests that change them.
+	internal static void ResetServer()
 	{
 		var fresh = ServerState.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "server-data.json"));
 		lock (State.Sync)
 		{
 			State.Tournaments.Clear();
 			State.Tournaments.AddRange(fresh.Tournaments);
-			State.Accounts["alice"] = fresh.Accounts["alice"];
+			var (alice, start) = (State.Accounts["alice"], fresh.Accounts["alice"]);
+			(alice.Cash, alice.TournamentDollars, alice.Tickets) = (start.Cash, start.TournamentDollars, start.Tickets);
+			alice.Debits.Clear();
 		}
 	}
 
@@ -67,17 +69,42 @@ public class TournamentLobbyTests
 		return Popup.bodyText.text;
 	}
 
-	static (long cash, long td, bool ticketUsed, int entries) Alice(int game)
+	// alice's cash, tournament dollars, whether her $11 ticket is used, and her entries still in the game, on the server.
+	static (long, long, bool, int) Alice(int game)
 	{
 		lock (State.Sync)
 		{
 			var a = State.Accounts["alice"];
 			return (a.Cash, a.TournamentDollars, a.Tickets.First(t => t.Serial == "1000002").Used,
-				Lobby_Entries(game));
+				State.Tournaments.First(t => t.GameNumber == game).Players.Count(p => (string)p["account"] == "alice" && p["rank"] == null));
 		}
 	}
 
-	static int Lobby_Entries(int game) => State.Tournaments.First(t => t.GameNumber == game).Players.Count(p => (string)p["account"] == "alice" && p["rank"] == null);
+	// Taps Register, then the register popup's button once it shows what the entry costs.
+	static void TapRegister(LobbyperController page)
+	{
+		page.OnClickRegisterBtn();
+		Client.RunUntil(() => Register.tonyRegisterPopupPanel.gameObject.activeSelf, "the register popup");
+		Register.onClickRegisterBtn();
+	}
+
+	static string Registered(string entry) => Lang("tournament", "successfully-registered").Replace("%1", entry);
+
+	// Taps Unregister, confirms, and closes the notice (ticking "don't show" if asked); gives the notice, or null if none showed.
+	static string TapUnregister(LobbyperController page, bool dontShowAgain = false)
+	{
+		page.OnClickUnRegisterBtn();
+		Assert.Equal(Lang("tournament", "confirm-unregister"), Shown(text => text != ""));
+		Popup.OnClickTwoButtonRight();
+		Client.RunUntil(() => page.registerBtnTransform.gameObject.activeSelf, "the register button back");
+		Engine.RunFor(0.3);
+		if (!Popup.popupPanel.gameObject.activeSelf)
+			return null;
+		string notice = Popup.bodyText.text;
+		Popup.checkBox.isOn = dontShowAgain;
+		Popup.OnClickOneButton();
+		return notice;
+	}
 
 	// L7: the lobby of a running tournament and its panels, as the server holds it.
 	[Fact]
@@ -117,6 +144,68 @@ public class TournamentLobbyTests
 		Assert.StartsWith("1,500", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
 		Assert.EndsWith("Late Night Deepstack: good luck at the tables.", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
 		Assert.Empty(Engine.Errors);
+	}
+
+	// L8: registering takes the best way to pay (a usable ticket, else tournament dollars); unregistering gives it back.
+	[Fact]
+	public void L8_RegisterPaysAndUnregisterRefunds()
+	{
+		ResetServer();
+		try
+		{
+			LogIn();
+			var page = Open(2002);
+			Assert.True(page.registerBtnTransform.gameObject.activeSelf);
+			TapRegister(page);
+			string ticket = Lang("tournament", "TournamentTicket") + " - $11 tournament ticket";
+			Assert.Equal(Registered(ticket), Shown(text => text != ""));
+			Popup.OnClickOneButton();
+			Client.RunUntil(() => page.unRegisterBtnTransform.gameObject.activeSelf, "the unregister button");
+			Assert.False(page.registerBtnTransform.gameObject.activeSelf);
+			Assert.Equal((100000L, 5000L, true, 1), Alice(2002));
+
+			Assert.Equal(Lang("tournament", "successfully-unregistered").Replace("%1", " - " + ticket), TapUnregister(page));
+			Assert.Equal((100000L, 5000L, false, 0), Alice(2002));
+
+			lock (State.Sync) State.Accounts["alice"].Tickets.First(t => t.Serial == "1000002").Used = true;
+			TapRegister(page);
+			Assert.Equal(Registered("11TB"), Shown(text => text != ""));
+			Popup.OnClickOneButton();
+			Assert.Equal((100000L, 3900L, true, 1), Alice(2002));
+			Client.RunUntil(() => page.unRegisterBtnTransform.gameObject.activeSelf, "the unregister button");
+			Assert.Equal(Lang("tournament", "successfully-unregistered").Replace("%1", "11TB"), TapUnregister(page));
+			Assert.Equal((100000L, 5000L, true, 0), Alice(2002));
+			Assert.Empty(Engine.Errors);
+		}
+		finally { ResetServer(); }
+	}
+
+	// L8 free, S3: a freeroll registers without the payment popup; "don't show again" on the unregister notice is kept.
+	[Fact]
+	public void S3_FreerollUnregisterNoticeCanBeTurnedOff()
+	{
+		ResetServer();
+		try
+		{
+			LogIn();
+			var page = Open(2001);
+			void Join()
+			{
+				page.OnClickRegisterBtn();
+				Assert.Equal(Lang("tournament", "successfully-registered-nonecashinfo"), Shown(text => text != ""));
+				Popup.checkBox.isOn = false;
+				Popup.OnClickOneButton();
+				Client.RunUntil(() => page.unRegisterBtnTransform.gameObject.activeSelf, "the unregister button");
+			}
+			Join();
+			Assert.False(Register.tonyRegisterPopupPanel.gameObject.activeSelf);
+			Assert.Equal((100000L, 5000L, false, 1), Alice(2001));
+			Assert.Equal(Lang("tournament", "successfully-unregistered-nonecashinfo"), TapUnregister(page, dontShowAgain: true));
+			Join();
+			Assert.Null(TapUnregister(page));
+			Assert.Equal((100000L, 5000L, false, 0), Alice(2001));
+		}
+		finally { ResetServer(); }
 	}
 
 	// S4: the lobby asks again every 10 seconds; the tables panel then still lists each table once.
