@@ -180,6 +180,56 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
+	// L8 password: a private game asks for its password after the payment popup; a wrong one is refused, the right one pays cash.
+	[Fact]
+	public void L8_PrivateGameTakesTheRightPassword()
+	{
+		ResetServer();
+		try
+		{
+			LogIn();
+			var page = Open(2004);
+			TapRegister(page);
+			Client.RunUntil(() => Popup.privatePopup.gameObject.activeSelf, "the password prompt");
+			Popup.privatePassword.text = "nope";
+			Popup.OnClickPrivateContinueBtn();
+			Client.RunUntil(() => Popup.incorrectPasswordText.gameObject.activeSelf, "the wrong-password notice");
+			Assert.True(Popup.privatePopup.gameObject.activeSelf);
+			Assert.Equal((100000L, 5000L, false, 0), Alice(2004));
+
+			Popup.privatePassword.text = "Club";
+			Popup.OnClickPrivateContinueBtn();
+			Assert.Equal(Registered("$2.20"), Shown(text => text != ""));
+			Assert.False(Popup.privatePopup.gameObject.activeSelf);
+			Assert.Equal((99780L, 5000L, false, 1), Alice(2004));
+		}
+		finally { ResetServer(); }
+	}
+
+	// L8 re-enter: a busted player of a running game in late registration re-enters from the re-entry popup.
+	[Fact]
+	public void L8_BustedPlayerReEnters()
+	{
+		ResetServer();
+		try
+		{
+			LogIn();
+			var page = Open(2003);
+			Client.RunUntil(() => page.reEnterBtnTransform.gameObject.activeSelf, "the re-enter button");
+			Assert.False(page.registerBtnTransform.gameObject.activeSelf);
+			page.OnClickReEnterBtn();
+			Client.RunUntil(() => Register.reEnterPopupPanel.gameObject.activeSelf, "the re-entry popup");
+			Assert.Equal(("You finished 13th.", "You can re-enter for 5.50TB.", "Re-entries left: 2"), (Register.reEnterDisplayPlaceText.text, Register.reEnterDisplayReBuyInText.text, Register.reEnterRemainingText.text));
+			Register.OnClickReEnterBtn();
+			Client.RunUntil(() => Alice(2003).Item4 == 1, "the new entry");
+			Assert.Equal((100000L, 4450L, false, 1), Alice(2003));
+			Client.RunUntil(() => page.takeMySeatBtnTransform.gameObject.activeSelf, "take my seat");
+			Assert.False(page.reEnterBtnTransform.gameObject.activeSelf);
+			Assert.Empty(Engine.Errors);
+		}
+		finally { ResetServer(); }
+	}
+
 	// L8 free, S3: a freeroll registers without the payment popup; "don't show again" on the unregister notice is kept.
 	[Fact]
 	public void S3_FreerollUnregisterNoticeCanBeTurnedOff()
