@@ -26,9 +26,13 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "CommonUiBuyInPopup", "ws_cash", "ws_tournament",
-				"Ws_common" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "CommonUiBuyInPopup", "ws_cash",
+				"ws_tournament", "Ws_common", "TournamentTableService", "CommonUiTonyRegisterPopup", "CommonUiJackpotRegisterPopup" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
+			// The register popups of the tournament lobby and the jackpots.
+			("LobbyCanvas/tonyRegisterPopupPanel", new string[0]), ("LobbyCanvas/reEnterPopupPanel", new string[0]),
+			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]), ("LobbyCanvas/privatePopup", new string[0]), // and the password prompt
+			("LobbyCanvas/incorrectPasswordText", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),
@@ -137,6 +141,8 @@ public static class Scenes
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
+		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
+		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText",
 		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
