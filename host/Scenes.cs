@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 
 public static class Scenes
@@ -25,11 +26,14 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "RegisteredGamesController" }),
+			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
+			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
-			.Concat(List("LobbyCanvas/verifyingFrames", 12)).ToArray(), // and the twelve frames of its "verifying" animation
+			.Concat(List("LobbyCanvas/verifyingFrames", 12)) // and the twelve frames of its "verifying" animation
+			.Concat(Settings("LobbyCanvas/Settings")).ToArray(),
 		["GameScene"] = new[] {
 			("GameController", new[] { "MessageController", "SocketController", "Login", "restAccount", "AccountApi", "RestCash",
 				"RestConfiguration", "SessionController", "CtrLog", "PokerModel", "RegisteredGamesController", "GamesApi",
@@ -48,7 +52,9 @@ public static class Scenes
 	};
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
-	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab" };
+	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab",
+		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
+		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
 
 	// A table of GameScene (the first one in the scene, and the prefab of the others): its models and views.
 	static (string, string[])[] TableView(string path) => new[] {
@@ -90,18 +96,86 @@ public static class Scenes
 		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" })))
 		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
-	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// table's bet slider, avatar wheel and player notes.
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices,
+	// the side menu, the settings and their panels; the table's bet slider, avatar wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
+		"LobbyCanvas/SideNavigation", "LobbyCanvas/Settings",
 		"Kpoker/gameView/padView/sliderLayer", "Kpoker/gViewPrefab/padView/sliderLayer",
 		"Kpoker/gameView/commonUiRootPanel/wheelPanel", "Kpoker/gViewPrefab/commonUiRootPanel/wheelPanel",
-		"Kpoker/gameView/commonUiRootPanel/playerNotePanel", "Kpoker/gViewPrefab/commonUiRootPanel/playerNotePanel" };
+		"Kpoker/gameView/commonUiRootPanel/playerNotePanel", "Kpoker/gViewPrefab/commonUiRootPanel/playerNotePanel" }.Concat(new[] {
+		"playingExperience", "gamePlay", "soundsSetting",
+		"languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming", "banGamesPanel",
+		"banGamesPanel/confirmPopupPanel", "disableAccountPanel", "disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel",
+		"disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
+
+	// The sound sets (Resources/Audio/<set>) in the order of the sound settings' dropdowns.
+	static readonly string[] soundSets = { "Default", "Outer Space", "Western Cowboy" };
+
 
 	// A list the scene holds (CommonUiOTPPopup.inputFields, .verifyingFrames): the object named after the field, with
 	// count numbered children carrying the components.
 	static IEnumerable<(string, string[])> List(string path, int count, params string[] components) =>
 		new[] { (path, new string[0]) }.Concat(Enumerable.Range(1, count).Select(i => (path + "/" + i, components)));
+
+	// Values of the scene file that are not fields of the project's components.
+	static readonly Dictionary<string, Action<GameObject>> sceneData = new Dictionary<string, Action<GameObject>>
+	{
+		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		// The auto buy-in and top-up toggles, by the names the code reads them.
+		["LobbyCanvas/Settings/buyInAndTopUp"] = go => go.GetComponent<BuyInAndTopUpController>().buyInTopUp = Toggles(go, "isAutoBuyIn",
+			"BuyInNLPL", "BuyInFixedLimit", "BuyInMin", "BuyInMax", "BuyInBigBlinds", "isAutoTopUp", "TopUpNLPL", "TopUpFixedLimit", "TopUpMin",
+			"TopUpMax", "TopUpBigBlinds"),
+		// Volumes are 0 to 100.
+		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+	};
+
+	static ToggleBtnDictionary Toggles(GameObject go, params string[] names)
+	{
+		var toggles = new ToggleBtnDictionary();
+		foreach (var name in names)
+			toggles[name] = Engine.NewSceneObject(name, go.transform).AddComponent<UnityEngine.UI.Toggle>();
+		return toggles;
+	}
+
+	// The lobby's settings (opened over the lobby): the panels that SettingController shows, each with its controller.
+	static (string, string[])[] Settings(string path)
+	{
+		var list = new List<(string, string[])> {
+			(path, new[] { "SettingController settings=." }),
+			(path + "/languageSettingPrefab", new[] { "LanguageSettingController" }),
+			(path + "/soundsSetting", new[] { "SoundController" }),
+			(path + "/soundsSetting/generalSoundPrefab", new[] { "SoundPrefabController" }),
+			(path + "/soundsSetting/generalSoundPrefab/dropdown", new[] { "TMPro.TMP_Dropdown" }),
+			(path + "/soundsSetting/changeAllSoundsToDropdown", new[] { "TMPro.TMP_Dropdown" }),
+			(path + "/soundsSetting/generalSoundPrefab/slider", new[] { "UnityEngine.UI.Slider" }),
+			(path + "/soundsSetting/masterVolumeSlider", new[] { "UnityEngine.UI.Slider" }),
+			(path + "/gamePlay", new[] { "GamePlayController" }),
+			(path + "/AllinOptions", new[] { "AllInOptionsController" }),
+			(path + "/playingToolsGamePlay", new[] { "PlayingToolsGamePlayController" }),
+			(path + "/buyInAndTopUp", new[] { "BuyInAndTopUpController" }),
+			(path + "/banGamesPanel", new[] { "BanGamesController" }),
+			(path + "/banGamesPanel/confirmPopupPanel", new[] { "BanGamesConfirmPopupController banGamesConfirmPopupPanel=. banGamesTransform=.." }),
+			(path + "/disableAccountPanel", new[] { "DisableAccountController lobbyCanvas=../.." }),
+			(path + "/disableAccountPanel/disableAccountPopupPanel", new[] { "DisableAccountPopupController disableAccountConfirmPopupPanel=." }),
+			(path + "/gameRestrictionPanel", new[] { "GameRestrictionsController" }),
+			(path + "/disableGamesPanel", new[] { "DisableGamesController lobbyCanvas=../.." }),
+			(path + "/disableGamesPanel/disableGameItemRow", new[] { "DisableGameItemController" }),
+			(path + "/playingExperience", new string[0]),
+			(path + "/languageSetting", new string[0]),
+			(path + "/playingTools", new string[0]),
+			(path + "/responsibleGaming", new string[0]),
+		};
+		foreach (var game in new[] { "Casino", "Poker", "Sports" })
+			list.Add((path + "/banGamesPanel/" + game, new[] { "BanGamesItemController banGamesTransform=.." }));
+		foreach (var period in new[] { "P1D", "P7D", "P30D" })
+			list.Add((path + "/gameRestrictionPanel/" + period, new[] { "GameRestrictionItemController gameRestrictionMode=" + period + " gameRestrictionTransform=.." }));
+		foreach (var playType in new[] { "Scheduled", "SitGo", "Cash" })
+			list.Add((path + "/gameRestrictionPanel/" + playType, new[] { "StakeRestrictionItemController stakeRestrictionMode=" + playType + " gameRestrictionTransform=.." }));
+		return list.ToArray();
+	}
 
 	public static void Register()
 	{
@@ -141,14 +215,15 @@ public static class Scenes
 					else property.SetValue(component, v);
 				}
 			}
+			if (sceneData.TryGetValue(path, out var data)) data(go);
 		}
 	}
 
-	// A reference to another object of the scene, by a path from this object ("..": the parent).
+	// A field's reference: a path from the object ("." itself, ".." its parent, names its children).
 	static object Reference(Transform from, string path, Type type)
 	{
 		foreach (var part in path.Split('/'))
-			from = part == ".." ? from.parent : from.Find(part);
+			from = part == ".." ? from.parent : part == "." ? from : from.Find(part);
 		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
 	}
 

@@ -98,8 +98,8 @@ public class AccountTests
 	{
 		LogIn();
 		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
-		Client.RunUntil(() => badge.newMessage.gameObject.activeSelf, "unread badge");
-		Assert.Equal("3", badge.newMessageCntText.text);
+		Client.RunUntil(() => badge.newMessageCntText.text == "3", "unread count");
+		Assert.True(badge.newMessage.gameObject.activeSelf);
 		badge.OnClickInbox();
 		var center = Lobby.messageCenterView.GetComponent<MessageCenterController>();
 		Client.RunUntil(() => center.contents.childCount == 3, "three rows");
@@ -120,6 +120,304 @@ public class AccountTests
 		finally
 		{
 			lock (State.Sync) { State.ClientMessages.RemoveAt(3); State.Accounts["alice"].ReadMessages.Clear(); }
+		}
+		Dump();
+	}
+
+	// S7: "Log out" in the side menu: the server's session ends, the tokens are cleared and the login view shows.
+	[Fact]
+	public void S7_LogOut()
+	{
+		LogIn();
+		string token = Global.global.internalToken;
+		var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
+		side.openSideNavigation();
+		Engine.RunFor(0.1);
+		var logOut = side.LogOutContent.GetComponentInChildren<SideNaviMainMenuController>();
+		logOut.logOutPanel.onClick.Invoke();
+		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Login, "login view");
+		Assert.Null(Global.global.internalToken);
+		Assert.Null(Global.global.sessionToken);
+		Assert.True(Canvas.GetComponent<LoginButton>().loginPanel.gameObject.activeInHierarchy);
+		Assert.False(Lobby.introView.gameObject.activeSelf);
+		lock (State.Sync) Assert.Null(State.ByInternalToken(token));
+		Dump();
+	}
+
+	static SettingController OpenSettings()
+	{
+		Lobby.OnClickSettings();
+		var settings = Canvas.transform.Find("Settings").GetComponent<SettingController>();
+		Engine.RunFor(0.2);
+		return settings;
+	}
+
+	// L12: a language row saves the language to the profile, and the lobby's texts are read again in it.
+	[Fact]
+	public void L12_LanguageChangeRelabelsTheLobby()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		Assert.Equal("Options", settings.settingsHeader.text);
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickLanguageSetting();
+		var rows = settings.languageContents.GetComponentsInChildren<LanguageSettingController>();
+		Client.RunUntil(() => rows[0].checkButtonImg.gameObject.activeSelf, "English checked");
+		var spanish = rows.Single(r => r.languageType == "spa");
+		Assert.Equal("Español", spanish.title.text);
+		spanish.languageSettingPanel.onClick.Invoke();
+		Client.RunUntil(() => settings.settingsHeader.text == "Opciones", "Spanish texts");
+		lock (State.Sync) Assert.Equal("spa", State.Accounts["alice"].Language);
+		Assert.True(spanish.checkButtonImg.gameObject.activeSelf);
+		Assert.False(rows[0].checkButtonImg.gameObject.activeSelf);
+		Assert.Equal("Idioma", settings.language.GetComponentInChildren<TextMeshProUGUI>().text);
+		lock (State.Sync) State.Accounts["alice"].Language = "eng";
+		Dump();
+	}
+
+	// L13: a sound's volume and set, the master volume and an all-in option, applied: saved in the preference and
+	// applied to the sounds.
+	[Fact]
+	public void L13_SoundAndAllInOptionsSavedAndApplied()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		settings.OnClickPlayingExperienceSetting();
+		settings.OnClickSoundsSetting();
+		var sounds = settings.soundsSetting.GetComponent<SoundController>();
+		Engine.RunFor(0.1);
+		var fold = sounds.generalSoundsContainer.GetComponentsInChildren<SoundPrefabController>().Single(r => r.audioClipName == "fold");
+		fold.slider.value = 40;
+		fold.onSliderValueChanged();
+		fold.dropdown.value = 1;
+		fold.onDropdownValueChanged();
+		sounds.masterVolumeSlider.value = 50;
+		sounds.OnMasterVolumeChanged();
+		sounds.OnApplyBtnClicked();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
+		float Volume(string clip) => lib_sound.sound.clips[clip].audioSource.volume;
+		try
+		{
+			Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
+			Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
+			Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
+			Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
+			Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+
+			settings.OnClickSoundsSettingBackButton();
+			settings.OnClickPlayingExperienceBackButton();
+			settings.OnClickPlayingToolsSetting();
+			settings.OnClickAllinOptionsSetting();
+			Engine.RunFor(0.1);
+			var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
+			Assert.True(allIn.neverRunitTwice.isOn);
+			allIn.alwaysRunitTwice.isOn = true;
+			allIn.checkPreferenceDifference();
+			allIn.OnClickApplyBtn();
+			Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+			Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
+			// Each save applies the sounds again: the master volume scales every sound once, not once per save.
+			Engine.RunFor(0.3);
+			Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+			Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
+		Dump();
+	}
+
+	static SettingController OpenResponsibleGaming(string panel)
+	{
+		var settings = OpenSettings();
+		settings.OnClickResponsibleGaming("responsibleGaming");
+		settings.OnClickResponsibleGaming(panel);
+		Engine.RunFor(0.3);
+		return settings;
+	}
+
+	static JsonNode Restrictions()
+	{
+		lock (State.Sync) return State.Accounts["alice"].PlayRestriction.DeepClone();
+	}
+
+	// L14: a temporary ban of poker, typed in days and confirmed with the confirm word: saved, shown back with its time
+	// remaining, and the poker categories hidden.
+	[Fact]
+	public void L14_TemporaryBan()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
+		var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
+		try
+		{
+			poker.temporaryBanDayInput.text = "7";
+			poker.OnValueChangedTemporaryBanDayInput();
+			Assert.True(poker.okBtn.interactable);
+			poker.OnClickTemporaryBan();
+			var popup = panel.confirmPopupPanel.GetComponent<BanGamesConfirmPopupController>();
+			Assert.True(popup.banGamesConfirmPopupPanel.gameObject.activeSelf);
+			Engine.RunFor(0.1);
+			popup.confirmWordInput.text = "restrict";
+			popup.OnValueChangedConfirmWordInput();
+			popup.OnClickActionBtn();
+			Client.RunUntil(() => poker.timeRemainingDaysValue.text == "7", "time remaining");
+			Assert.Equal("P7D", (string)Restrictions()["games"]["Poker"]["duration"]);
+			Assert.False(poker.temporaryBanDayInput.interactable);
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "poker hidden");
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
+
+	// L14: a daily loss limit and a cash stake limit typed in dollars: saved in cents, shown back with the amount still
+	// available; then the loss limit raised.
+	[Fact]
+	public void L14_LossAndStakeLimits()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("gameRestrictions").gameRestrictionPanel.GetComponent<GameRestrictionsController>();
+		var daily = panel.gameRestrictionsItems["P1D"].GetComponent<GameRestrictionItemController>();
+		var cash = panel.stakeRestrictionsItems["Cash"].GetComponent<StakeRestrictionItemController>();
+		try
+		{
+			daily.restrictionInput.text = "100";
+			daily.OnValueChangedRestrictionInput();
+			Assert.True(daily.okBtn.interactable);
+			daily.onClickRGGameRestrictions("add");
+			Client.RunUntil(() => daily.balanceValue.text == "$100", "available amount");
+			Assert.Equal(10000, (long)Restrictions()["debits"]["P1D"]["max"]["value"]);
+			Assert.Equal("100", daily.restrictionInput.text);
+			Assert.True(daily.editBtn.gameObject.activeSelf);
+
+			cash.restrictionInput.text = "5";
+			cash.OnValueChangedRestrictionInput();
+			cash.onClickRGGameRestrictions("add");
+			Client.RunUntil(() => Restrictions()["stakes"]?["Cash"] != null, "stake limit saved");
+			Assert.Equal(500, (long)Restrictions()["stakes"]["Cash"]["maxStake"]["value"]);
+			Assert.Equal(10000, (long)Restrictions()["debits"]["P1D"]["max"]["value"]);
+			Client.RunUntil(() => cash.editBtn.gameObject.activeSelf, "stake limit shown");
+			Assert.Equal("5", cash.restrictionInput.text);
+
+			daily.restrictionInput.text = "150";
+			daily.OnValueChangedRestrictionInput();
+			Assert.True(daily.editBtn.interactable);
+			daily.onClickRGGameRestrictions("edit");
+			Client.RunUntil(() => (long)Restrictions()["debits"]["P1D"]["max"]["value"] == 15000, "raised limit saved");
+			Client.RunUntil(() => daily.balanceValue.text == "$150", "raised limit shown");
+			Assert.Equal("150", daily.restrictionInput.text);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
+
+	// L14: a game category switched off and applied: saved in the preference and hidden on the home view.
+	[Fact]
+	public void L14_DisableGameCategory()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("disableGames").disableGamesPanel.GetComponent<DisableGamesController>();
+		var holdem = panel.gameListBox.GetComponentsInChildren<DisableGameItemController>().Single(r => r.game == "holdemCashGames");
+		Assert.Equal("Holdem Cash Game", holdem.gameTitleLabel.text);
+		holdem.toggleBtn.isOn = true;
+		holdem.OnValueChaned();
+		Assert.True(panel.applyBtn.enabled);
+		panel.OnClickApplyButton();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
+		try
+		{
+			Client.RunUntil(() => (bool?)saved()?["disableGames"]?["holdemCashGames"] == true, "saved");
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "Hold'em hidden");
+			Assert.True(intro.categoryItemTransformDic["OmahaStud"].gameObject.activeSelf);
+			Assert.False(panel.applyBtn.enabled);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
+		Dump();
+	}
+
+	// L14: disabling the account, confirmed by the word and a reason: the server closes it and signs the player out.
+	[Fact]
+	public void L14_DisableAccount()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("disableAccount").disableAccountPanel.GetComponent<DisableAccountController>();
+		try
+		{
+			panel.daInput.text = "disable";
+			panel.OnValueChangedTemporaryBanDayInput();
+			Assert.True(panel.disableBtn.enabled);
+			panel.OnClickDisableBtn();
+			var popup = panel.disableAccountPopupPanel.GetComponent<DisableAccountPopupController>();
+			Assert.True(popup.disableAccountConfirmPopupPanel.gameObject.activeSelf);
+			Engine.RunFor(0.1);
+			popup.reasonMsgInput.text = "Taking a break";
+			popup.OnValueChangedReasonMsgInput();
+			popup.OnClickSendBtn();
+			Client.RunUntil(() => Global.global.internalToken == null && CommonUiPopup.popup.isOpened, "signed out");
+			lock (State.Sync)
+			{
+				Assert.True(State.Accounts["alice"].Disabled);
+				Assert.Equal("Taking a break", (string)State.Accounts["alice"].PlayRestriction["accountClosure"]["reason"]);
+			}
+			CommonUiPopup.popup.OnClickOneButton();
+			Assert.Equal(LobbyMenu.Login, Global.global.currentIntroView);
+			Assert.False(Canvas.transform.Find("Settings").gameObject.activeSelf);
+		}
+		finally
+		{
+			lock (State.Sync) { State.Accounts["alice"].Disabled = false; State.Accounts["alice"].PlayRestriction = new JsonObject(); }
+		}
+		Dump();
+	}
+
+	// L15: auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
+	// preference.
+	[Fact]
+	public void L15_AutoBuyInAndTopUpSaved()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		settings.OnClickPlayingToolsSetting();
+		settings.OnClickBuyInAndTopUp();
+		Engine.RunFor(0.1);
+		var panel = settings.buyInAndTopUp.GetComponent<BuyInAndTopUpController>();
+		Assert.True(panel.buyInDim.gameObject.activeSelf);
+		panel.buyInTopUp["isAutoBuyIn"].isOn = true;
+		panel.buyInTopUp["BuyInNLPL"].isOn = true;
+		panel.buyInTopUp["isAutoTopUp"].isOn = true;
+		panel.buyInTopUp["TopUpNLPL"].isOn = true;
+		panel.buyInTopUp["TopUpBigBlinds"].isOn = true;
+		panel.topUpInputNLPL.text = "30";
+		Assert.False(panel.buyInDim.gameObject.activeSelf);
+		Assert.True(panel.applyBtn.enabled);
+		panel.OnClickApplyButton();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?["buyInTopUp"]?.DeepClone(); }
+		try
+		{
+			Client.RunUntil(() => (bool?)saved()?["isAutoTopUp"] == true, "saved");
+			Assert.True((bool)saved()["isAutoBuyIn"]);
+			Assert.True((bool)saved()["buyIn"]["isNLPL"]);
+			Assert.Equal("Min", (string)saved()["buyIn"]["NLPLType"]);
+			Assert.True((bool)saved()["topUp"]["isNLPL"]);
+			Assert.Equal("BigBlinds", (string)saved()["topUp"]["NLPLType"]);
+			Assert.Equal("30", saved()["topUp"]["NLPLBlinds"].ToString());
+			Client.RunUntil(() => !panel.applyBtn.enabled, "apply done");
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
 		}
 		Dump();
 	}
