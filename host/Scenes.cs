@@ -127,6 +127,9 @@ public static class Scenes
 		["LobbyCanvas/Settings/buyInAndTopUp"] = go => go.GetComponent<BuyInAndTopUpController>().buyInTopUp = Toggles(go, "isAutoBuyIn",
 			"BuyInNLPL", "BuyInFixedLimit", "BuyInMin", "BuyInMax", "BuyInBigBlinds", "isAutoTopUp", "TopUpNLPL", "TopUpFixedLimit", "TopUpMin",
 			"TopUpMax", "TopUpBigBlinds"),
+		// The game play toggles, by the names the code reads them.
+		["LobbyCanvas/Settings/gamePlay"] = go => go.GetComponent<GamePlayController>().gamePlayDic = Toggles(go, "BeastPoints", "Animations",
+			"ShowOpponentsAvatarHighlight", "HandWinAnimations"),
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,

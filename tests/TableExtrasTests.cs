@@ -78,4 +78,37 @@ public class TableExtrasTests
 		string avatar = area.avatarNumber.ToString();
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return ServerHost.State.FindAccount("alice").Avatar == avatar && table.Seats[mine].Avatar == avatar; }, "the avatar saved");
 	}
+
+	// G10: the table's settings button opens the settings over the lobby; a game play option applied is saved in the
+	// preference, and going back returns to the table.
+	[Fact]
+	public void TableSettingsSaved()
+	{
+		OpenTable(1001, 2);
+		Client.RunUntil(() => Model().category == "cash", "the table's game");
+		TableInfoViewController.tableInfoViewController.goSettings();
+		Client.RunUntil(() => Client.InScene("IntroScene") && GameObject.Find("LobbyCanvas") != null, "the lobby");
+		var settings = GameObject.Find("LobbyCanvas").transform.Find("Settings").GetComponent<SettingController>();
+		Client.RunUntil(() => settings.gameObject.activeSelf, "the settings");
+		settings.OnClickGamePlay();
+		var gamePlay = settings.gamePlay.GetComponent<GamePlayController>();
+		Assert.True(gamePlay.gamePlayDic["Animations"].isOn);
+		gamePlay.gamePlayDic["Animations"].isOn = false;
+		gamePlay.OnClickApplyButton();
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return (bool?)ServerHost.State.FindAccount("alice").Preference?["general"]?["game-options"]?["show-animations"] == false; }, "the preference saved");
+		Assert.False(Format.ToBool(Global.global.preference["general"]["game-options"]["show-animations"]));
+		settings.OnClickMainSettingBackBtn();
+		Client.RunUntil(() => Client.InScene("GameScene") && Model().gameNumber == 1001 && Model().tableNumber == 2, "back at the table");
+	}
+
+	// G10: the table's lobby button goes back to the lobby's list of the table's game.
+	[Fact]
+	public void BackToLobby()
+	{
+		OpenTable(1005, 1);
+		Client.RunUntil(() => Model().category == "cash", "the table's game");
+		TableInfoViewController.tableInfoViewController.goLobby();
+		Client.RunUntil(() => Client.InScene("IntroScene") && Global.global.currentIntroView == LobbyMenu.OmahaGames, "the Omaha lobby");
+		Assert.Equal("Omaha", Global.global.seletedGameType);
+	}
 }
