@@ -26,12 +26,34 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "RegisteredGamesController" }),
-			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
-			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
+				"Ws_common" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
-		}.Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
+			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
+			("LobbyCanvas/introView", new[] { "IntroViewController" }),
+			("LobbyCanvas/cashGamesView", new[] { "CashGamesController" }),
+			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
+		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
+			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
+			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
+			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
+			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
+				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
+			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
+			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
+		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
+			"AllInOrFold" }.Select(key => ("LobbyCanvas/CashFilter/" + key, new[] { "UnityEngine.UI.Toggle isOn=True" }))).Concat(new[] {
+			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
+			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
+			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
+			("LobbyCanvas/SideNavigation/SubMenuPrefab", new[] { "SideNaviSubMenuController" }),
+			("LobbyCanvas/SideNavigation/LogOutBtnPrefab", new[] { "SideNaviMainMenuController" }),
+			("LobbyCanvas/footerView", new[] { "FooterController" }),
+		}).Concat(new[] { "Home", "Profile", "Cashier", "Inbox", "Refer" }.Select(tab => ("LobbyCanvas/footerView/" + tab.ToLower(),
+			new[] { "UnityEngine.UI.Button", "FooterButtonController menu=" + tab }))).Concat(new[] {
+			("LobbyCanvas/headerView", new[] { "HeaderController footer=../footerView sideNavigationView=../SideNavigation introView=../introView" }),
+		}).Concat(List("LobbyCanvas/inputFields", 6, "TMPro.TMP_InputField")) // the one-time code's six digit boxes
 			.Concat(List("LobbyCanvas/verifyingFrames", 12)) // and the twelve frames of its "verifying" animation
 			.Concat(Settings("LobbyCanvas/Settings")).ToArray(),
 		["GameScene"] = new[] {
@@ -52,7 +74,8 @@ public static class Scenes
 	};
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
-	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab",
+	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
+		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
 		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
 
@@ -96,18 +119,18 @@ public static class Scenes
 		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" })))
 		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
-	// Objects that the scenes hold hidden until the code shows them: the lobby's popups and the one-time code's notices,
-	// the side menu, the settings and their panels; the table's bet slider, avatar wheel and player notes.
+	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
+	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, avatar
+	// wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
-		"LobbyCanvas/SideNavigation", "LobbyCanvas/Settings",
-		"Kpoker/gameView/padView/sliderLayer", "Kpoker/gViewPrefab/padView/sliderLayer",
-		"Kpoker/gameView/commonUiRootPanel/wheelPanel", "Kpoker/gViewPrefab/commonUiRootPanel/wheelPanel",
-		"Kpoker/gameView/commonUiRootPanel/playerNotePanel", "Kpoker/gViewPrefab/commonUiRootPanel/playerNotePanel" }.Concat(new[] {
-		"playingExperience", "gamePlay", "soundsSetting",
-		"languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay", "buyInAndTopUp", "responsibleGaming", "banGamesPanel",
-		"banGamesPanel/confirmPopupPanel", "disableAccountPanel", "disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel",
-		"disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
+		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
+		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/wheelPanel",
+		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
+		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
+		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
+		"disableAccountPanel/disableAccountPopupPanel", "gameRestrictionPanel", "disableGamesPanel" }.Select(p => "LobbyCanvas/Settings/" + p)).ToHashSet();
 
 	// The sound sets (Resources/Audio/<set>) in the order of the sound settings' dropdowns.
 	static readonly string[] soundSets = { "Default", "Outer Space", "Western Cowboy" };
@@ -210,12 +233,12 @@ public static class Scenes
 				foreach (var word in words.Skip(1))
 				{
 					var field = type.GetField(word.Split('=')[0]);
-					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // (a widget's group)
-					var valueType = field?.FieldType ?? property.PropertyType;
+					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // a widget's value (Toggle.isOn)
+					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
-					object v = typeof(UnityEngine.Object).IsAssignableFrom(valueType) ? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
-					if (field != null) field.SetValue(component, v);
-					else property.SetValue(component, v);
+					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
+						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
+					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
 				}
 			}
 			if (sceneData.TryGetValue(path, out var data)) data(go);

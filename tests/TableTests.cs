@@ -161,7 +161,7 @@ public class TableTests
 	{
 		var table = SitDown(1001, 1, out int seat);
 		lock (ServerHost.State.Sync)
-			table.BotDelay = 100;
+			table.Pace = 12;
 		var pad = View().padView.GetComponent<padViewController>();
 		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_RAISE), "my turn", 40);
 		int hand = Model().handNumber;
