@@ -16,13 +16,13 @@ public class LobbyTests
 	static CashFilterController Filter => Canvas.transform.Find("CashFilter").GetComponent<CashFilterController>();
 	static ServerState State => ServerHost.State;
 
-	static void LogIn()
+	static void LogIn(string id = "alice", string password = "secret1")
 	{
 		Client.Start();
 		Client.RunUntil(() => Client.InScene("IntroScene") && SocketController.socketManager.webViewLoaded, "the login view");
 		var login = Canvas.GetComponent<LoginButton>();
-		login.inputId.text = "alice";
-		login.inputPassword.text = "secret1";
+		login.inputId.text = id;
+		login.inputPassword.text = password;
 		login.OnClickLogIn();
 		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "the home view");
 	}
@@ -140,6 +140,16 @@ public class LobbyTests
 		{
 			lock (State.Sync) { alice.Preference = null; alice.Cash = cash; }
 		}
+	}
+
+	// L2: the restrictions that come with the login (erin's Poker and Casino bans) hide their categories.
+	[Fact]
+	public void L2_RestrictedAccountsHomeHidesPokerAndCasino()
+	{
+		LogIn("erin", "secret5");
+		var intro = Lobby.introView.GetComponent<IntroViewController>();
+		Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "poker hidden");
+		Assert.Equal(new[] { "Sports" }, intro.categoryItemTransformDic.Where(c => c.Value.gameObject.activeSelf).Select(c => c.Key));
 	}
 
 	// L3: the No Limit Hold'em list: the high-stakes row with its texts; the micro chip shows the micro tables, busiest first;
