@@ -32,7 +32,7 @@ public class LobbyTests
 	// The titles of the rows the list shows, top down.
 	static string[] Rows() => Cash.contents.GetComponentsInChildren<BodyRowController>().Select(r => r.title.text.Split(" - ")[0]).ToArray();
 
-	/// Opens the Hold'em list of a limit, as the home view's Hold'em and limit buttons do, with one stakes chip tapped.
+	/// Opens the No Limit Hold'em list, as the home view's Hold'em and No Limit buttons do, with one stakes chip tapped.
 	static void OpenHoldem(string stakes, params string[] expected)
 	{
 		Lobby.OnClickCashGames();
