@@ -26,9 +26,13 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
-				"Ws_common" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "CommonUiBuyInPopup", "ws_cash",
+				"ws_tournament", "Ws_common", "TournamentTableService", "CommonUiTonyRegisterPopup", "CommonUiJackpotRegisterPopup" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
+			// The register popups of the tournament lobby and the jackpots.
+			("LobbyCanvas/tonyRegisterPopupPanel", new string[0]), ("LobbyCanvas/reEnterPopupPanel", new string[0]),
+			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]), ("LobbyCanvas/privatePopup", new string[0]), // and the password prompt
+			("LobbyCanvas/incorrectPasswordText", new string[0]),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),
@@ -40,10 +44,13 @@ public static class Scenes
 			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
-			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
+			// The Blitz buy-in popup's slider sets the amount to join with.
+			("LobbyCanvas/betSlider", new[] { "UnityEngine.UI.Slider onValueChanged=..:CommonUiBuyInPopup.OnValueChanged" }),
+			// The cash filter panel; its check boxes for hiding tables and for the stakes and seated-players bounds start off.
 			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
-		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
-			"AllInOrFold" }.Select(key => ("LobbyCanvas/CashFilter/" + key, new[] { "UnityEngine.UI.Toggle isOn=True" }))).Concat(new[] {
+		}).Concat(new[] { "searchHideTables_FullTables", "searchHideTables_EmptyTables", "searchStakes_MinChecked", "searchStakes_MaxChecked",
+			"searchSeatedPlayers_MinChecked", "searchSeatedPlayers_MaxChecked" }.Select(box => ("LobbyCanvas/CashFilter/" + box,
+			new[] { "UnityEngine.UI.Toggle isOn=False" }))).Concat(new[] {
 			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
@@ -135,7 +142,10 @@ public static class Scenes
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
-		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "padView/showButtons", "commonUiRootPanel/wheelPanel",
+		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
+		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText",
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "padView/showButtons",
+		"commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
 		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
@@ -155,10 +165,29 @@ public static class Scenes
 	{
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
 		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
+		// The auto buy-in and top-up toggles, by the names the code reads them.
+		["LobbyCanvas/Settings/buyInAndTopUp"] = go => go.GetComponent<BuyInAndTopUpController>().buyInTopUp = Toggles(go, "isAutoBuyIn",
+			"BuyInNLPL", "BuyInFixedLimit", "BuyInMin", "BuyInMax", "BuyInBigBlinds", "isAutoTopUp", "TopUpNLPL", "TopUpFixedLimit", "TopUpMin",
+			"TopUpMax", "TopUpBigBlinds"),
+		// The game play toggles, by the names the code reads them.
+		["LobbyCanvas/Settings/gamePlay"] = go => go.GetComponent<GamePlayController>().gamePlayDic = Toggles(go, "BeastPoints", "Animations",
+			"ShowOpponentsAvatarHighlight", "HandWinAnimations"),
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 	};
+
+	// Toggles saved off (the panel sets them from the preference).
+	static ToggleBtnDictionary Toggles(GameObject go, params string[] names)
+	{
+		var toggles = new ToggleBtnDictionary();
+		foreach (var name in names)
+		{
+			toggles[name] = Engine.NewSceneObject(name, go.transform).AddComponent<UnityEngine.UI.Toggle>();
+			toggles[name].isOn = false;
+		}
+		return toggles;
+	}
 
 	// The lobby's settings (opened over the lobby): the panels that SettingController shows, each with its controller.
 	static (string, string[])[] Settings(string path)
@@ -230,6 +259,11 @@ public static class Scenes
 					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // a widget's value (Toggle.isOn)
 					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
+					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(valueType))
+					{
+						Wire(property.GetValue(component), go.transform, value);
+						continue;
+					}
 					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
 						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
 					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
@@ -245,6 +279,15 @@ public static class Scenes
 		foreach (var part in path.Split('/'))
 			from = part == ".." ? from.parent : part == "." ? from : from.Find(part);
 		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
+	}
+
+	// A widget's event wired in the scene to a method of a component ("onValueChanged=..:CommonUiBuyInPopup.OnValueChanged").
+	static void Wire(object evt, Transform from, string value)
+	{
+		string[] target = value.Split(':')[1].Split('.');
+		var add = evt.GetType().GetMethod("AddListener");
+		add.Invoke(evt, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType,
+			Reference(from, value.Split(':')[0], FindType(target[0])), target[1]) });
 	}
 
 	static Type FindType(string name)
