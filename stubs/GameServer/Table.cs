@@ -118,22 +118,25 @@ public class CashTable
 		var mine = live.FirstOrDefault(p => accountId != null && (string)p["account"] == accountId);
 		var at = live.Where(p => p != mine).Take(Seats.Length - (mine == null ? 0 : 1)).Append(mine).Where(p => p != null).ToList();
 		at = live.Where(at.Contains).ToList();
-		for (int i = 0; i < at.Count; i++)
-		{
-			var acc = s.FindAccount((string)at[i]["account"]);
-			string name = (string)at[i]["name"];
-			Seats[i] = new TableSeat
-			{
-				No = i, AccountId = acc?.Id, Id = acc?.ExternalId ?? "bot-" + name.ToLowerInvariant(), Name = acc?.Nickname ?? name, Avatar = acc?.Avatar ?? ((i % 9) + 1).ToString(),
-				Chips = Lobby.Long(at[i]["chips"]), SitIn = true, Entry = at[i]
-			};
-		}
+		for (int i = 0; i < at.Count; i++) Seat(i, at[i]);
 		started = levelStart = DateTime.UtcNow;
 		// A mystery bounty game opens with its intro: no hand for ten seconds (EntranceWaiting).
 		entranceUntil = RandomBounty ? started.AddSeconds(10.0 * Pace / 100) : started;
 		SetLevel(0);
 		_ = Pump();
 		_ = Run();
+	}
+
+	/// <summary>Seats a tournament entry.</summary>
+	TableSeat Seat(int no, JsonObject entry)
+	{
+		var acc = s.FindAccount((string)entry["account"]);
+		string name = (string)entry["name"];
+		return Seats[no] = new TableSeat
+		{
+			No = no, AccountId = acc?.Id, Id = acc?.ExternalId ?? "bot-" + name.ToLowerInvariant(), Name = acc?.Nickname ?? name, Avatar = acc?.Avatar ?? ((no % 9) + 1).ToString(),
+			Chips = Lobby.Long(entry["chips"]), SitIn = true, Entry = entry
+		};
 	}
 
 	JsonObject LevelView(int i) => new()
@@ -257,6 +260,8 @@ public class CashTable
 			t["nextLevel"] = next;
 			t["states"]["LevelUpReady"] = LevelLeft();
 		}
+		// The final table: every entry still in sits here.
+		if (Tour != null && Seats.Count(x => x != null) == Tour.Players.Count(p => p["rank"] == null)) t["features"]["finalTable"] = true;
 		if (DateTime.UtcNow < entranceUntil) t["states"]["EntranceWaiting"] = Math.Max(1, (int)(entranceUntil - DateTime.UtcNow).TotalSeconds);
 		return t;
 	}
@@ -1035,6 +1040,9 @@ public class CashTable
 							["buyInMethods"] = Tour.Game["buyInMethods"]?.DeepClone(), ["timeout"] = 20, ["timestamp"] = Stamp()
 						});
 			}
+			// The entries of the game's other tables move in as seats free up, down to the final table.
+			foreach (var entry in Tour.Players.Where(p => p["rank"] == null && Seats.All(x => x?.Entry != p)).ToList())
+				if (Array.IndexOf(Seats, null) is int free && free >= 0) SendSeat(Seat(free, entry));
 			if (!finished && LevelLeft() == 0 && Level + 1 < Tour.Levels.Count)
 			{
 				SetLevel(Level + 1);
