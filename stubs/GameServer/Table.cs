@@ -71,6 +71,8 @@ public class CashTable
 	HashSet<string> awaitingReady = new();
 	string invited;
 	readonly JsonObject latestActions = new();
+	/// <summary>Players offered to show the cards of the hand just ended (not shown at a showdown).</summary>
+	readonly HashSet<TableSeat> showOffers = new();
 
 	public int GameNumber => (int)Data["gameNumber"];
 	public int TableNumber => (int)Data["tableNumber"];
@@ -297,6 +299,7 @@ public class CashTable
 				break;
 			case "Selection":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(payload);
+				else if (mine != null && showOffers.Remove(mine) && Lobby.Text(payload["action"]?["flag"]) == "ShowCards") ShowCards(mine, payload["action"]["cards"] as JsonArray);
 				break;
 			case "SelectionTimeout":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(new JsonObject { ["timeout"] = true, ["useTimeBank"] = (bool?)payload["useTimeBank"] ?? false });
@@ -501,6 +504,14 @@ public class CashTable
 		Result(x, "Fold", 0);
 	}
 
+	/// <summary>Shows the chosen cards of the last hand (card indexes; all when none are given) to the table.</summary>
+	void ShowCards(TableSeat x, JsonArray indexes)
+	{
+		var shown = x.Hole.Select((c, i) => indexes == null || indexes.Count == 0 || indexes.Any(n => (int?)n == i) ? c : "-");
+		Result(x, "ShowCards", 0);
+		All("CardHand", new JsonObject { ["seat"] = x.No, ["holeCards"] = Cards(shown), ["isDrawByeShowCards"] = true });
+	}
+
 	void Result(TableSeat x, string flag, long chip)
 	{
 		latestActions[x.No.ToString()] = flag;
@@ -548,6 +559,7 @@ public class CashTable
 	{
 		lock (s.Sync)
 		{
+			showOffers.Clear();
 			hand = Active();
 			HandNumber++;
 			latestActions.Clear();
@@ -718,6 +730,13 @@ public class CashTable
 		var list = new List<JsonObject> { new() { ["flag"] = "Fold" } };
 		list.Add(toCall == 0 ? new JsonObject { ["flag"] = "Check" } : new JsonObject { ["flag"] = "Call", ["chip"] = toCall });
 		bool othersCanAct = Live().Any(p => p != x && !p.AllIn);
+		if (Limit == "All-in or Fold Limit")
+		{
+			// Fold or all in: a call only when it takes the whole stack.
+			list.RemoveAll(a => (string)a["flag"] == "Call" && (long)a["chip"] < x.Chips || (string)a["flag"] == "Check" && x.Bet < currentBet);
+			if (all > currentBet) list.Add(new JsonObject { ["flag"] = currentBet == 0 ? "Bet" : "RaiseTo", ["chip"] = all, ["min"] = all, ["max"] = all });
+			return list;
+		}
 		if (all > currentBet && (othersCanAct || x.Bet + toCall < currentBet) && !(Limit == "Fixed Limit" && raiseCount >= 4))
 		{
 			long min, max;
@@ -748,6 +767,7 @@ public class CashTable
 			var strength = HandEvaluator.Best(x.Hole, board, Omaha);
 			bool strong = board.Count > 0 ? strength.Score >= HandEvaluator.BestOf(new List<string> { "2c", "2d", "3h", "3s", "4c" }).Score : strength.Name == "OnePair";
 			if (toCall <= 0) return ("Check", 0);
+			if (Limit == "All-in or Fold Limit") return strong ? ("AllIn", 0) : ("Fold", 0);
 			return toCall <= BigBlind * 3 || toCall * 2 <= pot || strong ? ("Call", 0) : ("Fold", 0);
 		}
 	}
@@ -922,6 +942,17 @@ public class CashTable
 		All("HandResult", result);
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
+		// The cards not shown at a showdown may be shown now (the show-cards buttons).
+		foreach (var x in hand.Where(x => !x.Bot && Seats[x.No] == x && !(shown && live.Contains(x))))
+		{
+			showOffers.Add(x);
+			var offer = new JsonObject
+			{
+				["actions"] = new JsonArray(new JsonObject { ["flag"] = "ShowCards", ["cards"] = Cards(x.Hole) }, new JsonObject { ["flag"] = "NoShowCards" }),
+				["attributes"] = new JsonObject { ["DrawByeShowCard"] = true }, ["timeout"] = 5, ["timestamp"] = Stamp()
+			};
+			foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId)) Send(w, "RequestSelection", offer.DeepClone());
+		}
 	}
 
 	/// <summary>A bounty game: each player knocked out gives a bounty (the game's, or a mystery one drawn from the
