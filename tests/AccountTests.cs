@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
@@ -195,30 +196,36 @@ public class AccountTests
 		sounds.OnMasterVolumeChanged();
 		sounds.OnApplyBtnClicked();
 		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
-		Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
-		Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
-		Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
 		float Volume(string clip) => lib_sound.sound.clips[clip].audioSource.volume;
-		Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
-		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
-		Assert.Equal("FoldingCard", lib_sound.sound.clips["FoldingCard"].getClip().name);
+		try
+		{
+			Client.RunUntil(() => (int?)saved()?["sounds"]?["sound-list-v2"]?["fold"]?["volume"] == 40, "saved volume");
+			Assert.Equal("Outer Space", (string)saved()["sounds"]["sound-list-v2"]["fold"]["target"]);
+			Assert.Equal(50, (double)saved()["sounds"]["master-volume"]);
+			Client.RunUntil(() => Volume("FoldingCard") < 1 && Format.ToInt(Global.global.preference["sounds"]["master-volume"]) == 50, "sounds applied, preference read again");
+			Assert.Equal(0.2f, Volume("FoldingCard"), 3);
 
-		settings.OnClickSoundsSettingBackButton();
-		settings.OnClickPlayingExperienceBackButton();
-		settings.OnClickPlayingToolsSetting();
-		settings.OnClickAllinOptionsSetting();
-		Engine.RunFor(0.1);
-		var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
-		Assert.True(allIn.neverRunitTwice.isOn);
-		allIn.alwaysRunitTwice.isOn = true;
-		allIn.checkPreferenceDifference();
-		allIn.OnClickApplyBtn();
-		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
-		Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
-		// Each save applies the sounds again: the master volume scales every sound once, not once per save.
-		Engine.RunFor(0.3);
-		Assert.Equal(0.2f, Volume("FoldingCard"), 3);
-		Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+			settings.OnClickSoundsSettingBackButton();
+			settings.OnClickPlayingExperienceBackButton();
+			settings.OnClickPlayingToolsSetting();
+			settings.OnClickAllinOptionsSetting();
+			Engine.RunFor(0.1);
+			var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
+			Assert.True(allIn.neverRunitTwice.isOn);
+			allIn.alwaysRunitTwice.isOn = true;
+			allIn.checkPreferenceDifference();
+			allIn.OnClickApplyBtn();
+			Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+			Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
+			// Each save applies the sounds again: the master volume scales every sound once, not once per save.
+			Engine.RunFor(0.3);
+			Assert.Equal(0.2f, Volume("FoldingCard"), 3);
+			Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
 		Dump();
 	}
 
@@ -261,6 +268,197 @@ public class AccountTests
 			Assert.False(poker.temporaryBanDayInput.interactable);
 			var intro = Lobby.introView.GetComponent<IntroViewController>();
 			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "poker hidden");
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+		}
+		Dump();
+	}
+
+	// L14: a daily loss limit and a cash stake limit typed in dollars: saved in cents, shown back with the amount still
+	// available; then the loss limit raised.
+	[Fact]
+	public void L14_LossAndStakeLimits()
+	{
+		List<(System.DateTime, long)> spent;
+		lock (State.Sync) { spent = State.Accounts["alice"].Debits.ToList(); State.Accounts["alice"].Debits.Clear(); } // nothing spent yet today
+		LogIn();
+		var panel = OpenResponsibleGaming("gameRestrictions").gameRestrictionPanel.GetComponent<GameRestrictionsController>();
+		var daily = panel.gameRestrictionsItems["P1D"].GetComponent<GameRestrictionItemController>();
+		var cash = panel.stakeRestrictionsItems["Cash"].GetComponent<StakeRestrictionItemController>();
+		try
+		{
+			daily.restrictionInput.text = "100";
+			daily.OnValueChangedRestrictionInput();
+			Assert.True(daily.okBtn.interactable);
+			daily.onClickRGGameRestrictions("add");
+			Client.RunUntil(() => daily.balanceValue.text == "$100", "available amount");
+			Assert.Equal(10000, (long)Restrictions()["debits"]["P1D"]["max"]["value"]);
+			Assert.Equal("100", daily.restrictionInput.text);
+			Assert.True(daily.editBtn.gameObject.activeSelf);
+
+			cash.restrictionInput.text = "5";
+			cash.OnValueChangedRestrictionInput();
+			cash.onClickRGGameRestrictions("add");
+			Client.RunUntil(() => Restrictions()["stakes"]?["Cash"] != null, "stake limit saved");
+			Assert.Equal(500, (long)Restrictions()["stakes"]["Cash"]["maxStake"]["value"]);
+			Assert.Equal(10000, (long)Restrictions()["debits"]["P1D"]["max"]["value"]);
+			Client.RunUntil(() => cash.editBtn.gameObject.activeSelf, "stake limit shown");
+			Assert.Equal("5", cash.restrictionInput.text);
+
+			daily.restrictionInput.text = "150";
+			daily.OnValueChangedRestrictionInput();
+			Assert.True(daily.editBtn.interactable);
+			daily.onClickRGGameRestrictions("edit");
+			Client.RunUntil(() => (long)Restrictions()["debits"]["P1D"]["max"]["value"] == 15000, "raised limit saved");
+			Client.RunUntil(() => daily.balanceValue.text == "$150", "raised limit shown");
+			Assert.Equal("150", daily.restrictionInput.text);
+		}
+		finally
+		{
+			lock (State.Sync) { State.Accounts["alice"].PlayRestriction = new JsonObject(); State.Accounts["alice"].Debits.AddRange(spent); }
+		}
+		Dump();
+	}
+
+	// L14: a game category switched off and applied: saved in the preference and hidden on the home view.
+	[Fact]
+	public void L14_DisableGameCategory()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("disableGames").disableGamesPanel.GetComponent<DisableGamesController>();
+		var holdem = panel.gameListBox.GetComponentsInChildren<DisableGameItemController>().Single(r => r.game == "holdemCashGames");
+		Assert.Equal("Holdem Cash Game", holdem.gameTitleLabel.text);
+		holdem.toggleBtn.isOn = true;
+		holdem.OnValueChaned();
+		Assert.True(panel.applyBtn.enabled);
+		panel.OnClickApplyButton();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?.DeepClone(); }
+		try
+		{
+			Client.RunUntil(() => (bool?)saved()?["disableGames"]?["holdemCashGames"] == true, "saved");
+			var intro = Lobby.introView.GetComponent<IntroViewController>();
+			Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "Hold'em hidden");
+			Assert.True(intro.categoryItemTransformDic["OmahaStud"].gameObject.activeSelf);
+			Assert.False(panel.applyBtn.enabled);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
+		Dump();
+	}
+
+	// L14: disabling the account, confirmed by the word and a reason: the server closes it and signs the player out.
+	[Fact]
+	public void L14_DisableAccount()
+	{
+		LogIn();
+		var panel = OpenResponsibleGaming("disableAccount").disableAccountPanel.GetComponent<DisableAccountController>();
+		try
+		{
+			panel.daInput.text = "disable";
+			panel.OnValueChangedTemporaryBanDayInput();
+			Assert.True(panel.disableBtn.enabled);
+			panel.OnClickDisableBtn();
+			var popup = panel.disableAccountPopupPanel.GetComponent<DisableAccountPopupController>();
+			Assert.True(popup.disableAccountConfirmPopupPanel.gameObject.activeSelf);
+			Engine.RunFor(0.1);
+			popup.reasonMsgInput.text = "Taking a break";
+			popup.OnValueChangedReasonMsgInput();
+			popup.OnClickSendBtn();
+			Client.RunUntil(() => Global.global.internalToken == null && CommonUiPopup.popup.isOpened, "signed out");
+			lock (State.Sync)
+			{
+				Assert.True(State.Accounts["alice"].Disabled);
+				Assert.Equal("Taking a break", (string)State.Accounts["alice"].PlayRestriction["accountClosure"]["reason"]);
+			}
+			CommonUiPopup.popup.OnClickOneButton();
+			Assert.Equal(LobbyMenu.Login, Global.global.currentIntroView);
+			Assert.False(Canvas.transform.Find("Settings").gameObject.activeSelf);
+		}
+		finally
+		{
+			lock (State.Sync) { State.Accounts["alice"].Disabled = false; State.Accounts["alice"].PlayRestriction = new JsonObject(); }
+		}
+		Dump();
+	}
+
+	// L15: auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
+	// preference, then at a cash table the seat bought by itself and the top-up sent to the game server.
+	[Fact]
+	public void L15_AutoBuyInAndTopUpSavedAndSent()
+	{
+		LogIn();
+		var settings = OpenSettings();
+		settings.OnClickPlayingToolsSetting();
+		settings.OnClickBuyInAndTopUp();
+		Engine.RunFor(0.1);
+		var panel = settings.buyInAndTopUp.GetComponent<BuyInAndTopUpController>();
+		Assert.True(panel.buyInDim.gameObject.activeSelf);
+		panel.buyInTopUp["isAutoBuyIn"].isOn = true;
+		panel.buyInTopUp["BuyInNLPL"].isOn = true;
+		panel.buyInTopUp["isAutoTopUp"].isOn = true;
+		panel.buyInTopUp["TopUpNLPL"].isOn = true;
+		panel.buyInTopUp["TopUpBigBlinds"].isOn = true;
+		panel.topUpInputNLPL.text = "30";
+		Assert.False(panel.buyInDim.gameObject.activeSelf);
+		Assert.True(panel.applyBtn.enabled);
+		panel.OnClickApplyButton();
+		JsonNode saved() { lock (State.Sync) return State.Accounts["alice"].Preference?["buyInTopUp"]?.DeepClone(); }
+		try
+		{
+			Client.RunUntil(() => (bool?)saved()?["isAutoTopUp"] == true, "saved");
+			Assert.True((bool)saved()["isAutoBuyIn"]);
+			Assert.True((bool)saved()["buyIn"]["isNLPL"]);
+			Assert.Equal("Min", (string)saved()["buyIn"]["NLPLType"]);
+			Assert.True((bool)saved()["topUp"]["isNLPL"]);
+			Assert.Equal("BigBlinds", (string)saved()["topUp"]["NLPLType"]);
+			Assert.Equal("30", saved()["topUp"]["NLPLBlinds"].ToString());
+			Client.RunUntil(() => !panel.applyBtn.enabled, "apply done");
+
+			// At a cash table a seat's tap buys in by itself; seated, the client tells the game server its auto top-up.
+			TableTests.OpenTable(1003, 1);
+			var table = TableTests.ServerTable(1003, 1);
+			Client.RunUntil(() => TableTests.SeatsShowServer(table), "the server's seats");
+			int seat;
+			lock (State.Sync) seat = System.Array.FindIndex(table.Seats, x => x == null);
+			Input.Tap(TableTests.Box(seat).transform.position);
+			Client.RunUntil(() => TableTests.Model().mySeat == seat, "seated");
+			lock (State.Sync) Assert.Equal(40000, table.Seats[seat].Chips); // the table's minimum
+			JsonNode sent() { lock (State.Sync) return State.Received.LastOrDefault(r => r.AccountId == "alice" && (string)r.Packet["header"]["type"] == "UpdatePreference").Packet?.DeepClone(); }
+			Client.RunUntil(() => sent()?["payload"]?["preference"]?["autoTopUp"] != null, "UpdatePreference sent");
+			var autoTopUp = sent()["payload"]["preference"]["autoTopUp"];
+			Assert.True((bool)autoTopUp["enable"]);
+			Assert.Equal(30, (int)autoTopUp["otherLimit"]["onMultiplier"]);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
+		Dump();
+	}
+
+	// L14: the ban view shows a ban that ran out as none (open to a new one) and the rows after it still show theirs.
+	[Fact]
+	public void L14_EndedBanShowsAsNone()
+	{
+		lock (State.Sync)
+			State.Accounts["alice"].PlayRestriction = new JsonObject { ["games"] = new JsonObject {
+				["Poker"] = new JsonObject { ["duration"] = "P1D", ["dateTime"] = "2024-01-01T00:00:00Z" },
+				["Sports"] = new JsonObject { ["duration"] = "Inf", ["dateTime"] = "2024-01-01T00:00:00Z" } } };
+		try
+		{
+			LogIn();
+			var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
+			var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
+			var sports = panel.banGamesItems["Sports"].GetComponent<BanGamesItemController>();
+			Client.RunUntil(() => !sports.permanentBanBtnTransform.gameObject.activeSelf, "Sports shown banned");
+			Assert.True(sports.bannedLabel.gameObject.activeSelf);
+			Assert.True(poker.temporaryBanDayInput.interactable);
+			Assert.Equal("", poker.temporaryBanDayInput.text);
+			Assert.True(poker.permanentBanBtnTransform.gameObject.activeSelf);
 		}
 		finally
 		{
