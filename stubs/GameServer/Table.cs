@@ -1298,12 +1298,14 @@ public static class Tables
 		return table;
 	}
 
-	/// <summary>A Sit &amp; Go with an account's entry starts two seconds after the registration.</summary>
+	/// <summary>A Sit &amp; Go starts two seconds after the registration that fills it (as many different players,
+	/// accounts or the server's own, as maxRegistrationPlayers).</summary>
 	public static async Task StartSoon(ServerState s, int? gameNumber)
 	{
 		await Task.Delay(2000);
 		lock (s.Sync)
-			if (Lobby.FindTournament(s, gameNumber) is Tournament t && (string)t.Game["playType"] == "SitGo" && t.State == "Announced" && t.Players.Any(p => p["account"] != null))
+			if (Lobby.FindTournament(s, gameNumber) is Tournament t && (string)t.Game["playType"] == "SitGo" && t.State == "Announced" && t.Players.Any(p => p["account"] != null)
+				&& t.Players.Select(p => (string)p["account"] ?? (string)p["name"]).Distinct().Count() >= ((int?)t.Game["maxRegistrationPlayers"] ?? int.MaxValue))
 				Start(s, t);
 	}
 
