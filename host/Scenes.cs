@@ -33,6 +33,7 @@ public static class Scenes
 			("LobbyCanvas/tonyRegisterPopupPanel", new string[0]), ("LobbyCanvas/reEnterPopupPanel", new string[0]),
 			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]), ("LobbyCanvas/privatePopup", new string[0]), // and the password prompt
 			("LobbyCanvas/incorrectPasswordText", new string[0]),
+			("LobbyCanvas/checkBox", new[] { "UnityEngine.UI.Toggle isOn=False" }), // the popups' "don't show again", unticked
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),
