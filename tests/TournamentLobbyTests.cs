@@ -243,7 +243,7 @@ public class TournamentLobbyTests
 			{
 				page.OnClickRegisterBtn();
 				Assert.Equal(Lang("tournament", "successfully-registered-nonecashinfo"), Shown(text => text != ""));
-				Popup.checkBox.isOn = false;
+				Popup.checkBox.isOn = false; // the register notice's own box left unticked
 				Popup.OnClickOneButton();
 				Client.RunUntil(() => page.unRegisterBtnTransform.gameObject.activeSelf, "the unregister button");
 			}
