@@ -42,7 +42,8 @@ public static class Scenes
 		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
 			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
 			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
-			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
+			("LobbyCanvas/myTournamentsView", new[] { "MyTournamentsController" }), ("LobbyCanvas/bigLobbyView", new[] { "LobbyperController" }),
+			("LobbyCanvas/myTournamentsView/myTournamentRow", new[] { "MyTournamentsRow" }), // the row prefab of My tournaments
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
 			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
@@ -80,6 +81,7 @@ public static class Scenes
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
+		"LobbyCanvas/myTournamentsView/myTournamentRow",
 		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
 		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
