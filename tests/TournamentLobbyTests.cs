@@ -258,6 +258,37 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
+	// L10: My tournaments lists the games alice is in and opens their lobby; a fifth game is refused with the limit's notice.
+	[Fact]
+	public void L10_MyTournamentsAndTheFourGameLimit()
+	{
+		ResetServer();
+		try
+		{
+			lock (State.Sync)
+				foreach (var t in State.Tournaments.Where(t => new[] { 2001, 2002, 2004, 3001 }.Contains(t.GameNumber)))
+					t.Players.Add(new System.Text.Json.Nodes.JsonObject { ["account"] = "alice", ["name"] = "Alice", ["entryIndex"] = 0, ["chips"] = 150000 });
+			LogIn();
+			Lobby.OnClickMyTournaments();
+			var view = Lobby.myTournamentsView;
+			Client.RunUntil(() => view.GetComponentsInChildren<MyTournamentsRow>().Length == 4, "the rows");
+			var rows = view.GetComponentsInChildren<MyTournamentsRow>();
+			Assert.Equal(new[] { "$5 Sit & Go 6-Max Registering", "Sunday Freeroll Registering", "$10 Bounty Hunter Registering", "Private Club Cup Registering" },
+				rows.Select(r => Text(r.tournamentName) + " " + Text(r.state)));
+
+			rows[2].OnClickRow();
+			Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.BigLobby && Text(Page.gameNumberValueTransform) == "2002", "the lobby of the row");
+			Client.RunUntil(() => Page.unRegisterBtnTransform.gameObject.activeSelf, "the unregister button");
+
+			var page = Open(3002, "SitGo");
+			page.OnClickRegisterBtn();
+			Assert.Equal("You can play at most 4 games at once.", Shown(text => text != ""));
+			Assert.False(Register.tonyRegisterPopupPanel.gameObject.activeSelf);
+			Assert.Equal(0, Alice(3002).Item4);
+		}
+		finally { ResetServer(); }
+	}
+
 	// S4: the lobby asks again every 10 seconds; the tables panel then still lists each table once.
 	[Fact]
 	public void S4_TablesStayOnceAfterThePoll()
