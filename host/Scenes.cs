@@ -41,7 +41,10 @@ public static class Scenes
 			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
 		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
 			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
-			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
+			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new[] { "JackpotsController" }),
+			// The jackpots' row prefabs: a jackpot and a registration waiting to start.
+			("LobbyCanvas/jackpotsView/bodyRow", new[] { "JackpotBodyRowController" }),
+			("LobbyCanvas/jackpotsView/waitingToStartRow", new[] { "WaitingToStartRow" }),
 			("LobbyCanvas/myTournamentsView", new[] { "MyTournamentsController" }), ("LobbyCanvas/bigLobbyView", new[] { "LobbyperController" }),
 			("LobbyCanvas/myTournamentsView/myTournamentRow", new[] { "MyTournamentsRow" }), // the row prefab of My tournaments
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
@@ -81,7 +84,7 @@ public static class Scenes
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
-		"LobbyCanvas/myTournamentsView/myTournamentRow",
+		"LobbyCanvas/myTournamentsView/myTournamentRow", "LobbyCanvas/jackpotsView/bodyRow", "LobbyCanvas/jackpotsView/waitingToStartRow",
 		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
 		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
@@ -158,6 +161,8 @@ public static class Scenes
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		// The jackpot register popup (on the canvas) works out the entries through the jackpots view.
+		["LobbyCanvas/jackpotsView"] = go => go.transform.parent.GetComponent<CommonUiJackpotRegisterPopup>().jackpots = (RectTransform)go.transform,
 	};
 
 	// The lobby's settings (opened over the lobby): the panels that SettingController shows, each with its controller.
