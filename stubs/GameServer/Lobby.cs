@@ -349,7 +349,8 @@ public static class Lobby
 		int reEnterCount = mine.Count == 0 ? 0 : mine.Max(p => (int?)p["reEnterCount"] ?? 0) + 1;
 		if (!multi && mine.Count > 0 && reEnterCount > ((int?)t.Details["maxReEntryCount"] ?? 0))
 			return Failure(g, "609 No re-entry left");
-		if (t.Players.Count + count > ((int?)t.Game["maxRegistrationPlayers"] ?? int.MaxValue)) return Failure(g, "609 The game is full");
+		// A pooled game (a jackpot) seats its entries at tables of its own as they fill: it is never full.
+		if (!Has(t.Game["displayGroup"], "Pooled") && t.Players.Count + count > ((int?)t.Game["maxRegistrationPlayers"] ?? int.MaxValue)) return Failure(g, "609 The game is full");
 
 		// Payment: the game's buy-in + fee per entry, in the chosen currency.
 		var methods = t.Game["buyInMethods"]?["methods"] as JsonArray ?? new JsonArray();
