@@ -41,7 +41,19 @@ public static class Scenes
 			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
 		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
 			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
-			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new[] { "JackpotsController" }),
+			("LobbyCanvas/tournamentGamesView", new[] { "TournamentGamesController" }), ("LobbyCanvas/jackpotsView", new[] { "JackpotsController" }),
+			// The tournament list's row prefab and its chips: state (scheduled only), stakes.
+			("LobbyCanvas/tournamentGamesView/bodyRow", new[] { "TournamentBodyRowController" }),
+			("LobbyCanvas/tournamentGamesView/filterStateTransform", new string[0]),
+		}).Concat(new[] { "Late Registering", "Registering", "Announced", "Running" }.Select(state => ("LobbyCanvas/tournamentGamesView/filterStateTransform/state" + state.Replace(" ", ""),
+			new[] { "CategoryButtonController filterType=TournamentState gameView=../.." })))
+		.Concat(new[] { "high", "medium", "low", "micro", "play" }.Select(stakes => ("LobbyCanvas/tournamentGamesView/stakes" + stakes,
+			new[] { "CategoryButtonController filterType=TournamentStakes categoryType=" + stakes + " gameView=.." }))).Concat(new[] {
+			// The tournament list's filter panels (opened over the list).
+			("LobbyCanvas/SngFilter", new[] { "SngFilterController tournamentGameView=../tournamentGamesView" }),
+			("LobbyCanvas/TournamentFilter", new[] { "TournamentFilterController tournamentGameView=../tournamentGamesView sngFilter=../SngFilter" }),
+		}).Concat(new[] { "SngFilter", "TournamentFilter" }.SelectMany(panel => new[] { "Min", "Max" }.Select(end => ("LobbyCanvas/" + panel + "/searchBuyIn_" + end + "CheckBox",
+			new[] { "UnityEngine.UI.Toggle isOn=False" })))).Concat(new[] { // their buy-in limits start unticked
 			// The jackpots' row prefabs: a jackpot and a registration waiting to start.
 			("LobbyCanvas/jackpotsView/bodyRow", new[] { "JackpotBodyRowController" }),
 			("LobbyCanvas/jackpotsView/waitingToStartRow", new[] { "WaitingToStartRow" }),
@@ -84,7 +96,7 @@ public static class Scenes
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
-		"LobbyCanvas/myTournamentsView/myTournamentRow", "LobbyCanvas/jackpotsView/bodyRow", "LobbyCanvas/jackpotsView/waitingToStartRow",
+		"LobbyCanvas/myTournamentsView/myTournamentRow", "LobbyCanvas/tournamentGamesView/bodyRow", "LobbyCanvas/jackpotsView/bodyRow", "LobbyCanvas/jackpotsView/waitingToStartRow",
 		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
 		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
@@ -137,7 +149,7 @@ public static class Scenes
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
 		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
-		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText",
+		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText", "LobbyCanvas/SngFilter", "LobbyCanvas/TournamentFilter",
 		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
@@ -161,6 +173,10 @@ public static class Scenes
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateLateRegistering"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Late Registering",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateRegistering"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Registering",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateAnnounced"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Announced",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateRunning"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Running",
 		// The jackpot register popup (on the canvas) works out the entries through the jackpots view.
 		["LobbyCanvas/jackpotsView"] = go => go.transform.parent.GetComponent<CommonUiJackpotRegisterPopup>().jackpots = (RectTransform)go.transform,
 	};
@@ -236,7 +252,7 @@ public static class Scenes
 					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
 					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
-						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
+						? Reference(go.transform, value, valueType) : valueType.IsEnum ? Enum.Parse(valueType, value) : Convert.ChangeType(value, valueType);
 					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
 				}
 			}
