@@ -242,7 +242,8 @@ public class TournamentGamesController : MonoBehaviour {
         if (category != TournamentCategory.None && category != TournamentCategory.All && !isCategory(item, category)) {
             return false;
         }
-        if (tournamentType == "scheduled" && getString(item, "displayState") != Global.global.selectedTournamentStateFilterCategory) {
+        // the rows' "Late Reg" is the chip "Late Registering"
+        if (tournamentType == "scheduled" && getString(item, "displayState").Replace("Late Reg", "Late Registering") != Global.global.selectedTournamentStateFilterCategory) {
             return false;
         }
         return filterStakesType(item);
