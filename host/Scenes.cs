@@ -33,6 +33,7 @@ public static class Scenes
 			("LobbyCanvas/tonyRegisterPopupPanel", new string[0]), ("LobbyCanvas/reEnterPopupPanel", new string[0]),
 			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]), ("LobbyCanvas/privatePopup", new string[0]), // and the password prompt
 			("LobbyCanvas/incorrectPasswordText", new string[0]),
+			("LobbyCanvas/checkBox", new[] { "UnityEngine.UI.Toggle isOn=False" }), // the popups' "don't show again", unticked
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),
@@ -40,8 +41,24 @@ public static class Scenes
 			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
 		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
 			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
-			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
-			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
+			("LobbyCanvas/tournamentGamesView", new[] { "TournamentGamesController" }), ("LobbyCanvas/jackpotsView", new[] { "JackpotsController" }),
+			// The tournament list's row prefab and its chips: state (scheduled only), stakes.
+			("LobbyCanvas/tournamentGamesView/bodyRow", new[] { "TournamentBodyRowController" }),
+			("LobbyCanvas/tournamentGamesView/filterStateTransform", new string[0]),
+		}).Concat(new[] { "Late Registering", "Registering", "Announced", "Running" }.Select(state => ("LobbyCanvas/tournamentGamesView/filterStateTransform/state" + state.Replace(" ", ""),
+			new[] { "CategoryButtonController filterType=TournamentState gameView=../.." })))
+		.Concat(new[] { "high", "medium", "low", "micro", "play" }.Select(stakes => ("LobbyCanvas/tournamentGamesView/stakes" + stakes,
+			new[] { "CategoryButtonController filterType=TournamentStakes categoryType=" + stakes + " gameView=.." }))).Concat(new[] {
+			// The tournament list's filter panels (opened over the list).
+			("LobbyCanvas/SngFilter", new[] { "SngFilterController tournamentGameView=../tournamentGamesView" }),
+			("LobbyCanvas/TournamentFilter", new[] { "TournamentFilterController tournamentGameView=../tournamentGamesView sngFilter=../SngFilter" }),
+		}).Concat(new[] { "SngFilter", "TournamentFilter" }.SelectMany(panel => new[] { "Min", "Max" }.Select(end => ("LobbyCanvas/" + panel + "/searchBuyIn_" + end + "CheckBox",
+			new[] { "UnityEngine.UI.Toggle isOn=False" })))).Concat(new[] { // their buy-in limits start unticked
+			// The jackpots' row prefabs: a jackpot and a registration waiting to start.
+			("LobbyCanvas/jackpotsView/bodyRow", new[] { "JackpotBodyRowController" }),
+			("LobbyCanvas/jackpotsView/waitingToStartRow", new[] { "WaitingToStartRow" }),
+			("LobbyCanvas/myTournamentsView", new[] { "MyTournamentsController" }), ("LobbyCanvas/bigLobbyView", new[] { "LobbyperController" }),
+			("LobbyCanvas/myTournamentsView/myTournamentRow", new[] { "MyTournamentsRow" }), // the row prefab of My tournaments
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
 			// The Blitz buy-in popup's slider sets the amount to join with.
@@ -82,6 +99,7 @@ public static class Scenes
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
+		"LobbyCanvas/myTournamentsView/myTournamentRow", "LobbyCanvas/tournamentGamesView/bodyRow", "LobbyCanvas/jackpotsView/bodyRow", "LobbyCanvas/jackpotsView/waitingToStartRow",
 		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
 		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
@@ -143,7 +161,7 @@ public static class Scenes
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
 		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
-		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText",
+		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText", "LobbyCanvas/SngFilter", "LobbyCanvas/TournamentFilter",
 		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "padView/showButtons",
 		"commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
@@ -175,6 +193,12 @@ public static class Scenes
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateLateRegistering"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Late Registering",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateRegistering"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Registering",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateAnnounced"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Announced",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateRunning"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Running",
+		// The jackpot register popup (on the canvas) works out the entries through the jackpots view.
+		["LobbyCanvas/jackpotsView"] = go => go.transform.parent.GetComponent<CommonUiJackpotRegisterPopup>().jackpots = (RectTransform)go.transform,
 	};
 
 	// Toggles saved off (the panel sets them from the preference).
@@ -265,7 +289,7 @@ public static class Scenes
 						continue;
 					}
 					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
-						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
+						? Reference(go.transform, value, valueType) : valueType.IsEnum ? Enum.Parse(valueType, value) : Convert.ChangeType(value, valueType);
 					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
 				}
 			}
