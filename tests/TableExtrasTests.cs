@@ -10,7 +10,7 @@ public class TableExtrasTests
 {
 	static CommonUiPlayerNote Note() => Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPlayerNote>();
 
-	/// Alice takes the first empty seat of the open table with $50 (the seat's tap, the buy-in popup).
+	/// Alice takes the first empty seat of the open table with $30 (the seat's tap, the buy-in popup).
 	static int SitDown(CashTable table)
 	{
 		int seat;
@@ -19,7 +19,7 @@ public class TableExtrasTests
 		Input.Tap(Box(seat).transform.position);
 		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
 		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
-		buyIn.buyInAmountValueInput.text = "50";
+		buyIn.buyInAmountValueInput.text = "30";
 		buyIn.OnClickedBuyInBtn();
 		Client.RunUntil(() => Model().mySeat == seat && !buyIn.isCompletelyOpened, "seated");
 		return seat;
@@ -30,8 +30,8 @@ public class TableExtrasTests
 	[Fact]
 	public void PlayerNoteSavedAndShown()
 	{
-		OpenTable(1008, 1);
-		var table = ServerTable(1008, 1);
+		OpenTable(1006, 1);
+		var table = ServerTable(1006, 1);
 		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
 		int mine = SitDown(table);
 		Client.RunUntil(() => Model().isGetCard, "dealt in", 40); // notes are for the players of my hand
