@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using static TableTests;
+
+[Collection("client")]
+public class TournamentTableTests
+{
+	/// Logs in as alice with an entry in the tournament, which the server then starts (its own players fill it); the
+	/// invite opens its table, as when a registered game starts.
+	static CashTable Start(int gameNumber, int pace, Action<Tournament> setUp = null, long myChips = 0)
+	{
+		Client.Start();
+		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
+		Engine.RunFor(0.3);
+		var login = GameObject.Find("LobbyCanvas").GetComponent<LoginButton>();
+		login.inputId.text = "alice";
+		login.inputPassword.text = "secret1";
+		login.OnClickLogIn();
+		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro, "the lobby");
+		CashTable table;
+		lock (ServerHost.State.Sync)
+		{
+			var t = Lobby.FindTournament(ServerHost.State, gameNumber);
+			setUp?.Invoke(t);
+			t.Players.Add(new JsonObject { ["account"] = "alice", ["name"] = "Alice", ["entryIndex"] = 0, ["chips"] = myChips > 0 ? myChips : Lobby.Long(t.Details["startChip"]) });
+			table = Tables.Start(ServerHost.State, t);
+			table.Pace = pace;
+		}
+		Client.RunUntil(() => Client.InScene("GameScene") && Model().gameNumber == gameNumber && Model().mySeat >= 0, "the tournament's table");
+		return table;
+	}
+
+	/// Runs the table until the condition, folding (as the user taps Fold) whenever it is my turn.
+	static void Play(Func<bool> until, string what, double seconds = 40)
+	{
+		var pad = View().padView.GetComponent<padViewController>();
+		Client.RunUntil(() =>
+		{
+			if (pad.gameButtons.gameObject.activeSelf && pad.BTN_ACTION_FOLD.gameObject.activeSelf)
+				pad.BTN_ACTION_FOLD.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+			return until();
+		}, what, seconds);
+	}
+
+	static int[] Registered() => ServerHost.State.Tournaments.Where(t => t.Players.Any(p => (string)p["account"] == "alice")).Select(t => t.GameNumber).ToArray();
+
+	static CommonUiSystemWidePopup Notice() => Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiSystemWidePopup>();
+
+	// G7: the blinds rise with the level (the table's level and blinds, the notice), and a break stops the game with its
+	// countdown notice.
+	[Fact]
+	public void LevelUpAndBreak()
+	{
+		Start(3001, 1, t => t.Breaks = new JsonArray(new JsonObject { ["interval"] = 10, ["duration"] = 5 }));
+		Play(() => Model().level == 2, "level 2");
+		Assert.Equal(4000, Model().bblindAmount);
+		Play(() => Kpoker.kpoker.gView[0].GetComponent<tournamentModel>().isBreakTime, "the break");
+		Assert.True(Notice().systemWideMsgPanel.gameObject.activeSelf);
+	}
+
+	// G7: busted out of a heads-up Sit & Go, my rank and prize are shown (and paid), then the offer to play a similar
+	// one again; yes registers me for it.
+	[Fact]
+	public void EliminatedWithRankAndPrizeThenReplay()
+	{
+		long money;
+		int[] mine;
+		lock (ServerHost.State.Sync)
+		{
+			money = ServerHost.State.FindAccount("alice").PlayMoney;
+			mine = Registered();
+		}
+		// One and a half big blinds against a hundred times that: the blinds soon put me all in and out.
+		Start(3002, 1, t => t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 2"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } }, 3000);
+		var replay = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiOpenSimilarPopup>();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		Play(() => popup.isOpened && popup.bodyText.text.Contains("finished"), "my rank", 60);
+		Assert.Equal("You finished 2nd and won 6.", popup.bodyText.text); // 30% of two 1000 buy-ins
+		lock (ServerHost.State.Sync)
+			Assert.Equal(money + 600, ServerHost.State.FindAccount("alice").PlayMoney);
+		Client.RunUntil(() => replay.isOpened, "the offer to play again");
+		replay.OnClickYesButton();
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return Registered().Except(mine).Any(g => g != 3002); }, "registered for a similar game");
+		lock (ServerHost.State.Sync)
+			Assert.Equal(money + 600 - 1000, ServerHost.State.FindAccount("alice").PlayMoney);
+	}
+}
