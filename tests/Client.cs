@@ -1,17 +1,21 @@
 // Drives the program as the start joins it: the server stand-in on loopback, the start's scene builders, the frame
-// loop. One server for the whole run; each test starts the client anew from the first scene.
+// loop. Each test starts the client anew from the first scene, and the server anew from its data file after each test,
+// so that no test sees another's seats, registrations or balances.
 using System;
 using System.IO;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: FreshServer]
 
 public sealed class ServerFixture : IDisposable
 {
-	public readonly Microsoft.AspNetCore.Builder.WebApplication App;
+	static Microsoft.AspNetCore.Builder.WebApplication app;
+	static string url;
 
 	public ServerFixture()
 	{
@@ -20,14 +24,29 @@ public sealed class ServerFixture : IDisposable
 		string port = Environment.GetEnvironmentVariable("GAMESERVER_PORT") ?? "5180";
 		string skin = Path.Combine(AppContext.BaseDirectory, "Assets/StreamingAssets/local_www/skin-info/mobile-skin.json");
 		File.WriteAllText(skin, File.ReadAllText(skin).Replace("127.0.0.1:5180", "127.0.0.1:" + port));
-		App = ServerHost.StartAsync("http://127.0.0.1:" + port).GetAwaiter().GetResult();
+		url = "http://127.0.0.1:" + port;
+		app = ServerHost.StartAsync(url).GetAwaiter().GetResult();
 		Scenes.Register();
+	}
+
+	public static void Restart()
+	{
+		if (app == null) return;
+		app.StopAsync().GetAwaiter().GetResult();
+		app = ServerHost.StartAsync(url).GetAwaiter().GetResult();
 	}
 
 	public void Dispose()
 	{
-		App.StopAsync().GetAwaiter().GetResult();
+		app.StopAsync().GetAwaiter().GetResult();
+		app = null;
 	}
+}
+
+[AttributeUsage(AttributeTargets.Assembly)]
+public sealed class FreshServerAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+{
+	public override void After(MethodInfo test) => ServerFixture.Restart();
 }
 
 [CollectionDefinition("client")]
