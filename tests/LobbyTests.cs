@@ -124,8 +124,7 @@ public class LobbyTests
 		{
 			LogIn();
 			var intro = Lobby.introView.GetComponent<IntroViewController>();
-			Client.RunUntil(() => intro.holdemPlayers.text != "", "the live counts");
-			Assert.Equal("$1,234.56", intro.balanceAvailableAmountText.text);
+			Client.RunUntil(() => intro.holdemPlayers.text != "" && intro.balanceAvailableAmountText.text == "$1,234.56", "the live counts and the balance");
 			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem"), intro.holdemPlayers.text);
 			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem" && (string)t["betLimitType"] == "No Limit"),
 				intro.noLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
