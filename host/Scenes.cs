@@ -26,9 +26,14 @@ public static class Scenes
 		["IntroScene"] = new[] {
 			("LobbyCanvas", new[] { "UnityEngine.UI.CanvasScaler", "CommonUiLoading", "CommonUiPopup", "RestConfiguration",
 				"LobbyController", "SocketController", "gameTable", "LoginButton", "Login", "restAccount", "AccountApi", "RestCash",
-				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "ws_cash", "ws_tournament",
-				"Ws_common" }),
+				"RestMessageCenter", "SessionController", "CtrLog", "EffectManager", "CommonUiOTPPopup", "CommonUiBuyInPopup", "ws_cash",
+				"ws_tournament", "Ws_common", "TournamentTableService", "CommonUiTonyRegisterPopup", "CommonUiJackpotRegisterPopup" }),
 			("LobbyCanvas/popupPanel", new string[0]), ("LobbyCanvas/OTPPopupObj", new string[0]),
+			// The register popups of the tournament lobby and the jackpots.
+			("LobbyCanvas/tonyRegisterPopupPanel", new string[0]), ("LobbyCanvas/reEnterPopupPanel", new string[0]),
+			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]), ("LobbyCanvas/privatePopup", new string[0]), // and the password prompt
+			("LobbyCanvas/incorrectPasswordText", new string[0]),
+			("LobbyCanvas/checkBox", new[] { "UnityEngine.UI.Toggle isOn=False" }), // the popups' "don't show again", unticked
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),
@@ -36,14 +41,33 @@ public static class Scenes
 			("LobbyCanvas/cashGamesView/bodyRow", new[] { "BodyRowController" }),
 		}.Concat(new[] { "High", "Medium", "Low", "Micro", "PlayMoney" }.Select(stakes => ("LobbyCanvas/cashGamesView/stakes" + stakes + "Btn",
 			new[] { "CategoryButtonController categoryType=" + stakes.ToLower() + " gameView=.." }))).Concat(new[] {
-			("LobbyCanvas/tournamentGamesView", new string[0]), ("LobbyCanvas/jackpotsView", new string[0]),
-			("LobbyCanvas/myTournamentsView", new string[0]), ("LobbyCanvas/bigLobbyView", new string[0]),
+			("LobbyCanvas/tournamentGamesView", new[] { "TournamentGamesController" }), ("LobbyCanvas/jackpotsView", new[] { "JackpotsController" }),
+			// The tournament list's row prefab and its chips: state (scheduled only), stakes.
+			("LobbyCanvas/tournamentGamesView/bodyRow", new[] { "TournamentBodyRowController" }),
+			("LobbyCanvas/tournamentGamesView/filterStateTransform", new string[0]),
+		}).Concat(new[] { "Late Registering", "Registering", "Announced", "Running" }.Select(state => ("LobbyCanvas/tournamentGamesView/filterStateTransform/state" + state.Replace(" ", ""),
+			new[] { "CategoryButtonController filterType=TournamentState gameView=../.." })))
+		.Concat(new[] { "high", "medium", "low", "micro", "play" }.Select(stakes => ("LobbyCanvas/tournamentGamesView/stakes" + stakes,
+			new[] { "CategoryButtonController filterType=TournamentStakes categoryType=" + stakes + " gameView=.." }))).Concat(new[] {
+			// The tournament list's filter panels (opened over the list).
+			("LobbyCanvas/SngFilter", new[] { "SngFilterController tournamentGameView=../tournamentGamesView" }),
+			("LobbyCanvas/TournamentFilter", new[] { "TournamentFilterController tournamentGameView=../tournamentGamesView sngFilter=../SngFilter" }),
+		}).Concat(new[] { "SngFilter", "TournamentFilter" }.SelectMany(panel => new[] { "Min", "Max" }.Select(end => ("LobbyCanvas/" + panel + "/searchBuyIn_" + end + "CheckBox",
+			new[] { "UnityEngine.UI.Toggle isOn=False" })))).Concat(new[] { // their buy-in limits start unticked
+			// The jackpots' row prefabs: a jackpot and a registration waiting to start.
+			("LobbyCanvas/jackpotsView/bodyRow", new[] { "JackpotBodyRowController" }),
+			("LobbyCanvas/jackpotsView/waitingToStartRow", new[] { "WaitingToStartRow" }),
+			("LobbyCanvas/myTournamentsView", new[] { "MyTournamentsController" }), ("LobbyCanvas/bigLobbyView", new[] { "LobbyperController" }),
+			("LobbyCanvas/myTournamentsView/myTournamentRow", new[] { "MyTournamentsRow" }), // the row prefab of My tournaments
 			("LobbyCanvas/RegisteredGames", new[] { "RegisteredGamesController cashGameView=../cashGamesView tournamentView=../tournamentGamesView " +
 				"jackpotsView=../jackpotsView bigTournamentLobbyView=../bigLobbyView myTournamentsView=../myTournamentsView" }),
-			// The cash filter panel; the toggles of its table sizes and buy-in types (its two dictionaries) start on.
+			// The Blitz buy-in popup's slider sets the amount to join with.
+			("LobbyCanvas/betSlider", new[] { "UnityEngine.UI.Slider onValueChanged=..:CommonUiBuyInPopup.OnValueChanged" }),
+			// The cash filter panel; its check boxes for hiding tables and for the stakes and seated-players bounds start off.
 			("LobbyCanvas/CashFilter", new[] { "CashFilterController cashGameView=../cashGamesView" }),
-		}).Concat(new[] { "HeadsUp", "3Players", "4Players", "6Players", "8Players", "9Players", "7Day", "Short", "Standard", "Cap", "BombPot",
-			"AllInOrFold" }.Select(key => ("LobbyCanvas/CashFilter/" + key, new[] { "UnityEngine.UI.Toggle isOn=True" }))).Concat(new[] {
+		}).Concat(new[] { "searchHideTables_FullTables", "searchHideTables_EmptyTables", "searchStakes_MinChecked", "searchStakes_MaxChecked",
+			"searchSeatedPlayers_MinChecked", "searchSeatedPlayers_MaxChecked" }.Select(box => ("LobbyCanvas/CashFilter/" + box,
+			new[] { "UnityEngine.UI.Toggle isOn=False" }))).Concat(new[] {
 			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
@@ -75,6 +99,7 @@ public static class Scenes
 
 	// Objects that a scene references as prefabs: not in the scene, cloned by the code.
 	static readonly HashSet<string> prefabs = new HashSet<string> { "Kpoker/gViewPrefab", "LobbyCanvas/cashGamesView/bodyRow",
+		"LobbyCanvas/myTournamentsView/myTournamentRow", "LobbyCanvas/tournamentGamesView/bodyRow", "LobbyCanvas/jackpotsView/bodyRow", "LobbyCanvas/jackpotsView/waitingToStartRow",
 		"LobbyCanvas/SideNavigation/MainMenuPrefab", "LobbyCanvas/SideNavigation/SubMenuPrefab",
 		"LobbyCanvas/SideNavigation/LogOutBtnPrefab", "LobbyCanvas/Settings/languageSettingPrefab",
 		"LobbyCanvas/Settings/soundsSetting/generalSoundPrefab", "LobbyCanvas/Settings/disableGamesPanel/disableGameItemRow" };
@@ -98,6 +123,15 @@ public static class Scenes
 		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
 		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
 		(path + "/padView/sliderLayer", new[] { "sliderController" }),
+		(path + "/padView/gameButtons", new string[0]),
+		(path + "/padView/preActionButtons", new string[0]),
+		(path + "/padView/showButtons", new string[0]),
+		(path + "/padView/PREACTION_FOLD", new[] { "PreCheckButton btnType=Fold" }),
+		(path + "/padView/PREACTION_CHECKFOLD", new[] { "PreCheckButton btnType=CheckFold" }),
+		(path + "/padView/PREACTION_CALL", new[] { "PreCheckButton btnType=Call" }),
+		(path + "/padView/PREACTION_CHECK", new[] { "PreCheckButton btnType=Check" }),
+		(path + "/padView/PREACTION_RAISE", new[] { "PreCheckButton btnType=Raise" }),
+		(path + "/padView/PREACTION_BET", new[] { "PreCheckButton btnType=Bet" }),
 		(path + "/padView/bookView", new[] { "BookView" }),
 		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
 		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
@@ -116,17 +150,20 @@ public static class Scenes
 	}).Concat(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "dot", "del" }.Select(key => "KeyPadBtn_" + key).Append("OKBtn")
 		.Select(button => (path + "/commonUiRootPanel/keyPadPanel/" + button, new[] { "UnityEngine.UI.Button" })))
 		.Concat(new[] { "Down", "Brown", "Exclamation", "Basic", "Up", "Darkgreen", "Dot", "Darkblue", "X", "Question" }
-		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle group=../ToggleGroup" })))
+		.Select(marker => (path + "/commonUiRootPanel/" + marker, new[] { "UnityEngine.UI.Toggle isOn=False group=../ToggleGroup" })))
 		.Concat(List(path + "/commonUiRootPanel/faces", 5)).ToArray(); // the avatar wheel's five faces
 
 	// Objects that the scenes hold hidden until the code shows them: the lobby's popups, the one-time code's notices, the
-	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, avatar
-	// wheel and player notes.
+	// lobby's views, side menu and filter panel, the settings and their panels, the table's bet slider, button
+	// groups, avatar wheel and player notes.
 	static readonly HashSet<string> hidden = new HashSet<string> {
 		"LobbyCanvas/popupPanel", "LobbyCanvas/OTPPopupObj", "LobbyCanvas/wrongCode", "LobbyCanvas/resendRequested",
 		"LobbyCanvas/introView", "LobbyCanvas/cashGamesView", "LobbyCanvas/tournamentGamesView", "LobbyCanvas/jackpotsView",
 		"LobbyCanvas/myTournamentsView", "LobbyCanvas/bigLobbyView", "LobbyCanvas/CashFilter", "LobbyCanvas/SideNavigation",
-		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "commonUiRootPanel/wheelPanel",
+		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
+		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText", "LobbyCanvas/SngFilter", "LobbyCanvas/TournamentFilter",
+		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "padView/showButtons",
+		"commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
 		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
@@ -150,9 +187,18 @@ public static class Scenes
 		["LobbyCanvas/Settings/buyInAndTopUp"] = go => go.GetComponent<BuyInAndTopUpController>().buyInTopUp = Toggles(go, "isAutoBuyIn",
 			"BuyInNLPL", "BuyInFixedLimit", "BuyInMin", "BuyInMax", "BuyInBigBlinds", "isAutoTopUp", "TopUpNLPL", "TopUpFixedLimit", "TopUpMin",
 			"TopUpMax", "TopUpBigBlinds"),
+		// The game play toggles, by the names the code reads them.
+		["LobbyCanvas/Settings/gamePlay"] = go => go.GetComponent<GamePlayController>().gamePlayDic = Toggles(go, "BeastPoints", "Animations",
+			"ShowOpponentsAvatarHighlight", "HandWinAnimations"),
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateLateRegistering"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Late Registering",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateRegistering"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Registering",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateAnnounced"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Announced",
+		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateRunning"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Running",
+		// The jackpot register popup (on the canvas) works out the entries through the jackpots view.
+		["LobbyCanvas/jackpotsView"] = go => go.transform.parent.GetComponent<CommonUiJackpotRegisterPopup>().jackpots = (RectTransform)go.transform,
 	};
 
 	// Toggles saved off (the panel sets them from the preference).
@@ -237,8 +283,13 @@ public static class Scenes
 					var property = field == null ? type.GetProperty(word.Split('=')[0]) : null; // a widget's value (Toggle.isOn)
 					Type valueType = field?.FieldType ?? property.PropertyType;
 					string value = word.Split('=')[1];
+					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(valueType))
+					{
+						Wire(property.GetValue(component), go.transform, value);
+						continue;
+					}
 					object set = typeof(UnityEngine.Object).IsAssignableFrom(valueType)
-						? Reference(go.transform, value, valueType) : Convert.ChangeType(value, valueType);
+						? Reference(go.transform, value, valueType) : valueType.IsEnum ? Enum.Parse(valueType, value) : Convert.ChangeType(value, valueType);
 					if (field != null) field.SetValue(component, set); else property.SetValue(component, set);
 				}
 			}
@@ -252,6 +303,15 @@ public static class Scenes
 		foreach (var part in path.Split('/'))
 			from = part == ".." ? from.parent : part == "." ? from : from.Find(part);
 		return type == typeof(GameObject) ? from.gameObject : typeof(Transform).IsAssignableFrom(type) ? from : from.GetComponent(type);
+	}
+
+	// A widget's event wired in the scene to a method of a component ("onValueChanged=..:CommonUiBuyInPopup.OnValueChanged").
+	static void Wire(object evt, Transform from, string value)
+	{
+		string[] target = value.Split(':')[1].Split('.');
+		var add = evt.GetType().GetMethod("AddListener");
+		add.Invoke(evt, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType,
+			Reference(from, value.Split(':')[0], FindType(target[0])), target[1]) });
 	}
 
 	static Type FindType(string name)
