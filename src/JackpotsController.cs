@@ -621,6 +621,7 @@ public class JackpotsController : MonoBehaviour {
 
             if (sortedIndex < itemList.Count)
             {
+                itemList[sortedIndex].GetComponent<JackpotBodyRowController>().setDataSet(sortedDict[key]);
                 // Limit option 0 shows Holdem groups and 1 shows Omaha groups; all other rows are
                 // hidden.
                 if ((optionLimitType.value == 0 && type == JackpotItemType.CashHoldem) || (optionLimitType.value == 0 && type == JackpotItemType.SpecialHoldem)
