@@ -86,4 +86,23 @@ public class JackpotTests
 		Assert.Equal((1, 2), (jackpots.optionGameFormat.value, jackpots.optionMaxBuyIn.value));
 		Assert.True(jackpots.maximizerTourneyBucksOnPanel.gameObject.activeSelf);
 	}
+
+	// S10: a jackpot announced while the list is open takes its place by buy-in at the next poll; the rows after it move down.
+	[Fact]
+	public void S10_NewJackpotTakesItsPlaceAtThePoll()
+	{
+		TournamentLobbyTests.ResetServer();
+		try
+		{
+			OpenJackpots();
+			var added = ServerState.Load(System.IO.Path.Combine(System.AppContext.BaseDirectory, "server-data.json")).Tournaments.First(t => t.GameNumber == 4001);
+			added.Game["gameNumber"] = 4004;
+			added.Game["buyInMethods"]["buyIn"] = 300;
+			added.Game["maxLotteryPrize"] = 500000;
+			lock (ServerHost.State.Sync) ServerHost.State.Tournaments.Add(added);
+			Client.RunUntil(() => Rows().Length == 3, "the new jackpot");
+			Assert.Equal(new[] { "$1 up to $1,000", "$3 up to $5,000", "$5 up to $10,000" }, Rows());
+		}
+		finally { TournamentLobbyTests.ResetServer(); }
+	}
 }
