@@ -9,7 +9,7 @@ using static TableTests;
 [Collection("client")]
 public class TournamentTableTests
 {
-	/// Logs in as alice with an entry in the tournament, which the server then starts (its own players fill it); the
+	/// Logs in as alice with an entry in (a copy of) the tournament, which the server then starts (its own players fill it); the
 	/// invite opens its table, as when a registered game starts.
 	static CashTable Start(int gameNumber, int pace, Action<Tournament> setUp = null, long myChips = 0)
 	{
@@ -24,7 +24,12 @@ public class TournamentTableTests
 		CashTable table;
 		lock (ServerHost.State.Sync)
 		{
-			var t = Lobby.FindTournament(ServerHost.State, gameNumber);
+			// A fresh copy of the data's game, so that each test has its own.
+			var data = Lobby.FindTournament(ServerHost.State, gameNumber);
+			var t = new Tournament { Game = data.Game.DeepClone().AsObject(), Details = data.Details.DeepClone().AsObject(),
+				PrizeStructure = data.PrizeStructure.DeepClone().AsObject(), Levels = data.Levels.DeepClone().AsArray() };
+			t.Game["gameNumber"] = gameNumber = ServerHost.State.Tournaments.Max(x => x.GameNumber) + 1;
+			ServerHost.State.Tournaments.Add(t);
 			setUp?.Invoke(t);
 			t.Players.Add(new JsonObject { ["account"] = "alice", ["name"] = "Alice", ["entryIndex"] = 0, ["chips"] = myChips > 0 ? myChips : Lobby.Long(t.Details["startChip"]) });
 			table = Tables.Start(ServerHost.State, t);
@@ -84,8 +89,26 @@ public class TournamentTableTests
 			Assert.Equal(money + 600, ServerHost.State.FindAccount("alice").PlayMoney);
 		Client.RunUntil(() => replay.isOpened, "the offer to play again");
 		replay.OnClickYesButton();
-		Client.RunUntil(() => { lock (ServerHost.State.Sync) return Registered().Except(mine).Any(g => g != 3002); }, "registered for a similar game");
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return Registered().Except(mine).Any(g => g != Model().gameNumber); }, "registered for a similar game");
 		lock (ServerHost.State.Sync)
 			Assert.Equal(money + 600 - 1000, ServerHost.State.FindAccount("alice").PlayMoney);
+	}
+
+	// G7: busted within the rebuy levels, the pad offers a rebuy; the tap pays it and brings the chips back.
+	[Fact]
+	public void Rebuy()
+	{
+		long dollars;
+		lock (ServerHost.State.Sync)
+			dollars = ServerHost.State.FindAccount("alice").TournamentDollars;
+		var table = Start(3002, 1, t => t.Details["rebuyOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 6),
+			["chipToCharge"] = 5000, ["buyInMethods"] = new JsonObject { ["buyIn"] = 1000, ["buyInFee"] = 0, ["methods"] = new JsonArray("Cash") } }, 3000);
+		var pad = View().padView.GetComponent<padViewController>();
+		int seat = Model().mySeat;
+		Play(() => pad.showButtons.gameObject.activeSelf && pad.showBtns["Rebuy-In"].gameObject.activeSelf, "busted, the rebuy button", 60);
+		pad.showBtns["Rebuy-In"].btnFrame.onClick.Invoke();
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.Seats[seat]?.Chips == 5000; }, "the rebuy's chips");
+		lock (ServerHost.State.Sync)
+			Assert.Equal(dollars - 1000, ServerHost.State.FindAccount("alice").TournamentDollars); // the client pays with tournament dollars first
 	}
 }
