@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
@@ -280,6 +281,8 @@ public class AccountTests
 	[Fact]
 	public void L14_LossAndStakeLimits()
 	{
+		List<(System.DateTime, long)> spent;
+		lock (State.Sync) { spent = State.Accounts["alice"].Debits.ToList(); State.Accounts["alice"].Debits.Clear(); } // nothing spent yet today
 		LogIn();
 		var panel = OpenResponsibleGaming("gameRestrictions").gameRestrictionPanel.GetComponent<GameRestrictionsController>();
 		var daily = panel.gameRestrictionsItems["P1D"].GetComponent<GameRestrictionItemController>();
@@ -314,7 +317,7 @@ public class AccountTests
 		}
 		finally
 		{
-			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
+			lock (State.Sync) { State.Accounts["alice"].PlayRestriction = new JsonObject(); State.Accounts["alice"].Debits.AddRange(spent); }
 		}
 		Dump();
 	}
@@ -383,9 +386,9 @@ public class AccountTests
 	}
 
 	// L15: auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
-	// preference.
+	// preference, then at a cash table the seat bought by itself and the top-up sent to the game server.
 	[Fact]
-	public void L15_AutoBuyInAndTopUpSaved()
+	public void L15_AutoBuyInAndTopUpSavedAndSent()
 	{
 		LogIn();
 		var settings = OpenSettings();
@@ -414,10 +417,52 @@ public class AccountTests
 			Assert.Equal("BigBlinds", (string)saved()["topUp"]["NLPLType"]);
 			Assert.Equal("30", saved()["topUp"]["NLPLBlinds"].ToString());
 			Client.RunUntil(() => !panel.applyBtn.enabled, "apply done");
+
+			// At a cash table a seat's tap buys in by itself; seated, the client tells the game server its auto top-up.
+			TableTests.OpenTable(1003, 1);
+			var table = TableTests.ServerTable(1003, 1);
+			Client.RunUntil(() => TableTests.SeatsShowServer(table), "the server's seats");
+			int seat;
+			lock (State.Sync) seat = System.Array.FindIndex(table.Seats, x => x == null);
+			Input.Tap(TableTests.Box(seat).transform.position);
+			Client.RunUntil(() => TableTests.Model().mySeat == seat, "seated");
+			lock (State.Sync) Assert.Equal(40000, table.Seats[seat].Chips); // the table's minimum
+			JsonNode sent() { lock (State.Sync) return State.Received.LastOrDefault(r => r.AccountId == "alice" && (string)r.Packet["header"]["type"] == "UpdatePreference").Packet?.DeepClone(); }
+			Client.RunUntil(() => sent()?["payload"]?["preference"]?["autoTopUp"] != null, "UpdatePreference sent");
+			var autoTopUp = sent()["payload"]["preference"]["autoTopUp"];
+			Assert.True((bool)autoTopUp["enable"]);
+			Assert.Equal(30, (int)autoTopUp["otherLimit"]["onMultiplier"]);
 		}
 		finally
 		{
 			lock (State.Sync) State.Accounts["alice"].Preference = null;
+		}
+		Dump();
+	}
+
+	// L14: the ban view shows a ban that ran out as none (open to a new one) and the rows after it still show theirs.
+	[Fact]
+	public void L14_EndedBanShowsAsNone()
+	{
+		lock (State.Sync)
+			State.Accounts["alice"].PlayRestriction = new JsonObject { ["games"] = new JsonObject {
+				["Poker"] = new JsonObject { ["duration"] = "P1D", ["dateTime"] = "2024-01-01T00:00:00Z" },
+				["Sports"] = new JsonObject { ["duration"] = "Inf", ["dateTime"] = "2024-01-01T00:00:00Z" } } };
+		try
+		{
+			LogIn();
+			var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
+			var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
+			var sports = panel.banGamesItems["Sports"].GetComponent<BanGamesItemController>();
+			Client.RunUntil(() => !sports.permanentBanBtnTransform.gameObject.activeSelf, "Sports shown banned");
+			Assert.True(sports.bannedLabel.gameObject.activeSelf);
+			Assert.True(poker.temporaryBanDayInput.interactable);
+			Assert.Equal("", poker.temporaryBanDayInput.text);
+			Assert.True(poker.permanentBanBtnTransform.gameObject.activeSelf);
+		}
+		finally
+		{
+			lock (State.Sync) State.Accounts["alice"].PlayRestriction = new JsonObject();
 		}
 		Dump();
 	}

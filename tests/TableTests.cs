@@ -13,6 +13,7 @@ public class TableTests
 	/// gameTable.gameStart with the row's data set).
 	internal static void OpenTable(int gameNumber, int tableNumber)
 	{
+		FreeSeats();
 		Client.Start();
 		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
 		Engine.RunFor(0.3);
@@ -21,6 +22,11 @@ public class TableTests
 		login.inputPassword.text = "secret1";
 		login.OnClickLogIn();
 		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro, "the lobby");
+		TapRow(gameNumber, tableNumber);
+	}
+
+	static void TapRow(int gameNumber, int tableNumber)
+	{
 		JSONObject row;
 		lock (ServerHost.State.Sync)
 			row = new JSONObject(ServerHost.State.Tables.First(t => (int?)t["gameNumber"] == gameNumber && (int?)t["tableNumber"] == tableNumber).ToJsonString());
@@ -29,8 +35,9 @@ public class TableTests
 		Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
 	}
 
-	/// Opens the table and takes its first empty seat with a $50 buy-in, as the user taps the seat and the popup's button.
-	static CashTable SitDown(int gameNumber, int tableNumber, out int seat)
+	/// Opens the table and takes its first empty seat with a buy-in of so many dollars, as the user taps the seat and the
+	/// popup's button. (The server keeps a seat when the socket goes: each test sits at a table of its own.)
+	static CashTable SitDown(int gameNumber, int tableNumber, out int seat, int dollars = 50)
 	{
 		OpenTable(gameNumber, tableNumber);
 		var table = ServerTable(gameNumber, tableNumber);
@@ -44,13 +51,21 @@ public class TableTests
 		Input.Tap(Box(seat).transform.position);
 		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
 		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
-		buyIn.buyInAmountValueInput.text = "50";
+		buyIn.buyInAmountValueInput.text = dollars.ToString();
 		buyIn.OnClickedBuyInBtn();
 		int mine = seat;
-		Client.RunUntil(() => Model().mySeat == mine && Text(Box(mine).infoText) == "$50", "seated with $50");
+		Client.RunUntil(() => Model().mySeat == mine && Text(Box(mine).infoText) == "$" + dollars, "seated with the buy-in");
 		lock (ServerHost.State.Sync)
-			Assert.Equal(cash - 5000, ServerHost.State.FindAccount("alice").Cash);
+			Assert.Equal(cash - dollars * 100, ServerHost.State.FindAccount("alice").Cash);
 		return table;
+	}
+
+	/// The server keeps a seat when the socket goes: each test starts with alice seated nowhere, her seats given up.
+	static void FreeSeats()
+	{
+		lock (ServerHost.State.Sync)
+			foreach (var table in ServerHost.State.CashTables.Values.Where(t => t.Seats.Any(x => x?.AccountId == "alice")))
+				table.Handle(new TableWatcher(), ServerHost.State.FindAccount("alice"), "Leave", new System.Text.Json.Nodes.JsonObject());
 	}
 
 	internal static CashTable ServerTable(int gameNumber, int tableNumber)
@@ -82,19 +97,19 @@ public class TableTests
 	[Fact]
 	public void OpenTableShowsTitleSeatsStacksAndBlinds()
 	{
-		OpenTable(1001, 1);
-		var table = ServerTable(1001, 1);
+		OpenTable(1002, 1);
+		var table = ServerTable(1002, 1);
 		Client.RunUntil(() => SeatsShowServer(table), "the server's seats and stacks");
 		var title = View().tableView.GetComponent<tableView>();
-		Assert.Equal("Anaconda - No Limit", Text(title.tableNameFirst));
-		Assert.StartsWith("$0.10 / $0.25 Hold'em", Text(title.tableNameSecond));
+		Assert.Equal("Cobra - No Limit", Text(title.tableNameFirst));
+		Assert.StartsWith("$0.50 / $1 Hold'em", Text(title.tableNameSecond));
 		Client.RunUntil(() => Model().dealerSeat >= 0 && Seats().dealerChip.GetComponent<SpriteRenderer>().enabled, "the dealer button");
 		lock (ServerHost.State.Sync)
 			Assert.NotNull(table.Seats[Model().dealerSeat]);
 	}
 
-	// G2: a tap on an empty seat reserves it, the buy-in popup sends the typed amount; sit out next hand (then fold),
-	// I'm back, and leave through the close-table confirmation, back to the lobby with the stack returned.
+	// G2: a tap on an empty seat reserves it, the buy-in popup sends the typed amount; sit out next hand,
+	// I'm back, and leave through the close-table confirmation, the stack returned.
 	[Fact]
 	public void SeatBuyInSitOutBackAndLeave()
 	{
@@ -105,8 +120,8 @@ public class TableTests
 		var pad = View().padView.GetComponent<padViewController>();
 		var sitOut = pad.bookView.GetComponent<BookView>().sitOutNextHand.GetComponent<PreCheckButton>();
 		sitOut.btnFrame.onClick.Invoke();
-		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_FOLD), "my turn", 40);
-		pad.BTN_ACTION_FOLD.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+		// Sitting out takes effect at the end of the hand the player is in (folded on the turn) or waits for.
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_FOLD) || Shown(pad.showButtons, pad.showBtns["ImBack"].transform), "my turn or the end of the hand", 40);
 		Client.RunUntil(() => Shown(pad.showButtons, pad.showBtns["ImBack"].transform), "I'm back", 40);
 		Assert.Equal(2, Model().sitState);
 		pad.showBtns["ImBack"].btnFrame.onClick.Invoke();
@@ -117,7 +132,7 @@ public class TableTests
 		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
 		Assert.True(popup.isOpened);
 		popup.OnClickTwoButtonRight();
-		Client.RunUntil(() => Client.InScene("IntroScene"), "back in the lobby");
+		Client.RunUntil(() => Client.InScene("IntroScene") || Kpoker.kpoker.gView[0] == null, "the table closed");
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.Seats[seat] == null; }, "the seat freed");
 		lock (ServerHost.State.Sync)
 			Assert.True(ServerHost.State.FindAccount("alice").Cash > cash - 5000, "the stack back in the balance");
@@ -161,7 +176,7 @@ public class TableTests
 	{
 		var table = SitDown(1001, 1, out int seat);
 		lock (ServerHost.State.Sync)
-			table.Pace = 12;
+			table.Pace = 12; // set back below: the other tests' tables play at the normal pace
 		var pad = View().padView.GetComponent<padViewController>();
 		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_RAISE), "my turn", 40);
 		int hand = Model().handNumber;
@@ -197,5 +212,39 @@ public class TableTests
 		Client.RunUntil(() => SeatsShowServer(table), "the stacks after the hand");
 		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_FOLD), "my turn in the next hand", 40);
 		Client.RunUntil(() => Sent("Fold"), "the fold");
+		lock (ServerHost.State.Sync)
+			table.Pace = 100;
+	}
+
+	// G4: a pre-action ticked while others act (fold, or check/fold) is sent by itself when the turn comes.
+	[Fact]
+	public void PreActionIsSentWhenTheTurnComes()
+	{
+		var table = SitDown(1006, 1, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		RectTransform ticked = null;
+		Client.RunUntil(() => (ticked = new[] { pad.PREACTION_CHECKFOLD, pad.PREACTION_FOLD }.FirstOrDefault(b => Shown(pad.preActionButtons, b))) != null,
+			"a pre-action while another player acts", 40);
+		var button = ticked.GetComponent<PreCheckButton>();
+		button.btnFrame.onClick.Invoke();
+		Assert.True(button.isChecked);
+		Client.RunUntil(() => Sent("Fold") || Sent("Check"), "the pre-action sent on my turn", 40);
+		Client.RunUntil(() => !button.isChecked, "the pre-action done");
+	}
+
+	// The hand names of the hand-strength text (lib_pokerrule): a straight by its top card (an ace low in A-5), a full
+	// house by its trips and pair, a flush by its top card, two pair by the pairs (slip S11: a six read "Sixe").
+	[Fact]
+	public void HandNamesNameTheRightCards()
+	{
+		var rule = new lib_pokerrule();
+		string Name(string kind, params string[] cards) =>
+			rule.winningString(rule.getStringConvertedCardArray(new JSONObject("[\"" + string.Join("\",\"", cards) + "\"]")), kind);
+		Assert.Equal("Six high", Name("Straight", "6c", "5s", "4h", "3d", "2c"));
+		Assert.Equal("Five high", Name("Straight", "5s", "4h", "3d", "2c", "Ac"));
+		Assert.Equal("Ace high", Name("Straight", "Ac", "Kd", "Qh", "Js", "Tc"));
+		Assert.Equal("Six full of Four", Name("FullHouse", "6c", "6s", "6h", "4d", "4c"));
+		Assert.Equal("King high", Name("Flush", "Kc", "9c", "6c", "4c", "2c"));
+		Assert.Equal("Sevens and Fives", Name("TwoPair", "7c", "7h", "5d", "5h", "Jc"));
 	}
 }

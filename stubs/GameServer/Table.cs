@@ -71,6 +71,8 @@ public class CashTable
 	HashSet<string> awaitingReady = new();
 	string invited;
 	readonly JsonObject latestActions = new();
+	/// <summary>Players offered to show the cards of the hand just ended (not shown at a showdown).</summary>
+	readonly HashSet<TableSeat> showOffers = new();
 
 	public int GameNumber => (int)Data["gameNumber"];
 	public int TableNumber => (int)Data["tableNumber"];
@@ -118,22 +120,25 @@ public class CashTable
 		var mine = live.FirstOrDefault(p => accountId != null && (string)p["account"] == accountId);
 		var at = live.Where(p => p != mine).Take(Seats.Length - (mine == null ? 0 : 1)).Append(mine).Where(p => p != null).ToList();
 		at = live.Where(at.Contains).ToList();
-		for (int i = 0; i < at.Count; i++)
-		{
-			var acc = s.FindAccount((string)at[i]["account"]);
-			string name = (string)at[i]["name"];
-			Seats[i] = new TableSeat
-			{
-				No = i, AccountId = acc?.Id, Id = acc?.ExternalId ?? "bot-" + name.ToLowerInvariant(), Name = acc?.Nickname ?? name, Avatar = acc?.Avatar ?? ((i % 9) + 1).ToString(),
-				Chips = Lobby.Long(at[i]["chips"]), SitIn = true, Entry = at[i]
-			};
-		}
+		for (int i = 0; i < at.Count; i++) Seat(i, at[i]);
 		started = levelStart = DateTime.UtcNow;
 		// A mystery bounty game opens with its intro: no hand for ten seconds (EntranceWaiting).
 		entranceUntil = RandomBounty ? started.AddSeconds(10.0 * Pace / 100) : started;
 		SetLevel(0);
 		_ = Pump();
 		_ = Run();
+	}
+
+	/// <summary>Seats a tournament entry.</summary>
+	TableSeat Seat(int no, JsonObject entry)
+	{
+		var acc = s.FindAccount((string)entry["account"]);
+		string name = (string)entry["name"];
+		return Seats[no] = new TableSeat
+		{
+			No = no, AccountId = acc?.Id, Id = acc?.ExternalId ?? "bot-" + name.ToLowerInvariant(), Name = acc?.Nickname ?? name, Avatar = acc?.Avatar ?? ((no % 9) + 1).ToString(),
+			Chips = Lobby.Long(entry["chips"]), SitIn = true, Entry = entry
+		};
 	}
 
 	JsonObject LevelView(int i) => new()
@@ -257,6 +262,8 @@ public class CashTable
 			t["nextLevel"] = next;
 			t["states"]["LevelUpReady"] = LevelLeft();
 		}
+		// The final table: every entry still in sits here.
+		if (Tour != null && Seats.Count(x => x != null) == Tour.Players.Count(p => p["rank"] == null)) t["features"]["finalTable"] = true;
 		if (DateTime.UtcNow < entranceUntil) t["states"]["EntranceWaiting"] = Math.Max(1, (int)(entranceUntil - DateTime.UtcNow).TotalSeconds);
 		return t;
 	}
@@ -292,6 +299,7 @@ public class CashTable
 				break;
 			case "Selection":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(payload);
+				else if (mine != null && showOffers.Remove(mine) && Lobby.Text(payload["action"]?["flag"]) == "ShowCards") ShowCards(mine, payload["action"]["cards"] as JsonArray);
 				break;
 			case "SelectionTimeout":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(new JsonObject { ["timeout"] = true, ["useTimeBank"] = (bool?)payload["useTimeBank"] ?? false });
@@ -496,6 +504,14 @@ public class CashTable
 		Result(x, "Fold", 0);
 	}
 
+	/// <summary>Shows the chosen cards of the last hand (card indexes; all when none are given) to the table.</summary>
+	void ShowCards(TableSeat x, JsonArray indexes)
+	{
+		var shown = x.Hole.Select((c, i) => indexes == null || indexes.Count == 0 || indexes.Any(n => (int?)n == i) ? c : "-");
+		Result(x, "ShowCards", 0);
+		All("CardHand", new JsonObject { ["seat"] = x.No, ["holeCards"] = Cards(shown), ["isDrawByeShowCards"] = true });
+	}
+
 	void Result(TableSeat x, string flag, long chip)
 	{
 		latestActions[x.No.ToString()] = flag;
@@ -543,6 +559,7 @@ public class CashTable
 	{
 		lock (s.Sync)
 		{
+			showOffers.Clear();
 			hand = Active();
 			HandNumber++;
 			latestActions.Clear();
@@ -713,6 +730,13 @@ public class CashTable
 		var list = new List<JsonObject> { new() { ["flag"] = "Fold" } };
 		list.Add(toCall == 0 ? new JsonObject { ["flag"] = "Check" } : new JsonObject { ["flag"] = "Call", ["chip"] = toCall });
 		bool othersCanAct = Live().Any(p => p != x && !p.AllIn);
+		if (Limit == "All-in or Fold Limit")
+		{
+			// Fold or all in: a call only when it takes the whole stack.
+			list.RemoveAll(a => (string)a["flag"] == "Call" && (long)a["chip"] < x.Chips || (string)a["flag"] == "Check" && x.Bet < currentBet);
+			if (all > currentBet) list.Add(new JsonObject { ["flag"] = currentBet == 0 ? "Bet" : "RaiseTo", ["chip"] = all, ["min"] = all, ["max"] = all });
+			return list;
+		}
 		if (all > currentBet && (othersCanAct || x.Bet + toCall < currentBet) && !(Limit == "Fixed Limit" && raiseCount >= 4))
 		{
 			long min, max;
@@ -743,6 +767,7 @@ public class CashTable
 			var strength = HandEvaluator.Best(x.Hole, board, Omaha);
 			bool strong = board.Count > 0 ? strength.Score >= HandEvaluator.BestOf(new List<string> { "2c", "2d", "3h", "3s", "4c" }).Score : strength.Name == "OnePair";
 			if (toCall <= 0) return ("Check", 0);
+			if (Limit == "All-in or Fold Limit") return strong ? ("AllIn", 0) : ("Fold", 0);
 			return toCall <= BigBlind * 3 || toCall * 2 <= pot || strong ? ("Call", 0) : ("Fold", 0);
 		}
 	}
@@ -917,6 +942,17 @@ public class CashTable
 		All("HandResult", result);
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
+		// The cards not shown at a showdown may be shown now (the show-cards buttons).
+		foreach (var x in hand.Where(x => !x.Bot && Seats[x.No] == x && !(shown && live.Contains(x))))
+		{
+			showOffers.Add(x);
+			var offer = new JsonObject
+			{
+				["actions"] = new JsonArray(new JsonObject { ["flag"] = "ShowCards", ["cards"] = Cards(x.Hole) }, new JsonObject { ["flag"] = "NoShowCards" }),
+				["attributes"] = new JsonObject { ["DrawByeShowCard"] = true }, ["timeout"] = 5, ["timestamp"] = Stamp()
+			};
+			foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId)) Send(w, "RequestSelection", offer.DeepClone());
+		}
 	}
 
 	/// <summary>A bounty game: each player knocked out gives a bounty (the game's, or a mystery one drawn from the
@@ -1035,6 +1071,9 @@ public class CashTable
 							["buyInMethods"] = Tour.Game["buyInMethods"]?.DeepClone(), ["timeout"] = 20, ["timestamp"] = Stamp()
 						});
 			}
+			// The entries of the game's other tables move in as seats free up, down to the final table.
+			foreach (var entry in Tour.Players.Where(p => p["rank"] == null && Seats.All(x => x?.Entry != p)).ToList())
+				if (Array.IndexOf(Seats, null) is int free && free >= 0) SendSeat(Seat(free, entry));
 			if (!finished && LevelLeft() == 0 && Level + 1 < Tour.Levels.Count)
 			{
 				SetLevel(Level + 1);
@@ -1259,12 +1298,14 @@ public static class Tables
 		return table;
 	}
 
-	/// <summary>A Sit &amp; Go with an account's entry starts two seconds after the registration.</summary>
+	/// <summary>A Sit &amp; Go starts two seconds after the registration that fills it (as many different players,
+	/// accounts or the server's own, as maxRegistrationPlayers).</summary>
 	public static async Task StartSoon(ServerState s, int? gameNumber)
 	{
 		await Task.Delay(2000);
 		lock (s.Sync)
-			if (Lobby.FindTournament(s, gameNumber) is Tournament t && (string)t.Game["playType"] == "SitGo" && t.State == "Announced" && t.Players.Any(p => p["account"] != null))
+			if (Lobby.FindTournament(s, gameNumber) is Tournament t && (string)t.Game["playType"] == "SitGo" && t.State == "Announced" && t.Players.Any(p => p["account"] != null)
+				&& t.Players.Select(p => (string)p["account"] ?? (string)p["name"]).Distinct().Count() >= ((int?)t.Game["maxRegistrationPlayers"] ?? int.MaxValue))
 				Start(s, t);
 	}
 
