@@ -57,7 +57,8 @@ public class CashTable
 	public int Level;
 	DateTime levelStart, started, entranceUntil;
 	int breaksTaken;
-	bool finished, dealOffered, dealOpen;
+	bool finished, dealOpen;
+	DateTime dealUntil;
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
 	List<TableSeat> hand = new();
 	List<string> deck = new(), board = new();
@@ -229,6 +230,8 @@ public class CashTable
 		var w = new TableWatcher { Conn = conn, Channel = channel, AccountId = accountId };
 		Watchers.Add(w);
 		Send(w, "TableState", TableState(w));
+		if (dealOpen && accountId != null && SeatOf(accountId)?.Deal == null)
+			Send(w, "RequestDealMakingConfirmation", new JsonObject { ["timeout"] = DealLeft(), ["timestamp"] = Stamp() });
 	}
 
 	JsonObject TableState(TableWatcher w)
@@ -264,6 +267,7 @@ public class CashTable
 		}
 		// The final table: every entry still in sits here.
 		if (Tour != null && Seats.Count(x => x != null) == Tour.Players.Count(p => p["rank"] == null)) t["features"]["finalTable"] = true;
+		if (dealOpen) t["states"]["DealMakingWaiting"] = DealLeft();
 		if (DateTime.UtcNow < entranceUntil) t["states"]["EntranceWaiting"] = Math.Max(1, (int)(entranceUntil - DateTime.UtcNow).TotalSeconds);
 		return t;
 	}
@@ -524,6 +528,7 @@ public class CashTable
 
 	async Task Run()
 	{
+		if (Tour != null) await DealMaking();
 		while (!finished)
 		{
 			bool ready;
@@ -1087,7 +1092,6 @@ public class CashTable
 				All("BreakTime", new JsonObject { ["remainedTime"] = breakSeconds });
 			}
 		}
-		if (!finished) await DealMaking();
 		if (finished)
 		{
 			await Pause(3000);
@@ -1126,23 +1130,25 @@ public class CashTable
 			foreach (var x in Seats.Where(x => x != null && x.OnRebuy)) x.OnRebuy = false;
 	}
 
-	/// <summary>A jackpot whose details' lotteries hold a secondaryPrizeOption offers, once, a deal on its rates:
-	/// RequestDealMakingConfirmation and TurnSeat (status DealMaking) for 15 s; the server's players accept; all
-	/// accepting ends the game with the deal's prizes by chip count (Rankings), one refusal plays on.</summary>
+	/// <summary>A jackpot whose details' lotteries hold a secondaryPrizeOption opens with a deal on its rates, before
+	/// the first hand, for 30 s: the TableState's states.DealMakingWaiting and RequestDealMakingConfirmation (the
+	/// client's popup follows its jackpot roll); the server's players accept. All accepting pays the places by the
+	/// deal's (secondary) rates, else by the primary ones; the game is then played out.</summary>
 	async Task DealMaking()
 	{
-		JsonObject rates;
+		JsonNode lottery;
 		lock (s.Sync)
 		{
-			rates = (Tour.Details["lotteries"] as JsonArray)?.Select(l => l?["secondaryPrizeOption"]?["rates"]).OfType<JsonObject>().FirstOrDefault();
+			lottery = (Tour.Details["lotteries"] as JsonArray)?.FirstOrDefault(l => l?["secondaryPrizeOption"]?["rates"] is JsonObject);
 			var seated = Seats.Where(x => x != null && x.Chips > 0).ToList();
-			if (rates == null || dealOffered || seated.Count < 2) return;
-			dealOffered = dealOpen = true;
+			if (lottery == null || seated.Count < 2) return;
+			dealOpen = true;
+			dealUntil = DateTime.UtcNow.AddSeconds(30);
 			foreach (var x in seated) x.Deal = x.Bot ? true : null;
-			All("TurnSeat", new JsonObject { ["seats"] = new JsonArray(seated.Select(x => (JsonNode)x.No).ToArray()), ["timeout"] = 15, ["status"] = "DealMaking" });
-			All("RequestDealMakingConfirmation", new JsonObject { ["timeout"] = 15, ["timestamp"] = Stamp() });
+			All("TurnSeat", new JsonObject { ["seats"] = new JsonArray(seated.Select(x => (JsonNode)x.No).ToArray()), ["timeout"] = DealLeft(), ["status"] = "DealMaking" });
+			All("RequestDealMakingConfirmation", new JsonObject { ["timeout"] = DealLeft(), ["timestamp"] = Stamp() });
 		}
-		for (var until = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < until; await Task.Delay(200))
+		for (; DateTime.UtcNow < dealUntil; await Task.Delay(200))
 			lock (s.Sync)
 				if (Seats.All(x => x == null || x.Deal != null)) break;
 		lock (s.Sync)
@@ -1150,29 +1156,12 @@ public class CashTable
 			dealOpen = false;
 			bool accomplished = Seats.All(x => x == null || x.Deal == true);
 			All("DealMakingConfirmationResult", new JsonObject { ["accomplished"] = accomplished });
-			if (!accomplished) return;
-			long pool = Lobby.Prizes(Tour).Sum(p => Lobby.Long(p["prizes"]?[0]?["value"]));
-			var ranks = new JsonArray();
-			var order = Seats.Where(x => x != null).OrderByDescending(x => x.Chips).ToList();
-			for (int i = 0; i < order.Count; i++)
-			{
-				var r = rates[(i + 1).ToString()] is JsonNode rate ? Lobby.Text(rate).Split('/') : new[] { "0", "1" };
-				long prize = pool * long.Parse(r[0].Trim()) / long.Parse(r[1].Trim());
-				order[i].Entry["rank"] = i + 1;
-				var e = new JsonObject { ["seat"] = order[i].No, ["rank"] = i + 1, ["name"] = order[i].Name };
-				if (prize > 0)
-				{
-					e["prizes"] = new JsonArray(new JsonObject { ["type"] = "Cash", ["value"] = prize });
-					if (!order[i].Bot) Credit(order[i], prize);
-				}
-				ranks.Add(e);
-			}
-			All("Rankings", new JsonObject { ["ranks"] = ranks });
-			finished = true;
-			Tour.Game["state"] = "Finished";
-			Tour.Game["registrationState"] = "Completed";
+			int n = Tour.Players.Count;
+			Tour.PrizeStructure["ratesPerEnrollments"] = new JsonObject { [n + " - " + n] = lottery[accomplished ? "secondaryPrizeOption" : "primaryPrizeOption"]["rates"].DeepClone() };
 		}
 	}
+
+	int DealLeft() => Math.Max(1, (int)(dealUntil - DateTime.UtcNow).TotalSeconds);
 
 	/// <summary>A rebuy paid in cash (or tournament dollars) for one or two rebuys' chips; no currency declines.</summary>
 	void Rebuy(TableWatcher w, Account acc, TableSeat x, JsonObject payload)
