@@ -25,20 +25,24 @@ public sealed class ServerFixture : IDisposable
 		string skin = Path.Combine(AppContext.BaseDirectory, "Assets/StreamingAssets/local_www/skin-info/mobile-skin.json");
 		File.WriteAllText(skin, File.ReadAllText(skin).Replace("127.0.0.1:5180", "127.0.0.1:" + port));
 		url = "http://127.0.0.1:" + port;
-		app = ServerHost.StartAsync(url).GetAwaiter().GetResult();
+		app = OffTheLoop(() => ServerHost.StartAsync(url));
 		Scenes.Register();
 	}
 
 	public static void Restart()
 	{
 		if (app == null) return;
-		app.StopAsync().GetAwaiter().GetResult();
-		app = ServerHost.StartAsync(url).GetAwaiter().GetResult();
+		OffTheLoop(() => app.StopAsync());
+		app = OffTheLoop(() => ServerHost.StartAsync(url));
 	}
+
+	// The server starts and stops on the thread pool, away from the frame loop's context that this thread holds.
+	static T OffTheLoop<T>(Func<System.Threading.Tasks.Task<T>> start) => System.Threading.Tasks.Task.Run(start).GetAwaiter().GetResult();
+	static void OffTheLoop(Func<System.Threading.Tasks.Task> stop) => System.Threading.Tasks.Task.Run(stop).GetAwaiter().GetResult();
 
 	public void Dispose()
 	{
-		app.StopAsync().GetAwaiter().GetResult();
+		OffTheLoop(() => app.StopAsync());
 		app = null;
 	}
 }

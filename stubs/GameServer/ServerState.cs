@@ -86,13 +86,15 @@ public class Connection
 	public HashSet<string> Watching = new();
 	readonly SemaphoreSlim sendLock = new(1, 1);
 
+	// The awaits leave the caller's context: a test that pushes a packet from the client's frame-loop thread and waits
+	// would otherwise wait for itself.
 	public async Task SendAsync(string text)
 	{
-		await sendLock.WaitAsync();
+		await sendLock.WaitAsync().ConfigureAwait(false);
 		try
 		{
 			if (Socket.State == WebSocketState.Open)
-				await Socket.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None);
+				await Socket.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None).ConfigureAwait(false);
 		}
 		catch (WebSocketException) { }
 		finally { sendLock.Release(); }
@@ -209,6 +211,6 @@ public class ServerState
 		List<Connection> targets;
 		lock (Sync) targets = Connections.Where(c => string.Equals(c.AccountId, accountId, StringComparison.OrdinalIgnoreCase)).ToList();
 		foreach (var c in targets)
-			await SocketHub.Close(c, type, payload);
+			await SocketHub.Close(c, type, payload).ConfigureAwait(false);
 	}
 }
