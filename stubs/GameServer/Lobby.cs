@@ -260,13 +260,16 @@ public static class Lobby
 
 	// ---- Registrations ----
 
-	static JsonObject RegisteredGames(ServerState s, Account acc)
+	/// <summary>The account's live entries: its cash seats first, then its tournament entries not all busted, then Blitz.</summary>
+	public static JsonObject RegisteredGames(ServerState s, Account acc)
 	{
 		var elements = new JsonArray();
+		foreach (var t in s.CashTables.Values.Where(t => t.Tour == null && t.Seats.Any(x => x?.AccountId == acc.Id)))
+			elements.Add(new JsonObject { ["gameNumber"] = t.GameNumber, ["tableNumber"] = t.TableNumber, ["playType"] = "Cash", ["gameState"] = "Running" });
 		foreach (var t in s.Tournaments.Where(t => t.State == "Announced" || t.State == "Running"))
 		{
 			var mine = t.Players.Where(p => (string)p["account"] == acc.Id).ToList();
-			if (mine.Count == 0) continue;
+			if (mine.All(p => p["rank"] != null)) continue;
 			var e = new JsonObject
 			{
 				["gameNumber"] = t.GameNumber, ["playType"] = t.Game["playType"]?.DeepClone(), ["gameState"] = t.State, ["state"] = t.State,

@@ -65,6 +65,12 @@ public static class SocketHub
 		}
 		await conn.SendAsync(ServerState.Packet("Welcome", new JsonObject { ["accountId"] = acc.Id, ["type"] = conn.Type, ["serverTime"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ") }));
 		await conn.SendAsync(ServerState.Packet("Joined", joined));
+		if (conn.Type == "gc")
+		{
+			JsonNode registered;
+			lock (s.Sync) registered = Lobby.RegisteredGames(s, acc);
+			await conn.SendAsync(ServerState.Packet("RegisteredGames", registered));
+		}
 		try
 		{
 			var buffer = new byte[64 * 1024];
