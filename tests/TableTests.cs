@@ -247,4 +247,28 @@ public class TableTests
 		Assert.Equal("King high", Name("Flush", "Kc", "9c", "6c", "4c", "2c"));
 		Assert.Equal("Sevens and Fives", Name("TwoPair", "7c", "7h", "5d", "5h", "Jc"));
 	}
+
+	// G6: with a seat kept at one table (back to the lobby), a second table opened from the lobby reopens the first
+	// beside it (RegisteredGames after Joined); a tap on the bar's slot moves the focus there; closing that table gives
+	// up its seat and leaves the other.
+	[Fact]
+	public void SecondTableReopensTheKeptSeatSwitchAndClose()
+	{
+		var kept = SitDown(1008, 1, out int seat);
+		Kpoker.kpoker.tableInfoView.GetComponent<TableInfoViewController>().goLobby();
+		Client.RunUntil(() => Client.InScene("IntroScene"), "the lobby");
+		Engine.RunFor(0.5);
+		TapRow(1005, 1);
+		Client.RunUntil(() => Kpoker.kpoker.gView[1] != null && Model(1).gameNumber == 1008 && Model(1).mySeat == seat, "the kept table beside");
+		Assert.Equal(1005, Model(0).gameNumber);
+		Assert.Equal(0, Kpoker.kpoker.gameChannel);
+		var bar = Kpoker.kpoker.multiTableBarView.GetComponent<MultiTableBarView>();
+		bar.table[1].GetComponent<MultiTable>().OnClickTable();
+		Client.RunUntil(() => Kpoker.kpoker.gameChannel == 1 && !Kpoker.kpoker.isChannelChanging, "the focus on the kept table");
+		Kpoker.kpoker.closeTable();
+		Kpoker.kpoker.gView[1].GetComponentInChildren<CommonUiPopup>().OnClickTwoButtonRight();
+		Client.RunUntil(() => Kpoker.kpoker.gView[1] == null && Kpoker.kpoker.gameChannel == 0, "the kept table closed");
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return kept.Seats[seat] == null; }, "its seat given up");
+		Assert.Equal(1005, Model(0).gameNumber);
+	}
 }
