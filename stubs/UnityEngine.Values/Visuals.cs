@@ -2,6 +2,7 @@
 // values set on them and draw, play or animate nothing. Camera.main is a camera kept across scenes.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -33,10 +34,35 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
+    /// <summary>Animates nothing, but sends the clip events of a trigger: the clip assets are not here, so the start
+    /// registers, per trigger, the events its clip sends (seconds after the trigger, method, string argument), and
+    /// SetTrigger sends each when due, while the animator is enabled, to every MonoBehaviour of its object that has the
+    /// method (as Unity's animation events do).</summary>
     public class Animator : Behaviour
     {
+        static readonly Dictionary<string, (float at, string method, string arg)[]> clips = new Dictionary<string, (float, string, string)[]>();
+        readonly List<(double at, string method, string arg)> due = new List<(double, string, string)>();
+
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public void SetTrigger(string name) { }
+
+        public static void RegisterClipEvents(string trigger, params (float at, string method, string arg)[] events) => clips[trigger] = events;
+
+        public void SetTrigger(string name)
+        {
+            if (clips.TryGetValue(name, out var events))
+                foreach (var e in events)
+                    due.Add((Engine.now + e.at, e.method, e.arg));
+        }
+
+        void Update()
+        {
+            foreach (var e in due.Where(e => Engine.now >= e.at).ToList())
+            {
+                due.Remove(e);
+                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+                    Engine.SendMessageTo(mb, e.method, e.arg);
+            }
+        }
     }
 
     public class AudioClip : Object
