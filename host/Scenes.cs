@@ -252,6 +252,9 @@ public static class Scenes
 
 	public static void Register()
 	{
+		// The clip events of the animations the code triggers (the clips are not here): the bounty title calls the
+		// prize boxes in, then hands on to the publish panel's bounce (AnimationReceiver).
+		Animator.RegisterClipEvents("BountyTitle_Run", (0.5f, "OnAniMysteryBounty", "StartBountyPrizeBoxAni"), (2f, "OnAniComplete", "BountySafeTitleAni"));
 		foreach (var scene in scenes)
 		{
 			var objects = scene.Value;
