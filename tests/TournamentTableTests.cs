@@ -11,7 +11,7 @@ public class TournamentTableTests
 {
 	/// Logs in as alice with an entry in (a copy of) the tournament, which the server then starts (its own players fill it); the
 	/// invite opens its table, as when a registered game starts.
-	static CashTable Start(int gameNumber, int pace, Action<Tournament> setUp = null, long myChips = 0)
+	internal static CashTable Start(int gameNumber, int pace, Action<Tournament> setUp = null, long myChips = 0)
 	{
 		Client.Start();
 		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
@@ -40,7 +40,7 @@ public class TournamentTableTests
 	}
 
 	/// Runs the table until the condition, folding (as the user taps Fold) whenever it is my turn.
-	static void Play(Func<bool> until, string what, double seconds = 40)
+	internal static void Play(Func<bool> until, string what, double seconds = 40)
 	{
 		var pad = View().padView.GetComponent<padViewController>();
 		Client.RunUntil(() =>
