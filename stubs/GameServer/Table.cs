@@ -122,8 +122,9 @@ public class CashTable
 		at = live.Where(at.Contains).ToList();
 		for (int i = 0; i < at.Count; i++) Seat(i, at[i]);
 		started = levelStart = DateTime.UtcNow;
-		// A mystery bounty game opens with its intro: no hand for ten seconds (EntranceWaiting).
-		entranceUntil = RandomBounty ? started.AddSeconds(10.0 * Pace / 100) : started;
+		// A mystery bounty game opens with its intro: no hand for fifteen seconds (EntranceWaiting; the client plays the full
+		// intro at 11 to 20 seconds, the short one below).
+		entranceUntil = RandomBounty ? started.AddSeconds(15.0 * Pace / 100) : started;
 		SetLevel(0);
 		_ = Pump();
 		_ = Run();
