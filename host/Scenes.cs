@@ -109,6 +109,8 @@ public static class Scenes
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
 		(path + "/playerView", new[] { "PlayView" }),
 		(path + "/playerView/dealerChip", new[] { "DealerChip playView=.." }),
+		(path + "/playerView/playerArea", new string[0]), // the seat template; its knock-out fire has ten frames
+	}.Concat(List(path + "/playerView/playerArea/fireSprites", 10)).Concat(new[] {
 		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
 		(path + "/padView", new[] { "padViewController" }),
 		(path + "/padView/BTN_ACTION_FOLD", new[] { "GameButton btnType=Fold" }),
@@ -136,7 +138,7 @@ public static class Scenes
 		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
 		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
 		(path + "/padView/bookView/runItTwice", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=RunItTwice" }),
-	}.Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
+	}).Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
 		"Skip", "Unregister" }.Select(type => (path + "/padView/" + type, new[] { "GameButton btnType=" + type }))).Concat(new[] {
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
