@@ -23,6 +23,7 @@ public class MysteryBountyTests
 		});
 		var tour = Kpoker.kpoker.gView[0].GetComponent<tournamentModel>();
 		Client.RunUntil(() => tour.packetLock, "the intro");
+		Assert.NotNull(View().animationView.GetComponent<AnimationView>().mysteryBountyView.GetComponentInChildren<MysteryBountyAniIntroCoinController>().introCoinObject); // the full intro
 		Client.RunUntil(() => !tour.packetLock, "the intro's end", 30);
 		Play(() => Model().handNumber > 0, "a hand after the intro");
 		var pad = View().padView.GetComponent<padViewController>();
