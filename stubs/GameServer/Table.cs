@@ -973,6 +973,10 @@ public class CashTable
 			{
 				var tickets = draw.SelectMany(d => Enumerable.Repeat(Lobby.Long(d["bounty"]), Math.Max(1, (int?)d["count"] ?? 1))).ToList();
 				bounty = tickets[RandomNumberGenerator.GetInt32(tickets.Count)];
+				// The drawn prize is revealed on the knocked-out seat (the client's knock-out shows the seat's bounty).
+				var view = SeatView(x);
+				view["bounty"] = bounty;
+				All("Seat", view);
 			}
 			var (from, value) = won.GetValueOrDefault(knocker, (new List<int>(), 0));
 			from.Add(x.No);
