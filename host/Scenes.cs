@@ -143,6 +143,10 @@ public static class Scenes
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),
+		(path + "/animationView/mysteryBountyView", new string[0]),
+		(path + "/animationView/mysteryBountyView/mysteryBountyKoVillain", new string[0]), // a knock-out's player and prize box frames
+	}).Concat(List(path + "/animationView/mysteryBountyView/mysteryBountyKoVillain/bountyPlayerSprites", 24))
+	.Concat(List(path + "/animationView/mysteryBountyView/mysteryBountyKoVillain/bountyBoxSprites", 12)).Concat(new[] {
 		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
