@@ -17,6 +17,8 @@ public class TableSeat
 	public string AccountId;
 	public string Id, Name, Avatar = "1";
 	public long Chips, Bet, Committed, PendingTopUp, StartChips;
+	/// <summary>A mystery bounty game's prize on the seat, drawn when it is seated (the client shows it at the knock-out).</summary>
+	public long Bounty;
 	public bool SitIn, Reserved, InHand, Folded, AllIn, Acted, SitOutNext;
 	public int TimeBank = 30, Rebuys;
 	/// <summary>A busted tournament player offered a rebuy, until the answer or the time-out.</summary>
@@ -130,6 +132,14 @@ public class CashTable
 		_ = Run();
 	}
 
+	/// <summary>A mystery bounty game's prize for a seat, drawn from the details' randomBountyDistribution (0 in other games).</summary>
+	long DrawBounty()
+	{
+		if (!RandomBounty || !(Tour.Details["randomBountyDistribution"] is JsonArray draw) || draw.Count == 0) return 0;
+		var tickets = draw.SelectMany(d => Enumerable.Repeat(Lobby.Long(d["bounty"]), Math.Max(1, (int?)d["count"] ?? 1))).ToList();
+		return tickets[RandomNumberGenerator.GetInt32(tickets.Count)];
+	}
+
 	/// <summary>Seats a tournament entry.</summary>
 	TableSeat Seat(int no, JsonObject entry)
 	{
@@ -138,7 +148,7 @@ public class CashTable
 		return Seats[no] = new TableSeat
 		{
 			No = no, AccountId = acc?.Id, Id = acc?.ExternalId ?? "bot-" + name.ToLowerInvariant(), Name = acc?.Nickname ?? name, Avatar = acc?.Avatar ?? ((no % 9) + 1).ToString(),
-			Chips = Lobby.Long(entry["chips"]), SitIn = true, Entry = entry
+			Chips = Lobby.Long(entry["chips"]), SitIn = true, Entry = entry, Bounty = DrawBounty()
 		};
 	}
 
@@ -200,11 +210,16 @@ public class CashTable
 
 	List<TableSeat> Active() => Seats.Where(x => x != null && (x.SitIn || Tour != null) && !x.Reserved && x.Chips > 0).ToList();
 
-	JsonObject SeatView(TableSeat x) => new()
+	JsonObject SeatView(TableSeat x)
 	{
-		["seat"] = x.No, ["id"] = x.Id, ["name"] = x.Name, ["avatar"] = x.Avatar, ["chip"] = x.Reserved ? 0 : x.Chips,
-		["sitIn"] = x.SitIn, ["reserved"] = x.Reserved
-	};
+		var v = new JsonObject
+		{
+			["seat"] = x.No, ["id"] = x.Id, ["name"] = x.Name, ["avatar"] = x.Avatar, ["chip"] = x.Reserved ? 0 : x.Chips,
+			["sitIn"] = x.SitIn, ["reserved"] = x.Reserved
+		};
+		if (RandomBounty) v["bounty"] = x.Bounty;
+		return v;
+	}
 
 	void SendSeat(TableSeat x)
 	{
@@ -968,16 +983,7 @@ public class CashTable
 			var best = pot.Eligible.Max(p => HandEvaluator.Best(p.Hole, board, Omaha).Score);
 			var knocker = Rotation(dealer).First(p => pot.Eligible.Contains(p) && HandEvaluator.Best(p.Hole, board, Omaha).Score == best);
 			if (knocker.Chips == 0) continue;
-			long bounty = Lobby.Long(Tour.Game["bounty"]);
-			if (RandomBounty && Tour.Details["randomBountyDistribution"] is JsonArray draw && draw.Count > 0)
-			{
-				var tickets = draw.SelectMany(d => Enumerable.Repeat(Lobby.Long(d["bounty"]), Math.Max(1, (int?)d["count"] ?? 1))).ToList();
-				bounty = tickets[RandomNumberGenerator.GetInt32(tickets.Count)];
-				// The drawn prize is revealed on the knocked-out seat (the client's knock-out shows the seat's bounty).
-				var view = SeatView(x);
-				view["bounty"] = bounty;
-				All("Seat", view);
-			}
+			long bounty = RandomBounty ? x.Bounty : Lobby.Long(Tour.Game["bounty"]);
 			var (from, value) = won.GetValueOrDefault(knocker, (new List<int>(), 0));
 			from.Add(x.No);
 			won[knocker] = (from, value + bounty);
