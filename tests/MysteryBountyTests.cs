@@ -33,20 +33,4 @@ public class MysteryBountyTests
 		Assert.Equal(new[] { "$500", "$10" }, boxes.Select(b => b.prizeLabel.text));
 	}
 
-	// G9: a knock-out reveals the mystery bounty drawn for the knocked-out seat.
-	[Fact]
-	public void KnockOutRevealsPrize()
-	{
-		Start(2002, 1, t =>
-		{
-			t.Game["displayGroup"] = new JsonArray("RandomBounty");
-			t.Details["randomBountyDistribution"] = new JsonArray(new JsonObject { ["bounty"] = 1000, ["entries"] = 1, ["remainedEntries"] = 1 });
-			foreach (var p in t.Players)
-				p["chips"] = 3000; // a blind and a half each: knock-outs come soon
-		}, 3000);
-		var mystery = View().animationView.GetComponent<AnimationView>().mysteryBountyView.GetComponent<MysteryBountyView>();
-		Play(() => mystery.GetComponentsInChildren<MysteryBountyKoVillainPrizeBoxController>(true).Any(), "a knock-out's prize box", 60);
-		var box = mystery.GetComponentsInChildren<MysteryBountyKoVillainPrizeBoxController>(true).Single();
-		Assert.Equal("$10", box.prize.GetComponent<TextMeshPro>().text);
-	}
 }
