@@ -32,5 +32,4 @@ public class MysteryBountyTests
 		var boxes = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().GetComponentsInChildren<MysteryBountyTableInfoBoxController>();
 		Assert.Equal(new[] { "$500", "$10" }, boxes.Select(b => b.prizeLabel.text));
 	}
-
 }
