@@ -109,6 +109,8 @@ public static class Scenes
 		(path, new[] { "gameModel", "tournamentModel", "GameView", "UnityEngine.Rendering.SortingGroup" }),
 		(path + "/playerView", new[] { "PlayView" }),
 		(path + "/playerView/dealerChip", new[] { "DealerChip playView=.." }),
+		(path + "/playerView/playerArea", new string[0]), // the seat template; its knock-out fire has ten frames
+	}.Concat(List(path + "/playerView/playerArea/fireSprites", 10)).Concat(new[] {
 		(path + "/boardCardLayer", new[] { "BoardCardLayer" }),
 		(path + "/padView", new[] { "padViewController" }),
 		(path + "/padView/BTN_ACTION_FOLD", new[] { "GameButton btnType=Fold" }),
@@ -136,11 +138,15 @@ public static class Scenes
 		(path + "/padView/bookView/sitOutNextHand", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextHand" }),
 		(path + "/padView/bookView/sitOutNextBB", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=SitOutNextBB" }),
 		(path + "/padView/bookView/runItTwice", new[] { "UnityEngine.UI.Button", "PreCheckButton btnType=RunItTwice" }),
-	}.Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
+	}).Concat(new[] { "ImBack", "ReJoin", "Rebuy-In", "DoubleRebuy-In", "AddOn", "LeaveTournament", "WaitList", "LeaveWaitList", "NewHand",
 		"Skip", "Unregister" }.Select(type => (path + "/padView/" + type, new[] { "GameButton btnType=" + type }))).Concat(new[] {
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),
+		(path + "/animationView/mysteryBountyView", new string[0]),
+		(path + "/animationView/mysteryBountyView/mysteryBountyKoVillain", new string[0]), // a knock-out's player and prize box frames
+	}).Concat(List(path + "/animationView/mysteryBountyView/mysteryBountyKoVillain/bountyPlayerSprites", 24))
+	.Concat(List(path + "/animationView/mysteryBountyView/mysteryBountyKoVillain/bountyBoxSprites", 12)).Concat(new[] {
 		(path + "/commonUiRootPanel", new[] { "CommonUiLoading", "CommonUiPopup", "CommonUiBuyInPopup", "CommonUiSystemWidePopup",
 			"CommonUiPlayerNote", "CommonUiKeyPad", "CommonUiJackpotDealMakingPopup", "CommonUiAvatarWheelPopup",
 			"CommonUiOpenSimilarPopup", "CommonUiLevelUpPopup", "CommonUiBubblePopup", "CommonUiMysteryBountyTableInfoPopup" }),
@@ -252,6 +258,9 @@ public static class Scenes
 
 	public static void Register()
 	{
+		// The clip events of the animations the code triggers (the clips are not here): the bounty title calls the
+		// prize boxes in, then hands on to the publish panel's bounce (AnimationReceiver).
+		Animator.RegisterClipEvents("BountyTitle_Run", (0.5f, "OnAniMysteryBounty", "StartBountyPrizeBoxAni"), (2f, "OnAniComplete", "BountySafeTitleAni"));
 		foreach (var scene in scenes)
 		{
 			var objects = scene.Value;

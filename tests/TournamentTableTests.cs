@@ -40,7 +40,7 @@ public class TournamentTableTests
 	}
 
 	/// Runs the table until the condition, folding (as the user taps Fold) whenever it is my turn.
-	static void Play(Func<bool> until, string what, double seconds = 40)
+	internal static void Play(Func<bool> until, string what, double seconds = 40)
 	{
 		var pad = View().padView.GetComponent<padViewController>();
 		Client.RunUntil(() =>
