@@ -14,26 +14,9 @@ public class AccountTests
 	readonly ITestOutputHelper output;
 	public AccountTests(ITestOutputHelper output) { this.output = output; }
 
-	static GameObject Canvas => GameObject.Find("LobbyCanvas");
-	static LobbyController Lobby => Canvas.GetComponent<LobbyController>();
+	static GameObject Canvas => Client.Canvas;
+	static LobbyController Lobby => Client.Lobby;
 	static ServerState State => ServerHost.State;
-
-	static void StartAtLogin()
-	{
-		Client.Start();
-		Client.RunUntil(() => Client.InScene("IntroScene") && Global.global.currentIntroView == LobbyMenu.Login && SocketController.socketManager.webViewLoaded, "login view");
-	}
-
-	/// Logs in through the login view and waits for the home view.
-	static void LogIn(string id = "alice", string password = "secret1")
-	{
-		StartAtLogin();
-		var login = Canvas.GetComponent<LoginButton>();
-		login.inputId.text = id;
-		login.inputPassword.text = password;
-		login.OnClickLogIn();
-		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "home view");
-	}
 
 	void Dump()
 	{
@@ -44,7 +27,7 @@ public class AccountTests
 	[Fact]
 	public void S8_SessionKeepsBalanceAndNoticesNewVersion()
 	{
-		LogIn();
+		Client.LogIn();
 		lock (State.Sync) { State.Accounts["alice"].Cash = 123400; State.Skin["version"] = "1.0.1"; }
 		try
 		{
@@ -64,7 +47,7 @@ public class AccountTests
 	[Fact]
 	public void S10_PushedRestrictionHidesPoker()
 	{
-		LogIn();
+		Client.LogIn();
 		var intro = Lobby.introView.GetComponent<IntroViewController>();
 		Assert.True(intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf);
 		Account alice;
@@ -97,7 +80,7 @@ public class AccountTests
 	[Fact]
 	public void L11_MessagesFetchedOnLoginAndRead()
 	{
-		LogIn();
+		Client.LogIn();
 		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
 		Client.RunUntil(() => badge.newMessageCntText.text == "3", "unread count");
 		Assert.True(badge.newMessage.gameObject.activeSelf);
@@ -129,7 +112,7 @@ public class AccountTests
 	[Fact]
 	public void S7_LogOut()
 	{
-		LogIn();
+		Client.LogIn();
 		string token = Global.global.internalToken;
 		var side = Canvas.transform.Find("SideNavigation").GetComponent<SideNaviController>();
 		side.openSideNavigation();
@@ -157,7 +140,7 @@ public class AccountTests
 	[Fact]
 	public void L12_LanguageChangeRelabelsTheLobby()
 	{
-		LogIn();
+		Client.LogIn();
 		var settings = OpenSettings();
 		Assert.Equal("Options", settings.settingsHeader.text);
 		settings.OnClickPlayingExperienceSetting();
@@ -181,7 +164,7 @@ public class AccountTests
 	[Fact]
 	public void L13_SoundAndAllInOptionsSavedAndApplied()
 	{
-		LogIn();
+		Client.LogIn();
 		var settings = OpenSettings();
 		settings.OnClickPlayingExperienceSetting();
 		settings.OnClickSoundsSetting();
@@ -248,7 +231,7 @@ public class AccountTests
 	[Fact]
 	public void L14_TemporaryBan()
 	{
-		LogIn();
+		Client.LogIn();
 		var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
 		var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
 		try
@@ -283,7 +266,7 @@ public class AccountTests
 	{
 		List<(System.DateTime, long)> spent;
 		lock (State.Sync) { spent = State.Accounts["alice"].Debits.ToList(); State.Accounts["alice"].Debits.Clear(); } // nothing spent yet today
-		LogIn();
+		Client.LogIn();
 		var panel = OpenResponsibleGaming("gameRestrictions").gameRestrictionPanel.GetComponent<GameRestrictionsController>();
 		var daily = panel.gameRestrictionsItems["P1D"].GetComponent<GameRestrictionItemController>();
 		var cash = panel.stakeRestrictionsItems["Cash"].GetComponent<StakeRestrictionItemController>();
@@ -326,7 +309,7 @@ public class AccountTests
 	[Fact]
 	public void L14_DisableGameCategory()
 	{
-		LogIn();
+		Client.LogIn();
 		var panel = OpenResponsibleGaming("disableGames").disableGamesPanel.GetComponent<DisableGamesController>();
 		var holdem = panel.gameListBox.GetComponentsInChildren<DisableGameItemController>().Single(r => r.game == "holdemCashGames");
 		Assert.Equal("Holdem Cash Game", holdem.gameTitleLabel.text);
@@ -354,7 +337,7 @@ public class AccountTests
 	[Fact]
 	public void L14_DisableAccount()
 	{
-		LogIn();
+		Client.LogIn();
 		var panel = OpenResponsibleGaming("disableAccount").disableAccountPanel.GetComponent<DisableAccountController>();
 		try
 		{
@@ -390,7 +373,7 @@ public class AccountTests
 	[Fact]
 	public void L15_AutoBuyInAndTopUpSavedAndSent()
 	{
-		LogIn();
+		Client.LogIn();
 		var settings = OpenSettings();
 		settings.OnClickPlayingToolsSetting();
 		settings.OnClickBuyInAndTopUp();
@@ -445,7 +428,7 @@ public class AccountTests
 				["Sports"] = new JsonObject { ["duration"] = "Inf", ["dateTime"] = "2024-01-01T00:00:00Z" } } };
 		try
 		{
-			LogIn();
+			Client.LogIn();
 			var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
 			var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
 			var sports = panel.banGamesItems["Sports"].GetComponent<BanGamesItemController>();

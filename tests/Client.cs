@@ -73,4 +73,26 @@ public static class Client
 	}
 
 	public static bool InScene(string name) => SceneManager.GetActiveScene().name == name;
+
+	public static GameObject Canvas => GameObject.Find("LobbyCanvas");
+
+	public static LobbyController Lobby => Canvas.GetComponent<LobbyController>();
+
+	/// Starts the program and waits for the login view, with the socket page loaded.
+	public static void StartAtLogin()
+	{
+		Start();
+		RunUntil(() => InScene("IntroScene") && Global.global.currentIntroView == LobbyMenu.Login && SocketController.socketManager.webViewLoaded, "the login view");
+	}
+
+	/// Logs in through the login view, as the user types and taps "Log in", and waits for the home view.
+	public static void LogIn(string id = "alice", string password = "secret1")
+	{
+		StartAtLogin();
+		var login = Canvas.GetComponent<LoginButton>();
+		login.inputId.text = id;
+		login.inputPassword.text = password;
+		login.OnClickLogIn();
+		RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "the home view");
+	}
 }

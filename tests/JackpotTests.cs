@@ -27,7 +27,7 @@ public class JackpotTests
 
 	static void OpenJackpots()
 	{
-		TournamentLobbyTests.LogIn();
+		Client.LogIn();
 		Client.RunUntil(() => Global.global.cashAmount > 0, "the balance");
 		Lobby.OnClickJackpots();
 		Client.RunUntil(() => Rows().Length > 0, "the jackpots");

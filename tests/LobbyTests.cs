@@ -9,23 +9,12 @@ using Xunit;
 [Collection("client")]
 public class LobbyTests
 {
-	static GameObject Canvas => GameObject.Find("LobbyCanvas");
-	static LobbyController Lobby => Canvas.GetComponent<LobbyController>();
+	static GameObject Canvas => Client.Canvas;
+	static LobbyController Lobby => Client.Lobby;
 	static HeaderController Header => Lobby.headerView.GetComponent<HeaderController>();
 	static CashGamesController Cash => Lobby.cashGamesView.GetComponent<CashGamesController>();
 	static CashFilterController Filter => Canvas.transform.Find("CashFilter").GetComponent<CashFilterController>();
 	static ServerState State => ServerHost.State;
-
-	static void LogIn(string id = "alice", string password = "secret1")
-	{
-		Client.Start();
-		Client.RunUntil(() => Client.InScene("IntroScene") && SocketController.socketManager.webViewLoaded, "the login view");
-		var login = Canvas.GetComponent<LoginButton>();
-		login.inputId.text = id;
-		login.inputPassword.text = password;
-		login.OnClickLogIn();
-		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "the home view");
-	}
 
 	static string Title => Header.headerTitle.gameObject.activeSelf ? Header.headerTitle.GetComponent<TextMeshProUGUI>().text : null;
 
@@ -60,7 +49,7 @@ public class LobbyTests
 		lock (State.Sync) alice.Cash = 123456;
 		try
 		{
-			LogIn();
+			Client.LogIn();
 			Client.RunUntil(() => Header.avatarBalanceText.text == "$1.2K", "the balance");
 		}
 		finally
@@ -122,7 +111,7 @@ public class LobbyTests
 		}
 		try
 		{
-			LogIn();
+			Client.LogIn();
 			var intro = Lobby.introView.GetComponent<IntroViewController>();
 			Client.RunUntil(() => intro.holdemPlayers.text != "" && intro.balanceAvailableAmountText.text == "$1,234.56", "the live counts and the balance");
 			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem"), intro.holdemPlayers.text);
@@ -145,7 +134,7 @@ public class LobbyTests
 	[Fact]
 	public void L2_RestrictedAccountsHomeHidesPokerAndCasino()
 	{
-		LogIn("erin", "secret5");
+		Client.LogIn("erin", "secret5");
 		var intro = Lobby.introView.GetComponent<IntroViewController>();
 		Client.RunUntil(() => !intro.categoryItemTransformDic["Holdem"].gameObject.activeSelf, "poker hidden");
 		Assert.Equal(new[] { "Sports" }, intro.categoryItemTransformDic.Where(c => c.Value.gameObject.activeSelf).Select(c => c.Key));
@@ -156,7 +145,7 @@ public class LobbyTests
 	[Fact]
 	public void L3_CashListRowsNarrowedByStakesChipAndPolled()
 	{
-		LogIn();
+		Client.LogIn();
 		OpenHoldem("High", "Dragon");
 		var dragon = Row<BodyRowController>("Dragon");
 		Assert.Equal(new[] { "NO LIMIT", "$5/$10", "3/6", "30%", "61", "$310" },
@@ -184,7 +173,7 @@ public class LobbyTests
 	[Fact]
 	public void L3_FilterPanelHidesFullTables()
 	{
-		LogIn();
+		Client.LogIn();
 		OpenHoldem("Micro", "Boa", "Anaconda", "Finch", "Eagle");
 		Filter.openCashFilter();
 		Engine.Frame();
@@ -204,7 +193,7 @@ public class LobbyTests
 	[Fact]
 	public void CashFilterUnknownSavedStakeFallsBackToTheShownEntry()
 	{
-		LogIn();
+		Client.LogIn();
 		PlayerPrefs.SetString("pokerCashFilter5", "{\"title\":\"\",\"maxPlayers\":{\"HeadsUp\":true,\"3Players\":true,\"4Players\":true,\"6Players\":true,"
 			+ "\"8Players\":true,\"9Players\":true},\"hideTables\":{\"FullTable\":false,\"EmptyTable\":false},\"buyinType\":{\"7Day\":true,\"Short\":true,"
 			+ "\"Standard\":true,\"Cap\":true,\"BombPot\":true,\"AllInOrFold\":true},\"stakes\":{\"Min\":true,\"Max\":false,\"MinValue\":300,\"MaxValue\":200},"
@@ -221,7 +210,7 @@ public class LobbyTests
 	[Fact]
 	public void L4_RowTapOpensTheTable()
 	{
-		LogIn();
+		Client.LogIn();
 		OpenHoldem("Micro", "Boa", "Anaconda", "Finch", "Eagle");
 		Row<BodyRowController>("Anaconda").btnFrame.onClick.Invoke();
 		Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
@@ -233,7 +222,7 @@ public class LobbyTests
 	[Fact]
 	public void L5_BlitzJoinsTwoTables()
 	{
-		LogIn();
+		Client.LogIn();
 		var alice = State.Accounts["alice"];
 		long cash = alice.Cash;
 		try

@@ -12,12 +12,6 @@ public class LoginTests
 
 	static string Lang(string key) => Format.ToString(Global.global.langCommonMessage[key]);
 
-	static void StartAtLogin()
-	{
-		Client.Start();
-		Client.RunUntil(() => Client.InScene("IntroScene") && SocketController.socketManager.webViewLoaded, "the login view");
-	}
-
 	// Types the id and password into the login view and taps "Log in".
 	static void LogIn(string id, string password)
 	{
@@ -51,7 +45,7 @@ public class LoginTests
 	[Fact]
 	public void S3_RightPasswordLogsInToTheLobbyHome()
 	{
-		StartAtLogin();
+		Client.StartAtLogin();
 		LogIn("alice", "secret1");
 		Client.RunUntil(AtHome, "the lobby's home view");
 		Assert.False(Lobby.GetComponent<LoginButton>().loginPanel.gameObject.activeInHierarchy);
@@ -65,7 +59,7 @@ public class LoginTests
 	[Fact]
 	public void S3_RefusedLoginShowsWhy()
 	{
-		StartAtLogin();
+		Client.StartAtLogin();
 		void Refused(string id, string password, string message)
 		{
 			LogIn(id, password);
@@ -102,7 +96,7 @@ public class LoginTests
 	[Fact]
 	public void S5_OneTimeCodeWrongResendRight()
 	{
-		StartAtLogin();
+		Client.StartAtLogin();
 		LogIn("bob", "secret2");
 		var otp = CommonUiOTPPopup.popup;
 		Client.RunUntil(() => otp.OTPPopupObj.activeInHierarchy, "the one-time-code popup");
@@ -126,7 +120,7 @@ public class LoginTests
 	public void S6_AcceptedTermsStayLoggedIn()
 	{
 		Terms("carol");
-		StartAtLogin();
+		Client.StartAtLogin();
 		LogIn("carol", "secret3");
 		Assert.Contains("terms and conditions", Popup(text => text.Contains("terms")));
 		CommonUiPopup.popup.OnClickTwoButtonRight();
@@ -139,7 +133,7 @@ public class LoginTests
 	public void S6_DeclinedTermsLogOut()
 	{
 		Terms("carol");
-		StartAtLogin();
+		Client.StartAtLogin();
 		LogIn("carol", "secret3");
 		Assert.Contains("terms and conditions", Popup(text => text.Contains("terms")));
 		string token = Global.global.internalToken;
@@ -153,7 +147,7 @@ public class LoginTests
 	[Fact]
 	public void S9_KickOutSignsOutToTheLoginView()
 	{
-		StartAtLogin();
+		Client.StartAtLogin();
 		LogIn("frank", "secret6");
 		Client.RunUntil(AtHome, "the lobby's home view");
 		ServerHost.State.Push("frank", "KickOut", new JsonObject { ["reason"] = "Admin" }).Wait();
@@ -167,7 +161,7 @@ public class LoginTests
 	[Fact]
 	public void S9_ServerErrorsRedirectionAndLostConnectionShowTheirPopups()
 	{
-		StartAtLogin();
+		Client.StartAtLogin();
 		LogIn("frank", "secret6");
 		Client.RunUntil(AtHome, "the lobby's home view");
 		void Expect(string message)

@@ -14,14 +14,7 @@ public class TableTests
 	internal static void OpenTable(int gameNumber, int tableNumber)
 	{
 		FreeSeats();
-		Client.Start();
-		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
-		Engine.RunFor(0.3);
-		var login = GameObject.Find("LobbyCanvas").GetComponent<LoginButton>();
-		login.inputId.text = "alice";
-		login.inputPassword.text = "secret1";
-		login.OnClickLogIn();
-		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro, "the lobby");
+		Client.LogIn();
 		TapRow(gameNumber, tableNumber);
 	}
 

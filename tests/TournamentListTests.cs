@@ -21,7 +21,7 @@ public class TournamentListTests
 	[Fact]
 	public void L6_TournamentListByChipsAndFilter()
 	{
-		TournamentLobbyTests.LogIn();
+		Client.LogIn();
 		Lobby.OnClickTournamentGames();
 		Lobby.OnClickTournamentCategory("All");
 		Client.RunUntil(() => Rows().Length > 0, "the rows");
@@ -46,7 +46,7 @@ public class TournamentListTests
 	[Fact]
 	public void L6_SitAndGoListFilterAndRow()
 	{
-		TournamentLobbyTests.LogIn();
+		Client.LogIn();
 		Lobby.OnClickSngGames();
 		Lobby.OnClickTournamentCategory("All");
 		Client.RunUntil(() => Rows().Length > 0, "the rows");

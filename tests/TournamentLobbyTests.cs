@@ -10,25 +10,14 @@ using Xunit;
 [Collection("client")]
 public class TournamentLobbyTests
 {
-	static GameObject Canvas => GameObject.Find("LobbyCanvas");
-	static LobbyController Lobby => Canvas.GetComponent<LobbyController>();
+	static GameObject Canvas => Client.Canvas;
+	static LobbyController Lobby => Client.Lobby;
 	static LobbyperController Page => Lobby.bigLobbyView.GetComponent<LobbyperController>();
 	static ServerState State => ServerHost.State;
 	static CommonUiPopup Popup => CommonUiPopup.popup;
 	static CommonUiTonyRegisterPopup Register => CommonUiTonyRegisterPopup.tonyRegisterPopup;
 
 	static string Lang(string section, string key) => Format.ToString(Global.global.langDesktopWebsiteView2[section][key]);
-
-	internal static void LogIn()
-	{
-		Client.Start();
-		Client.RunUntil(() => Client.InScene("IntroScene") && Global.global.currentIntroView == LobbyMenu.Login && SocketController.socketManager.webViewLoaded, "login view");
-		var login = Canvas.GetComponent<LoginButton>();
-		login.inputId.text = "alice";
-		login.inputPassword.text = "secret1";
-		login.OnClickLogIn();
-		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro && Lobby.introView.gameObject.activeInHierarchy, "home view");
-	}
 
 	/// The tournaments and alice's money and tickets as the server's data file has them, for the tests that change them.
 	internal static void ResetServer()
@@ -110,7 +99,7 @@ public class TournamentLobbyTests
 	[Fact]
 	public void L7_TournamentLobbyShowsTheGameAndItsPanels()
 	{
-		LogIn();
+		Client.LogIn();
 		var page = Open(2003);
 		Client.RunUntil(() => Text(page.levelValueTransform) != "" && Text(page.remainingValueTransform) != "", "the level and the ranks");
 		Client.RunUntil(() => { lock (State.Sync) return State.Received.Any(r => r.Packet["payload"]?.ToJsonString().Contains("prize-structure") == true); }, "the prize structure asked for");
@@ -153,7 +142,7 @@ public class TournamentLobbyTests
 		ResetServer();
 		try
 		{
-			LogIn();
+			Client.LogIn();
 			var page = Open(2002);
 			Assert.True(page.registerBtnTransform.gameObject.activeSelf);
 			TapRegister(page);
@@ -187,7 +176,7 @@ public class TournamentLobbyTests
 		ResetServer();
 		try
 		{
-			LogIn();
+			Client.LogIn();
 			var page = Open(2004);
 			TapRegister(page);
 			Client.RunUntil(() => Popup.privatePopup.gameObject.activeSelf, "the password prompt");
@@ -213,7 +202,7 @@ public class TournamentLobbyTests
 		ResetServer();
 		try
 		{
-			LogIn();
+			Client.LogIn();
 			var page = Open(2003);
 			Client.RunUntil(() => page.reEnterBtnTransform.gameObject.activeSelf, "the re-enter button");
 			Assert.False(page.registerBtnTransform.gameObject.activeSelf);
@@ -237,7 +226,7 @@ public class TournamentLobbyTests
 		ResetServer();
 		try
 		{
-			LogIn();
+			Client.LogIn();
 			var page = Open(2001);
 			void Join()
 			{
@@ -268,7 +257,7 @@ public class TournamentLobbyTests
 			lock (State.Sync)
 				foreach (var t in State.Tournaments.Where(t => new[] { 2001, 2002, 2004, 3001 }.Contains(t.GameNumber)))
 					t.Players.Add(new System.Text.Json.Nodes.JsonObject { ["account"] = "alice", ["name"] = "Alice", ["entryIndex"] = 0, ["chips"] = 150000 });
-			LogIn();
+			Client.LogIn();
 			Lobby.OnClickMyTournaments();
 			var view = Lobby.myTournamentsView;
 			Client.RunUntil(() => view.GetComponentsInChildren<MyTournamentsRow>().Length == 4, "the rows");
@@ -293,7 +282,7 @@ public class TournamentLobbyTests
 	[Fact]
 	public void S4_TablesStayOnceAfterThePoll()
 	{
-		LogIn();
+		Client.LogIn();
 		var page = Open(2003);
 		int polls() { lock (State.Sync) return State.Received.Count(r => r.Packet["payload"]?.ToJsonString().Contains("\"tables\"") == true); }
 		int before = polls();
