@@ -856,6 +856,8 @@ public class CashTable
 		{
 			case "Fold":
 				Fold(x);
+				// A player who folds may show the cards at once (the fold-and-show of the show-card buttons).
+				if (!x.Bot) OfferShow(x);
 				return;
 			case "Check":
 			case "Call":
@@ -963,17 +965,19 @@ public class CashTable
 		All("HandResult", result);
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
-		// The cards not shown at a showdown may be shown now (the show-cards buttons).
-		foreach (var x in hand.Where(x => !x.Bot && Seats[x.No] == x && !(shown && live.Contains(x))))
+		// The cards of an uncontested winner may be shown now (the show-cards buttons).
+		foreach (var x in live.Where(x => !x.Bot && Seats[x.No] == x && !shown)) OfferShow(x);
+	}
+
+	void OfferShow(TableSeat x)
+	{
+		showOffers.Add(x);
+		var offer = new JsonObject
 		{
-			showOffers.Add(x);
-			var offer = new JsonObject
-			{
-				["actions"] = new JsonArray(new JsonObject { ["flag"] = "ShowCards", ["cards"] = Cards(x.Hole) }, new JsonObject { ["flag"] = "NoShowCards" }),
-				["attributes"] = new JsonObject { ["DrawByeShowCard"] = true }, ["timeout"] = 5, ["timestamp"] = Stamp()
-			};
-			foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId)) Send(w, "RequestSelection", offer.DeepClone());
-		}
+			["actions"] = new JsonArray(new JsonObject { ["flag"] = "ShowCards", ["cards"] = Cards(x.Hole) }, new JsonObject { ["flag"] = "NoShowCards" }),
+			["attributes"] = new JsonObject { ["DrawByeShowCard"] = true }, ["timeout"] = 5, ["timestamp"] = Stamp()
+		};
+		foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId)) Send(w, "RequestSelection", offer.DeepClone());
 	}
 
 	/// <summary>A bounty game: each player knocked out gives a bounty (the game's, or a mystery one drawn from the
