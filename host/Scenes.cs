@@ -128,6 +128,7 @@ public static class Scenes
 		(path + "/padView/gameButtons", new string[0]),
 		(path + "/padView/preActionButtons", new string[0]),
 		(path + "/padView/showButtons", new string[0]),
+		(path + "/padView/AOFLButtons", new string[0]), // the all-in-or-fold buttons, made with it (sceneData)
 		(path + "/padView/PREACTION_FOLD", new[] { "PreCheckButton btnType=Fold" }),
 		(path + "/padView/PREACTION_CHECKFOLD", new[] { "PreCheckButton btnType=CheckFold" }),
 		(path + "/padView/PREACTION_CALL", new[] { "PreCheckButton btnType=Call" }),
@@ -169,6 +170,7 @@ public static class Scenes
 		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
 		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText", "LobbyCanvas/SngFilter", "LobbyCanvas/TournamentFilter",
 		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "padView/showButtons",
+		"padView/AOFLButtons",
 		"commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
@@ -205,7 +207,22 @@ public static class Scenes
 		["LobbyCanvas/tournamentGamesView/filterStateTransform/stateRunning"] = go => go.GetComponent<CategoryButtonController>().categoryType = "Running",
 		// The jackpot register popup (on the canvas) works out the entries through the jackpots view.
 		["LobbyCanvas/jackpotsView"] = go => go.transform.parent.GetComponent<CommonUiJackpotRegisterPopup>().jackpots = (RectTransform)go.transform,
+		["Kpoker/gameView/padView/AOFLButtons"] = AOFLButtons, ["Kpoker/gViewPrefab/padView/AOFLButtons"] = AOFLButtons,
 	};
+
+	// The pad's all-in-or-fold buttons by their mode (padViewController.AOFLBtns), each with its tick mark off.
+	static void AOFLButtons(GameObject go)
+	{
+		var buttons = new AOFLBtnDictionary();
+		foreach (AOFLButton.BTN_MODE mode in new[] { AOFLButton.BTN_MODE.CASH_OUT, AOFLButton.BTN_MODE.FOLD, AOFLButton.BTN_MODE.ALL_IN })
+		{
+			var button = Engine.NewSceneObject(mode.ToString(), go.transform);
+			Engine.NewSceneObject("check", button.transform).SetActive(false);
+			buttons[(int)mode] = button.AddComponent<AOFLButton>();
+			buttons[(int)mode].BtnMode = mode;
+		}
+		go.transform.parent.GetComponent<padViewController>().AOFLBtns = buttons;
+	}
 
 	// Toggles saved off (the panel sets them from the preference).
 	static ToggleBtnDictionary Toggles(GameObject go, params string[] names)
