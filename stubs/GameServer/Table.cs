@@ -832,6 +832,8 @@ public class CashTable
 					timeout = x.TimeBank;
 					x.TimeBank = 0;
 					bank = true;
+					// The table sees the turn go on in the bank (the seat's timer in the time-bank colour).
+					All("TurnSeat", new JsonObject { ["seats"] = new JsonArray(x.No), ["timeout"] = timeout, ["status"] = "TimeBank" });
 					continue;
 				}
 				string flag = Lobby.Text(sel?["action"]?["flag"]);
