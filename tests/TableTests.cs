@@ -154,11 +154,11 @@ public class TableTests
 		return true;
 	}
 
-	static bool Sent(string flag, long chip = -1)
+	static bool Sent(string flag, long chip = -1, string cards = null)
 	{
 		lock (ServerHost.State.Sync)
 			return ServerHost.State.Received.Any(r => (string)r.Packet["header"]["type"] == "Selection" && (string)r.Packet["payload"]["action"]["flag"] == flag
-				&& (chip < 0 || (long?)r.Packet["payload"]["action"]["chip"] == chip));
+				&& (chip < 0 || (long?)r.Packet["payload"]["action"]["chip"] == chip) && (cards == null || r.Packet["payload"]["action"]["cards"]?.ToJsonString() == cards));
 	}
 
 	// G3: a hand played through the pad: a raise to the keypad's amount, then check or call to the end: the player's
@@ -209,6 +209,30 @@ public class TableTests
 			table.Pace = 100;
 	}
 
+	// G3: a turn let run out asks for the time bank (SelectionTimeout useTimeBank); the server gives the turn the bank
+	// (RequestSelection useTimeBank, timeBank 0), the seat's timer runs again in the time-bank colour, and a tap in that
+	// time plays the turn on.
+	[Fact]
+	public void TimeBankAfterTheTurnRunsOut()
+	{
+		var table = SitDown(1021, 2, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		var timer = Seats().player[seat].GetComponent<PlayerArea>().progressBar;
+		Client.RunUntil(() => Model().lastReqTimeBank, "the time bank", 60);
+		Assert.Equal(30, Model().timeBankTime);
+		lock (ServerHost.State.Sync)
+		{
+			Assert.Contains(ServerHost.State.Received, r => (string)r.Packet["header"]["type"] == "SelectionTimeout" && (bool)r.Packet["payload"]["useTimeBank"]);
+			Assert.Equal(0, table.Seats[seat].TimeBank);
+		}
+		Color bank = Format.ParseColor32(Format.ToString(Global.global.colorConfig["playerArea"]["progressTimeBank"]));
+		Client.RunUntil(() => timer.gameObject.activeSelf && timer.GetComponent<SpriteRenderer>().color.Equals(bank), "the seat's timer in the time-bank colour");
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_CHECK) || TapWhenShown(pad, pad.BTN_ACTION_CALL), "a tap in the time bank");
+		Client.RunUntil(() => Sent("Check") || Sent("Call"), "the action sent");
+		lock (ServerHost.State.Sync)
+			Assert.False(table.Seats[seat].Folded || table.Seats[seat].SitOutNext, "played on, not timed out");
+	}
+
 	// G4: a pre-action ticked while others act (fold, or check/fold) is sent by itself when the turn comes.
 	[Fact]
 	public void PreActionIsSentWhenTheTurnComes()
@@ -223,6 +247,54 @@ public class TableTests
 		Assert.True(button.isChecked);
 		Client.RunUntil(() => Sent("Fold") || Sent("Check"), "the pre-action sent on my turn", 40);
 		Client.RunUntil(() => !button.isChecked, "the pre-action done");
+	}
+
+	// G4: a player who folds may show the cards: the pad's show-card buttons; a tap on the first card's sends ShowCards
+	// with its index, and the seat shows that card (out in front, the other card left in place).
+	[Fact]
+	public void ShowCardsAfterAFold()
+	{
+		var table = SitDown(1021, 1, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_FOLD), "my turn", 40);
+		string card;
+		lock (ServerHost.State.Sync)
+			card = table.Seats[seat].Hole[0];
+		var first = pad.showCardBtns["2"];
+		Client.RunUntil(() => pad.showCardButtons.gameObject.activeSelf && first.gameObject.activeSelf, "the show-card buttons");
+		var cards = Seats().player[seat].GetComponent<PlayerArea>().GetPlayerCards();
+		var (at0, at1) = (cards[0].position, cards[1].position);
+		first.ActionForBtn();
+		Client.RunUntil(() => Sent("ShowCards", cards: "[0]"), "ShowCards [0] sent");
+		Client.RunUntil(() => !cards[0].position.Equals(at0), "the shown card out in front");
+		Assert.Equal(card, cards[0].GetComponent<Card>().myCard);
+		Assert.Equal(at1, cards[1].position);
+	}
+
+	// G4: on an all-in-or-fold table the turn shows the fold and all-in buttons: a tap on fold sends the fold, in the next
+	// hand a tap on all-in sends the whole stack, and the seat shows it all in.
+	[Fact]
+	public void AllInOrFoldButtons()
+	{
+		var table = SitDown(1020, 1, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		AOFLButton fold = pad.AOFLBtns[(int)AOFLButton.BTN_MODE.FOLD], allIn = pad.AOFLBtns[(int)AOFLButton.BTN_MODE.ALL_IN];
+		bool MyTurn() => pad.AOFLButtons.gameObject.activeSelf && allIn.gameObject.activeSelf && allIn.ActionMode == AOFLButton.ACTION_MODE.ACTION;
+		// The buttons take taps from the frame after they show (their Start).
+		Client.RunUntil(MyTurn, "my turn", 40);
+		Assert.False(pad.gameButtons.gameObject.activeSelf, "no other action buttons");
+		Engine.Frame();
+		fold.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Sent("Fold"), "the fold");
+		int hand = Model().handNumber;
+		Client.RunUntil(() => Model().handNumber > hand && MyTurn(), "my turn in the next hand", 40);
+		long stack;
+		lock (ServerHost.State.Sync)
+			stack = table.Seats[seat].Chips + table.Seats[seat].Bet;
+		Engine.Frame();
+		allIn.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Sent("Bet", stack) || Sent("RaiseTo", stack), "the all-in");
+		Client.RunUntil(() => Text(Box(seat).infoText) == "$0", "the seat all in");
 	}
 
 	// The hand names of the hand-strength text (lib_pokerrule): a straight by its top card (an ace low in A-5), a full
