@@ -660,6 +660,17 @@ public class CashTable
 			lock (s.Sync) Gather();
 			await Pause(600);
 		}
+		// An uncontested winner may show the cards before the result (which clears the seat's cards): the answer or the
+		// offer's time-out (at the table's pace).
+		TableSeat alone;
+		lock (s.Sync)
+		{
+			alone = Live().Count == 1 && Watchers.Any(w => w.AccountId == Live()[0].AccountId && w.AccountId != null) ? Live()[0] : null;
+			if (alone != null) OfferShow(alone);
+		}
+		for (var until = DateTime.UtcNow.AddMilliseconds(6000 * Pace / 100); alone != null && DateTime.UtcNow < until; await Task.Delay(200))
+			lock (s.Sync)
+				if (!showOffers.Contains(alone)) break;
 		lock (s.Sync) Showdown();
 	}
 
@@ -967,8 +978,6 @@ public class CashTable
 		All("HandResult", result);
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
-		// The cards of an uncontested winner may be shown now (the show-cards buttons).
-		foreach (var x in live.Where(x => !x.Bot && Seats[x.No] == x && !shown)) OfferShow(x);
 	}
 
 	void OfferShow(TableSeat x)
