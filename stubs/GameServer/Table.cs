@@ -1290,12 +1290,34 @@ public static class Tables
 		t.Game["startedTime"] = ServerState.Time(DateTime.UtcNow);
 		var table = FindTournament(s, t, null);
 		foreach (var p in t.Players.Where(p => p["account"] != null))
-			_ = s.Push((string)p["account"], "Invite", new JsonObject
+		{
+			var invite = new JsonObject
 			{
 				["playType"] = t.Game["playType"]?.DeepClone(), ["gameNumber"] = t.GameNumber, ["entryIndex"] = p["entryIndex"]?.DeepClone(), ["timeout"] = 10,
 				["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
-			});
+			};
+			// A jackpot's game names the lobby jackpot it came from (the client's play-again registers there).
+			if (t.Game["entranceFrom"] != null) invite["entranceFrom"] = t.Game["entranceFrom"].DeepClone();
+			_ = s.Push((string)p["account"], "Invite", invite);
+		}
 		return table;
+	}
+
+	/// <summary>A lobby jackpot (displayGroup Pooled) stays open: the first entry of each of its first players up to
+	/// maxRegistrationPlayers make a new game of it (the next game number, entranceFrom the jackpot's).</summary>
+	static Tournament NewJackpotGame(ServerState s, Tournament pool)
+	{
+		var game = new Tournament
+		{
+			Game = pool.Game.DeepClone().AsObject(), Details = pool.Details.DeepClone().AsObject(), PrizeStructure = pool.PrizeStructure.DeepClone().AsObject(),
+			Levels = pool.Levels.DeepClone().AsArray(), Breaks = pool.Breaks.DeepClone().AsArray()
+		};
+		game.Game["gameNumber"] = s.Tournaments.Max(t => t.GameNumber) + 1;
+		game.Game["entranceFrom"] = pool.GameNumber;
+		game.Players = pool.Players.GroupBy(p => (string)p["account"] ?? (string)p["name"]).Select(g => g.First()).Take((int)pool.Game["maxRegistrationPlayers"]).ToList();
+		pool.Players.RemoveAll(game.Players.Contains);
+		s.Tournaments.Add(game);
+		return game;
 	}
 
 	/// <summary>A Sit &amp; Go starts two seconds after the registration that fills it (as many different players,
@@ -1306,7 +1328,7 @@ public static class Tables
 		lock (s.Sync)
 			if (Lobby.FindTournament(s, gameNumber) is Tournament t && (string)t.Game["playType"] == "SitGo" && t.State == "Announced" && t.Players.Any(p => p["account"] != null)
 				&& t.Players.Select(p => (string)p["account"] ?? (string)p["name"]).Distinct().Count() >= ((int?)t.Game["maxRegistrationPlayers"] ?? int.MaxValue))
-				Start(s, t);
+				Start(s, t.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "Pooled") ? NewJackpotGame(s, t) : t);
 	}
 
 	public static bool Handle(ServerState s, Connection conn, Account acc, string type, int? channel, JsonObject payload, List<(string Type, JsonNode Payload)> replies)
