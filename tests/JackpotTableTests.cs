@@ -5,6 +5,7 @@ using GameServer;
 using TMPro;
 using UnityEngine.UI;
 using Xunit;
+using static TableTests;
 
 [Collection("client")]
 public class JackpotTableTests
@@ -33,5 +34,35 @@ public class JackpotTableTests
 		Assert.Equal("All players accepted the deal: 1st - $1.50, 2nd - $0.90, 3rd - $0.60.", ((TextMeshProUGUI)typeof(CommonUiSystemWidePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(notice)).text);
 		lock (ServerHost.State.Sync)
 			Assert.Equal(new long[] { 150, 90, 60 }, Lobby.Prizes(table.Tour).Select(p => Lobby.Long(p["prizes"][0]["value"])));
+	}
+
+	// G8: busted out of a jackpot's game, the table offers to play again at the buy-in; yes registers me (paid) in the
+	// jackpot the game came from, where two players wait: a new game of it starts and its table opens.
+	[Fact]
+	public void PlayAgainAfterBust()
+	{
+		long dollars;
+		lock (ServerHost.State.Sync)
+		{
+			dollars = ServerHost.State.FindAccount("alice").TournamentDollars;
+			var jackpot = Lobby.FindTournament(ServerHost.State, 4001);
+			foreach (var name in new[] { "Rex", "Mia" })
+				jackpot.Players.Add(new JsonObject { ["name"] = name, ["chips"] = Lobby.Long(jackpot.Details["startChip"]) });
+		}
+		// One and a half big blinds against a hundred times that: the blinds soon put me all in and out.
+		int game = TournamentTableTests.Start(4001, 10, t => t.Game["entranceFrom"] = 4001, 3000).GameNumber;
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		TournamentTableTests.Play(() => popup.isOpened && popup.bodyText.text.Contains("Play again?"), "the offer to play again", 60);
+		Assert.Equal("Better luck next time.\r\n\r\nPlay again?\r\n1TB will be charged.", popup.bodyText.text);
+		popup.OnClickTwoButtonRight();
+		Client.RunUntil(() => popup.isOpened && popup.bodyText.text == "A rematch is starting.", "the rematch notice");
+		Client.RunUntil(() => Kpoker.kpoker.channelList.Any(c => Model(Format.ToInt(c["channel"])).gameNumber > game && Model(Format.ToInt(c["channel"])).mySeat >= 0), "the new game's table");
+		lock (ServerHost.State.Sync)
+		{
+			var next = Lobby.FindTournament(ServerHost.State, game + 1);
+			Assert.Equal(("Running", 4001), (next.State, (int)next.Game["entranceFrom"]));
+			Assert.Equal(new[] { "Rex", "Mia", "alice" }, next.Players.Select(p => (string)p["account"] ?? (string)p["name"]));
+			Assert.Equal(dollars - 100, ServerHost.State.FindAccount("alice").TournamentDollars); // the client pays with tournament dollars first
+		}
 	}
 }
