@@ -30,7 +30,7 @@ public class TableTests
 
 	/// Opens the table and takes its first empty seat with a buy-in of so many dollars, as the user taps the seat and the
 	/// popup's button. (The server keeps a seat when the socket goes: each test sits at a table of its own.)
-	static CashTable SitDown(int gameNumber, int tableNumber, out int seat, int dollars = 50)
+	internal static CashTable SitDown(int gameNumber, int tableNumber, out int seat, int dollars = 50)
 	{
 		OpenTable(gameNumber, tableNumber);
 		var table = ServerTable(gameNumber, tableNumber);
@@ -72,9 +72,9 @@ public class TableTests
 	internal static PlayView Seats(int channel = 0) => View(channel).playerView.GetComponent<PlayView>();
 	internal static PlayerBox Box(int seat, int channel = 0) => Seats(channel).player[seat].GetComponent<PlayerArea>().playerBox.GetComponent<PlayerBox>();
 	/// A button of a group that the code shows and hides as a whole.
-	static bool Shown(Transform group, Transform button) => group.gameObject.activeSelf && button.gameObject.activeSelf;
-	static string Text(Transform t) => t.GetComponent<TextMeshPro>().text;
-	static string Dollars(long cents) => cents % 100 == 0 ? "$" + cents / 100 : "$" + (cents / 100m).ToString("0.00");
+	internal static bool Shown(Transform group, Transform button) => group.gameObject.activeSelf && button.gameObject.activeSelf;
+	internal static string Text(Transform t) => t.GetComponent<TextMeshPro>().text;
+	internal static string Dollars(long cents) => cents % 100 == 0 ? "$" + cents / 100 : "$" + (cents / 100m).ToString("0.00");
 
 	/// Each seat as the server holds it: empty, or the player's id with the stack.
 	internal static bool SeatsShowServer(CashTable table, int channel = 0)
