@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using static TableTests;
+
+[Collection("client")]
+public class TableMoneyTests
+{
+	/// A cash table of this test's own: a copy of 1001/1 (blinds $0.10/$0.25, buy-in $10-$50) as table 1001/n.
+	static void AddTable(int tableNumber, Action<JsonObject> change)
+	{
+		lock (ServerHost.State.Sync)
+		{
+			var t = ServerHost.State.Tables.First(x => (int?)x["gameNumber"] == 1001 && (int?)x["tableNumber"] == 1).DeepClone().AsObject();
+			t["tableNumber"] = tableNumber;
+			change(t);
+			ServerHost.State.Tables.Add(t);
+		}
+	}
+
+	static long Cash()
+	{
+		lock (ServerHost.State.Sync)
+			return ServerHost.State.FindAccount("alice").Cash;
+	}
+
+	// G5 top up: busted, the player sits out and the pad offers "Rebuy-In"; its popup sends the typed amount: the stack
+	// on the server and in the seat's box, the balance less the amount.
+	[Fact]
+	public void TopUpAfterABust()
+	{
+		AddTable(3, t => { });
+		var table = SitDown(1001, 3, out int seat, 10);
+		lock (ServerHost.State.Sync)
+			table.Pace = 25;
+		// The stack as a lost all-in leaves it (taken before the player is dealt in): the server sits the player out
+		// after the hand.
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) { var x = table.Seats[seat]; if (x.InHand) return false; x.Chips = 0; return true; } }, "out of a hand");
+		var pad = View().padView.GetComponent<padViewController>();
+		var rebuy = pad.showBtns["Rebuy-In"];
+		Client.RunUntil(() => Shown(pad.showButtons, rebuy.transform), "Rebuy-In", 40);
+		long cash = Cash();
+		rebuy.btnFrame.onClick.Invoke();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
+		Client.RunUntil(() => popup.isCompletelyOpened, "the top-up popup");
+		popup.buyInAmountValueInput.text = "20";
+		popup.OnClickedBuyInBtn();
+		Client.RunUntil(() => Text(Box(seat).infoText) == "$20", "the topped-up stack");
+		Assert.Equal("$20 in chips will be added to your stack.", Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>().bodyText.text);
+		lock (ServerHost.State.Sync)
+			Assert.Equal((2000L, cash - 2000), (table.Seats[seat].Chips, ServerHost.State.FindAccount("alice").Cash));
+	}
+
+	// G5 cash out (all-in or fold table): after a won hand the stack is above the table's max; the pad's cash-out
+	// popup keeps the max at the table and pays the rest back to the balance.
+	[Fact]
+	public void CashOutKeepsTheMax()
+	{
+		// Heads-up against one server player with a $1 stack: a lost all-in costs little.
+		AddTable(4, t => { t["betLimitType"] = "All-in or Fold Limit"; t["sitters"] = 1; t["buyInMethods"]["min"] = 100L; t["buyInMethods"]["default"] = 100L; });
+		var table = SitDown(1001, 4, out int seat, 50);
+		var pad = View().padView.GetComponent<padViewController>();
+		var allIn = pad.AOFLBtns[2];
+		// All in at each turn until a hand ends with the stack above the max.
+		Client.RunUntil(() =>
+		{
+			if (pad.AOFLButtons.gameObject.activeSelf && allIn.gameObject.activeSelf && allIn.ActionMode == AOFLButton.ACTION_MODE.ACTION)
+				allIn.btnFrame.onClick.Invoke();
+			lock (ServerHost.State.Sync)
+				return !table.Seats[seat].InHand && table.Seats[seat].Chips > 5000;
+		}, "a won hand", 90);
+		long stack, cash = Cash();
+		lock (ServerHost.State.Sync)
+			stack = table.Seats[seat].Chips;
+		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(stack) && pad.AOFLButtons.gameObject.activeSelf, "the stack shown");
+		pad.AOFLBtns[0].btnFrame.onClick.Invoke();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
+		Client.RunUntil(() => popup.isCompletelyOpened, "the cash-out popup");
+		popup.reduceStackOneTimeAmount.text = "50";
+		popup.OnClickedBuyInBtn();
+		Client.RunUntil(() => Text(Box(seat).infoText) == "$50", "the stack back to the max");
+		lock (ServerHost.State.Sync)
+			Assert.Equal((5000L, cash + stack - 5000), (table.Seats[seat].Chips, ServerHost.State.FindAccount("alice").Cash));
+	}
+}
