@@ -143,6 +143,9 @@ public static class Scenes
 		// The all-in-or-fold pad (padViewController.AOFLBtns by number) and the buttons' tick marks.
 		.Append((path + "/padView/AOFLButtons", new string[0])).Concat(new[] { "CASH_OUT", "FOLD", "ALL_IN" }.SelectMany((mode, i) => new[] {
 			(path + "/padView/" + i, new[] { "AOFLButton BtnMode=" + mode }), (path + "/padView/" + i + "/check", new string[0]) })).Concat(new[] {
+		(path + "/padView/railTableView", new[] { "RailTableView" }), // the rail ticket's button and notice
+		(path + "/padView/railTableView/railTableBtn", new[] { "UnityEngine.UI.Image" }),
+		(path + "/padView/railTableView/railTableNotice", new string[0]),
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),
@@ -172,7 +175,8 @@ public static class Scenes
 		"LobbyCanvas/tonyRegisterPopupPanel", "LobbyCanvas/reEnterPopupPanel", "LobbyCanvas/jackpotRegisterPopupPanel",
 		"LobbyCanvas/privatePopup", "LobbyCanvas/incorrectPasswordText", "LobbyCanvas/SngFilter", "LobbyCanvas/TournamentFilter",
 		"LobbyCanvas/Settings" }.Concat(new[] { "padView/sliderLayer", "padView/gameButtons", "padView/preActionButtons", "padView/showButtons",
-		"padView/AOFLButtons", "padView/0/check", "padView/1/check", "padView/2/check", "commonUiRootPanel/wheelPanel",
+		"padView/AOFLButtons", "padView/0/check", "padView/1/check", "padView/2/check",
+		"padView/railTableView/railTableBtn", "padView/railTableView/railTableNotice", "commonUiRootPanel/wheelPanel",
 		"commonUiRootPanel/playerNotePanel" }.SelectMany(p => new[] { "Kpoker/gameView/" + p, "Kpoker/gViewPrefab/" + p })).Concat(new[] {
 		"playingExperience", "gamePlay", "soundsSetting", "languageSetting", "playingTools", "AllinOptions", "playingToolsGamePlay",
 		"buyInAndTopUp", "responsibleGaming", "banGamesPanel", "banGamesPanel/confirmPopupPanel", "disableAccountPanel",
