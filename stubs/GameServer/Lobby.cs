@@ -1,6 +1,7 @@
 // Stand-in for the game server's lobby packets (the real server is not here): DataSet/DataSets over the cash tables,
 // Blitz pools and tournaments; RegisteredGames; TryJoin/Unjoin moving balances and tickets; OwnedTickets,
-// TicketUsableGames, ReentranceState, FetchRailTableTickets, Watch/Unwatch. All answers come from ServerState.
+// TicketUsableGames, ReentranceState, FetchRailTableTickets, UseRailTableTicket, Watch/Unwatch. All answers come from
+// ServerState.
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -43,6 +44,17 @@ public static class Lobby
 				break;
 			case "FetchRailTableTickets":
 				replies.Add(("FetchRailTableTicketsResult", new JsonObject { ["tickets"] = acc.RailTableTickets.DeepClone() }));
+				break;
+			case "UseRailTableTicket":
+				// The ticket is spent on the table: watched from now (usedTime), on that game and table.
+				var rail = acc.RailTableTickets.FirstOrDefault(t => Text(t["serial"]) == Text(payload["serial"]) && t["usedTime"] == null);
+				if (rail != null)
+				{
+					rail["usedTime"] = ServerState.Time(DateTime.UtcNow);
+					rail["usedGameNumber"] = Number(payload["gameNumber"]);
+					rail["usedTableNumber"] = Number(payload["tableNumber"]);
+				}
+				replies.Add(("UseRailTableTicketResult", rail == null ? new JsonObject { ["failure"] = "605 No such ticket" } : new JsonObject()));
 				break;
 			case "Watch":
 				conn.Watching.Add($"{payload["gameNumber"]}-{payload["tableNumber"]}");

@@ -1331,7 +1331,7 @@ public static class Tables
 		{
 			var w = table.Watchers.FirstOrDefault(x => x.Conn == conn && x.Channel == channel);
 			if (w == null) continue;
-			if (type == "DataSet" || type == "FetchRailTableTickets" || type == "UpdatePreference") return false;
+			if (type == "DataSet" || type == "FetchRailTableTickets" || type == "UseRailTableTicket" || type == "UpdatePreference") return false;
 			if (type == "Unwatch") table.Watchers.Remove(w);
 			else if (!TableExtras.Handle(table, w, acc, type, payload)) table.Handle(w, acc, type, payload);
 			return true;
