@@ -85,4 +85,32 @@ public class TableMoneyTests
 		lock (ServerHost.State.Sync)
 			Assert.Equal((5000L, cash + stack - 5000), (table.Seats[seat].Chips, ServerHost.State.FindAccount("alice").Cash));
 	}
+
+	// G5 rail table: watching a table unseated, the pad offers "View players" with the tickets left; a tap spends one
+	// ticket on the table: the notice with the rail time and the wait to sit, the button gone, the empty seats closed.
+	[Fact]
+	public void RailTicketViewsPlayers()
+	{
+		AddTable(5, t => { });
+		OpenTable(1001, 5);
+		var table = ServerTable(1001, 5);
+		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
+		var rail = View().padView.GetComponent<padViewController>().railTableView.GetComponent<RailTableView>();
+		Client.RunUntil(() => rail.railTableBtn.gameObject.activeInHierarchy, "View players");
+		Assert.Equal(("View players", "2 tickets left"), (rail.railTableBtnViewPlayersLabel.text, rail.railTableBtnAvailableLabel.text));
+		int empty;
+		lock (ServerHost.State.Sync)
+			empty = Array.FindIndex(table.Seats, x => x == null);
+		Assert.True(Box(empty).emptyBox.GetComponent<SpriteRenderer>().enabled, "the empty seat open");
+		rail.OnClickRailTableButton();
+		Client.RunUntil(() => rail.railTableNotice.gameObject.activeInHierarchy, "the rail notice");
+		Assert.Equal(("Rail time: 5 h", "You can sit in 7 h"), (rail.railTableNoticeUp.text, rail.railTableNoticeDown.text));
+		Assert.False(rail.railTableBtn.gameObject.activeSelf);
+		Assert.False(Box(empty).emptyBox.GetComponent<SpriteRenderer>().enabled, "the empty seat closed");
+		lock (ServerHost.State.Sync)
+		{
+			var used = ServerHost.State.FindAccount("alice").RailTableTickets.Single(t => t["usedTime"] != null);
+			Assert.Equal((1001, 5), ((int)used["usedGameNumber"], (int)used["usedTableNumber"]));
+		}
+	}
 }
