@@ -89,16 +89,16 @@ public class CtrUiSeat : MonoBehaviour {
             restrictedJoinTable = (diffTime < PokerModel.kpokerModel.railTableRestrictedJoinTableTimeout);
 
 			// 레일테이블 관련 항목 갱신 
-			Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraRailTableViewExpireTime = Mathf.FloorToInt((float)((DateFormat.getDiffSecToNow(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().railTableUsedTime) / 1000 + 
-                  PokerModel.kpokerModel.railTableViewExpireTimeout) / 1000));	
+			Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraRailTableViewExpireTime = Mathf.FloorToInt((float)((PokerModel.kpokerModel.railTableViewExpireTimeout - 
+                  DateFormat.getDiffSecToNow(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().railTableUsedTime)) / 1000));	
 
 			if( Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraRailTableViewExpireTime < 0)
 			{
 				Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraRailTableViewExpireTime = 0;
 			}
 
-			Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraJoinRestictionExpireTime = Mathf.FloorToInt((float)((DateFormat.getDiffSecToNow(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().railTableUsedTime) / 1000 + 
-                  PokerModel.kpokerModel.railTableRestrictedJoinTableTimeout) / 1000));
+			Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraJoinRestictionExpireTime = Mathf.FloorToInt((float)((PokerModel.kpokerModel.railTableRestrictedJoinTableTimeout - 
+                  DateFormat.getDiffSecToNow(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().railTableUsedTime)) / 1000));
 
 			if(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraJoinRestictionExpireTime < 0)
 			{
@@ -112,8 +112,8 @@ public class CtrUiSeat : MonoBehaviour {
 		{
 			// A negative value means the oldest ticket should have been recharged, so a ticket
 			// fetch is scheduled 10 s later.
-			Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraChargeTime = Mathf.FloorToInt((float)((DateFormat.getDiffSecToNow(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().longestUsedGetTime) / 1000 + 
-                   PokerModel.kpokerModel.railTableViewExpireTimeout) / 1000));
+			Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraChargeTime = Mathf.FloorToInt((float)((PokerModel.kpokerModel.railTableViewExpireTimeout - 
+                   DateFormat.getDiffSecToNow(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().longestUsedGetTime)) / 1000));
 
 			if(Kpoker.kpoker.gView[channel].GetComponent <gameModel>().extraChargeTime < 0)
 			{

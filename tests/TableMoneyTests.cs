@@ -113,4 +113,22 @@ public class TableMoneyTests
 			Assert.Equal((1001, 5), ((int)used["usedGameNumber"], (int)used["usedTableNumber"]));
 		}
 	}
+
+	// G5 rail table: a ticket spent on this table four hours ago: the notice counts down what is left of its five hours
+	// of rail time and seven hours of waiting to sit (slip CtrUiSeat S3: the elapsed time was added, "5 h" and "7 h").
+	[Fact]
+	public void RailTicketInUseShowsTheTimeLeft()
+	{
+		AddTable(6, t => { });
+		lock (ServerHost.State.Sync)
+		{
+			var ticket = ServerHost.State.FindAccount("alice").RailTableTickets[0];
+			ticket["usedTime"] = ServerState.Time(DateTime.UtcNow.AddHours(-4));
+			(ticket["usedGameNumber"], ticket["usedTableNumber"]) = (1001, 6);
+		}
+		OpenTable(1001, 6);
+		var rail = View().padView.GetComponent<padViewController>().railTableView.GetComponent<RailTableView>();
+		Client.RunUntil(() => rail.railTableNotice.gameObject.activeInHierarchy, "the rail notice");
+		Assert.Equal(("Rail time: 1 h", "You can sit in 3 h"), (rail.railTableNoticeUp.text, rail.railTableNoticeDown.text));
+	}
 }
