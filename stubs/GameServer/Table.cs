@@ -319,7 +319,12 @@ public class CashTable
 				break;
 			case "Selection":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(payload);
-				else if (mine != null && showOffers.Remove(mine) && Lobby.Text(payload["action"]?["flag"]) == "ShowCards") ShowCards(mine, payload["action"]["cards"] as JsonArray);
+				else if (mine != null && showOffers.Remove(mine))
+				{
+					// The answer to the show-cards offer (the client brings its all-in-or-fold buttons back on either).
+					if (Lobby.Text(payload["action"]?["flag"]) == "ShowCards") ShowCards(mine, payload["action"]["cards"] as JsonArray);
+					else if (Lobby.Text(payload["action"]?["flag"]) == "NoShowCards") Result(mine, "NoShowCards", 0);
+				}
 				break;
 			case "SelectionTimeout":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(new JsonObject { ["timeout"] = true, ["useTimeBank"] = (bool?)payload["useTimeBank"] ?? false });
