@@ -665,17 +665,17 @@ public class CashTable
 			lock (s.Sync) Gather();
 			await Pause(600);
 		}
-		// An uncontested winner may show the cards before the result (which clears the seat's cards): the answer or the
-		// offer's time-out (at the table's pace).
-		TableSeat alone;
+		// A hand won uncontested: its show-cards offers (the winner's, the folders') are answered before the result, which
+		// clears the seats' cards: the answers or the offer's time-out (at the table's pace).
+		bool alone;
 		lock (s.Sync)
 		{
-			alone = Live().Count == 1 && Watchers.Any(w => w.AccountId == Live()[0].AccountId && w.AccountId != null) ? Live()[0] : null;
-			if (alone != null) OfferShow(alone);
+			alone = Live().Count == 1;
+			if (alone && !Live()[0].Bot) OfferShow(Live()[0]);
 		}
-		for (var until = DateTime.UtcNow.AddMilliseconds(6000 * Pace / 100); alone != null && DateTime.UtcNow < until; await Task.Delay(200))
+		for (var until = DateTime.UtcNow.AddMilliseconds(6000 * Pace / 100); alone && DateTime.UtcNow < until; await Pause(200))
 			lock (s.Sync)
-				if (!showOffers.Contains(alone)) break;
+				if (showOffers.Count == 0) break;
 		lock (s.Sync) Showdown();
 	}
 
@@ -987,6 +987,7 @@ public class CashTable
 
 	void OfferShow(TableSeat x)
 	{
+		if (!Watchers.Any(w => w.AccountId == x.AccountId)) return;
 		showOffers.Add(x);
 		var offer = new JsonObject
 		{
