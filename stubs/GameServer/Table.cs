@@ -23,6 +23,8 @@ public class TableSeat
 	public int TimeBank = 30, Rebuys;
 	/// <summary>A busted tournament player offered a rebuy, until the answer or the time-out.</summary>
 	public bool OnRebuy;
+	/// <summary>A tournament player offered the add-on, until the answer or the time-out.</summary>
+	public bool OnAddon;
 	/// <summary>The seat's answer to a jackpot deal: null while open.</summary>
 	public bool? Deal;
 	public List<string> Hole = new();
@@ -316,6 +318,7 @@ public class CashTable
 			case "BuyChip":
 				if (mine != null && mine.Reserved) BuyIn(w, acc, mine, payload);
 				else if (mine != null && mine.OnRebuy) Rebuy(w, acc, mine, payload);
+				else if (mine != null && mine.OnAddon) Addon(w, acc, mine, payload);
 				break;
 			case "Selection":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(payload);
@@ -1059,6 +1062,7 @@ public class CashTable
 	{
 		int breakSeconds = 0;
 		await RebuyTime();
+		await AddonTime();
 		lock (s.Sync)
 		{
 			foreach (var x in Seats.Where(x => x != null)) x.Entry["chips"] = x.Chips;
@@ -1139,6 +1143,62 @@ public class CashTable
 				if (!Seats.Any(x => x != null && x.OnRebuy)) break;
 		lock (s.Sync)
 			foreach (var x in Seats.Where(x => x != null && x.OnRebuy)) x.OnRebuy = false;
+	}
+
+	/// <summary>The details' addonOption {allowedCount, allowedLevel [from, to], chipToCharge, buyInMethods {buyIn,
+	/// buyInFee}}: when its last level is up, each account still in with a channel open is offered the add-on (Addon
+	/// to the table, RequestBuyChip to the player) and the next hand waits up to 15 s for the answers.</summary>
+	async Task AddonTime()
+	{
+		lock (s.Sync)
+		{
+			if (Tour.Details["addonOption"] is not JsonObject option || LevelLeft() > 0 || Level + 1 != ((int?)option["allowedLevel"]?[1] ?? 0)) return;
+			int allowed = (int?)option["allowedCount"] ?? 0;
+			var players = Seats.Where(x => x != null && !x.Bot && x.Chips > 0 && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
+			if (allowed <= 0 || players.Count == 0) return;
+			All("Addon", new JsonObject { ["remainedTime"] = 15 });
+			var methods = option["buyInMethods"]?.DeepClone().AsObject() ?? new JsonObject();
+			methods["specification"] = "Addon";
+			methods["type"] = "TournamentBuyInMethods";
+			methods["methods"] = Tour.Game["buyInMethods"]?["methods"]?.DeepClone() ?? new JsonArray("Cash");
+			foreach (var x in players)
+			{
+				x.OnAddon = true;
+				foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
+					Send(w, "RequestBuyChip", new JsonObject { ["buyInMethods"] = methods.DeepClone(), ["remainedRebuyOrAddonCount"] = allowed, ["timeout"] = 15, ["timestamp"] = Stamp() });
+			}
+		}
+		for (var until = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < until; await Task.Delay(200))
+			lock (s.Sync)
+				if (!Seats.Any(x => x != null && x.OnAddon)) break;
+		lock (s.Sync)
+			foreach (var x in Seats.Where(x => x != null && x.OnAddon)) x.OnAddon = false;
+	}
+
+	/// <summary>The add-on paid in cash (or tournament dollars) for its chips; no currency declines.</summary>
+	void Addon(TableWatcher w, Account acc, TableSeat x, JsonObject payload)
+	{
+		x.OnAddon = false;
+		var option = Tour.Details["addonOption"];
+		long price = Lobby.Long(option["buyInMethods"]?["buyIn"]) + Lobby.Long(option["buyInMethods"]?["buyInFee"]);
+		if (Lobby.Long(payload["currency"]?["value"]) <= 0)
+		{
+			Send(w, "BuyChipResult", new JsonObject());
+			return;
+		}
+		bool dollars = Lobby.Text(payload["currency"]?["type"]) == "Tournament Dollars";
+		if ((dollars ? acc.TournamentDollars : Real ? acc.Cash : acc.PlayMoney) < price)
+		{
+			Send(w, "BuyChipResult", new JsonObject { ["failure"] = "901 Not enough money" });
+			return;
+		}
+		if (dollars) acc.TournamentDollars -= price;
+		else if (Real) acc.Cash -= price;
+		else acc.PlayMoney -= price;
+		x.Chips += Lobby.Long(option["chipToCharge"]);
+		x.Entry["chips"] = x.Chips;
+		Send(w, "BuyChipResult", new JsonObject { ["amount"] = Lobby.Long(option["chipToCharge"]) });
+		SendSeat(x);
 	}
 
 	/// <summary>A jackpot whose details' lotteries hold a secondaryPrizeOption opens with a deal on its rates, before
