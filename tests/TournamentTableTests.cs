@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using GameServer;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using static TableTests;
@@ -54,6 +56,8 @@ public class TournamentTableTests
 	static int[] Registered() => ServerHost.State.Tournaments.Where(t => t.Players.Any(p => (string)p["account"] == "alice")).Select(t => t.GameNumber).ToArray();
 
 	static CommonUiSystemWidePopup Notice() => Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiSystemWidePopup>();
+
+	static string NoticeText() => ((TextMeshProUGUI)typeof(CommonUiSystemWidePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Notice())).text;
 
 	// G7: the blinds rise with the level (the table's level and blinds, the notice), and a break stops the game with its
 	// countdown notice.
@@ -110,5 +114,39 @@ public class TournamentTableTests
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.Seats[seat]?.Chips == 5000; }, "the rebuy's chips");
 		lock (ServerHost.State.Sync)
 			Assert.Equal(dollars - 1000, ServerHost.State.FindAccount("alice").TournamentDollars); // the client pays with tournament dollars first
+	}
+
+	// G7: when the rebuy levels end, the add-on break's notice and the pad's add-on button; the tap and the confirmation
+	// pay the add-on and bring its chips.
+	[Fact]
+	public void Addon()
+	{
+		long dollars;
+		lock (ServerHost.State.Sync)
+			dollars = ServerHost.State.FindAccount("alice").TournamentDollars;
+		var table = Start(3002, 1, t =>
+		{
+			var price = new JsonObject { ["buyIn"] = 1000, ["buyInFee"] = 0, ["methods"] = new JsonArray("Cash") };
+			t.Details["rebuyOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 1), ["chipToCharge"] = 5000, ["buyInMethods"] = price };
+			t.Details["addonOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 1), ["chipToCharge"] = 10000, ["buyInMethods"] = price.DeepClone() };
+		});
+		var pad = View().padView.GetComponent<padViewController>();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		int seat = Model().mySeat;
+		Play(() => pad.showButtons.gameObject.activeSelf && pad.showBtns["AddOn"].gameObject.activeSelf, "the add-on button");
+		Assert.Equal("The add-on break is on.", NoticeText());
+		long chips;
+		lock (ServerHost.State.Sync)
+			chips = table.Seats[seat].Chips;
+		pad.showBtns["AddOn"].btnFrame.onClick.Invoke();
+		Client.RunUntil(() => popup.isOpened && popup.twoButtonPanel.gameObject.activeSelf, "the add-on's confirmation");
+		Assert.Equal("Buy an add-on of 100 chips for 10?", popup.bodyText.text);
+		popup.OnClickTwoButtonLeft();
+		// The chips in play: the stack and what it has put in the hand since.
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.Seats[seat].Chips + table.Seats[seat].Committed == chips + 10000; }, "the add-on's chips");
+		lock (ServerHost.State.Sync)
+			Assert.Equal(dollars - 1000, ServerHost.State.FindAccount("alice").TournamentDollars);
+		Client.RunUntil(() => popup.isOpened && popup.bodyText.text.StartsWith("Add-on"), "the add-on's result");
+		Assert.Equal("Add-on done: 100 chips for $10.", popup.bodyText.text);
 	}
 }
