@@ -62,6 +62,8 @@ public class CashTable
 	DateTime levelStart, started, entranceUntil;
 	int breaksTaken;
 	bool finished, dealOpen;
+	/// <summary>Hand-for-hand play at the money bubble, from HandForHandReady until the bubble bursts.</summary>
+	bool handForHand;
 	DateTime dealUntil;
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
 	List<TableSeat> hand = new();
@@ -964,6 +966,7 @@ public class CashTable
 		awaitingReady = hand.Where(x => !x.Bot && Seats[x.No] == x).Select(x => x.AccountId).ToHashSet();
 		result["timestamp"] = Stamp();
 		All("HandResult", result);
+		if (Tour != null) HandForHand();
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
 		// The cards not shown at a showdown may be shown now (the show-cards buttons).
@@ -1199,6 +1202,26 @@ public class CashTable
 		x.Entry["chips"] = x.Chips;
 		Send(w, "BuyChipResult", new JsonObject { ["amount"] = Lobby.Long(option["chipToCharge"]) });
 		SendSeat(x);
+	}
+
+	/// <summary>Hand-for-hand at the money bubble, told with the hand's result: when the hand leaves one entry more than
+	/// the places paid, too many for one table, HandForHandReady; when a hand bursts the bubble, HandForHand
+	/// {remainedTime: 0}. (The game's other tables deal no hands here, so this one never waits for theirs: no
+	/// HandForHandWaiting.)</summary>
+	void HandForHand()
+	{
+		int live = Tour.Players.Count(p => p["rank"] == null && Seats.FirstOrDefault(x => x?.Entry == p)?.Chips != 0);
+		int paid = Lobby.Prizes(Tour).Select(p => int.Parse(((string)p["places"]).Split(" - ")[^1])).DefaultIfEmpty(0).Max();
+		if (!handForHand && live == paid + 1 && live > Seats.Length)
+		{
+			handForHand = true;
+			All("HandForHandReady", new JsonObject());
+		}
+		else if (handForHand && live <= paid)
+		{
+			handForHand = false;
+			All("HandForHand", new JsonObject { ["remainedTime"] = 0 });
+		}
 	}
 
 	/// <summary>A jackpot whose details' lotteries hold a secondaryPrizeOption opens with a deal on its rates, before
