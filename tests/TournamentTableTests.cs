@@ -149,4 +149,20 @@ public class TournamentTableTests
 		Client.RunUntil(() => popup.isOpened && popup.bodyText.text.StartsWith("Add-on"), "the add-on's result");
 		Assert.Equal("Add-on done: 100 chips for $10.", popup.bodyText.text);
 	}
+
+	// G7: at the money bubble, with an entry still at the game's other tables, hand-for-hand play begins; my elimination
+	// bursts the bubble and ends it. (At the normal pace: the notices show between hands, until the next hand's first
+	// action.)
+	[Fact]
+	public void HandForHand()
+	{
+		var table = Start(3002, 100, t => t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 99"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } }, 3000);
+		lock (ServerHost.State.Sync)
+			table.Tour.Players.Add(new JsonObject { ["name"] = "Mia", ["chips"] = 150000 }); // three entries, two places paid
+		Play(() => NoticeText() == "Hand-for-hand play begins.", "hand-for-hand");
+		Play(() => NoticeText() == "Hand-for-hand play is over.", "the bubble burst", 120);
+		JsonNode Rank() { lock (ServerHost.State.Sync) return table.Tour.Players.First(p => (string)p["account"] == "alice")["rank"]; }
+		Client.RunUntil(() => Rank() != null, "my rank");
+		Assert.Equal(3, (int)Rank());
+	}
 }
