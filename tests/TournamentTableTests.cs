@@ -105,7 +105,7 @@ public class TournamentTableTests
 		long dollars;
 		lock (ServerHost.State.Sync)
 			dollars = ServerHost.State.FindAccount("alice").TournamentDollars;
-		var table = Start(3002, 1, t => t.Details["rebuyOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 6),
+		var table = Start(3002, 20, t => t.Details["rebuyOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 6),
 			["chipToCharge"] = 5000, ["buyInMethods"] = new JsonObject { ["buyIn"] = 1000, ["buyInFee"] = 0, ["methods"] = new JsonArray("Cash") } }, 3000);
 		var pad = View().padView.GetComponent<padViewController>();
 		int seat = Model().mySeat;
