@@ -23,6 +23,8 @@ public class TableSeat
 	public int TimeBank = 30, Rebuys;
 	/// <summary>A busted tournament player offered a rebuy, until the answer or the time-out.</summary>
 	public bool OnRebuy;
+	/// <summary>A tournament player offered the add-on, until the answer or the time-out.</summary>
+	public bool OnAddon;
 	/// <summary>The seat's answer to a jackpot deal: null while open.</summary>
 	public bool? Deal;
 	public List<string> Hole = new();
@@ -60,6 +62,8 @@ public class CashTable
 	DateTime levelStart, started, entranceUntil;
 	int breaksTaken;
 	bool finished, dealOpen;
+	/// <summary>Hand-for-hand play at the money bubble, from HandForHandReady until the bubble bursts.</summary>
+	bool handForHand;
 	DateTime dealUntil;
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
 	List<TableSeat> hand = new();
@@ -316,6 +320,7 @@ public class CashTable
 			case "BuyChip":
 				if (mine != null && mine.Reserved) BuyIn(w, acc, mine, payload);
 				else if (mine != null && mine.OnRebuy) Rebuy(w, acc, mine, payload);
+				else if (mine != null && mine.OnAddon) Addon(w, acc, mine, payload);
 				break;
 			case "Selection":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(payload);
@@ -981,6 +986,7 @@ public class CashTable
 		awaitingReady = hand.Where(x => !x.Bot && Seats[x.No] == x).Select(x => x.AccountId).ToHashSet();
 		result["timestamp"] = Stamp();
 		All("HandResult", result);
+		if (Tour != null) HandForHand();
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
 	}
@@ -1080,6 +1086,7 @@ public class CashTable
 	{
 		int breakSeconds = 0;
 		await RebuyTime();
+		await AddonTime();
 		lock (s.Sync)
 		{
 			foreach (var x in Seats.Where(x => x != null)) x.Entry["chips"] = x.Chips;
@@ -1160,6 +1167,82 @@ public class CashTable
 				if (!Seats.Any(x => x != null && x.OnRebuy)) break;
 		lock (s.Sync)
 			foreach (var x in Seats.Where(x => x != null && x.OnRebuy)) x.OnRebuy = false;
+	}
+
+	/// <summary>The details' addonOption {allowedCount, allowedLevel [from, to], chipToCharge, buyInMethods {buyIn,
+	/// buyInFee}}: when its last level is up, each account still in with a channel open is offered the add-on (Addon
+	/// to the table, RequestBuyChip to the player) and the next hand waits up to 15 s for the answers.</summary>
+	async Task AddonTime()
+	{
+		lock (s.Sync)
+		{
+			if (Tour.Details["addonOption"] is not JsonObject option || LevelLeft() > 0 || Level + 1 != ((int?)option["allowedLevel"]?[1] ?? 0)) return;
+			int allowed = (int?)option["allowedCount"] ?? 0;
+			var players = Seats.Where(x => x != null && !x.Bot && x.Chips > 0 && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
+			if (allowed <= 0 || players.Count == 0) return;
+			All("Addon", new JsonObject { ["remainedTime"] = 15 });
+			var methods = option["buyInMethods"]?.DeepClone().AsObject() ?? new JsonObject();
+			methods["specification"] = "Addon";
+			methods["type"] = "TournamentBuyInMethods";
+			methods["methods"] = Tour.Game["buyInMethods"]?["methods"]?.DeepClone() ?? new JsonArray("Cash");
+			foreach (var x in players)
+			{
+				x.OnAddon = true;
+				foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
+					Send(w, "RequestBuyChip", new JsonObject { ["buyInMethods"] = methods.DeepClone(), ["remainedRebuyOrAddonCount"] = allowed, ["timeout"] = 15, ["timestamp"] = Stamp() });
+			}
+		}
+		for (var until = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < until; await Task.Delay(200))
+			lock (s.Sync)
+				if (!Seats.Any(x => x != null && x.OnAddon)) break;
+		lock (s.Sync)
+			foreach (var x in Seats.Where(x => x != null && x.OnAddon)) x.OnAddon = false;
+	}
+
+	/// <summary>The add-on paid in cash (or tournament dollars) for its chips; no currency declines.</summary>
+	void Addon(TableWatcher w, Account acc, TableSeat x, JsonObject payload)
+	{
+		x.OnAddon = false;
+		var option = Tour.Details["addonOption"];
+		long price = Lobby.Long(option["buyInMethods"]?["buyIn"]) + Lobby.Long(option["buyInMethods"]?["buyInFee"]);
+		if (Lobby.Long(payload["currency"]?["value"]) <= 0)
+		{
+			Send(w, "BuyChipResult", new JsonObject());
+			return;
+		}
+		bool dollars = Lobby.Text(payload["currency"]?["type"]) == "Tournament Dollars";
+		if ((dollars ? acc.TournamentDollars : Real ? acc.Cash : acc.PlayMoney) < price)
+		{
+			Send(w, "BuyChipResult", new JsonObject { ["failure"] = "901 Not enough money" });
+			return;
+		}
+		if (dollars) acc.TournamentDollars -= price;
+		else if (Real) acc.Cash -= price;
+		else acc.PlayMoney -= price;
+		x.Chips += Lobby.Long(option["chipToCharge"]);
+		x.Entry["chips"] = x.Chips;
+		Send(w, "BuyChipResult", new JsonObject { ["amount"] = Lobby.Long(option["chipToCharge"]) });
+		SendSeat(x);
+	}
+
+	/// <summary>Hand-for-hand at the money bubble, told with the hand's result: when the hand leaves one entry more than
+	/// the places paid, too many for one table, HandForHandReady; when a hand bursts the bubble, HandForHand
+	/// {remainedTime: 0}. (The game's other tables deal no hands here, so this one never waits for theirs: no
+	/// HandForHandWaiting.)</summary>
+	void HandForHand()
+	{
+		int live = Tour.Players.Count(p => p["rank"] == null && Seats.FirstOrDefault(x => x?.Entry == p)?.Chips != 0);
+		int paid = Lobby.Prizes(Tour).Select(p => int.Parse(((string)p["places"]).Split(" - ")[^1])).DefaultIfEmpty(0).Max();
+		if (!handForHand && live == paid + 1 && live > Seats.Length)
+		{
+			handForHand = true;
+			All("HandForHandReady", new JsonObject());
+		}
+		else if (handForHand && live <= paid)
+		{
+			handForHand = false;
+			All("HandForHand", new JsonObject { ["remainedTime"] = 0 });
+		}
 	}
 
 	/// <summary>A jackpot whose details' lotteries hold a secondaryPrizeOption opens with a deal on its rates, before
