@@ -125,6 +125,12 @@ public static class Scenes
 		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
 		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
 		(path + "/padView/sliderLayer", new[] { "sliderController" }),
+		(path + "/padView/sliderLayer/slider_min", new[] { "PotButton btnType=min sliderLayer=.." }), // the slider's presets
+		(path + "/padView/sliderLayer/slider_oneQuartersPot", new[] { "PotButton btnType=oneQuartersPot sliderLayer=.." }),
+		(path + "/padView/sliderLayer/slider_half", new[] { "PotButton btnType=halfpot sliderLayer=.." }),
+		(path + "/padView/sliderLayer/slider_threeQuartersPot", new[] { "PotButton btnType=threeQuartersPot sliderLayer=.." }),
+		(path + "/padView/sliderLayer/slider_pot", new[] { "PotButton btnType=pot sliderLayer=.." }),
+		(path + "/padView/sliderLayer/slider_allin", new[] { "PotButton btnType=allin sliderLayer=.." }),
 		(path + "/padView/gameButtons", new string[0]),
 		(path + "/padView/preActionButtons", new string[0]),
 		(path + "/padView/showButtons", new string[0]),

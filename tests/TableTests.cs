@@ -161,9 +161,9 @@ public class TableTests
 				&& (chip < 0 || (long?)r.Packet["payload"]["action"]["chip"] == chip) && (cards == null || r.Packet["payload"]["action"]["cards"]?.ToJsonString() == cards));
 	}
 
-	// G3: a hand played through the pad: a raise to the keypad's amount, then check or call to the end: the player's
-	// cards, the board, the hand strength, the pot, and after the result every stack as the server holds it; a fold in
-	// the next hand.
+	// G3: a hand played through the pad: the pot preset's amount, a raise to the keypad's amount, then check or call to
+	// the end: the player's cards, the board, the hand strength, the pot, and after the result every stack as the server
+	// holds it; a fold in the next hand.
 	[Fact]
 	public void PlayAHand()
 	{
@@ -177,6 +177,14 @@ public class TableTests
 		raise.btnFrame.onClick.Invoke();
 		Client.RunUntil(() => pad.sliderLayer.gameObject.activeSelf, "the bet slider");
 		Engine.Frame();
+		long potRaise; // the pot preset: a raise to the bet plus the pot after calling it
+		lock (ServerHost.State.Sync)
+		{
+			long bet = table.Seats.Max(x => x?.Bet ?? 0);
+			potRaise = bet + table.Seats.Sum(x => x?.Committed ?? 0) + bet - table.Seats[seat].Bet;
+		}
+		pad.sliderLayer.GetComponent<sliderController>().slider_pot.GetComponent<PotButton>().btnFrame.onClick.Invoke();
+		Assert.Equal(potRaise, raise.betAmount);
 		pad.sliderLayer.GetComponent<sliderController>().keyPadBtn.onClick.Invoke();
 		var keypad = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiKeyPad>();
 		keypad.OnKeyPadBtnClicked("1");
