@@ -306,7 +306,8 @@ public class TableTests
 	}
 
 	// The hand names of the hand-strength text (lib_pokerrule): a straight by its top card (an ace low in A-5), a full
-	// house by its trips and pair, a flush by its top card, two pair by the pairs (slip S11: a six read "Sixe").
+	// house by its trips and pair, a flush by its top card, two pair by the pairs (slip S11: a six read "Sixe"); the order
+	// of a seat's cards.
 	[Fact]
 	public void HandNamesNameTheRightCards()
 	{
@@ -319,6 +320,9 @@ public class TableTests
 		Assert.Equal("Six full of Four", Name("FullHouse", "6c", "6s", "6h", "4d", "4c"));
 		Assert.Equal("King high", Name("Flush", "Kc", "9c", "6c", "4c", "2c"));
 		Assert.Equal("Sevens and Fives", Name("TwoPair", "7c", "7h", "5d", "5h", "Jc"));
+		// The seat's cards in order: the highest first, an ace above a king, by suit within a rank, a hidden card last.
+		var sorted = rule.sortingHoleCards(0, new JSONObject("[\"Kd\",\"-\",\"Ah\",\"2c\",\"As\"]"), false);
+		Assert.Equal(new[] { "As", "Ah", "Kd", "2c", "-" }, sorted.list.Select(c => Format.ToString(c)));
 	}
 
 	// G6: with a seat kept at one table (back to the lobby), a second table opened from the lobby reopens the first
