@@ -76,6 +76,9 @@ namespace UnityEngine
                         if (a.GetValue(i) == null)
                             a.SetValue(Supply(c.go, f.Name + i, a.GetType().GetElementType()), i);
                 }
+                // A dictionary copied with its object (Instantiate) supplies from its copy's scene.
+                if (f.GetValue(c) is ISceneDictionary copied)
+                    copied.SupplyFrom((key, valueType) => Supply(c.go, key, valueType));
                 if (f.GetValue(c) != null)
                     continue;
                 object v = Supply(c.go, f.Name, f.FieldType);
@@ -258,6 +261,13 @@ namespace UnityEngine
                     for (int i = 0; i < a.Length; i++)
                         array.SetValue(TryCopy(a.GetValue(i), element, map, depth + 1, out object e) ? e : a.GetValue(i), i);
                     copy = array;
+                    return true;
+                case IDictionary dictionary when v is ISceneDictionary:
+                    // The entries, as Unity serializes them in lists: references into the tree pointed at the copies.
+                    var newDictionary = (IDictionary)New(v.GetType());
+                    foreach (DictionaryEntry entry in dictionary)
+                        newDictionary[entry.Key] = TryCopy(entry.Value, typeof(object), map, depth + 1, out object e) ? e : entry.Value;
+                    copy = newDictionary;
                     return true;
                 case IList list when IsList(v.GetType()):
                     Type item = v.GetType().GetGenericArguments()[0];
