@@ -348,4 +348,16 @@ public class TableTests
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return kept.Seats[seat] == null; }, "its seat given up");
 		Assert.Equal(1005, Model(0).gameNumber);
 	}
+
+	// G6: seated at a cash table, a Sit & Go of mine starts: its invite opens the table beside, in the bar's second slot,
+	// seated and dealt, while the cash seat stays.
+	[Fact]
+	public void InviteOpensTheTournamentBeside()
+	{
+		SitDown(1002, 1, out int seat);
+		TournamentTableTests.Invite(3001, 100, channel: 1);
+		Client.RunUntil(() => Model(1).handNumber > 0, "its first hand");
+		Assert.Equal((1002, seat), (Model(0).gameNumber, Model(0).mySeat));
+		Assert.Equal(2, Kpoker.kpoker.channelList.Count);
+	}
 }

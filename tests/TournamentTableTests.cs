@@ -15,14 +15,14 @@ public class TournamentTableTests
 	/// invite opens its table, as when a registered game starts.
 	internal static CashTable Start(int gameNumber, int pace, Action<Tournament> setUp = null, long myChips = 0)
 	{
-		Client.Start();
-		Client.RunUntil(() => Client.InScene("IntroScene"), "IntroScene");
-		Engine.RunFor(0.3);
-		var login = GameObject.Find("LobbyCanvas").GetComponent<LoginButton>();
-		login.inputId.text = "alice";
-		login.inputPassword.text = "secret1";
-		login.OnClickLogIn();
-		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.Intro, "the lobby");
+		Client.LogIn();
+		return Invite(gameNumber, pace, setUp, myChips);
+	}
+
+	/// Starts (a copy of) the tournament with an entry of alice's, logged in: the invite opens its table (on channel 0,
+	/// or beside the table she is at).
+	internal static CashTable Invite(int gameNumber, int pace, Action<Tournament> setUp = null, long myChips = 0, int channel = 0)
+	{
 		CashTable table;
 		lock (ServerHost.State.Sync)
 		{
@@ -37,7 +37,8 @@ public class TournamentTableTests
 			table = Tables.Start(ServerHost.State, t);
 			table.Pace = pace;
 		}
-		Client.RunUntil(() => Client.InScene("GameScene") && Model().gameNumber == gameNumber && Model().mySeat >= 0, "the tournament's table");
+		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[channel] != null && Model(channel).gameNumber == gameNumber
+			&& Model(channel).mySeat >= 0, "the tournament's table");
 		return table;
 	}
 
