@@ -42,15 +42,20 @@ public class TableTests
 			cash = ServerHost.State.FindAccount("alice").Cash;
 		}
 		Input.Tap(Box(seat).transform.position);
+		BuyIn(seat, dollars, cash);
+		return table;
+	}
+
+	/// Types the amount into the buy-in popup and taps its button: seated with that stack, the balance less the amount.
+	static void BuyIn(int seat, int dollars, long cash)
+	{
 		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
 		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
 		buyIn.buyInAmountValueInput.text = dollars.ToString();
 		buyIn.OnClickedBuyInBtn();
-		int mine = seat;
-		Client.RunUntil(() => Model().mySeat == mine && Text(Box(mine).infoText) == "$" + dollars, "seated with the buy-in");
+		Client.RunUntil(() => Model().mySeat == seat && Text(Box(seat).infoText) == "$" + dollars, "seated with the buy-in");
 		lock (ServerHost.State.Sync)
 			Assert.Equal(cash - dollars * 100, ServerHost.State.FindAccount("alice").Cash);
-		return table;
 	}
 
 	/// The server keeps a seat when the socket goes: each test starts with alice seated nowhere, her seats given up.
@@ -347,5 +352,79 @@ public class TableTests
 		Client.RunUntil(() => Kpoker.kpoker.gView[1] == null && Kpoker.kpoker.gameChannel == 0, "the kept table closed");
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return kept.Seats[seat] == null; }, "its seat given up");
 		Assert.Equal(1005, Model(0).gameNumber);
+	}
+
+	/// A cash table of the test's own: a copy of 1001/from as 1001/tableNumber, changed.
+	static void AddTable(int from, int tableNumber, Action<System.Text.Json.Nodes.JsonObject> change)
+	{
+		lock (ServerHost.State.Sync)
+		{
+			var t = ServerHost.State.Tables.First(x => (int?)x["gameNumber"] == 1001 && (int?)x["tableNumber"] == from).DeepClone().AsObject();
+			t["tableNumber"] = tableNumber;
+			change(t);
+			ServerHost.State.Tables.Add(t);
+		}
+	}
+
+	static long Cash()
+	{
+		lock (ServerHost.State.Sync)
+			return ServerHost.State.FindAccount("alice").Cash;
+	}
+
+	// G2 wait list: at a full table the pad offers "WaitList"; a tap puts alice on the server's wait list and the pad
+	// shows "LeaveWaitList"; when a seat frees she is invited, takes the seat and buys in.
+	[Fact]
+	public void WaitListAtAFullTableThenSeated()
+	{
+		AddTable(2, 7, t => { }); // six seats, six of the server's players
+		OpenTable(1001, 7);
+		var table = ServerTable(1001, 7);
+		lock (ServerHost.State.Sync)
+			table.Pace = 25;
+		var pad = View().padView.GetComponent<padViewController>();
+		var wait = pad.showBtns["WaitList"];
+		Client.RunUntil(() => Shown(pad.showButtons, wait.transform), "WaitList");
+		wait.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Shown(pad.showButtons, pad.showBtns["LeaveWaitList"].transform), "LeaveWaitList", 20);
+		lock (ServerHost.State.Sync)
+			Assert.Equal(new[] { "alice" }, table.WaitList);
+		var invite = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		Client.RunUntil(() => invite.isOpened && invite.bodyText.text.StartsWith("You have joined the waiting list for Boa"), "the invitation", 60);
+		long cash = Cash();
+		invite.OnClickTwoButtonLeft();
+		int seat = -1;
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return (seat = Array.FindIndex(table.Seats, x => x?.AccountId == "alice")) >= 0; }, "the seat");
+		BuyIn(seat, 40, cash);
+		lock (ServerHost.State.Sync)
+			Assert.Empty(table.WaitList);
+	}
+
+	// G2 password table: a tap on a seat asks for the password; a wrong one keeps the prompt with the incorrect-password
+	// text (614 Wrong password), the right one goes on to the buy-in popup and seats her.
+	[Fact]
+	public void PasswordTableAsksForThePassword()
+	{
+		AddTable(1, 8, t => { t["passwordProtected"] = true; t["password"] = "viper"; });
+		OpenTable(1001, 8);
+		var table = ServerTable(1001, 8);
+		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
+		int seat;
+		lock (ServerHost.State.Sync)
+			seat = Array.FindIndex(table.Seats, x => x == null);
+		long cash = Cash();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		Input.Tap(Box(seat).transform.position);
+		Client.RunUntil(() => popup.privatePopup.gameObject.activeSelf, "the password prompt");
+		popup.privatePassword.text = "cobra";
+		popup.OnClickPrivateContinueBtn();
+		Client.RunUntil(() => popup.incorrectPasswordText.gameObject.activeSelf, "the incorrect-password text");
+		Assert.True(popup.privatePopup.gameObject.activeSelf);
+		lock (ServerHost.State.Sync)
+			Assert.Null(table.Seats[seat]);
+		popup.privatePassword.text = "viper";
+		popup.OnClickPrivateContinueBtn();
+		BuyIn(seat, 30, cash);
+		Assert.False(popup.privatePopup.gameObject.activeSelf);
 	}
 }
