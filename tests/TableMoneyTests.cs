@@ -9,18 +9,6 @@ using static TableTests;
 [Collection("client")]
 public class TableMoneyTests
 {
-	/// A cash table of this test's own: a copy of 1001/1 (blinds $0.10/$0.25, buy-in $10-$50) as table 1001/n.
-	static void AddTable(int tableNumber, Action<JsonObject> change)
-	{
-		lock (ServerHost.State.Sync)
-		{
-			var t = ServerHost.State.Tables.First(x => (int?)x["gameNumber"] == 1001 && (int?)x["tableNumber"] == 1).DeepClone().AsObject();
-			t["tableNumber"] = tableNumber;
-			change(t);
-			ServerHost.State.Tables.Add(t);
-		}
-	}
-
 	static long Cash()
 	{
 		lock (ServerHost.State.Sync)
@@ -32,7 +20,7 @@ public class TableMoneyTests
 	[Fact]
 	public void TopUpAfterABust()
 	{
-		AddTable(3, t => { });
+		AddTable(1, 3, t => { });
 		var table = SitDown(1001, 3, out int seat, 10);
 		lock (ServerHost.State.Sync)
 			table.Pace = 25;
@@ -60,7 +48,7 @@ public class TableMoneyTests
 	public void CashOutKeepsTheMax()
 	{
 		// Heads-up against one server player with a $1 stack: a lost all-in costs little.
-		AddTable(4, t => { t["betLimitType"] = "All-in or Fold Limit"; t["sitters"] = 1; t["buyInMethods"]["min"] = 100L; t["buyInMethods"]["default"] = 100L; });
+		AddTable(1, 4, t => { t["betLimitType"] = "All-in or Fold Limit"; t["sitters"] = 1; t["buyInMethods"]["min"] = 100L; t["buyInMethods"]["default"] = 100L; });
 		var table = SitDown(1001, 4, out int seat, 50);
 		var pad = View().padView.GetComponent<padViewController>();
 		var allIn = pad.AOFLBtns[2];
@@ -91,7 +79,7 @@ public class TableMoneyTests
 	[Fact]
 	public void RailTicketViewsPlayers()
 	{
-		AddTable(5, t => { });
+		AddTable(1, 5, t => { });
 		OpenTable(1001, 5);
 		var table = ServerTable(1001, 5);
 		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
@@ -119,7 +107,7 @@ public class TableMoneyTests
 	[Fact]
 	public void RailTicketInUseShowsTheTimeLeft()
 	{
-		AddTable(6, t => { });
+		AddTable(1, 6, t => { });
 		lock (ServerHost.State.Sync)
 		{
 			var ticket = ServerHost.State.FindAccount("alice").RailTableTickets[0];
