@@ -85,7 +85,7 @@ public class TournamentTableTests
 			mine = Registered();
 		}
 		// One and a half big blinds against a hundred times that: the blinds soon put me all in and out.
-		Start(3002, 1, t => t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 2"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } }, 3000);
+		Start(3002, 20, t => t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 2"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } }, 3000);
 		var replay = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiOpenSimilarPopup>();
 		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
 		Play(() => popup.isOpened && popup.bodyText.text.Contains("finished"), "my rank", 60);
