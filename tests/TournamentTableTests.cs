@@ -161,6 +161,8 @@ public class TournamentTableTests
 		lock (ServerHost.State.Sync)
 			table.Tour.Players.Add(new JsonObject { ["name"] = "Mia", ["chips"] = 150000 }); // three entries, two places paid
 		Play(() => NoticeText() == "Hand-for-hand play begins.", "hand-for-hand");
+		lock (ServerHost.State.Sync) // between hands: short, as lost hands leave me, all in from the next hand on
+			table.Seats.First(x => x?.AccountId == "alice").Chips = 100;
 		Play(() => NoticeText() == "Hand-for-hand play is over.", "the bubble burst", 120);
 		JsonNode Rank() { lock (ServerHost.State.Sync) return table.Tour.Players.First(p => (string)p["account"] == "alice")["rank"]; }
 		Client.RunUntil(() => Rank() != null, "my rank");
