@@ -10,30 +10,12 @@ public class TableExtrasTests
 {
 	static CommonUiPlayerNote Note() => Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPlayerNote>();
 
-	/// Alice takes the first empty seat of the open table with $30 (the seat's tap, the buy-in popup).
-	static int SitDown(CashTable table)
-	{
-		int seat;
-		lock (ServerHost.State.Sync)
-			seat = Array.FindIndex(table.Seats, x => x == null);
-		Input.Tap(Box(seat).transform.position);
-		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
-		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
-		buyIn.buyInAmountValueInput.text = "30";
-		buyIn.OnClickedBuyInBtn();
-		Client.RunUntil(() => Model().mySeat == seat && !buyIn.isCompletelyOpened, "seated");
-		return seat;
-	}
-
 	// G10: a tap on another player's seat opens the notes; a marker chosen is saved on the server and shown on the
 	// seat, and the next tap on the seat opens the notes with that marker on.
 	[Fact]
 	public void PlayerNoteSavedAndShown()
 	{
-		OpenTable(1006, 1);
-		var table = ServerTable(1006, 1);
-		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
-		int mine = SitDown(table);
+		var table = SitDown(1006, 1, out int mine, 30);
 		Client.RunUntil(() => Model().isGetCard, "dealt in", 40); // notes are for the players of my hand
 		int seat;
 		string id;
@@ -61,10 +43,7 @@ public class TableExtrasTests
 	[Fact]
 	public void AvatarChanged()
 	{
-		OpenTable(1005, 1);
-		var table = ServerTable(1005, 1);
-		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
-		int mine = SitDown(table);
+		var table = SitDown(1005, 1, out int mine, 30);
 		Client.RunUntil(() => Seats().player[mine].GetComponent<PlayerArea>().model_isSeat, "my seat shown");
 		var wheel = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiAvatarWheelPopup>();
 		Input.Tap(Box(mine).transform.position);

@@ -53,7 +53,7 @@ public class TableTests
 		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
 		buyIn.buyInAmountValueInput.text = dollars.ToString();
 		buyIn.OnClickedBuyInBtn();
-		Client.RunUntil(() => Model().mySeat == seat && Text(Box(seat).infoText) == "$" + dollars, "seated with the buy-in");
+		Client.RunUntil(() => Model().mySeat == seat && Text(Box(seat).infoText) == "$" + dollars && !buyIn.isCompletelyOpened, "seated with the buy-in");
 		lock (ServerHost.State.Sync)
 			Assert.Equal(cash - dollars * 100, ServerHost.State.FindAccount("alice").Cash);
 	}
