@@ -1154,19 +1154,37 @@ public class CashTable
 			foreach (var x in busted)
 			{
 				x.OnRebuy = true;
-				var methods = option["buyInMethods"]?.DeepClone().AsObject() ?? new JsonObject();
-				methods["specification"] = "Rebuy";
-				methods["type"] = "TournamentBuyInMethods";
-				methods["methods"] = Tour.Game["buyInMethods"]?["methods"]?.DeepClone() ?? new JsonArray("Cash");
-				foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
-					Send(w, "RequestBuyChip", new JsonObject { ["buyInMethods"] = methods.DeepClone(), ["remainedRebuyOrAddonCount"] = allowed - x.Rebuys, ["timeout"] = 15, ["timestamp"] = Stamp() });
+				OfferChips(x, OfferMethods(option, "Rebuy"), allowed - x.Rebuys);
 			}
 		}
+		await AwaitOffers(x => x.OnRebuy, x => x.OnRebuy = false);
+	}
+
+	/// <summary>The buy-in methods of a rebuy's or add-on's offer: the option's price, the game's methods.</summary>
+	JsonObject OfferMethods(JsonObject option, string specification)
+	{
+		var methods = option["buyInMethods"]?.DeepClone().AsObject() ?? new JsonObject();
+		methods["specification"] = specification;
+		methods["type"] = "TournamentBuyInMethods";
+		methods["methods"] = Tour.Game["buyInMethods"]?["methods"]?.DeepClone() ?? new JsonArray("Cash");
+		return methods;
+	}
+
+	/// <summary>A rebuy's or add-on's offer to the seat's account (RequestBuyChip).</summary>
+	void OfferChips(TableSeat x, JsonObject methods, int remained)
+	{
+		foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
+			Send(w, "RequestBuyChip", new JsonObject { ["buyInMethods"] = methods.DeepClone(), ["remainedRebuyOrAddonCount"] = remained, ["timeout"] = 15, ["timestamp"] = Stamp() });
+	}
+
+	/// <summary>The next hand waits up to 15 s for the offers' answers; those left unanswered lapse.</summary>
+	async Task AwaitOffers(Func<TableSeat, bool> open, Action<TableSeat> lapse)
+	{
 		for (var until = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < until; await Task.Delay(200))
 			lock (s.Sync)
-				if (!Seats.Any(x => x != null && x.OnRebuy)) break;
+				if (!Seats.Any(x => x != null && open(x))) break;
 		lock (s.Sync)
-			foreach (var x in Seats.Where(x => x != null && x.OnRebuy)) x.OnRebuy = false;
+			foreach (var x in Seats.Where(x => x != null && open(x))) lapse(x);
 	}
 
 	/// <summary>The details' addonOption {allowedCount, allowedLevel [from, to], chipToCharge, buyInMethods {buyIn,
@@ -1181,48 +1199,21 @@ public class CashTable
 			var players = Seats.Where(x => x != null && !x.Bot && x.Chips > 0 && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
 			if (allowed <= 0 || players.Count == 0) return;
 			All("Addon", new JsonObject { ["remainedTime"] = 15 });
-			var methods = option["buyInMethods"]?.DeepClone().AsObject() ?? new JsonObject();
-			methods["specification"] = "Addon";
-			methods["type"] = "TournamentBuyInMethods";
-			methods["methods"] = Tour.Game["buyInMethods"]?["methods"]?.DeepClone() ?? new JsonArray("Cash");
+			var methods = OfferMethods(option, "Addon");
 			foreach (var x in players)
 			{
 				x.OnAddon = true;
-				foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
-					Send(w, "RequestBuyChip", new JsonObject { ["buyInMethods"] = methods.DeepClone(), ["remainedRebuyOrAddonCount"] = allowed, ["timeout"] = 15, ["timestamp"] = Stamp() });
+				OfferChips(x, methods, allowed);
 			}
 		}
-		for (var until = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < until; await Task.Delay(200))
-			lock (s.Sync)
-				if (!Seats.Any(x => x != null && x.OnAddon)) break;
-		lock (s.Sync)
-			foreach (var x in Seats.Where(x => x != null && x.OnAddon)) x.OnAddon = false;
+		await AwaitOffers(x => x.OnAddon, x => x.OnAddon = false);
 	}
 
 	/// <summary>The add-on paid in cash (or tournament dollars) for its chips; no currency declines.</summary>
 	void Addon(TableWatcher w, Account acc, TableSeat x, JsonObject payload)
 	{
 		x.OnAddon = false;
-		var option = Tour.Details["addonOption"];
-		long price = Lobby.Long(option["buyInMethods"]?["buyIn"]) + Lobby.Long(option["buyInMethods"]?["buyInFee"]);
-		if (Lobby.Long(payload["currency"]?["value"]) <= 0)
-		{
-			Send(w, "BuyChipResult", new JsonObject());
-			return;
-		}
-		bool dollars = Lobby.Text(payload["currency"]?["type"]) == "Tournament Dollars";
-		if ((dollars ? acc.TournamentDollars : Real ? acc.Cash : acc.PlayMoney) < price)
-		{
-			Send(w, "BuyChipResult", new JsonObject { ["failure"] = "901 Not enough money" });
-			return;
-		}
-		if (dollars) acc.TournamentDollars -= price;
-		else if (Real) acc.Cash -= price;
-		else acc.PlayMoney -= price;
-		x.Chips += Lobby.Long(option["chipToCharge"]);
-		x.Entry["chips"] = x.Chips;
-		Send(w, "BuyChipResult", new JsonObject { ["amount"] = Lobby.Long(option["chipToCharge"]) });
-		SendSeat(x);
+		BuyTournamentChips(w, acc, x, payload, Tour.Details["addonOption"], 1);
 	}
 
 	/// <summary>Hand-for-hand at the money bubble, told with the hand's result: when the hand leaves one entry more than
@@ -1282,29 +1273,35 @@ public class CashTable
 	void Rebuy(TableWatcher w, Account acc, TableSeat x, JsonObject payload)
 	{
 		x.OnRebuy = false;
-		var option = Tour.Details["rebuyOption"];
+		x.Rebuys += BuyTournamentChips(w, acc, x, payload, Tour.Details["rebuyOption"], 2);
+	}
+
+	/// <summary>A rebuy's or add-on's chips (up to maxCount of them, as the amount paid covers), paid in the currency
+	/// chosen; no currency declines. Returns how many were bought.</summary>
+	int BuyTournamentChips(TableWatcher w, Account acc, TableSeat x, JsonObject payload, JsonNode option, int maxCount)
+	{
 		long price = Lobby.Long(option["buyInMethods"]?["buyIn"]) + Lobby.Long(option["buyInMethods"]?["buyInFee"]), paid = Lobby.Long(payload["currency"]?["value"]);
 		if (paid <= 0 || price <= 0)
 		{
 			Send(w, "BuyChipResult", new JsonObject());
-			return;
+			return 0;
 		}
-		int count = (int)Math.Clamp(paid / price, 1, 2);
+		int count = (int)Math.Clamp(paid / price, 1, maxCount);
 		bool dollars = Lobby.Text(payload["currency"]?["type"]) == "Tournament Dollars";
 		if ((dollars ? acc.TournamentDollars : Real ? acc.Cash : acc.PlayMoney) < price * count)
 		{
 			Send(w, "BuyChipResult", new JsonObject { ["failure"] = "901 Not enough money" });
-			return;
+			return 0;
 		}
 		if (dollars) acc.TournamentDollars -= price * count;
 		else if (Real) acc.Cash -= price * count;
 		else acc.PlayMoney -= price * count;
 		long chips = Lobby.Long(option["chipToCharge"]) * count;
-		x.Rebuys += count;
 		x.Chips += chips;
 		x.Entry["chips"] = x.Chips;
 		Send(w, "BuyChipResult", new JsonObject { ["amount"] = chips });
 		SendSeat(x);
+		return count;
 	}
 
 	/// <summary>An entry's finishing place: its rank and the place's prize, paid to the account.</summary>
