@@ -20,10 +20,14 @@ public sealed class ServerFixture : IDisposable
 	public ServerFixture()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "poker-client-tests-" + Environment.ProcessId));
-		// GAMESERVER_PORT moves the server and the client's skin (its host and socket address) to another local port.
+		// GAMESERVER_PORT moves the server, the client's skin (its host and socket address) and the website config's
+		// addresses to another local port.
 		string port = Environment.GetEnvironmentVariable("GAMESERVER_PORT") ?? "5180";
-		string skin = Path.Combine(AppContext.BaseDirectory, "Assets/StreamingAssets/local_www/skin-info/mobile-skin.json");
-		File.WriteAllText(skin, File.ReadAllText(skin).Replace("127.0.0.1:5180", "127.0.0.1:" + port));
+		foreach (string file in new[] { "skin-info/mobile-skin.json", "config/website-config.js" })
+		{
+			string path = Path.Combine(AppContext.BaseDirectory, "Assets/StreamingAssets/local_www", file);
+			File.WriteAllText(path, File.ReadAllText(path).Replace("127.0.0.1:5180", "127.0.0.1:" + port));
+		}
 		url = "http://127.0.0.1:" + port;
 		app = OffTheLoop(() => ServerHost.StartAsync(url));
 		Scenes.Register();

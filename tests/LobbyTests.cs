@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// L1-L5: the lobby of IntroScene after a login, against the server stand-in.
+// L1-L5, L16: the lobby of IntroScene after a login, against the server stand-in.
 [Collection("client")]
 public class LobbyTests
 {
@@ -90,6 +90,18 @@ public class LobbyTests
 		Assert.True(Lobby.introView.gameObject.activeInHierarchy);
 		Assert.True(footer.home.GetComponent<FooterButtonController>().iconOn.gameObject.activeSelf);
 		Assert.False(footer.inbox.GetComponent<FooterButtonController>().iconOn.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// L16: the footer's Cashier tab opens the cashier's page that the website config's wpnPage gives for the session.
+	[Fact]
+	public void L16_CashierTabOpensTheCashierPage()
+	{
+		Client.LogIn();
+		Lobby.footerView.GetComponent<FooterController>().cashier.GetComponent<FooterButtonController>().OnClickCashier();
+		string url = "http://127.0.0.1:" + (System.Environment.GetEnvironmentVariable("GAMESERVER_PORT") ?? "5180") + "/site/ACR/cashier?session=" + Global.global.sessionToken;
+		Client.RunUntil(() => Application.openedURL == url, "the cashier's page");
+		Assert.False(CommonUiLoading.loading.loadingPanel.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 

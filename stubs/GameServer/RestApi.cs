@@ -1,6 +1,6 @@
 // Stand-in for the game's REST endpoints (the real server is not here): skin/version, status, attributes, login
 // config, login with one-time code, authorize, profile, preference, balance, terms, logout, play restrictions,
-// client messages and client reports, each answered from ServerState and the request.
+// client messages and client reports, the web pages' addresses (wpnPage), each answered from ServerState and the request.
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -331,6 +331,18 @@ public static class RestApi
 					if (int.TryParse(n, out int number) && !acc.ReadMessages.Contains(number))
 						acc.ReadMessages.Add(number);
 				return J(Messages(s, acc, 0));
+			}
+		});
+
+		// website-config.js's wpnPage: the web page of a section (Cashier, Profile, ...) for the session that asks.
+		app.MapPost("/site/wpn", async (HttpRequest req) =>
+		{
+			var body = await Body(req);
+			string token = (string)body["SessionToken"], section = (string)body["SectionAcronym"];
+			lock (s.Sync)
+			{
+				if (token == null || !s.SessionTokens.ContainsKey(token)) return Error(401, "Unauthorized");
+				return J(new JsonObject { ["url"] = BaseUrl(req) + "/site/" + (string)body["SkinAcronym"] + "/" + section?.ToLower() + "?session=" + token });
 			}
 		});
 

@@ -46,7 +46,9 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
 
-        public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL: " + url); }
+        // No browser here: the address is printed and kept (the last one opened).
+        public static string openedURL { get; private set; }
+        public static void OpenURL(string url) { openedURL = url; Console.Out.WriteLine("OpenURL: " + url); }
 
         public static void Quit() { Engine.RequestQuit(); }
     }
