@@ -34,7 +34,7 @@ public class TournamentLobbyTests
 	}
 
 	// A row of the lobby (a tournament's number and type set, as a list row does before it opens the lobby).
-	static LobbyperController Open(int game, string playType = "Scheduled")
+	internal static LobbyperController Open(int game, string playType = "Scheduled")
 	{
 		Global.global.selectedBigLobbyGameNumber = game;
 		Global.global.selectedBigLobbyTournamentType = playType;

@@ -1,7 +1,7 @@
 // Stand-in for the game server's lobby packets (the real server is not here): DataSet/DataSets over the cash tables,
 // Blitz pools and tournaments; RegisteredGames; TryJoin/Unjoin moving balances and tickets; OwnedTickets,
-// TicketUsableGames, ReentranceState, FetchRailTableTickets, UseRailTableTicket, Watch/Unwatch. All answers come from
-// ServerState.
+// TicketUsableGames, ReentranceState, FetchRailTableTickets, UseRailTableTicket, Watch/Unwatch; the scheduled games'
+// start. All answers come from ServerState.
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -62,6 +62,21 @@ public static class Lobby
 			case "Unwatch":
 				conn.Watching.Remove($"{payload["gameNumber"]}-{payload["tableNumber"]}");
 				break;
+		}
+	}
+
+	/// <summary>Once a second, starts each scheduled game whose startTime has come, still Announced and with an account's
+	/// entry, as a Sit &amp; Go starts (Tables.Start: the server's players fill its table, each account gets its Invite).</summary>
+	public static async Task StartScheduled(ServerState s, CancellationToken stop)
+	{
+		while (!stop.IsCancellationRequested)
+		{
+			lock (s.Sync)
+				foreach (var t in s.Tournaments.Where(t => (string)t.Game["playType"] == "Scheduled" && t.State == "Announced" && t.Players.Any(p => p["account"] != null)
+					&& DateTime.TryParse((string)t.Game["startTime"], null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var at) && at <= DateTime.UtcNow).ToList())
+					Tables.Start(s, t);
+			try { await Task.Delay(1000, stop); }
+			catch (TaskCanceledException) { }
 		}
 	}
 

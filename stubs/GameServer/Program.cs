@@ -22,6 +22,7 @@ public static class ServerHost
 		// Stopping drops the open sockets (else the stop waits for the clients to close them).
 		app.Lifetime.ApplicationStopping.Register(() => { lock (state.Sync) foreach (var c in state.Connections) c.Socket.Abort(); });
 		await app.StartAsync();
+		_ = Lobby.StartScheduled(state, app.Lifetime.ApplicationStopping);
 		State = state;
 		return app;
 	}
