@@ -39,6 +39,28 @@ public static class HandEvaluator
 		return best;
 	}
 
+	/// <summary>Each hand's chance to win with the rest of the board still to come (a tie shares it): over every way the rest
+	/// can fall when it is two cards or fewer, else over 1,000 random draws of it.</summary>
+	public static double[] Equities(IList<List<string>> hands, IList<string> board, bool omaha = false)
+	{
+		var unseen = "23456789TJQKA".SelectMany(r => "cdhs".Select(suit => $"{r}{suit}")).Except(hands.SelectMany(h => h)).Except(board).ToList();
+		int need = 5 - board.Count;
+		var rests = need <= 2 ? Choose(unseen, need) : Enumerable.Range(0, 1000).Select(_ => unseen.OrderBy(_ => Random.Shared.Next()).Take(need).ToList());
+		var wins = new double[hands.Count];
+		int n = 0;
+		foreach (var rest in rests)
+		{
+			var full = board.Concat(rest).ToList();
+			var scores = hands.Select(h => Best(h, full, omaha).Score).ToList();
+			long top = scores.Max();
+			int ties = scores.Count(v => v == top);
+			for (int i = 0; i < hands.Count; i++)
+				if (scores[i] == top) wins[i] += 1.0 / ties;
+			n++;
+		}
+		return wins.Select(w => w / n).ToArray();
+	}
+
 	static IEnumerable<List<string>> Choose(List<string> cards, int k, int from = 0)
 	{
 		if (k == 0)

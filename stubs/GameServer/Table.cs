@@ -68,6 +68,12 @@ public class CashTable
 	readonly Channel<(Connection, string)> outbox = Channel.CreateUnbounded<(Connection, string)>();
 	List<TableSeat> hand = new();
 	List<string> deck = new(), board = new();
+	/// <summary>The board's second run when the hand runs it twice, else null.</summary>
+	List<string> board2;
+	/// <summary>The players who took the play-it-safe offer: paid at once, their showdown shares go to the house.</summary>
+	readonly HashSet<TableSeat> safe = new();
+	/// <summary>The questions of an all-in (run it twice, play it safe) to the players, with their answers (null while open).</summary>
+	readonly Dictionary<TableSeat, JsonObject> asked = new();
 	List<long> pots = new();
 	int dealer = -1, turn = -1, raiseCount;
 	long currentBet, minRaise;
@@ -324,6 +330,7 @@ public class CashTable
 				break;
 			case "Selection":
 				if (mine != null && turn == mine.No && pending != null) pending.TrySetResult(payload);
+				else if (mine != null && asked.TryGetValue(mine, out var answer) && answer == null) asked[mine] = payload["action"] as JsonObject ?? new JsonObject();
 				else if (mine != null && showOffers.Remove(mine))
 				{
 					// The answer to the show-cards offer (the client brings its all-in-or-fold buttons back on either).
@@ -595,6 +602,8 @@ public class CashTable
 			HandNumber++;
 			latestActions.Clear();
 			board.Clear();
+			board2 = null;
+			safe.Clear();
 			pots.Clear();
 			var order = Enumerable.Range(1, Seats.Length).Select(i => (dealer + i + Seats.Length) % Seats.Length).ToList();
 			dealer = order.First(i => hand.Any(x => x.No == i));
@@ -641,6 +650,7 @@ public class CashTable
 		}
 		await Pause(1500);
 		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet" };
+		bool allIn = false;
 		for (int r = 0; r < rounds.Length; r++)
 		{
 			if (r > 0)
@@ -652,9 +662,12 @@ public class CashTable
 					All("Round", new JsonObject { ["currentRound"] = round });
 					var cards = Enumerable.Range(0, r == 1 ? 3 : 1).Select(_ => Draw()).ToList();
 					board.AddRange(cards);
+					var cards2 = board2 == null ? null : cards.Select(_ => Draw()).ToList();
+					board2?.AddRange(cards2);
 					All("BoardCards", w =>
 					{
 						var p = new JsonObject { ["cards"] = Cards(cards) };
+						if (cards2 != null) p["cardsInRunItMore"] = new JsonArray(Cards(cards2));
 						AddStrength(p, w.AccountId == null ? null : SeatOf(w.AccountId));
 						return p;
 					});
@@ -669,6 +682,7 @@ public class CashTable
 			await Betting(first);
 			lock (s.Sync) Gather();
 			await Pause(600);
+			if (!allIn && r < 3) allIn = await AllInOffers();
 		}
 		// A hand won uncontested: its show-cards offers (the winner's, the folders') are answered before the result, which
 		// clears the seats' cards: the answers or the offer's time-out (at the table's pace).
@@ -953,24 +967,36 @@ public class CashTable
 		var live = Live();
 		bool shown = live.Count > 1;
 		while (shown && board.Count < 5) board.Add(Draw());
+		while (shown && board2?.Count < 5) board2.Add(Draw());
 		var potResults = new JsonArray();
 		var won = new Dictionary<TableSeat, long>();
-		foreach (var (amount, eligible) in Pots())
+		var entries = new List<JsonObject>();
+		// Each run's winners of its share of the pot (a player who played it safe has been paid: the share is the house's).
+		JsonArray Award(long amount, List<TableSeat> eligible, List<string> cards)
 		{
-			var best = eligible.Select(x => (Seat: x, Value: HandEvaluator.Best(x.Hole, board, Omaha).Score)).ToList();
+			var best = eligible.Select(x => (Seat: x, Value: HandEvaluator.Best(x.Hole, cards, Omaha).Score)).ToList();
 			long top = best.Max(b => b.Value);
 			var winners = Rotation(dealer).Where(x => best.Any(b => b.Seat == x && b.Value == top)).ToList();
+			var list = new JsonArray();
 			for (int i = 0; i < winners.Count; i++)
 			{
 				long share = amount / winners.Count + (i < amount % winners.Count ? 1 : 0);
-				winners[i].Chips += share;
+				if (!safe.Contains(winners[i])) winners[i].Chips += share;
 				won[winners[i]] = won.GetValueOrDefault(winners[i]) + share;
+				var entry = new JsonObject { ["seat"] = winners[i].No, ["winChip"] = share };
+				entries.Add(entry);
+				list.Add(entry);
 			}
-			potResults.Add(new JsonObject { ["winners"] = new JsonArray(winners.Select(x => (JsonNode)new JsonObject { ["seat"] = x.No, ["winChip"] = amount / winners.Count + (winners.IndexOf(x) < amount % winners.Count ? 1 : 0) }).ToArray()) });
+			return list;
 		}
-		foreach (var pot in potResults)
-			foreach (var w in pot["winners"].AsArray())
-				w["playerChip"] = hand.First(x => x.No == (int)w["seat"]).Chips;
+		foreach (var (amount, eligible) in Pots())
+		{
+			// Run twice: the first run's half (with the odd chip) and the second's.
+			var pot = new JsonObject { ["winners"] = Award(board2 == null ? amount : amount - amount / 2, eligible, board) };
+			if (board2 != null) pot["winnersInRunItMore"] = new JsonArray(Award(amount / 2, eligible, board2));
+			potResults.Add(pot);
+		}
+		foreach (var w in entries) w["playerChip"] = hand.First(x => x.No == (int)w["seat"]).Chips;
 		var result = new JsonObject { ["potResults"] = potResults };
 		if (shown)
 		{
@@ -1001,6 +1027,66 @@ public class CashTable
 			["attributes"] = new JsonObject { ["DrawByeShowCard"] = true }, ["timeout"] = 5, ["timestamp"] = Stamp()
 		};
 		foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId)) Send(w, "RequestSelection", offer.DeepClone());
+	}
+
+	/// <summary>A cash table's all-in before the river, no one left to bet: the players still in are asked whether to run it
+	/// twice (not at all-in-or-fold and fixed-limit tables; the server's players accept), then each offered to play it safe
+	/// for the hand's share of the pots by its chance to win (TurnSeat PlayItSafeConfirmation to the table); taken, it is
+	/// paid at once in place of the showdown's result. False when this is no such all-in.</summary>
+	async Task<bool> AllInOffers()
+	{
+		List<TableSeat> live, asking;
+		Dictionary<TableSeat, JsonObject> answers = new();
+		lock (s.Sync)
+		{
+			live = Live();
+			if (Tour != null || live.Count < 2 || live.Count(x => !x.AllIn) > 1) return false;
+			asking = live.Where(x => !x.Bot && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
+		}
+		if (Limit != "All-in or Fold Limit" && Limit != "Fixed Limit")
+		{
+			answers = await Ask(asking.ToDictionary(x => x, _ => new JsonArray(new JsonObject { ["flag"] = "RunItTwice" }, new JsonObject { ["flag"] = "RunItOnce" })));
+			lock (s.Sync)
+				if (live.All(x => x.Bot || Lobby.Text(answers.GetValueOrDefault(x)?["flag"]) == "RunItTwice")) board2 = board.ToList();
+		}
+		List<(long Amount, List<TableSeat> Eligible)> pots;
+		List<string> known;
+		lock (s.Sync) (pots, known) = (Pots(), board.ToList());
+		var shares = pots.Select(p => HandEvaluator.Equities(p.Eligible.Select(x => x.Hole).ToList(), known, Omaha)).ToList();
+		var offers = asking.ToDictionary(x => x, x => pots.Select((p, i) => p.Eligible.Contains(x) ? (long)(p.Amount * shares[i][p.Eligible.IndexOf(x)]) : 0).Sum());
+		foreach (var x in offers.Where(o => o.Value <= 0).Select(o => o.Key).ToList()) offers.Remove(x);
+		if (offers.Count == 0) return true;
+		lock (s.Sync) All("TurnSeat", new JsonObject { ["seats"] = new JsonArray(offers.Keys.Select(x => (JsonNode)x.No).ToArray()), ["timeout"] = 5, ["status"] = "PlayItSafeConfirmation" });
+		answers = await Ask(offers.ToDictionary(o => o.Key, o => new JsonArray(new JsonObject { ["flag"] = "PlayItSafe", ["chip"] = o.Value }, new JsonObject { ["flag"] = "NoPlayItSafe" })));
+		lock (s.Sync)
+			foreach (var (x, action) in answers)
+				if (Lobby.Text(action["flag"]) == "PlayItSafe" && !x.Folded && Seats[x.No] == x)
+				{
+					x.Chips += offers[x];
+					safe.Add(x);
+					Result(x, "PlayItSafe", offers[x]);
+				}
+		return true;
+	}
+
+	/// <summary>Asks each seat's account the question (RequestSelection with the seat's actions) and waits for the answers
+	/// (AwaitOffers): the actions answered, by seat.</summary>
+	async Task<Dictionary<TableSeat, JsonObject>> Ask(Dictionary<TableSeat, JsonArray> questions)
+	{
+		lock (s.Sync)
+			foreach (var (x, actions) in questions)
+			{
+				asked[x] = null;
+				foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
+					Send(w, "RequestSelection", new JsonObject { ["actions"] = actions.DeepClone(), ["timeout"] = 5, ["timestamp"] = Stamp() });
+			}
+		await AwaitOffers(x => asked.TryGetValue(x, out var a) && a == null, x => asked.Remove(x));
+		lock (s.Sync)
+		{
+			var answers = new Dictionary<TableSeat, JsonObject>(asked);
+			asked.Clear();
+			return answers;
+		}
 	}
 
 	/// <summary>A bounty game: each player knocked out gives a bounty (the game's, or a mystery one drawn from the
