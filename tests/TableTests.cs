@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using TMPro;
 using UnityEngine;
@@ -376,6 +377,45 @@ public class TableTests
 			change(t);
 			ServerHost.State.Tables.Add(t);
 		}
+	}
+
+	/// A heads-up table of the test's own whose big blind is my whole stack: all in at the blinds (as the small blind, a
+	/// tap on all-in for the rest), called by the server's player.
+	static CashTable AllInTable(int tableNumber, out int seat)
+	{
+		AddTable(1, tableNumber, t => { t["sitters"] = 1; t["smallBlind"] = 50L; t["bigBlind"] = 100L; t["buyInMethods"]["min"] = 100L; });
+		return SitDown(1001, tableNumber, out seat, 1);
+	}
+
+	/// The board's cards (boardcards) or the second run's (boardCardForRunItTwice) as shown, null where none is.
+	static string[] Shown(string boardField) => ((Transform[])typeof(BoardCardLayer).GetField(boardField, BindingFlags.NonPublic | BindingFlags.Instance)
+		.GetValue(View().boardCardLayer.GetComponent<BoardCardLayer>())).Select(c => c != null && c.gameObject.activeSelf ? c.GetComponent<Card>().myCard : null).ToArray();
+
+	// G14 run it twice: the book's run-it-twice ticked, the client answers the server's question at the all-in with
+	// RunItTwice; the board is dealt twice and both are shown; each half of the pot goes to its run's winner (the
+	// evaluator on the hole cards and the boards shown), my stack as the server's.
+	[Fact]
+	public void AllInRunItTwice()
+	{
+		var table = AllInTable(11, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		var twice = pad.bookView.GetComponent<BookView>().runItTwice.GetComponent<PreCheckButton>();
+		twice.btnFrame.onClick.Invoke();
+		Assert.True(twice.isChecked);
+		Client.RunUntil(() => { TapWhenShown(pad, pad.BTN_ACTION_ALLIN); return Sent("RunItTwice"); }, "the answer to run it twice", 40);
+		List<string> mine, theirs;
+		lock (ServerHost.State.Sync)
+			(mine, theirs) = (table.Seats[seat].Hole.ToList(), table.Seats.First(x => x != null && x.Bot).Hole.ToList());
+		string[] first = null, second = null;
+		Client.RunUntil(() => (first = Shown("boardcards")).All(c => c != null) & (second = Shown("boardCardForRunItTwice")).All(c => c != null), "both boards", 40);
+		Assert.Equal(10, first.Concat(second).Distinct().Count());
+		// Half the pot of 200 to each run's winner (a tie splits it).
+		long Run(string[] board) => Math.Sign(HandEvaluator.Best(mine, board).Score.CompareTo(HandEvaluator.Best(theirs, board).Score)) * 50 + 50;
+		long stack = Run(first) + Run(second);
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return !table.Seats[seat].InHand; }, "the hand's end", 40);
+		lock (ServerHost.State.Sync)
+			Assert.Equal(stack, table.Seats[seat].Chips);
+		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(stack), "my stack as the server's");
 	}
 
 	static long Cash()
