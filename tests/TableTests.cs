@@ -418,6 +418,26 @@ public class TableTests
 		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(stack), "my stack as the server's");
 	}
 
+	// G14 play it safe: at the all-in the pad offers to play it safe for the server's amount; a tap on it sends
+	// PlayItSafe with the amount, the seat shows it, and after the hand my stack is that amount, as the server's.
+	[Fact]
+	public void AllInPlayItSafe()
+	{
+		var table = AllInTable(12, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		var safe = pad.playItSafeLayer.GetComponent<PlayItSafeView>();
+		Client.RunUntil(() => { TapWhenShown(pad, pad.BTN_ACTION_ALLIN); return safe.isOpened && safe.playerPanel.gameObject.activeSelf; }, "the offer to play it safe", 40);
+		long amount = safe.playItSafeAmount;
+		Assert.True(amount > 0 && amount <= 200, "a share of the pot");
+		safe.OnClickRunButton();
+		Client.RunUntil(() => Sent("PlayItSafe", amount), "PlayItSafe sent");
+		Client.RunUntil(() => Text(Box(seat).infoText) == "+ " + Dollars(amount), "the seat playing it safe");
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return !table.Seats[seat].InHand; }, "the hand's end", 40);
+		lock (ServerHost.State.Sync)
+			Assert.Equal(amount, table.Seats[seat].Chips);
+		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(amount), "my stack as the server's");
+	}
+
 	static long Cash()
 	{
 		lock (ServerHost.State.Sync)
