@@ -412,6 +412,11 @@ public class TableTests
 		// Half the pot of 200 to each run's winner (a tie splits it).
 		long Run(string[] board) => Math.Sign(HandEvaluator.Best(mine, board).Score.CompareTo(HandEvaluator.Best(theirs, board).Score)) * 50 + 50;
 		long stack = Run(first) + Run(second);
+		int bot;
+		lock (ServerHost.State.Sync)
+			bot = table.Seats.First(x => x != null && x.Bot).No;
+		Client.RunUntil(() => Model().runItMoreWinner.Count > 0, "the second run's winners");
+		Assert.Equal(new[] { (seat, Run(second) >= 50), (bot, Run(second) <= 50) }.Where(w => w.Item2).Select(w => w.Item1).OrderBy(n => n), Model().runItMoreWinner.OrderBy(n => n));
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return !table.Seats[seat].InHand; }, "the hand's end", 40);
 		lock (ServerHost.State.Sync)
 			Assert.Equal(stack, table.Seats[seat].Chips);
