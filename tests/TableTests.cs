@@ -388,7 +388,7 @@ public class TableTests
 	}
 
 	/// The board's cards (boardcards) or the second run's (boardCardForRunItTwice) as shown, null where none is.
-	static string[] Shown(string boardField) => ((Transform[])typeof(BoardCardLayer).GetField(boardField, BindingFlags.NonPublic | BindingFlags.Instance)
+	static string[] BoardShown(string boardField) => ((Transform[])typeof(BoardCardLayer).GetField(boardField, BindingFlags.NonPublic | BindingFlags.Instance)
 		.GetValue(View().boardCardLayer.GetComponent<BoardCardLayer>())).Select(c => c != null && c.gameObject.activeSelf ? c.GetComponent<Card>().myCard : null).ToArray();
 
 	// G14 run it twice: the book's run-it-twice ticked, the client answers the server's question at the all-in with
@@ -407,7 +407,7 @@ public class TableTests
 		lock (ServerHost.State.Sync)
 			(mine, theirs) = (table.Seats[seat].Hole.ToList(), table.Seats.First(x => x != null && x.Bot).Hole.ToList());
 		string[] first = null, second = null;
-		Client.RunUntil(() => (first = Shown("boardcards")).All(c => c != null) & (second = Shown("boardCardForRunItTwice")).All(c => c != null), "both boards", 40);
+		Client.RunUntil(() => (first = BoardShown("boardcards")).All(c => c != null) & (second = BoardShown("boardCardForRunItTwice")).All(c => c != null), "both boards", 40);
 		Assert.Equal(10, first.Concat(second).Distinct().Count());
 		// Half the pot of 200 to each run's winner (a tie splits it).
 		long Run(string[] board) => Math.Sign(HandEvaluator.Best(mine, board).Score.CompareTo(HandEvaluator.Best(theirs, board).Score)) * 50 + 50;
