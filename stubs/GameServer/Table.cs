@@ -1,7 +1,8 @@
 // Stand-in for the game server's tables (the real server is not here): one CashTable per tables/cash element, with
 // seats for the accounts and for the server's own simple players (seated from the element's "sitters"), real hands
 // (shuffled deck, blinds, four betting rounds, side pots, showdown with HandEvaluator, run it twice and play it safe at
-// an all-in) and the packets of the table channel that the client's GamesApi* handlers read. Each Enter or Watch opens a new server channel (100 and up).
+// an all-in) and the packets of the table channel that the client's GamesApi* handlers read. Each Enter or Watch opens a
+// new server channel (100 and up).
 // A Sit & Go, jackpot or scheduled tournament runs on the same table with its entries' chips: levels, antes, breaks,
 // eliminations with their ranks and prizes, the offer to play a similar game again, and the end of the game.
 using System.Security.Cryptography;
