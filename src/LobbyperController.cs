@@ -332,7 +332,6 @@ public class LobbyperController : MonoBehaviour {
 
 		startIconImgTransform.gameObject.SetActive(false);
 		levelDataSet.Clear();
-		prizeStructureList.Clear();
 		prizeDataSet.Clear();
 		prizeOrderDataSet.Clear();
 		tableDataSet.Clear();
@@ -346,6 +345,8 @@ public class LobbyperController : MonoBehaviour {
 		if (TournamentStructurePanelController.ctrl != null) {
 			TournamentStructurePanelController.ctrl.closePanel(true);
 		}
+		// The structure panel holds this list: its closing resets the payout band from it.
+		prizeStructureList.Clear();
 		if (TournamentQualifiersPanelController.ctrl != null) {
 			TournamentQualifiersPanelController.ctrl.closePanel(true);
 		}

@@ -132,6 +132,11 @@ public class TournamentLobbyTests
 
 		Assert.StartsWith("1,500", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
 		Assert.EndsWith("Late Night Deepstack: good luck at the tables.", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
+
+		// Back to the list with the structure panel open on the second payout band (13 entrants): it closes.
+		page.OnClickStructureBtn();
+		Lobby.headerView.GetComponent<HeaderController>().OnClickBackButton();
+		Assert.False(structure.structurePanel.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 
