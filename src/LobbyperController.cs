@@ -2594,6 +2594,7 @@ public class LobbyperController : MonoBehaviour {
                     // A free game (or a free re-entry) skips the payment popup. A protected game
                     // asks for the password first unless this is a re-entry after busting.
                     if ((isReEnter && gameDataSet["buyInMethods"]["methods"].Count == 0 && (!reEnterOriginInfo.HasField("currency") || Format.ToInt(reEnterOriginInfo["currency"]["value"]) == 0)) || (!isReEnter && gameDataSet["buyInMethods"]["methods"].Count == 0)) {
+                        buyInAmount = 0; // the join's notice reads it; only the payment popup's path sets it
                         if (gameDataSet.HasField("passwordProtected") && Format.ToBool(gameDataSet["passwordProtected"]) && !isReEnter) {
                             if (!(!isReEnterPossible && Format.ToString(gameDataSet["registrationState"]) == "Registering" && isRanked && reEnterInfo.HasField("isReEnterPeriod"))) {
                                 showPrivatePopup(true);

@@ -252,6 +252,27 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
+	// L8 free after paid: the freeroll's notice names no price (not the paid game's entry registered before it).
+	[Fact]
+	public void L8_FreerollAfterAPaidGameShowsNoPrice()
+	{
+		ResetServer();
+		try
+		{
+			Client.LogIn();
+			TapRegister(Open(2004));
+			Client.RunUntil(() => Popup.privatePopup.gameObject.activeSelf, "the password prompt");
+			Popup.privatePassword.text = "Club";
+			Popup.OnClickPrivateContinueBtn();
+			Assert.Equal(Registered("$2.20"), Shown(text => text != ""));
+			Popup.OnClickOneButton();
+			Open(2001).OnClickRegisterBtn();
+			Client.RunUntil(() => Alice(2001).Item4 == 1, "the registration");
+			Assert.Equal(Lang("tournament", "successfully-registered-nonecashinfo"), Shown(text => text != ""));
+		}
+		finally { ResetServer(); }
+	}
+
 	// L10: My tournaments lists the games alice is in and opens their lobby; a fifth game is refused with the limit's notice.
 	[Fact]
 	public void L10_MyTournamentsAndTheFourGameLimit()
