@@ -1323,7 +1323,7 @@ public class CommonUiBuyInPopup : MonoBehaviour
         if (amount < fixedMinValue)
         {
             string message = Format.ToString(Global.global.langCommonMessage["GC-buyin-error-higher-than-minimum"]);
-            Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(message, 1, () => { });
+            Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(message, 0, () => { });
             _setAmount("min");
 
             return false;
@@ -1331,7 +1331,7 @@ public class CommonUiBuyInPopup : MonoBehaviour
         else if (amount > fixedMaxValue)
         {
             string message = Format.ToString(Global.global.langCommonMessage["GC-buyin-error-lower-than-maximum"]);
-            Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(message, 1, () => { });
+            Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(message, 0, () => { });
             _setAmount("max");
 
             return false;

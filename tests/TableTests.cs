@@ -32,17 +32,23 @@ public class TableTests
 	/// popup's button. (The server keeps a seat when the socket goes: each test sits at a table of its own.)
 	internal static CashTable SitDown(int gameNumber, int tableNumber, out int seat, int dollars = 50)
 	{
+		var table = TapEmptySeat(gameNumber, tableNumber, out seat, out long cash);
+		BuyIn(seat, dollars, cash);
+		return table;
+	}
+
+	/// Opens the table and taps its first empty seat; gives alice's cash before the buy-in.
+	static CashTable TapEmptySeat(int gameNumber, int tableNumber, out int seat, out long cash)
+	{
 		OpenTable(gameNumber, tableNumber);
 		var table = ServerTable(gameNumber, tableNumber);
 		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
-		long cash;
 		lock (ServerHost.State.Sync)
 		{
 			seat = Array.FindIndex(table.Seats, x => x == null);
 			cash = ServerHost.State.FindAccount("alice").Cash;
 		}
 		Input.Tap(Box(seat).transform.position);
-		BuyIn(seat, dollars, cash);
 		return table;
 	}
 
@@ -438,5 +444,25 @@ public class TableTests
 		popup.OnClickPrivateContinueBtn();
 		BuyIn(seat, 30, cash);
 		Assert.False(popup.privatePopup.gameObject.activeSelf);
+	}
+
+	// G2/G5 buy-in below the table's minimum: the message's OK closes only the message (not the table), the amount is
+	// back at the minimum, and a right amount then seats her.
+	[Fact]
+	public void BuyInBelowTheMinimumKeepsTheTable()
+	{
+		AddTable(1, 11, t => { });
+		TapEmptySeat(1001, 11, out int seat, out long cash);
+		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
+		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");
+		buyIn.buyInAmountValueInput.text = "5";
+		buyIn.OnClickedBuyInBtn();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		Assert.Equal("The buy-in must be at least the table minimum.", popup.bodyText.text);
+		popup.OnClickOneButton();
+		Engine.RunFor(2);
+		Assert.True(Client.InScene("GameScene"), "still at the table");
+		Assert.Equal((true, "$10"), (buyIn.isCompletelyOpened, buyIn.buyInAmountValueInput.text));
+		BuyIn(seat, 30, cash);
 	}
 }
