@@ -168,6 +168,22 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// Back to the lobby from a table: the table's list, each row once, and no error (the restrictions reach the home view,
+	// which the scene starts before the lobby hides it).
+	[Fact]
+	public void BackFromATableListsEachRowOnce()
+	{
+		TableTests.OpenTable(1001, 2);
+		Client.RunUntil(() => TableTests.Model().category == "cash", "the table");
+		TableInfoViewController.tableInfoViewController.goLobby();
+		Client.RunUntil(() => Client.InScene("IntroScene") && Lobby.cashGamesView.gameObject.activeSelf && Rows().Length > 0, "the list");
+		Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
+		WaitRows("Boa", "Anaconda", "Finch", "Eagle");
+		Engine.RunFor(1);
+		Assert.Equal(new[] { "Boa", "Anaconda", "Finch", "Eagle" }, Rows());
+		Assert.Empty(Engine.Errors);
+	}
+
 	// L3: the filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
 	// "hide full tables" then hides the full table, and is kept for the next visit.
 	[Fact]
