@@ -736,7 +736,7 @@ public class CashGamesController : MonoBehaviour {
         if (_item.HasField("title") && _item["title"].HasField("text") && Format.ToLong(_item["buyInMethods"]["min"]) >= maxStakes * 20 && Format.ToLong(_item["buyInMethods"]["max"]) <= maxStakes * 50)
         {
             string shortText = "(Short)";
-            _item.SetField("displayTitle", string.Format("{0} {1}", _item["title"]["text"], shortText));
+            _item.SetField("displayTitle", string.Format("{0} {1}", Format.ToString(_item["title"]["text"]), shortText));
         }
 
         result += "-" + Common.pad(Format.ToString(_item["gameNumber"]), 12, '0');

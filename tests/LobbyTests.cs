@@ -184,6 +184,15 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// L3: a short-buy-in table (its buy-in 20 to 50 big blinds) is titled with "(Short)" after its name.
+	[Fact]
+	public void L3_ShortBuyInTableTitled()
+	{
+		lock (State.Sync) State.Tables.First(t => (int)t["gameNumber"] == 1003)["buyInMethods"]["max"] = 50000L;
+		Client.LogIn();
+		OpenHoldem("High", "Dragon (Short)");
+	}
+
 	// L3: the filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
 	// "hide full tables" then hides the full table, and is kept for the next visit.
 	[Fact]
