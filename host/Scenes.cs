@@ -34,6 +34,9 @@ public static class Scenes
 			("LobbyCanvas/jackpotRegisterPopupPanel", new string[0]), ("LobbyCanvas/privatePopup", new string[0]), // and the password prompt
 			("LobbyCanvas/incorrectPasswordText", new string[0]),
 			("LobbyCanvas/checkBox", new[] { "UnityEngine.UI.Toggle isOn=False" }), // the popups' "don't show again", unticked
+			// The login view's remember-password and auto-login, unticked.
+			("LobbyCanvas/isRememberPassword", new[] { "UnityEngine.UI.Toggle isOn=False" }),
+			("LobbyCanvas/isAutoLogin", new[] { "UnityEngine.UI.Toggle isOn=False" }),
 			("LobbyCanvas/wrongCode", new string[0]), ("LobbyCanvas/resendRequested", new string[0]),
 			// The lobby's views, each with its controller; the cash list's row prefab and stakes chips.
 			("LobbyCanvas/introView", new[] { "IntroViewController" }),

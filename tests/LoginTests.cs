@@ -52,6 +52,8 @@ public class LoginTests
 		Assert.False(string.IsNullOrEmpty(Global.global.sessionToken));
 		Assert.Equal("alice", ServerHost.State.ByInternalToken(Global.global.internalToken).Id);
 		Assert.Equal("Alice", Format.ToString(Global.global.profile["name"]));
+		// The remember-password and auto-login boxes left unticked: neither the password nor auto-login is saved.
+		Assert.Equal(("False", false), (PlayerPrefs.GetString("isAutoLogin"), PlayerPrefs.HasKey("keyScriptPw")));
 		Assert.Empty(Engine.Errors);
 	}
 
