@@ -67,6 +67,10 @@ public class TournamentGamesController : MonoBehaviour {
 
     public void OnMessageInitPageLoad() {
         tournamentType = Global.global.selectedPlayView == LobbyMenu.SngGames ? "sitgo" : "scheduled";
+        // the home view starts the state filter as "Late Reg" (IntroViewController.Start): the chip "Late Registering"
+        if (Global.global.selectedTournamentStateFilterCategory == "Late Reg") {
+            Global.global.selectedTournamentStateFilterCategory = "Late Registering";
+        }
         initWsPageLoad();
     }
 

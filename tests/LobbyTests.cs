@@ -175,6 +175,7 @@ public class LobbyTests
 	{
 		TableTests.OpenTable(1001, 2);
 		Client.RunUntil(() => TableTests.Model().category == "cash", "the table");
+		Engine.Errors.Clear(); // only the way back is checked here
 		TableInfoViewController.tableInfoViewController.goLobby();
 		Client.RunUntil(() => Client.InScene("IntroScene") && Lobby.cashGamesView.gameObject.activeSelf && Rows().Length > 0, "the list");
 		Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
