@@ -180,6 +180,32 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// Back to the lobby from a table: the table's list, each row once, and no error (the restrictions reach the home view,
+	// which the scene starts before the lobby hides it).
+	[Fact]
+	public void BackFromATableListsEachRowOnce()
+	{
+		TableTests.OpenTable(1001, 2);
+		Client.RunUntil(() => TableTests.Model().category == "cash", "the table");
+		Engine.Errors.Clear(); // only the way back is checked here
+		TableInfoViewController.tableInfoViewController.goLobby();
+		Client.RunUntil(() => Client.InScene("IntroScene") && Lobby.cashGamesView.gameObject.activeSelf && Rows().Length > 0, "the list");
+		Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
+		WaitRows("Boa", "Anaconda", "Finch", "Eagle");
+		Engine.RunFor(1);
+		Assert.Equal(new[] { "Boa", "Anaconda", "Finch", "Eagle" }, Rows());
+		Assert.Empty(Engine.Errors);
+	}
+
+	// L3: a short-buy-in table (its buy-in 20 to 50 big blinds) is titled with "(Short)" after its name.
+	[Fact]
+	public void L3_ShortBuyInTableTitled()
+	{
+		lock (State.Sync) State.Tables.First(t => (int)t["gameNumber"] == 1003)["buyInMethods"]["max"] = 50000L;
+		Client.LogIn();
+		OpenHoldem("High", "Dragon (Short)");
+	}
+
 	// L3: the filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
 	// "hide full tables" then hides the full table, and is kept for the next visit.
 	[Fact]
