@@ -230,6 +230,18 @@ public class LobbyTests
 		Assert.Equal("Anaconda", Format.ToString(Global.global.selectedItem["title"]["text"]));
 	}
 
+	/// Opens the micro-stakes Blitz list and taps the pool's row: its buy-in popup.
+	internal static CommonUiBuyInPopup OpenBlitzBuyIn()
+	{
+		Lobby.OnClickBlitzGames();
+		Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
+		WaitRows("Blitz Poker");
+		Row<BodyRowController>("Blitz").btnFrame.onClick.Invoke();
+		var popup = CommonUiBuyInPopup.buyInPopup;
+		Client.RunUntil(() => popup.isCompletelyOpened, "the buy-in popup");
+		return popup;
+	}
+
 	// L5: a Blitz pool's row opens the buy-in popup; two tables at the default $25 join the pool and open GameScene.
 	[Fact]
 	public void L5_BlitzJoinsTwoTables()
@@ -239,14 +251,9 @@ public class LobbyTests
 		long cash = alice.Cash;
 		try
 		{
-			Lobby.OnClickBlitzGames();
+			var popup = OpenBlitzBuyIn();
 			Assert.Equal("Blitz Poker", Title);
-			Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
-			WaitRows("Blitz Poker");
 			Assert.Equal("37", Row<BodyRowController>("Blitz").players.text);
-			Row<BodyRowController>("Blitz").btnFrame.onClick.Invoke();
-			var popup = CommonUiBuyInPopup.buyInPopup;
-			Client.RunUntil(() => popup.isCompletelyOpened, "the buy-in popup");
 			Assert.Equal(("$25", "$10", "$50", "1"), (popup.buyInAmountValueInput.text, popup.minValueText.text, popup.maxValueText.text, popup.tableEntryValueText.text));
 			popup.OnClickedTableNumberBtn("plus");
 			popup.OnClickedBuyInBtn();

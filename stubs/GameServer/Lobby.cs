@@ -291,7 +291,7 @@ public static class Lobby
 	public static JsonObject RegisteredGames(ServerState s, Account acc)
 	{
 		var elements = new JsonArray();
-		foreach (var t in s.CashTables.Values.Where(t => t.Tour == null && t.Seats.Any(x => x?.AccountId == acc.Id)))
+		foreach (var t in s.CashTables.Values.Where(t => t.Tour == null && t.Pool == null && t.Seats.Any(x => x?.AccountId == acc.Id)))
 			elements.Add(new JsonObject { ["gameNumber"] = t.GameNumber, ["tableNumber"] = t.TableNumber, ["playType"] = "Cash", ["gameState"] = "Running" });
 		foreach (var t in s.Tournaments.Where(t => t.State == "Announced" || t.State == "Running"))
 		{

@@ -42,7 +42,7 @@ public class TableWatcher
 	public string AccountId;
 }
 
-public class CashTable
+public partial class CashTable
 {
 	static readonly string[] botNames = { "Rex", "Mia", "Ozzy", "Lena", "Kai", "Nora", "Ivo", "Tess", "Ugo", "Vera" };
 	public const int TurnTimeout = 15, BuyInTimeout = 30;
@@ -1434,6 +1434,7 @@ public static class Tables
 
 	public static bool Handle(ServerState s, Connection conn, Account acc, string type, int? channel, JsonObject payload, List<(string Type, JsonNode Payload)> replies)
 	{
+		if (Blitz.Handle(s, conn, acc, type, channel, payload, replies)) return true;
 		if (type == "TryJoin" && payload["gameNumber"] != null) _ = StartSoon(s, Lobby.Number(payload["gameNumber"]));
 		if (type == "Enter" || type == "Watch")
 		{

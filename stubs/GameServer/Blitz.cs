@@ -1,0 +1,149 @@
+// Stand-in for the game server's Blitz pools (the real server is not here): each entry of a pool (games/zone-cash,
+// Lobby.JoinZone) plays at a table of the pool: a CashTable of its own with the pool's blinds and bounds, the server's
+// players in the other seats and the entry's stack, on the channel of its Enter. GiveUpPlayNow (the fast fold) takes
+// the entry out of its hand at once and seats it at a new table of the pool on the same channel (a new TableState);
+// Leave pays its stack back to the account and ends the entry. A pool with fewer players than a table's seats deals
+// short-handed (features.lessThanFullStarted, LessThanFullStarted) until it fills: LessThanFullEnd, then a full table.
+using System.Text.Json.Nodes;
+
+namespace GameServer;
+
+public partial class CashTable
+{
+	/// <summary>The Blitz pool (its tables element) that this table belongs to, or null.</summary>
+	public JsonObject Pool;
+	/// <summary>Dealt with fewer players than seats: the pool had too few when the table was made.</summary>
+	bool lessThanFull;
+
+	/// <summary>A new table of the pool (the next table number) with the entry seated on its stack; the server's players
+	/// fill the other seats as far as the pool has players.</summary>
+	internal static CashTable SeatAtNewTable(ServerState s, JsonObject pool, Account acc, JsonObject entry, long chips)
+	{
+		int g = (int)pool["gameNumber"], seats = (int)pool["seats"];
+		int players = Math.Min(seats, Lobby.ZonePlayers(s, pool));
+		var data = pool.DeepClone().AsObject();
+		data.Remove("players");
+		data["tableNumber"] = s.CashTables.Values.Where(t => t.Pool == pool).Select(t => t.TableNumber).DefaultIfEmpty(0).Max() + 1;
+		data["sitters"] = players - 1;
+		var table = new CashTable(s, data) { Pool = pool, lessThanFull = players < seats };
+		s.CashTables[$"{g}-{table.TableNumber}"] = table;
+		int no = Array.FindIndex(table.Seats, x => x == null);
+		table.Seats[no] = new TableSeat
+		{
+			No = no, AccountId = acc.Id, Id = acc.ExternalId, Name = acc.Nickname ?? acc.Name, Avatar = acc.Avatar, Chips = chips, SitIn = true, Entry = entry
+		};
+		table.Data["sitters"] = table.Seats.Count(y => y != null);
+		if (table.lessThanFull) _ = table.AwaitFullPool(table.Seats[no]);
+		return table;
+	}
+
+	/// <summary>Follows the table on the channel: its TableState (short-handed: with lessThanFullStarted, then
+	/// LessThanFullStarted).</summary>
+	internal void OpenBlitz(Connection conn, string accountId, int channel)
+	{
+		var w = new TableWatcher { Conn = conn, Channel = channel, AccountId = accountId };
+		Watchers.Add(w);
+		var state = TableState(w);
+		if (lessThanFull) state["features"]["lessThanFullStarted"] = true;
+		Send(w, "TableState", state);
+		if (lessThanFull) Send(w, "LessThanFullStarted", new JsonObject());
+	}
+
+	/// <summary>The entry leaves this table: out of its hand (folded) at once, its seat emptied, the table closed.</summary>
+	void TakeOut(TableWatcher w, TableSeat x)
+	{
+		Watchers.Remove(w);
+		if (hand.Contains(x) && !x.Folded)
+		{
+			if (turn == x.No && pending != null) pending.TrySetResult(new JsonObject { ["action"] = new JsonObject { ["flag"] = "Fold" } });
+			else Fold(x);
+		}
+		Empty(x);
+		finished = true;
+	}
+
+	/// <summary>The fast fold: the entry moves, with its stack, to a new table of the pool on the same channel.</summary>
+	void MoveToNewTable(TableWatcher w, TableSeat x)
+	{
+		TakeOut(w, x);
+		var acc = s.FindAccount(x.AccountId);
+		SeatAtNewTable(s, Pool, acc, x.Entry, x.Chips).OpenBlitz(w.Conn, acc.Id, w.Channel);
+	}
+
+	/// <summary>A short-handed table: once the pool has a table's players, LessThanFullEnd (the client looks for its
+	/// next table), and the entry moves to a full table when out of a hand.</summary>
+	async Task AwaitFullPool(TableSeat x)
+	{
+		while (true)
+		{
+			await Task.Delay(500);
+			lock (s.Sync)
+			{
+				if (finished || Seats[x.No] != x) return;
+				var w = Watchers.FirstOrDefault(v => v.AccountId == x.AccountId);
+				if (w == null || Lobby.ZonePlayers(s, Pool) < Seats.Length || (hand.Contains(x) && !x.Folded)) continue;
+				Send(w, "LessThanFullEnd", new JsonObject());
+				MoveToNewTable(w, x);
+				return;
+			}
+		}
+	}
+}
+
+/// <summary>The Blitz packets: Enter for a pool's entry; GiveUpPlayNow and Leave on a pool table's channel.</summary>
+public static class Blitz
+{
+	/// <summary>False when the packet is not a Blitz one (the tables or the lobby handle it).</summary>
+	public static bool Handle(ServerState s, Connection conn, Account acc, string type, int? channel, JsonObject payload, List<(string Type, JsonNode Payload)> replies)
+	{
+		if (type == "Enter" && FindPool(s, Lobby.Number(payload["gameNumber"])) is JsonObject pool)
+		{
+			Enter(s, conn, acc, pool, Lobby.Number(payload["entryIndex"]), replies);
+			return true;
+		}
+		if (channel == null || (type != "GiveUpPlayNow" && type != "Leave")) return false;
+		foreach (var table in s.CashTables.Values.Where(t => t.Pool != null))
+		{
+			var w = table.Watchers.FirstOrDefault(x => x.Conn == conn && x.Channel == channel);
+			if (w == null) continue;
+			table.BlitzPacket(w, acc, type, payload);
+			return true;
+		}
+		return false;
+	}
+
+	static JsonObject FindPool(ServerState s, int? gameNumber) =>
+		s.Tables.FirstOrDefault(t => t["tableNumber"] == null && (int)t["gameNumber"] == gameNumber);
+
+	/// <summary>The entry's table (a new one on its buy-in the first time), followed on a new channel.</summary>
+	static void Enter(ServerState s, Connection conn, Account acc, JsonObject pool, int? entryIndex, List<(string Type, JsonNode Payload)> replies)
+	{
+		var entry = s.ZoneEntries.GetValueOrDefault((int)pool["gameNumber"])?.FirstOrDefault(e => (string)e["account"] == acc.Id && (int)e["entryIndex"] == entryIndex);
+		if (entry == null)
+		{
+			replies.Add(("EnterFailure", new JsonObject { ["gameNumber"] = pool["gameNumber"].DeepClone(), ["failure"] = "605 No such entry" }));
+			return;
+		}
+		var table = s.CashTables.Values.FirstOrDefault(t => t.Pool == pool && t.Seats.Any(x => x?.Entry == entry)) ?? CashTable.SeatAtNewTable(s, pool, acc, entry, Lobby.Long(entry["amount"]));
+		table.OpenBlitz(conn, acc.Id, s.NextChannel++);
+		TableExtras.Entered(table, table.Watchers.Last(), acc);
+	}
+}
+
+public partial class CashTable
+{
+	/// <summary>GiveUpPlayNow: the fast fold to a new table; Leave: the stack back to the balance, the entry ended.</summary>
+	public void BlitzPacket(TableWatcher w, Account acc, string type, JsonObject payload)
+	{
+		var x = SeatOf(acc.Id);
+		if (x == null) return;
+		if (type == "GiveUpPlayNow")
+		{
+			MoveToNewTable(w, x);
+			return;
+		}
+		TakeOut(w, x);
+		Credit(x, x.Chips);
+		s.ZoneEntries[GameNumber].Remove(x.Entry);
+	}
+}

@@ -1,0 +1,68 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// G11: Blitz play, through the lobby's pool row and the table's pad, against the server stand-in.
+[Collection("client")]
+public class BlitzTests
+{
+	static ServerState State => ServerHost.State;
+
+	/// The table where the server seats alice's entry, and her seat there.
+	static (CashTable Table, TableSeat Seat) Seated(int entryIndex)
+	{
+		lock (State.Sync)
+			return State.CashTables.Values.Where(t => t.Pool != null).SelectMany(t => t.Seats.Where(x => x?.AccountId == "alice" && (int)x.Entry["entryIndex"] == entryIndex).Select(x => (t, x))).Single();
+	}
+
+	static padViewController Pad(int channel) => TableTests.View(channel).padView.GetComponent<padViewController>();
+
+	static void WaitMyTurn(int channel) =>
+		Client.RunUntil(() => TableTests.Shown(Pad(channel).gameButtons, Pad(channel).BTN_ACTION_FOLD), "my turn at channel " + channel, 40);
+
+	// Two entries join the pool, each is dealt at a table of its own; a fold on the turn moves the entry at once to a new
+	// table (another table number) with its stack; closing one table pays its stack back and ends that entry.
+	[Fact]
+	public void FastFoldMovesToANewTableAndLeavingPaysTheStackBack()
+	{
+		Client.LogIn();
+		var popup = LobbyTests.OpenBlitzBuyIn();
+		popup.OnClickedTableNumberBtn("plus");
+		popup.OnClickedBuyInBtn();
+		Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
+		Client.RunUntil(() => Kpoker.kpoker.channelList.Count == 2 && Kpoker.kpoker.gView[1] != null && TableTests.Model(1).tableNumber > 0, "the second entry's table");
+		for (int channel = 0; channel < 2; channel++)
+		{
+			int entry = TableTests.Model(channel).entryIndex;
+			WaitMyTurn(channel);
+			var (table, seat) = Seated(entry);
+			Assert.Equal(table.TableNumber, TableTests.Model(channel).tableNumber);
+			long stack;
+			lock (State.Sync) stack = seat.Chips;
+			Pad(channel).BTN_ACTION_FOLD.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+			Client.RunUntil(() => TableTests.Model(channel).tableNumber != table.TableNumber, "the next table", 10);
+			var (next, moved) = Seated(entry);
+			Assert.NotEqual(table, next);
+			lock (State.Sync) Assert.Equal(stack, moved.Chips + moved.Committed);
+			Client.RunUntil(() => TableTests.Model(channel).tableNumber == next.TableNumber && TableTests.SeatsShowServer(next, channel), "the next table's seats and my stack");
+		}
+		// The table in view (none sliding in) at my turn, the stack waiting on me.
+		Client.RunUntil(() => !Kpoker.kpoker.isChannelChanging && TableTests.Shown(Pad(Kpoker.kpoker.gameChannel).gameButtons, Pad(Kpoker.kpoker.gameChannel).BTN_ACTION_FOLD), "my turn at the table in view", 40);
+		int leaving = Kpoker.kpoker.gameChannel, left = TableTests.Model(leaving).entryIndex;
+		long cash, back;
+		lock (State.Sync)
+		{
+			cash = State.Accounts["alice"].Cash;
+			back = Seated(left).Seat.Chips;
+		}
+		Kpoker.kpoker.closeTable();
+		Kpoker.kpoker.gView[leaving].GetComponentInChildren<CommonUiPopup>().OnClickTwoButtonRight();
+		Client.RunUntil(() => Kpoker.kpoker.channelList.Count == 1, "one table left");
+		Client.RunUntil(() => { lock (State.Sync) return State.ZoneEntries[5001].Count == 1; }, "the entry ended");
+		lock (State.Sync)
+		{
+			Assert.Equal(cash + back, State.Accounts["alice"].Cash);
+			Assert.NotEqual(left, (int)State.ZoneEntries[5001][0]["entryIndex"]);
+		}
+	}
+}
