@@ -2049,11 +2049,12 @@ public class PlayerArea : MonoBehaviour
 
     /// <summary>
     /// The local seat leaves with no motion. Others slide 5 units left, and the callback waits for
-    /// the slide when animations are allowed.
+    /// the slide when animations are allowed. A hidden seat (an empty one of a short-handed table)
+    /// gets no Update to slide in, so it leaves with no motion too.
     /// </summary>
     public void moveOutSeatForRush(CallbackMoveOutSeatsForRush _callback)
     {
-        bool isAllowAnimation = Kpoker.kpoker.gameChannel == getId();
+        bool isAllowAnimation = Kpoker.kpoker.gameChannel == getId() && gameObject.activeInHierarchy;
 
         model_isSeat = false;
         externalId = "";

@@ -65,4 +65,26 @@ public class BlitzTests
 			Assert.NotEqual(left, (int)State.ZoneEntries[5001][0]["entryIndex"]);
 		}
 	}
+
+	// A pool with fewer players than a table's seats deals short-handed (the server's players it has); once it fills
+	// (LessThanFullEnd) the entry moves to a full table, the short table's empty seats leaving with the others.
+	[Fact]
+	public void AShortPoolDealsShortHandedUntilItFills()
+	{
+		var pool = State.Tables.First(t => (int)t["gameNumber"] == 5001 && t["tableNumber"] == null);
+		lock (State.Sync) pool["players"] = 2;
+		Client.LogIn();
+		LobbyTests.OpenBlitzBuyIn().OnClickedBuyInBtn();
+		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && TableTests.Model(0).handNumber > 0, "a hand at the short table");
+		var (table, _) = Seated(0);
+		lock (State.Sync)
+		{
+			Assert.Equal(3, table.Seats.Count(x => x != null));
+			pool["players"] = 37;
+		}
+		Client.RunUntil(() => TableTests.Model(0).tableNumber != table.TableNumber, "the next table", 40);
+		var (next, _) = Seated(0);
+		lock (State.Sync) Assert.Equal(6, next.Seats.Count(x => x != null));
+		Client.RunUntil(() => TableTests.SeatsShowServer(next), "the full table's seats");
+	}
 }

@@ -37,12 +37,13 @@ public partial class CashTable
 		return table;
 	}
 
-	/// <summary>Follows the table on the channel: its TableState (short-handed: with lessThanFullStarted, then
-	/// LessThanFullStarted).</summary>
-	internal void OpenBlitz(Connection conn, string accountId, int channel)
+	/// <summary>Follows the table on the channel: the notice of the move (if any), its TableState (short-handed: with
+	/// lessThanFullStarted, then LessThanFullStarted), in this order through the table's outbox.</summary>
+	internal void OpenBlitz(Connection conn, string accountId, int channel, string notice = null)
 	{
 		var w = new TableWatcher { Conn = conn, Channel = channel, AccountId = accountId };
 		Watchers.Add(w);
+		if (notice != null) Send(w, notice, new JsonObject());
 		var state = TableState(w);
 		if (lessThanFull) state["features"]["lessThanFullStarted"] = true;
 		Send(w, "TableState", state);
@@ -63,11 +64,11 @@ public partial class CashTable
 	}
 
 	/// <summary>The fast fold: the entry moves, with its stack, to a new table of the pool on the same channel.</summary>
-	void MoveToNewTable(TableWatcher w, TableSeat x)
+	void MoveToNewTable(TableWatcher w, TableSeat x, string notice = null)
 	{
 		TakeOut(w, x);
 		var acc = s.FindAccount(x.AccountId);
-		SeatAtNewTable(s, Pool, acc, x.Entry, x.Chips).OpenBlitz(w.Conn, acc.Id, w.Channel);
+		SeatAtNewTable(s, Pool, acc, x.Entry, x.Chips).OpenBlitz(w.Conn, acc.Id, w.Channel, notice);
 	}
 
 	/// <summary>A short-handed table: once the pool has a table's players, LessThanFullEnd (the client looks for its
@@ -82,8 +83,7 @@ public partial class CashTable
 				if (finished || Seats[x.No] != x) return;
 				var w = Watchers.FirstOrDefault(v => v.AccountId == x.AccountId);
 				if (w == null || Lobby.ZonePlayers(s, Pool) < Seats.Length || (hand.Contains(x) && !x.Folded)) continue;
-				Send(w, "LessThanFullEnd", new JsonObject());
-				MoveToNewTable(w, x);
+				MoveToNewTable(w, x, "LessThanFullEnd");
 				return;
 			}
 		}
