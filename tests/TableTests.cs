@@ -144,10 +144,10 @@ public class TableTests
 		["Straight"] = "ch-straight", ["Flush"] = "ch-flush", ["FullHouse"] = "ch-fullhouse", ["FourOfAKind"] = "ch-fourcard",
 		["StraightFlush"] = "ch-straightflush", ["RoyalFlush"] = "ch-royalflush" };
 
-	static string[] Board() => View().boardCardLayer.GetComponentsInChildren<Card>(true).Select(c => c.myCard).Where(c => !string.IsNullOrEmpty(c)).ToArray();
+	internal static string[] Board() => View().boardCardLayer.GetComponentsInChildren<Card>(true).Select(c => c.myCard).Where(c => !string.IsNullOrEmpty(c)).ToArray();
 
 	/// Taps the pad's button when the turn shows it (true), else runs a frame.
-	static bool TapWhenShown(padViewController pad, RectTransform button)
+	internal static bool TapWhenShown(padViewController pad, RectTransform button)
 	{
 		if (!Shown(pad.gameButtons, button))
 		{
@@ -160,7 +160,7 @@ public class TableTests
 		return true;
 	}
 
-	static bool Sent(string flag, long chip = -1, string cards = null)
+	internal static bool Sent(string flag, long chip = -1, string cards = null)
 	{
 		lock (ServerHost.State.Sync)
 			return ServerHost.State.Received.Any(r => (string)r.Packet["header"]["type"] == "Selection" && (string)r.Packet["payload"]["action"]["flag"] == flag
@@ -381,7 +381,7 @@ public class TableTests
 
 	/// A heads-up table of the test's own whose big blind is my whole stack: all in at the blinds (as the small blind, a
 	/// tap on all-in for the rest), called by the server's player.
-	static CashTable AllInTable(int tableNumber, out int seat)
+	internal static CashTable AllInTable(int tableNumber, out int seat)
 	{
 		AddTable(1, tableNumber, t => { t["sitters"] = 1; t["smallBlind"] = 50L; t["bigBlind"] = 100L; t["buyInMethods"]["min"] = 100L; });
 		return SitDown(1001, tableNumber, out seat, 1);

@@ -43,7 +43,7 @@ public class TableWatcher
 	public string AccountId;
 }
 
-public class CashTable
+public partial class CashTable
 {
 	static readonly string[] botNames = { "Rex", "Mia", "Ozzy", "Lena", "Kai", "Nora", "Ivo", "Tess", "Ugo", "Vera" };
 	public const int TurnTimeout = 15, BuyInTimeout = 30;
@@ -315,6 +315,7 @@ public class CashTable
 	public void Handle(TableWatcher w, Account acc, string type, JsonObject payload)
 	{
 		var mine = SeatOf(acc.Id);
+		if (HandleEvent(w, mine, type, payload)) return;
 		switch (type)
 		{
 			case "TryJoin":
@@ -471,6 +472,7 @@ public class CashTable
 		else acc.PlayMoney -= amount;
 		x.Chips = amount;
 		x.Reserved = false;
+		Bought(x, amount);
 		Send(w, "BuyChipResult", new JsonObject { ["amount"] = amount });
 		SendSeat(x);
 	}
@@ -488,6 +490,7 @@ public class CashTable
 		if (Real) acc.Cash -= amount;
 		else acc.PlayMoney -= amount;
 		x.PendingTopUp += amount;
+		Bought(x, amount);
 		Send(w, "OneTimeTopUpResult", new JsonObject { ["amount"] = amount });
 		if (!hand.Contains(x)) ApplyTopUp(x);
 	}
@@ -521,6 +524,7 @@ public class CashTable
 		if (!x.SitIn) return;
 		x.SitIn = false;
 		SendSeat(x);
+		SitOutTimer(x);
 	}
 
 	/// <summary>The player stands up: folds a live hand, gets the stack back, the seat empties.</summary>
@@ -569,6 +573,7 @@ public class CashTable
 			lock (s.Sync)
 			{
 				foreach (var x in Seats.Where(x => x != null && x.Reserved && x.ReservedUntil < DateTime.UtcNow).ToList()) Empty(x);
+				SitOutLapse();
 				ready = Watchers.Count > 0 && Active().Count >= 2 && DateTime.UtcNow >= entranceUntil;
 			}
 			if (!ready)
@@ -583,6 +588,7 @@ public class CashTable
 			catch (Exception e)
 			{
 				Console.Error.WriteLine(e);
+				Recover();
 			}
 			finally
 			{
@@ -672,6 +678,7 @@ public class CashTable
 						AddStrength(p, w.AccountId == null ? null : SeatOf(w.AccountId));
 						return p;
 					});
+					Dealt();
 					currentBet = raiseCount = 0;
 					minRaise = BigBlind;
 					foreach (var x in hand) x.Acted = false;
@@ -681,6 +688,8 @@ public class CashTable
 			int first;
 			lock (s.Sync) first = r == 0 ? Next(Next(hand.Count == 2 ? dealer : Next(dealer).No).No).No : Next(dealer).No;
 			await Betting(first);
+			lock (s.Sync)
+				if (r == 0 && Abort()) return;
 			lock (s.Sync) Gather();
 			await Pause(600);
 			if (!allIn && r < 3) allIn = await AllInOffers();
@@ -1014,6 +1023,7 @@ public class CashTable
 		result["timestamp"] = Stamp();
 		All("HandResult", result);
 		if (Tour != null) HandForHand();
+		else Statistics(won);
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
 	}
@@ -1042,6 +1052,7 @@ public class CashTable
 		{
 			live = Live();
 			if (Tour != null || live.Count < 2 || live.Count(x => !x.AllIn) > 1) return false;
+			Dealt();
 			asking = live.Where(x => !x.Bot && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
 		}
 		if (Limit != "All-in or Fold Limit" && Limit != "Fixed Limit")
@@ -1164,6 +1175,7 @@ public class CashTable
 			if (WaitList.Count > 0 && Seats.All(x => x != null) && Seats.FirstOrDefault(x => x.Bot) is TableSeat leaving) Empty(leaving);
 			if (WaitList.Count > 0 && Seats.Any(x => x == null) && invited != WaitList[0])
 				_ = s.Push(invited = WaitList[0], "Invite", new JsonObject { ["playType"] = "Cash", ["gameNumber"] = GameNumber, ["tableNumber"] = TableNumber, ["timeout"] = 10, ["timestamp"] = Stamp() });
+			AfterHand();
 		}
 	}
 

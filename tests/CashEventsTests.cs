@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using static TableTests;
+
+/// The cash-table events the server stand-in sends (stubs/GameServer/CashEvents.cs) and what the client shows of them.
+[Collection("client")]
+public class CashEventsTests
+{
+	static PlayerArea Area(int seat) => Seats().player[seat].GetComponent<PlayerArea>();
+
+	// G16 hand abort: heads-up with bob (an account of the server's state), bob leaves before the flop: the hand is
+	// aborted (HandAbort), my blinds come back (the seat shows the buy-in again, as the server's stack), bob's to his
+	// account, and the client holds no hand.
+	[Fact]
+	public void HandAbortedWhenTheOtherPlayerLeaves()
+	{
+		AddTable(1, 21, t => t["sitters"] = 0);
+		var table = ServerTable(1001, 21);
+		Account bob;
+		long bobCash;
+		lock (ServerHost.State.Sync)
+		{
+			bob = ServerHost.State.FindAccount("bob");
+			bobCash = bob.Cash;
+			table.Seats[5] = new TableSeat { No = 5, AccountId = bob.Id, Id = bob.ExternalId, Name = bob.Nickname, Chips = 4000, SitIn = true };
+		}
+		SitDown(1001, 21, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_CALL) || TapWhenShown(pad, pad.BTN_ACTION_CHECK), "my turn", 40);
+		Client.RunUntil(() => Sent("Call") || Sent("Check"), "my call");
+		lock (ServerHost.State.Sync)
+			table.Handle(new TableWatcher(), bob, "Leave", new System.Text.Json.Nodes.JsonObject());
+		Client.RunUntil(() => Model().handNumber == -1, "the hand aborted");
+		Client.RunUntil(() => Text(Box(seat).infoText) == "$50", "my blinds back");
+		lock (ServerHost.State.Sync)
+		{
+			Assert.Equal(5000, table.Seats[seat].Chips);
+			Assert.Equal(bobCash + 4000, bob.Cash);
+		}
+	}
+
+	// G16 all-in equities and session statistics: all in at the blinds and called; the cards opened, each seat shows
+	// its chance to win with the board shown (the evaluator's over every rest of the board); after the hand the
+	// client's statistics of the session are the server's: one hand, its flop, my win or loss, my buy-in.
+	[Fact]
+	public void AllInEquitiesAndSessionStatistics()
+	{
+		var table = AllInTable(13, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		int bot;
+		lock (ServerHost.State.Sync)
+			bot = table.Seats.First(x => x != null && x.Bot).No;
+		string Equity(int n) => Area(n).equityAmountGroup.gameObject.activeSelf ? Area(n).equityAmountGroup.GetComponent<ChipAmount>().chipAmountText.GetComponent<TMPro.TextMeshPro>().text : null;
+		string[] board = null;
+		string[] shown = null, expected = null;
+		Client.RunUntil(() =>
+		{
+			TapWhenShown(pad, pad.BTN_ACTION_ALLIN);
+			board = Board();
+			if (board.Length < 3 || Equity(seat) == null) return false;
+			lock (ServerHost.State.Sync)
+			{
+				var holes = new[] { table.Seats[seat].Hole.ToList(), table.Seats[bot].Hole.ToList() };
+				if (holes.Any(h => h.Count == 0)) return false;
+				var e = HandEvaluator.Equities(holes, board);
+				expected = e.Select(p => float.Parse(Common.getRationalToPercentage($"{Math.Round(p * 1000)} / 1000")) + "%").ToArray();
+			}
+			shown = new[] { Equity(seat), Equity(bot) };
+			return shown.SequenceEqual(expected);
+		}, "the seats' equities with the board shown", 40);
+		Client.RunUntil(() => Model().cashStatistics.GetValueOrDefault("handPlayCount") == 1, "the session's statistics", 40);
+		var stats = Model().cashStatistics;
+		lock (ServerHost.State.Sync)
+		{
+			Assert.Equal(table.Seats[seat].Chips - 100, stats["winNloss"]);
+			Assert.Equal(table.Seats[seat].Chips > 0 ? 1 : 0, stats["potsWonCount"]);
+		}
+		Assert.Equal(1, stats["sawFlopCount"]);
+		Assert.Equal(100, stats["totalBuyin"]);
+	}
+}
