@@ -82,4 +82,81 @@ public class CashEventsTests
 		Assert.Equal(1, stats["sawFlopCount"]);
 		Assert.Equal(100, stats["totalBuyin"]);
 	}
+
+	// G16 sit-out time bank and keep-alive: sitting out (sit out next hand, a fold), the table's sit-out time starts:
+	// the popup and the seat's timer; the idle seat is asked whether the client is there and the client's answer is
+	// taken; the popup's I'm back brings me back in.
+	[Fact]
+	public void SitOutTimeBankKeepAliveAndImBack()
+	{
+		AddTable(1, 22, t => t["sitOutTime"] = 60);
+		var table = SitDown(1001, 22, out int seat);
+		lock (ServerHost.State.Sync)
+			table.Pace = 12;
+		var pad = View().padView.GetComponent<padViewController>();
+		pad.bookView.GetComponent<BookView>().sitOutNextHand.GetComponent<PreCheckButton>().btnFrame.onClick.Invoke();
+		var popup = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+		string notice = Format.MigrateMsg(Format.ToString(Global.global.langCommonMessage["GC-sitout-timebank-activated"]));
+		bool timer = false;
+		Client.RunUntil(() =>
+		{
+			TapWhenShown(pad, pad.BTN_ACTION_FOLD);
+			timer |= Area(seat).progressBar.gameObject.activeSelf;
+			return popup.isOpened && popup.bodyText.text == notice;
+		}, "the sit-out time bank's popup", 40);
+		Assert.True(timer || Area(seat).progressBar.gameObject.activeSelf, "the seat's timer");
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return table.AliveAt.ContainsKey("alice"); }, "the answer to the keep-alive", 20);
+		popup.OnClickTwoButtonLeft();
+		Client.RunUntil(() => { lock (ServerHost.State.Sync) return Model().sitState == 1 && table.Seats[seat].SitIn; }, "back in");
+	}
+
+	// G16 seats kept for the wait list: at a full table with bob waiting, a seat frees: I (watching, not on the list)
+	// see it kept for the waiting players (RESERVED).
+	[Fact]
+	public void SeatsKeptForTheWaitingPlayers()
+	{
+		AddTable(2, 23, t => { }); // six seats, six of the server's players
+		var table = ServerTable(1001, 23);
+		lock (ServerHost.State.Sync)
+		{
+			table.Pace = 25;
+			table.WaitList.Add("bob");
+		}
+		OpenTable(1001, 23);
+		string reserved = Format.ToString(Global.global.langGameView["playerinfo"]["reserved"]).ToUpper();
+		int free = -1;
+		Client.RunUntil(() =>
+		{
+			lock (ServerHost.State.Sync)
+				free = Array.IndexOf(table.Seats, null);
+			return free >= 0 && Area(free).model_reservedForWaitPlayer && Text(Area(free).joinTableTxt) == reserved;
+		}, "the freed seat kept for the waiting players", 60);
+	}
+
+	// G16 table recovery: a fault in the hand (a server player's cards lost): the client shows the failover notice,
+	// then the table's state comes back with my chips in the hand returned.
+	[Fact]
+	public void TableRecoveredAfterAFault()
+	{
+		AddTable(1, 24, t => t["sitters"] = 1);
+		var table = SitDown(1001, 24, out int seat);
+		Client.RunUntil(() =>
+		{
+			lock (ServerHost.State.Sync)
+			{
+				var bot = table.Seats.First(x => x != null && x.Bot);
+				if (bot.Hole.Count < 2) return false;
+				bot.Hole = null;
+				return true;
+			}
+		}, "the cards dealt", 40);
+		var pad = View().padView.GetComponent<padViewController>();
+		var notice = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiSystemWidePopup>();
+		Client.RunUntil(() =>
+		{
+			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK)) TapWhenShown(pad, pad.BTN_ACTION_CALL);
+			return notice.isOpened() && notice.getKeepMsgUntilTimeWait();
+		}, "the failover notice", 40);
+		Client.RunUntil(() => Text(Box(seat).infoText) == "$50", "the table's state back, my chips returned");
+	}
 }

@@ -125,7 +125,7 @@ public partial class CashTable
 		}
 		_ = Task.Run(async () =>
 		{
-			await Pause(2000);
+			await Pause(1000);
 			lock (s.Sync)
 				foreach (var w in Watchers) Send(w, "TableState", TableState(w));
 		});
@@ -156,7 +156,7 @@ public partial class CashTable
 
 	/// <summary>Between hands: each seated account sitting out is asked whether its client is there (RequestAlive);
 	/// while the wait list has players and a seat is free, the watchers not on the list see the free seats kept for
-	/// them (JoiningRestriction OpenToOnlyWaitingPlayers, and its end when that is over).</summary>
+	/// them (JoiningRestriction OpenToOnlyWaitingPlayers after each hand, and its end when that is over).</summary>
 	void AfterHand()
 	{
 		foreach (var x in Seats.Where(x => x != null && !x.Bot && !x.SitIn && !x.Reserved))
@@ -165,8 +165,9 @@ public partial class CashTable
 			foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId))
 				Send(w, "RequestAlive", new JsonObject { ["timestamp"] = aliveAsked[x.AccountId] });
 		}
+		// Told again after each hand while the seats are kept (the client marks only the seats it holds empty by then).
 		bool kept = WaitList.Count > 0 && Seats.Any(x => x == null);
-		if (kept == waitersOnly) return;
+		if (!kept && !waitersOnly) return;
 		waitersOnly = kept;
 		foreach (var w in Watchers.Where(w => w.AccountId == null || !WaitList.Contains(w.AccountId) && SeatOf(w.AccountId) == null))
 			Send(w, "JoiningRestriction", kept ? new JsonObject { ["state"] = "OpenToOnlyWaitingPlayers" } : new JsonObject());
