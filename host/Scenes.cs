@@ -291,6 +291,8 @@ public static class Scenes
 		// The clip events of the animations the code triggers (the clips are not here): the bounty title calls the
 		// prize boxes in, then hands on to the publish panel's bounce (AnimationReceiver).
 		Animator.RegisterClipEvents("BountyTitle_Run", (0.5f, "OnAniMysteryBounty", "StartBountyPrizeBoxAni"), (2f, "OnAniComplete", "BountySafeTitleAni"));
+		// The bomb pot's clip starts the dealer's spin (whose end lets the table go on), then takes the bomb away.
+		Animator.RegisterClipEvents("BombPot_Run", (1f, "OnAniComplete", "StartBombPotDealerAni"), (1.5f, "OnAniComplete", "BombPotOut"));
 		foreach (var scene in scenes)
 		{
 			var objects = scene.Value;

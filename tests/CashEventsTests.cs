@@ -159,4 +159,38 @@ public class CashEventsTests
 		}, "the failover notice", 40);
 		Client.RunUntil(() => Text(Box(seat).infoText) == "$50", "the table's state back, my chips returned");
 	}
+
+	// G16 bomb pots: a tap on a seat of a bomb-pot table asks for its bomb pots (RequestBombPotInfo) and the notice
+	// shows the server's count per hour and multiplier before the buy-in; the promotion is announced (the bubble), and
+	// the first hand is a bomb pot: the animation plays out, every seat posts two big blinds, and the hand starts at
+	// the flop (no one acts before it).
+	[Fact]
+	public void BombPotTable()
+	{
+		AddTable(1, 25, t => { t["sitters"] = 1; t["bombPotMultiplier"] = 2; t["bombPotCountPerHour"] = 3; });
+		OpenTable(1001, 25);
+		var table = ServerTable(1001, 25);
+		Client.RunUntil(() => SeatsShowServer(table), "the server's seats");
+		int seat;
+		long cash;
+		lock (ServerHost.State.Sync)
+		{
+			seat = Array.FindIndex(table.Seats, x => x == null);
+			cash = ServerHost.State.FindAccount("alice").Cash;
+		}
+		Input.Tap(Box(seat).transform.position);
+		Client.RunUntil(() => CommonUiPopup.popup.isOpened && CommonUiPopup.popup.checkBoxText.gameObject.activeInHierarchy, "the bomb pot notice");
+		Assert.Equal(("3", 2), (Model().bombPotCountPerHour, Model().bombPotMultiplier));
+		CommonUiPopup.popup.OnClickOneButton();
+		BuyIn(seat, 50, cash);
+		string size = "2 " + Format.ToString(Global.global.langGameView["buy"]["big-blinds"]).ToLower();
+		var bubble = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBubblePopup>();
+		Client.RunUntil(() => bubble.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text.Contains(size)), "the promotion's announcement", 20);
+		Client.RunUntil(() => Board().Length == 3, "the bomb pot's flop", 40);
+		lock (ServerHost.State.Sync)
+		{
+			Assert.All(table.Seats.Where(x => x != null && x.InHand), x => Assert.True(x.Committed >= 50));
+			Assert.DoesNotContain(ServerHost.State.Received, r => (string)r.Packet["header"]["type"] == "Selection");
+		}
+	}
 }

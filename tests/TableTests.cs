@@ -48,7 +48,7 @@ public class TableTests
 	}
 
 	/// Types the amount into the buy-in popup and taps its button: seated with that stack, the balance less the amount.
-	static void BuyIn(int seat, int dollars, long cash)
+	internal static void BuyIn(int seat, int dollars, long cash)
 	{
 		var buyIn = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBuyInPopup>();
 		Client.RunUntil(() => buyIn.isCompletelyOpened, "the buy-in popup");

@@ -2,7 +2,8 @@
 // the players' cards opened), the account's session statistics at the table (CashStatistic), the sit-out time bank
 // (KickOutReserved, the seat given up when it runs out), the seats kept for the wait list (JoiningRestriction), a hand
 // aborted when every other player has left before the flop (HandAbort), the keep-alive question to an idle seat
-// (RequestAlive / Alive) and a table restored after a fault in its hand (TableRecovering, then the TableState).
+// (RequestAlive / Alive), a table restored after a fault in its hand (TableRecovering, then the TableState) and the
+// bomb pots of a table of the data with them (BombPotInfo, BombPotPromotionStart, BombPotHandStart).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -31,9 +32,44 @@ public partial class CashTable
 	/// <summary>The free seats are kept for the wait list (JoiningRestriction OpenToOnlyWaitingPlayers sent).</summary>
 	bool waitersOnly;
 
+	/// <summary>A table of the data with bomb pots: bombPotCountPerHour hands an hour, every seat posting
+	/// bombPotMultiplier big blinds.</summary>
+	int BombPotMultiplier => (int?)Data["bombPotMultiplier"] ?? 0;
+	int BombPotsPerHour => (int?)Data["bombPotCountPerHour"] ?? 0;
+	/// <summary>This hand is a bomb pot: the antes are the multiplied big blind, no blinds, the betting starts at the flop.</summary>
+	bool bombPot;
+	DateTime nextBombPot;
+	int promotionHour = -1;
+	long BombPotAnte => bombPot ? BigBlind * BombPotMultiplier : 0;
+
+	/// <summary>At a hand's start on a bomb-pot table: the promotion announced at the first hand of each hour
+	/// (BombPotPromotionStart, the hour in UTC); the first hand and then one every hour / bombPotCountPerHour (at the table's
+	/// pace) is a bomb pot (BombPotHandStart with the dealer's seat).</summary>
+	void BombPotHand()
+	{
+		bombPot = false;
+		if (Tour != null || BombPotMultiplier <= 0 || BombPotsPerHour <= 0) return;
+		var now = DateTime.UtcNow;
+		if (promotionHour != now.Hour)
+		{
+			promotionHour = now.Hour;
+			All("BombPotPromotionStart", new JsonObject { ["promotionHour"] = now.Hour, ["countPerHour"] = BombPotsPerHour, ["multiplier"] = BombPotMultiplier });
+		}
+		if (now < nextBombPot) return;
+		bombPot = true;
+		nextBombPot = now.AddSeconds(3600.0 / BombPotsPerHour * Pace / 100);
+		All("BombPotHandStart", new JsonObject { ["dealerSeat"] = dealer });
+	}
+
 	/// <summary>The events' packets from a table channel (Alive); false for the others.</summary>
 	bool HandleEvent(TableWatcher w, TableSeat mine, string type, JsonObject payload)
 	{
+		if (type == "RequestBombPotInfo")
+		{
+			Send(w, "BombPotInfo", BombPotMultiplier > 0 ? new JsonObject { ["countPerHour"] = BombPotsPerHour, ["multiplier"] = BombPotMultiplier }
+				: new JsonObject { ["failure"] = "605 No bomb pots at this table" });
+			return true;
+		}
 		if (type != "Alive") return false;
 		if (w.AccountId != null && aliveAsked.TryGetValue(w.AccountId, out var asked) && asked == Lobby.Text(payload["timestamp"]))
 		{

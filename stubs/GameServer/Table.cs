@@ -96,7 +96,7 @@ public partial class CashTable
 	long Max => (long)Data["buyInMethods"]["max"];
 	long Default => (long)Data["buyInMethods"]["default"];
 	bool Real => (string)Data["buyInToPayout"] == "RealToReal";
-	long Ante => Tour == null ? 0 : Lobby.Long(Tour.Levels[Level]["ante"]);
+	long Ante => Tour == null ? BombPotAnte : Lobby.Long(Tour.Levels[Level]["ante"]);
 	bool RandomBounty => Tour?.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "RandomBounty");
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
@@ -628,6 +628,7 @@ public partial class CashTable
 			{
 				["handNumber"] = HandNumber, ["dealerSeat"] = dealer, ["isParticipant"] = hand.Any(x => x.AccountId == w.AccountId && w.AccountId != null), ["timestamp"] = Stamp()
 			});
+			BombPotHand();
 			round = "ForcedBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
 			currentBet = 0;
@@ -638,8 +639,8 @@ public partial class CashTable
 			}
 			var sb = hand.Count == 2 ? hand.First(x => x.No == dealer) : Next(dealer);
 			var bb = Next(sb.No);
-			Post(sb, "SmallBlind", SmallBlind);
-			Post(bb, "BigBlind", BigBlind);
+			if (!bombPot) Post(sb, "SmallBlind", SmallBlind);
+			if (!bombPot) Post(bb, "BigBlind", BigBlind);
 			currentBet = BigBlind;
 			minRaise = BigBlind;
 			raiseCount = 0;
@@ -658,7 +659,7 @@ public partial class CashTable
 		await Pause(1500);
 		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet" };
 		bool allIn = false;
-		for (int r = 0; r < rounds.Length; r++)
+		for (int r = bombPot ? 1 : 0; r < rounds.Length; r++)
 		{
 			if (r > 0)
 			{

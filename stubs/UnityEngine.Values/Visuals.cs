@@ -37,11 +37,12 @@ namespace UnityEngine
     /// <summary>Animates nothing, but sends the clip events of a trigger: the clip assets are not here, so the start
     /// registers, per trigger, the events its clip sends (seconds after the trigger, method, string argument), and
     /// SetTrigger sends each when due, while the animator is enabled, to every MonoBehaviour of its object that has the
-    /// method (as Unity's animation events do).</summary>
+    /// method (as Unity's animation events do). A trigger set again while its clip still plays does not restart it (the
+    /// state it leads to is already playing).</summary>
     public class Animator : Behaviour
     {
         static readonly Dictionary<string, (float at, string method, string arg)[]> clips = new Dictionary<string, (float, string, string)[]>();
-        readonly List<(double at, string method, string arg)> due = new List<(double, string, string)>();
+        readonly List<(double at, string method, string arg, string trigger)> due = new List<(double, string, string, string)>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -49,9 +50,9 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            if (clips.TryGetValue(name, out var events))
+            if (clips.TryGetValue(name, out var events) && !due.Any(e => e.trigger == name))
                 foreach (var e in events)
-                    due.Add((Engine.now + e.at, e.method, e.arg));
+                    due.Add((Engine.now + e.at, e.method, e.arg, name));
         }
 
         void Update()
