@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -182,10 +183,13 @@ public class CashEventsTests
 		Client.RunUntil(() => CommonUiPopup.popup.isOpened && CommonUiPopup.popup.checkBoxText.gameObject.activeInHierarchy, "the bomb pot notice");
 		Assert.Equal(("3", 2), (Model().bombPotCountPerHour, Model().bombPotMultiplier));
 		CommonUiPopup.popup.OnClickOneButton();
+		Engine.TimeScale = 1; // the bubble's seven seconds as they are, until it is read
 		BuyIn(seat, 50, cash);
-		string size = "2 " + Format.ToString(Global.global.langGameView["buy"]["big-blinds"]).ToLower();
-		var bubble = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBubblePopup>();
-		Client.RunUntil(() => bubble.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Any(t => t.text.Contains(size)), "the promotion's announcement", 20);
+		string size = "3 bomb pots an hour of 2 " + Format.ToString(Global.global.langGameView["buy"]["big-blinds"]).ToLower();
+		var bubble = (TMPro.TextMeshProUGUI)typeof(CommonUiBubblePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance)
+			.GetValue(Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBubblePopup>());
+		Client.RunUntil(() => bubble.text.Contains(size), "the promotion's announcement", 20);
+		Engine.TimeScale = 10;
 		Client.RunUntil(() => Board().Length == 3, "the bomb pot's flop", 40);
 		lock (ServerHost.State.Sync)
 		{

@@ -67,7 +67,7 @@ public partial class CashTable
 		if (type == "RequestBombPotInfo")
 		{
 			Send(w, "BombPotInfo", BombPotMultiplier > 0 ? new JsonObject { ["countPerHour"] = BombPotsPerHour, ["multiplier"] = BombPotMultiplier }
-				: new JsonObject { ["failure"] = "605 No bomb pots at this table" });
+				: new JsonObject { ["failure"] = "605" }); // a code alone: the client's failure handler parses it
 			return true;
 		}
 		if (type != "Alive") return false;
