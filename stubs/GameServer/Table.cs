@@ -96,7 +96,7 @@ public partial class CashTable
 	long Max => (long)Data["buyInMethods"]["max"];
 	long Default => (long)Data["buyInMethods"]["default"];
 	bool Real => (string)Data["buyInToPayout"] == "RealToReal";
-	long Ante => Tour == null ? 0 : Lobby.Long(Tour.Levels[Level]["ante"]);
+	long Ante => Tour == null ? BombPotAnte : Lobby.Long(Tour.Levels[Level]["ante"]);
 	bool RandomBounty => Tour?.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "RandomBounty");
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
@@ -315,6 +315,7 @@ public partial class CashTable
 	public void Handle(TableWatcher w, Account acc, string type, JsonObject payload)
 	{
 		var mine = SeatOf(acc.Id);
+		if (HandleEvent(w, mine, type, payload)) return;
 		switch (type)
 		{
 			case "TryJoin":
@@ -471,6 +472,7 @@ public partial class CashTable
 		else acc.PlayMoney -= amount;
 		x.Chips = amount;
 		x.Reserved = false;
+		Bought(x, amount);
 		Send(w, "BuyChipResult", new JsonObject { ["amount"] = amount });
 		SendSeat(x);
 	}
@@ -488,6 +490,7 @@ public partial class CashTable
 		if (Real) acc.Cash -= amount;
 		else acc.PlayMoney -= amount;
 		x.PendingTopUp += amount;
+		Bought(x, amount);
 		Send(w, "OneTimeTopUpResult", new JsonObject { ["amount"] = amount });
 		if (!hand.Contains(x)) ApplyTopUp(x);
 	}
@@ -521,6 +524,7 @@ public partial class CashTable
 		if (!x.SitIn) return;
 		x.SitIn = false;
 		SendSeat(x);
+		SitOutTimer(x);
 	}
 
 	/// <summary>The player stands up: folds a live hand, gets the stack back, the seat empties.</summary>
@@ -569,6 +573,7 @@ public partial class CashTable
 			lock (s.Sync)
 			{
 				foreach (var x in Seats.Where(x => x != null && x.Reserved && x.ReservedUntil < DateTime.UtcNow).ToList()) Empty(x);
+				SitOutLapse();
 				ready = Watchers.Count > 0 && Active().Count >= 2 && DateTime.UtcNow >= entranceUntil;
 			}
 			if (!ready)
@@ -583,6 +588,7 @@ public partial class CashTable
 			catch (Exception e)
 			{
 				Console.Error.WriteLine(e);
+				Recover();
 			}
 			finally
 			{
@@ -622,6 +628,7 @@ public partial class CashTable
 			{
 				["handNumber"] = HandNumber, ["dealerSeat"] = dealer, ["isParticipant"] = hand.Any(x => x.AccountId == w.AccountId && w.AccountId != null), ["timestamp"] = Stamp()
 			});
+			BombPotHand();
 			round = "ForcedBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
 			currentBet = 0;
@@ -632,8 +639,8 @@ public partial class CashTable
 			}
 			var sb = hand.Count == 2 ? hand.First(x => x.No == dealer) : Next(dealer);
 			var bb = Next(sb.No);
-			Post(sb, "SmallBlind", SmallBlind);
-			Post(bb, "BigBlind", BigBlind);
+			if (!bombPot) Post(sb, "SmallBlind", SmallBlind);
+			if (!bombPot) Post(bb, "BigBlind", BigBlind);
 			currentBet = BigBlind;
 			minRaise = BigBlind;
 			raiseCount = 0;
@@ -652,7 +659,7 @@ public partial class CashTable
 		await Pause(1500);
 		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet" };
 		bool allIn = false;
-		for (int r = 0; r < rounds.Length; r++)
+		for (int r = bombPot ? 1 : 0; r < rounds.Length; r++)
 		{
 			if (r > 0)
 			{
@@ -672,6 +679,7 @@ public partial class CashTable
 						AddStrength(p, w.AccountId == null ? null : SeatOf(w.AccountId));
 						return p;
 					});
+					Dealt();
 					currentBet = raiseCount = 0;
 					minRaise = BigBlind;
 					foreach (var x in hand) x.Acted = false;
@@ -681,6 +689,8 @@ public partial class CashTable
 			int first;
 			lock (s.Sync) first = r == 0 ? Next(Next(hand.Count == 2 ? dealer : Next(dealer).No).No).No : Next(dealer).No;
 			await Betting(first);
+			lock (s.Sync)
+				if (r == 0 && Abort()) return;
 			lock (s.Sync) Gather();
 			await Pause(600);
 			if (!allIn && r < 3) allIn = await AllInOffers();
@@ -1014,6 +1024,7 @@ public partial class CashTable
 		result["timestamp"] = Stamp();
 		All("HandResult", result);
 		if (Tour != null) HandForHand();
+		else Statistics(won);
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
 	}
@@ -1042,6 +1053,7 @@ public partial class CashTable
 		{
 			live = Live();
 			if (Tour != null || live.Count < 2 || live.Count(x => !x.AllIn) > 1) return false;
+			Dealt();
 			asking = live.Where(x => !x.Bot && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
 		}
 		if (Limit != "All-in or Fold Limit" && Limit != "Fixed Limit")
@@ -1164,6 +1176,7 @@ public partial class CashTable
 			if (WaitList.Count > 0 && Seats.All(x => x != null) && Seats.FirstOrDefault(x => x.Bot) is TableSeat leaving) Empty(leaving);
 			if (WaitList.Count > 0 && Seats.Any(x => x == null) && invited != WaitList[0])
 				_ = s.Push(invited = WaitList[0], "Invite", new JsonObject { ["playType"] = "Cash", ["gameNumber"] = GameNumber, ["tableNumber"] = TableNumber, ["timeout"] = 10, ["timestamp"] = Stamp() });
+			AfterHand();
 		}
 	}
 
