@@ -58,7 +58,7 @@ public class TournamentTableTests
 
 	static CommonUiSystemWidePopup Notice() => Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiSystemWidePopup>();
 
-	static string NoticeText() => ((TextMeshProUGUI)typeof(CommonUiSystemWidePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Notice())).text;
+	internal static string NoticeText() => ((TextMeshProUGUI)typeof(CommonUiSystemWidePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Notice())).text;
 
 	// G7: the blinds rise with the level (the table's level and blinds, the notice), and a break stops the game with its
 	// countdown notice.
@@ -151,7 +151,8 @@ public class TournamentTableTests
 		Assert.Equal("Add-on done: 100 chips for $10.", popup.bodyText.text);
 	}
 
-	// G7: at the money bubble, with an entry still at the game's other tables, hand-for-hand play begins; my elimination
+	// G7, G13: at the money bubble, with an entry still at the game's other tables, hand-for-hand play begins (after each
+	// hand, the wait for the other tables' hands); my elimination
 	// bursts the bubble and ends it. (At the normal pace: the notices show between hands, until the next hand's first
 	// action.)
 	[Fact]
@@ -161,6 +162,9 @@ public class TournamentTableTests
 		lock (ServerHost.State.Sync)
 			table.Tour.Players.Add(new JsonObject { ["name"] = "Mia", ["chips"] = 150000 }); // three entries, two places paid
 		Play(() => NoticeText() == "Hand-for-hand play begins.", "hand-for-hand");
+		// Its hands over, the table waits for the other tables' hands, told so until it goes on.
+		Play(() => NoticeText() == "Hand-for-hand play is in progress.", "the wait for the other tables");
+		Play(() => NoticeText() == "", "going on");
 		lock (ServerHost.State.Sync) // between hands: short, as lost hands leave me, all in from the next hand on
 			table.Seats.First(x => x?.AccountId == "alice").Chips = 100;
 		Play(() => NoticeText() == "Hand-for-hand play is over.", "the bubble burst", 120);

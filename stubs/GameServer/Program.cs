@@ -18,6 +18,7 @@ public static class ServerHost
 		var app = builder.Build();
 		app.UseWebSockets();
 		RestApi.Map(app, state);
+		Operator.Map(app, state);
 		SocketHub.Map(app, state);
 		// Stopping drops the open sockets (else the stop waits for the clients to close them).
 		app.Lifetime.ApplicationStopping.Register(() => { lock (state.Sync) foreach (var c in state.Connections) c.Socket.Abort(); });

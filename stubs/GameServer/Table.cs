@@ -42,7 +42,7 @@ public class TableWatcher
 	public string AccountId;
 }
 
-public class CashTable
+public partial class CashTable
 {
 	static readonly string[] botNames = { "Rex", "Mia", "Ozzy", "Lena", "Kai", "Nora", "Ivo", "Tess", "Ugo", "Vera" };
 	public const int TurnTimeout = 15, BuyInTimeout = 30;
@@ -561,7 +561,7 @@ public class CashTable
 			lock (s.Sync)
 			{
 				foreach (var x in Seats.Where(x => x != null && x.Reserved && x.ReservedUntil < DateTime.UtcNow).ToList()) Empty(x);
-				ready = Watchers.Count > 0 && Active().Count >= 2 && DateTime.UtcNow >= entranceUntil;
+				ready = Watchers.Count > 0 && Active().Count >= 2 && DateTime.UtcNow >= entranceUntil && !suspended;
 			}
 			if (!ready)
 			{
@@ -638,6 +638,7 @@ public class CashTable
 			});
 			round = "FirstBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
+			if (Tour != null) _ = Ahead(HandNumber);
 		}
 		await Pause(1500);
 		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet" };
@@ -1085,6 +1086,7 @@ public class CashTable
 	async Task TournamentStep()
 	{
 		int breakSeconds = 0;
+		await HandForHandWait();
 		await RebuyTime();
 		await AddonTime();
 		lock (s.Sync)
@@ -1105,6 +1107,7 @@ public class CashTable
 				Tour.Game["registrationState"] = "Completed";
 			}
 			if (ranks.Count > 0) All("Rankings", new JsonObject { ["ranks"] = ranks });
+			if (!finished && busted.Count > 0) AdvancePayouts(prizes, left);
 			foreach (var x in busted)
 			{
 				Empty(x);
@@ -1118,25 +1121,26 @@ public class CashTable
 			// The entries of the game's other tables move in as seats free up, down to the final table.
 			foreach (var entry in Tour.Players.Where(p => p["rank"] == null && Seats.All(x => x?.Entry != p)).ToList())
 				if (Array.IndexOf(Seats, null) is int free && free >= 0) SendSeat(Seat(free, entry));
-			if (!finished && LevelLeft() == 0 && Level + 1 < Tour.Levels.Count)
+			if (!finished && LevelLeft() == 0 && Level + 1 < Tour.Levels.Count && !AddonHeld)
 			{
 				SetLevel(Level + 1);
 				All("LevelUp", LevelView(Level));
 				if (NextLevel() is JsonObject next) All("LevelUpReady", next);
 			}
-			if (!finished && breaksTaken < Tour.Breaks.Count && (DateTime.UtcNow - started).TotalSeconds >= Minutes(Tour.Breaks[breaksTaken]["interval"]) * (breaksTaken + 1))
+			if (!finished && breaksTaken < Tour.Breaks.Count && (DateTime.UtcNow - started).TotalSeconds >= Minutes(Tour.Breaks[breaksTaken]["interval"]) * (breaksTaken + 1) && BreakReady())
 			{
 				breakSeconds = (int)Minutes(Tour.Breaks[breaksTaken]["duration"]);
 				breaksTaken++;
-				All("BreakTime", new JsonObject { ["remainedTime"] = breakSeconds });
+				TakeBreak(Tour.Breaks[breaksTaken - 1], breakSeconds);
 			}
+			Events();
 		}
 		if (finished)
 		{
 			await Pause(3000);
 			lock (s.Sync) All("GameCompletion", new JsonObject { ["gameNumber"] = GameNumber });
 		}
-		else if (breakSeconds > 0) await Task.Delay(breakSeconds * 1000);
+		else if (breakSeconds > 0) await Break(breakSeconds);
 	}
 
 	/// <summary>The details' rebuyOption {allowedCount, allowedLevel [from, to], chipToCharge, buyInMethods {buyIn,
@@ -1194,7 +1198,7 @@ public class CashTable
 	{
 		lock (s.Sync)
 		{
-			if (Tour.Details["addonOption"] is not JsonObject option || LevelLeft() > 0 || Level + 1 != ((int?)option["allowedLevel"]?[1] ?? 0)) return;
+			if (Tour.Details["addonOption"] is not JsonObject option || LevelLeft() > 0 || Level + 1 != ((int?)option["allowedLevel"]?[1] ?? 0) || !AddonReady()) return;
 			int allowed = (int?)option["allowedCount"] ?? 0;
 			var players = Seats.Where(x => x != null && !x.Bot && x.Chips > 0 && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
 			if (allowed <= 0 || players.Count == 0) return;
@@ -1218,8 +1222,7 @@ public class CashTable
 
 	/// <summary>Hand-for-hand at the money bubble, told with the hand's result: when the hand leaves one entry more than
 	/// the places paid, too many for one table, HandForHandReady; when a hand bursts the bubble, HandForHand
-	/// {remainedTime: 0}. (The game's other tables deal no hands here, so this one never waits for theirs: no
-	/// HandForHandWaiting.)</summary>
+	/// {remainedTime: 0}. (The wait for the game's other tables' hands: HandForHandWait.)</summary>
 	void HandForHand()
 	{
 		int live = Tour.Players.Count(p => p["rank"] == null && Seats.FirstOrDefault(x => x?.Entry == p)?.Chips != 0);
@@ -1314,7 +1317,7 @@ public class CashTable
 		if (prize > 0)
 		{
 			r["prizes"] = new JsonArray(new JsonObject { ["type"] = "Cash", ["value"] = prize });
-			if (!x.Bot) Credit(x, prize);
+			if (!x.Bot) Credit(x, prize - Advanced(x));
 		}
 		return r;
 	}
@@ -1387,7 +1390,8 @@ public static class Tables
 		for (int i = 0; t.Players.Count < Math.Min(max, (int?)t.Game["seats"] ?? 9) && i < names.Length; i++)
 			if (t.Players.All(p => (string)p["name"] != names[i])) t.Players.Add(new JsonObject { ["name"] = names[i], ["chips"] = Lobby.Long(t.Details["startChip"]) });
 		t.Game["state"] = "Running";
-		t.Game["registrationState"] = "Closed";
+		// A scheduled game with late registration keeps registering while it runs (until the level closes it).
+		t.Game["registrationState"] = (string)t.Game["playType"] == "Scheduled" && t.Details["lateRegistrableLevel"] != null ? "Registering" : "Closed";
 		t.Game["startedTime"] = ServerState.Time(DateTime.UtcNow);
 		var table = FindTournament(s, t, null);
 		foreach (var p in t.Players.Where(p => p["account"] != null))
