@@ -54,4 +54,98 @@ public class TournamentEventsTests
 		lock (ServerHost.State.Sync)
 			Assert.Equal("Closed", (string)table.Tour.Game["registrationState"]);
 	}
+
+	// 3 (in TournamentTableTests.HandForHand): the wait for the other tables' hands.
+
+	// 4: a time-based game is told ahead of its end, then ends with the places paid by chip counts.
+	[Fact]
+	public void TimeBasedGameEnds()
+	{
+		long money = PlayMoney();
+		var table = Start(3002, 1, t =>
+		{
+			t.Game["displayGroup"] = new JsonArray("TimeBased");
+			t.Details["playMinutes"] = 10;
+			t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 2"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } };
+		});
+		Assert.True(Tournament().isTimeBasedPlayOption);
+		var seen = Notices(() => Model().tableStateType == "Completed", "the game's end");
+		Assert.Contains("The tournament ends after this hand.", seen);
+		Assert.Equal("", NoticeText());
+		lock (ServerHost.State.Sync)
+		{
+			var players = table.Tour.Players.OrderByDescending(p => Lobby.Long(p["chips"])).ToList();
+			Assert.Equal(new[] { 1, 2 }, players.Select(p => (int)p["rank"]));
+			Assert.Equal(money + ((string)players[0]["account"] == "alice" ? 1400 : 600), ServerHost.State.FindAccount("alice").PlayMoney);
+		}
+	}
+
+	// 5: a multi-day game stops for the day and resumes; an event break stops it with its countdown.
+	[Fact]
+	public void MultiDayAndEventBreaks()
+	{
+		Start(3002, 1, t =>
+		{
+			t.Game["displayGroup"] = new JsonArray("MultiDay");
+			t.Breaks = new JsonArray(new JsonObject { ["interval"] = 5, ["duration"] = 5, ["isMultiDay"] = true }, new JsonObject { ["interval"] = 5, ["duration"] = 3, ["eventType"] = "Cigar" });
+		});
+		bool stopped = false;
+		var seen = Notices(() => (stopped |= Tournament().isMultiDaySuspendGame) && !Tournament().isMultiDaySuspendGame, "the day's stop and the resumption");
+		Assert.DoesNotContain("The break starts after this hand.", seen); // a multi-day stop is not told as a break
+		seen = Notices(() => NoticeText().StartsWith("Break. Play resumes in"), "the event break");
+		Assert.Contains("The break starts after this hand.", seen);
+		Play(() => NoticeText() == "", "the event break's end");
+	}
+
+	// 6: an advance-payout game pays those still in, when a place is decided, the prize of the lowest place left.
+	[Fact]
+	public void AdvancedPayout()
+	{
+		long money = PlayMoney();
+		var table = Start(3002, 20, t =>
+		{
+			t.Game["displayGroup"] = new JsonArray("AdvancePayout");
+			t.Game["seats"] = 3;
+			t.Game["maxRegistrationPlayers"] = 3;
+			t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 99"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } };
+		});
+		lock (ServerHost.State.Sync)
+			table.Seats.First(x => x != null && x.Bot).Chips = 1000; // soon out, third
+		Play(() => Popup().isOpened && Popup().bodyText.text.StartsWith("Your prize"), "the advanced payout", 60);
+		Assert.Equal("Your prize is added to your balance. 9", Popup().bodyText.text);
+		Assert.Equal(money + 900, PlayMoney()); // the second place's 30% of three 1000 buy-ins
+	}
+
+	// 8: the operator's notice to every table, the game suspended and resumed, then cancelled: the entry refunded.
+	[Fact]
+	public void OperatorNoticeSuspensionAndCancellation()
+	{
+		var table = Start(3002, 20);
+		long money;
+		lock (ServerHost.State.Sync)
+		{
+			table.Tour.Players.First(p => (string)p["account"] == "alice")["currency"] = new JsonObject { ["type"] = "Cash", ["value"] = 1000 };
+			money = ServerHost.State.FindAccount("alice").PlayMoney;
+		}
+		var bubble = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiBubblePopup>();
+		var bubbleText = (TextMeshProUGUI)typeof(CommonUiBubblePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bubble);
+		Operate("notice", new JsonObject { ["text"] = "Servers restart at 3 am.", ["duration"] = 30 });
+		Client.RunUntil(() => bubbleText.text == "Servers restart at 3 am.", "the notice");
+		Operate("suspension", new JsonObject { ["gameNumber"] = Model().gameNumber });
+		Play(() => NoticeText() == "The tournament has been paused.", "the suspension");
+		Assert.True(Tournament().isManagementSuspendGame);
+		Operate("resumption", new JsonObject { ["gameNumber"] = Model().gameNumber, ["remainedTime"] = 2 });
+		Play(() => !Tournament().isManagementSuspendGame && NoticeText() == "Break. Play resumes soon.", "the resumption");
+		Operate("game-cancellation", new JsonObject { ["gameNumber"] = Model().gameNumber });
+		Client.RunUntil(() => Popup().isOpened && Popup().bodyText.text.StartsWith("The game server stopped"), "the cancellation");
+		Assert.Equal(money + 1000, PlayMoney());
+	}
+
+	static void Operate(string action, JsonObject body)
+	{
+		using var http = new HttpClient();
+		string url = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("GAMESERVER_PORT") ?? "5180") + "/operator/" + action;
+		var answer = System.Threading.Tasks.Task.Run(() => http.PostAsync(url, new StringContent(body.ToJsonString()))).GetAwaiter().GetResult();
+		Assert.True(answer.IsSuccessStatusCode, action);
+	}
 }

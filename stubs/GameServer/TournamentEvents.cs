@@ -94,7 +94,7 @@ public partial class CashTable
 	async Task Break(int seconds)
 	{
 		var b = Tour.Breaks[breaksTaken - 1];
-		int last = (bool?)b["isMultiDay"] == true ? Math.Min(seconds, (int)Minutes(1)) : 0;
+		int last = (bool?)b["isMultiDay"] == true ? Math.Min(seconds, Math.Max(1, (int)Minutes(1))) : 0;
 		await Task.Delay((seconds - last) * 1000);
 		if (last > 0)
 		{
