@@ -110,7 +110,7 @@ public class TournamentEventsTests
 			t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 99"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } };
 		});
 		lock (ServerHost.State.Sync)
-			table.Seats.First(x => x != null && x.Bot).Chips = 1000; // soon out, third
+			foreach (var x in table.Seats.Where(x => x != null && x.Bot)) x.Chips = 1000; // all in at their blinds: one of them soon out, third
 		Play(() => Popup().isOpened && Popup().bodyText.text.StartsWith("Your prize"), "the advanced payout", 60);
 		Assert.Equal("Your prize is added to your balance. 9", Popup().bodyText.text);
 		Assert.Equal(money + 900, PlayMoney()); // the second place's 30% of three 1000 buy-ins

@@ -638,7 +638,6 @@ public partial class CashTable
 			});
 			round = "FirstBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
-			if (Tour != null) _ = Ahead(HandNumber);
 		}
 		await Pause(1500);
 		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet" };

@@ -1,6 +1,6 @@
 // Stand-in for the game server's tournament and operator events (the real server is not here): the notices ahead of a
-// break, an add-on break, a time-based game's end (sent during the hand in which their time comes; the event follows
-// that hand), the end of late registration (FrozenPrizePool), the waits of hand-for-hand play, the kinds of breaks
+// break, an add-on break, a time-based game's end (sent after the hand in which their time comes; the event follows
+// the next hand), the end of late registration (FrozenPrizePool), the waits of hand-for-hand play, the kinds of breaks
 // (a multi-day stop, an event break), advanced payouts, and the operator's actions: a notice to every table, a table
 // deleted, a game cancelled (its entries refunded), a game suspended and resumed (POST /operator/...).
 using System.Text.Json.Nodes;
@@ -14,7 +14,7 @@ public partial class CashTable
 	/// <summary>The add-on break: 0 not told, 1 told ahead, 2 taken.</summary>
 	int addonAhead;
 	bool endAhead, suspended;
-	/// <summary>Whether the hand was played hand-for-hand.</summary>
+	/// <summary>Whether the hand just played was dealt hand-for-hand.</summary>
 	bool handForHandHand;
 
 	/// <summary>The tournament's breaks: {interval, duration[, isMultiDay][, eventType]}; a multi-day break stops for the
@@ -30,21 +30,7 @@ public partial class CashTable
 
 	static bool Has(JsonNode group, string name) => group is JsonArray g && g.Any(x => (string)x == name);
 
-	/// <summary>During a tournament hand: the notices of the events whose time comes before the hand ends.</summary>
-	async Task Ahead(int handNumber)
-	{
-		handForHandHand = handForHand;
-		for (; ; await Task.Delay(200))
-			lock (s.Sync)
-			{
-				if (HandNumber != handNumber || round == "NoRound" || finished) return;
-				if (BreakDue) BreakReady();
-				if (AddonDue && addonAhead == 0) AddonReady();
-				if (EndDue) EndReady();
-			}
-	}
-
-	/// <summary>The break is taken after the hand in which it was told; told now when it was not.</summary>
+	/// <summary>The break is taken after the hand that follows its notice; told now when it was not.</summary>
 	bool BreakReady()
 	{
 		if (breakAhead == breaksTaken) return true;
@@ -55,7 +41,7 @@ public partial class CashTable
 		return false;
 	}
 
-	/// <summary>The add-on break follows the hand in which it was told (AddonTimeReady), with AddonBreakTime.</summary>
+	/// <summary>The add-on break follows the hand after its notice (AddonTimeReady), with AddonBreakTime.</summary>
 	bool AddonReady()
 	{
 		if (addonAhead == 1)
@@ -149,7 +135,9 @@ public partial class CashTable
 	{
 		lock (s.Sync)
 		{
-			if (!handForHand || !handForHandHand || Tour.Players.All(p => p["rank"] != null || Seats.Any(x => x?.Entry == p))) return;
+			bool played = handForHandHand;
+			handForHandHand = handForHand;
+			if (!played || !handForHand || Tour.Players.All(p => p["rank"] != null || Seats.Any(x => x?.Entry == p))) return;
 			All("HandForHandWaiting", new JsonObject { ["remainedTime"] = "Inf" });
 		}
 		await Pause(2500);
