@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// L1-L5: the lobby of IntroScene after a login, against the server stand-in.
+// L1-L5, L16: the lobby of IntroScene after a login, against the server stand-in.
 [Collection("client")]
 public class LobbyTests
 {
@@ -93,6 +93,18 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// L16: the footer's Cashier tab opens the cashier's page that the website config's wpnPage gives for the session.
+	[Fact]
+	public void L16_CashierTabOpensTheCashierPage()
+	{
+		Client.LogIn();
+		Lobby.footerView.GetComponent<FooterController>().cashier.GetComponent<FooterButtonController>().OnClickCashier();
+		string url = "http://127.0.0.1:" + (System.Environment.GetEnvironmentVariable("GAMESERVER_PORT") ?? "5180") + "/site/ACR/cashier?session=" + Global.global.sessionToken;
+		Client.RunUntil(() => Application.openedURL == url, "the cashier's page");
+		Assert.False(CommonUiLoading.loading.loadingPanel.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
 	// L2: the home view's balance, the live player counts of the server's tables, and the games the preference disables hidden.
 	[Fact]
 	public void L2_HomeShowsBalanceLiveCountsAndHidesDisabledGames()
@@ -168,6 +180,32 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// Back to the lobby from a table: the table's list, each row once, and no error (the restrictions reach the home view,
+	// which the scene starts before the lobby hides it).
+	[Fact]
+	public void BackFromATableListsEachRowOnce()
+	{
+		TableTests.OpenTable(1001, 2);
+		Client.RunUntil(() => TableTests.Model().category == "cash", "the table");
+		Engine.Errors.Clear(); // only the way back is checked here
+		TableInfoViewController.tableInfoViewController.goLobby();
+		Client.RunUntil(() => Client.InScene("IntroScene") && Lobby.cashGamesView.gameObject.activeSelf && Rows().Length > 0, "the list");
+		Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
+		WaitRows("Boa", "Anaconda", "Finch", "Eagle");
+		Engine.RunFor(1);
+		Assert.Equal(new[] { "Boa", "Anaconda", "Finch", "Eagle" }, Rows());
+		Assert.Empty(Engine.Errors);
+	}
+
+	// L3: a short-buy-in table (its buy-in 20 to 50 big blinds) is titled with "(Short)" after its name.
+	[Fact]
+	public void L3_ShortBuyInTableTitled()
+	{
+		lock (State.Sync) State.Tables.First(t => (int)t["gameNumber"] == 1003)["buyInMethods"]["max"] = 50000L;
+		Client.LogIn();
+		OpenHoldem("High", "Dragon (Short)");
+	}
+
 	// L3: the filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
 	// "hide full tables" then hides the full table, and is kept for the next visit.
 	[Fact]
@@ -218,6 +256,18 @@ public class LobbyTests
 		Assert.Equal("Anaconda", Format.ToString(Global.global.selectedItem["title"]["text"]));
 	}
 
+	/// Opens the micro-stakes Blitz list and taps the pool's row: its buy-in popup.
+	internal static CommonUiBuyInPopup OpenBlitzBuyIn()
+	{
+		Lobby.OnClickBlitzGames();
+		Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
+		WaitRows("Blitz Poker");
+		Row<BodyRowController>("Blitz").btnFrame.onClick.Invoke();
+		var popup = CommonUiBuyInPopup.buyInPopup;
+		Client.RunUntil(() => popup.isCompletelyOpened, "the buy-in popup");
+		return popup;
+	}
+
 	// L5: a Blitz pool's row opens the buy-in popup; two tables at the default $25 join the pool and open GameScene.
 	[Fact]
 	public void L5_BlitzJoinsTwoTables()
@@ -227,14 +277,9 @@ public class LobbyTests
 		long cash = alice.Cash;
 		try
 		{
-			Lobby.OnClickBlitzGames();
+			var popup = OpenBlitzBuyIn();
 			Assert.Equal("Blitz Poker", Title);
-			Cash.stakesMicroBtn.GetComponent<CategoryButtonController>().OnClickButton();
-			WaitRows("Blitz Poker");
 			Assert.Equal("37", Row<BodyRowController>("Blitz").players.text);
-			Row<BodyRowController>("Blitz").btnFrame.onClick.Invoke();
-			var popup = CommonUiBuyInPopup.buyInPopup;
-			Client.RunUntil(() => popup.isCompletelyOpened, "the buy-in popup");
 			Assert.Equal(("$25", "$10", "$50", "1"), (popup.buyInAmountValueInput.text, popup.minValueText.text, popup.maxValueText.text, popup.tableEntryValueText.text));
 			popup.OnClickedTableNumberBtn("plus");
 			popup.OnClickedBuyInBtn();

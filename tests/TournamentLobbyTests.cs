@@ -34,7 +34,7 @@ public class TournamentLobbyTests
 	}
 
 	// A row of the lobby (a tournament's number and type set, as a list row does before it opens the lobby).
-	static LobbyperController Open(int game, string playType = "Scheduled")
+	internal static LobbyperController Open(int game, string playType = "Scheduled")
 	{
 		Global.global.selectedBigLobbyGameNumber = game;
 		Global.global.selectedBigLobbyTournamentType = playType;
@@ -132,6 +132,11 @@ public class TournamentLobbyTests
 
 		Assert.StartsWith("1,500", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
 		Assert.EndsWith("Late Night Deepstack: good luck at the tables.", page.moreInfoPanelTransform.GetComponent<TournamentMoreInfoPanelController>().text.text);
+
+		// Back to the list with the structure panel open on the second payout band (13 entrants): it closes.
+		page.OnClickStructureBtn();
+		Lobby.headerView.GetComponent<HeaderController>().OnClickBackButton();
+		Assert.False(structure.structurePanel.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -243,6 +248,27 @@ public class TournamentLobbyTests
 			Join();
 			Assert.Null(TapUnregister(page));
 			Assert.Equal((100000L, 5000L, false, 0), Alice(2001));
+		}
+		finally { ResetServer(); }
+	}
+
+	// L8 free after paid: the freeroll's notice names no price (not the paid game's entry registered before it).
+	[Fact]
+	public void L8_FreerollAfterAPaidGameShowsNoPrice()
+	{
+		ResetServer();
+		try
+		{
+			Client.LogIn();
+			TapRegister(Open(2004));
+			Client.RunUntil(() => Popup.privatePopup.gameObject.activeSelf, "the password prompt");
+			Popup.privatePassword.text = "Club";
+			Popup.OnClickPrivateContinueBtn();
+			Assert.Equal(Registered("$2.20"), Shown(text => text != ""));
+			Popup.OnClickOneButton();
+			Open(2001).OnClickRegisterBtn();
+			Client.RunUntil(() => Alice(2001).Item4 == 1, "the registration");
+			Assert.Equal(Lang("tournament", "successfully-registered-nonecashinfo"), Shown(text => text != ""));
 		}
 		finally { ResetServer(); }
 	}
