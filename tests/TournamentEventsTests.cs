@@ -30,7 +30,8 @@ public class TournamentEventsTests
 
 	static readonly JsonObject price = new() { ["buyIn"] = 1000, ["buyInFee"] = 0, ["methods"] = new JsonArray("Cash") };
 
-	// 1: the hand in which a break's time comes, and the add-on break's, tells that it starts after this hand.
+	// 1: the hand in which a break's time comes, and the add-on break's, tells that it starts after this hand. (My stack
+	// outlasts the folds of three levels at this pace: some 150000 chips go in blinds and antes.)
 	[Fact]
 	public void BreakAndAddonToldAhead()
 	{
@@ -38,7 +39,7 @@ public class TournamentEventsTests
 		{
 			t.Breaks = new JsonArray(new JsonObject { ["interval"] = 5, ["duration"] = 1 });
 			t.Details["addonOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 3), ["chipToCharge"] = 10000, ["buyInMethods"] = price.DeepClone() };
-		});
+		}, 1000000);
 		var seen = Notices(() => NoticeText() == "The add-on break is on.", "the add-on break");
 		Assert.Contains("The break starts after this hand.", seen);
 		Assert.Contains("The add-on break starts after this hand.", seen);

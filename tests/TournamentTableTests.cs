@@ -169,11 +169,12 @@ public class TournamentTableTests
 	[Fact]
 	public void HandForHand()
 	{
-		var table = Start(3002, 100, t => t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 99"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } }, 3000);
+		var table = Start(3002, 100, t => t.PrizeStructure = new JsonObject { ["ratesPerEnrollments"] = new JsonObject { ["2 - 99"] = new JsonObject { ["1"] = "70 / 100", ["2"] = "30 / 100" } } }, 10000);
 		lock (ServerHost.State.Sync)
 			table.Tour.Players.Add(new JsonObject { ["name"] = "Mia", ["chips"] = 150000 }); // three entries, two places paid
 		Play(() => NoticeText() == "Hand-for-hand play begins.", "hand-for-hand");
-		// Its hands over, the table waits for the other tables' hands, told so until it goes on.
+		// Its hands over, the table waits for the other tables' hands, told so until it goes on. (My stack outlasts that
+		// hand's blind: a bust in it would burst the bubble.)
 		Play(() => NoticeText() == "Hand-for-hand play is in progress.", "the wait for the other tables");
 		Play(() => NoticeText() == "", "going on");
 		lock (ServerHost.State.Sync) // between hands: short, as lost hands leave me, all in from the next hand on
