@@ -82,13 +82,15 @@ public class TournamentEventsTests
 	}
 
 	// 5: a multi-day game stops for the day and resumes; an event break stops it with its countdown.
+	// (Countdowns of 4 s or more: the client's time runs 10 times the server's, and a shorter one may open and close in one
+	// slow frame.)
 	[Fact]
 	public void MultiDayAndEventBreaks()
 	{
 		Start(3002, 1, t =>
 		{
 			t.Game["displayGroup"] = new JsonArray("MultiDay");
-			t.Breaks = new JsonArray(new JsonObject { ["interval"] = 5, ["duration"] = 5, ["isMultiDay"] = true }, new JsonObject { ["interval"] = 5, ["duration"] = 3, ["eventType"] = "Cigar" });
+			t.Breaks = new JsonArray(new JsonObject { ["interval"] = 5, ["duration"] = 5, ["isMultiDay"] = true }, new JsonObject { ["interval"] = 5, ["duration"] = 7, ["eventType"] = "Cigar" });
 		});
 		bool stopped = false;
 		var seen = Notices(() => (stopped |= Tournament().isMultiDaySuspendGame) && !Tournament().isMultiDaySuspendGame, "the day's stop and the resumption");
@@ -135,7 +137,7 @@ public class TournamentEventsTests
 		Operate("suspension", new JsonObject { ["gameNumber"] = Model().gameNumber });
 		Play(() => NoticeText() == "The tournament has been paused.", "the suspension");
 		Assert.True(Tournament().isManagementSuspendGame);
-		Operate("resumption", new JsonObject { ["gameNumber"] = Model().gameNumber, ["remainedTime"] = 2 });
+		Operate("resumption", new JsonObject { ["gameNumber"] = Model().gameNumber, ["remainedTime"] = 4 });
 		Play(() => !Tournament().isManagementSuspendGame && NoticeText() == "Break. Play resumes soon.", "the resumption");
 		Operate("game-cancellation", new JsonObject { ["gameNumber"] = Model().gameNumber });
 		Client.RunUntil(() => Popup().isOpened && Popup().bodyText.text.StartsWith("The game server stopped"), "the cancellation");
