@@ -443,6 +443,22 @@ public class TableTests
 		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(amount), "my stack as the server's");
 	}
 
+	// G15 bonus points: after a hand the seats show the points HandResult gives them, one per big blind each put in
+	// the pot: all in for my stack of one big blind, called, my seat and the caller's show "+1 Pts".
+	[Fact]
+	public void BonusPointsShownAfterAHand()
+	{
+		var table = AllInTable(13, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		int bot;
+		lock (ServerHost.State.Sync)
+			bot = table.Seats.First(x => x != null && x.Bot).No;
+		string Points(int n) => Seats().player[n].GetComponent<PlayerArea>().beastPointGroup is var g && g.gameObject.activeSelf ? Text(g.GetComponent<BeastPoints>().pointAmountText) : null;
+		Client.RunUntil(() => { TapWhenShown(pad, pad.BTN_ACTION_ALLIN); return !string.IsNullOrEmpty(Points(seat)); }, "the points on my seat", 60);
+		Assert.Equal("+1 Pts", Points(seat));
+		Assert.Equal("+1 Pts", Points(bot));
+	}
+
 	static long Cash()
 	{
 		lock (ServerHost.State.Sync)

@@ -43,7 +43,7 @@ public class TableWatcher
 	public string AccountId;
 }
 
-public class CashTable
+public partial class CashTable
 {
 	static readonly string[] botNames = { "Rex", "Mia", "Ozzy", "Lena", "Kai", "Nora", "Ivo", "Tess", "Ugo", "Vera" };
 	public const int TurnTimeout = 15, BuyInTimeout = 30;
@@ -1009,6 +1009,7 @@ public class CashTable
 		var lastChips = new JsonObject();
 		foreach (var x in hand.Where(x => Seats[x.No] == x)) lastChips[x.No.ToString()] = x.Chips;
 		result["lastChips"] = lastChips;
+		if (Tour == null) result["bonusPoints"] = BonusPoints();
 		round = "Showdown";
 		awaitingReady = hand.Where(x => !x.Bot && Seats[x.No] == x).Select(x => x.AccountId).ToHashSet();
 		result["timestamp"] = Stamp();
