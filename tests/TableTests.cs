@@ -459,6 +459,34 @@ public class TableTests
 		Assert.Equal("+1 Pts", Points(bot));
 	}
 
+	// G15 cap table: the data's capMultiple (ten big blinds here): the slider offers the cap in place of all-in, and a
+	// raise for my whole stack is stopped at the cap: the server takes the cap, my seat shows "Cap", the table the
+	// cap left ($0).
+	[Fact]
+	public void CapTableAllInStoppedAtTheCap()
+	{
+		AddTable(1, 14, t => { t["sitters"] = 1; t["smallBlind"] = 50L; t["bigBlind"] = 100L; t["capMultiple"] = 10; t["capAmount"] = 1000L; });
+		var table = SitDown(1001, 14, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		var raise = pad.BTN_ACTION_RAISE.GetComponent<GameButton>();
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_RAISE), "my turn", 40);
+		Client.RunUntil(() => pad.sliderLayer.gameObject.activeSelf, "the bet slider");
+		Engine.Frame();
+		var slider = pad.sliderLayer.GetComponent<sliderController>();
+		Assert.True(slider.slider_cap.gameObject.activeSelf && !slider.slider_allin.gameObject.activeSelf, "the cap in place of all-in");
+		slider.keyPadBtn.onClick.Invoke();
+		var keypad = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiKeyPad>();
+		keypad.OnKeyPadBtnClicked("5");
+		keypad.OnKeyPadBtnClicked("0");
+		keypad.OnOKBtnClicked();
+		raise.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Sent("RaiseTo"), "the raise");
+		Client.RunUntil(() => Text(Box(seat).nickNameText) == Format.ToString(Global.global.langGameView["playerinfo"]["cap"]), "my seat at the cap");
+		lock (ServerHost.State.Sync)
+			Assert.Equal(1000, table.Seats[seat].Committed);
+		Assert.Equal(Format.ToString(Global.global.langGameView["padbutton_new"]["cap_pc"]["text"]) + ": (" + Format.CentFixFormat(0) + ")", Text(View().tableView.GetComponent<tableView>().capChipLabel));
+	}
+
 	static long Cash()
 	{
 		lock (ServerHost.State.Sync)

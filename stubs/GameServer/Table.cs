@@ -284,7 +284,7 @@ public partial class CashTable
 			["isParticipant"] = mine != null && hand.Contains(mine) && !mine.Folded,
 			["play"] = play,
 			["sitters"] = new JsonArray(Seats.Where(x => x != null).Select(x => (JsonNode)SeatView(x)).ToArray()),
-			["features"] = new JsonObject(), ["states"] = new JsonObject(), ["level"] = level, ["timestamp"] = Stamp()
+			["features"] = Features(), ["states"] = new JsonObject(), ["level"] = level, ["timestamp"] = Stamp()
 		};
 		if (mine != null) t["mySeat"] = mine.No;
 		if (Tour != null && NextLevel() is JsonObject next)
@@ -555,7 +555,7 @@ public partial class CashTable
 		latestActions[x.No.ToString()] = flag;
 		var action = new JsonObject { ["flag"] = flag };
 		if (chip > 0) action["chip"] = chip;
-		All("SelectionResult", new JsonObject { ["seat"] = x.No, ["action"] = action, ["playerChip"] = x.Chips, ["timestamp"] = Stamp() });
+		All("SelectionResult", WithCapChip(x, new JsonObject { ["seat"] = x.No, ["action"] = action, ["playerChip"] = x.Chips, ["timestamp"] = Stamp() }));
 	}
 
 	// ---- The hand ----
@@ -727,7 +727,7 @@ public partial class CashTable
 
 	void Post(TableSeat x, string flag, long amount)
 	{
-		long a = Math.Min(amount, x.Chips);
+		long a = Math.Min(amount, Stack(x));
 		Put(x, a);
 		Result(x, flag, a);
 	}
@@ -737,7 +737,7 @@ public partial class CashTable
 		x.Chips -= amount;
 		x.Bet += amount;
 		x.Committed += amount;
-		if (x.Chips == 0) x.AllIn = true;
+		if (Stack(x) == 0) x.AllIn = true;
 	}
 
 	/// <summary>One betting round from the seat first: each player who can act does until all bets are matched.</summary>
@@ -783,7 +783,7 @@ public partial class CashTable
 	/// <summary>The actions offered to a player: fold, check or call, and a bet or raise between min and max.</summary>
 	List<JsonObject> Offer(TableSeat x)
 	{
-		long toCall = Math.Min(currentBet - x.Bet, x.Chips), all = x.Bet + x.Chips;
+		long toCall = Math.Min(currentBet - x.Bet, Stack(x)), all = x.Bet + Stack(x);
 		var list = new List<JsonObject> { new() { ["flag"] = "Fold" } };
 		list.Add(toCall == 0 ? new JsonObject { ["flag"] = "Check" } : new JsonObject { ["flag"] = "Call", ["chip"] = toCall });
 		bool othersCanAct = Live().Any(p => p != x && !p.AllIn);
@@ -888,7 +888,7 @@ public partial class CashTable
 	void Apply(TableSeat x, string flag, long chip)
 	{
 		x.Acted = true;
-		long toCall = Math.Min(currentBet - x.Bet, x.Chips), all = x.Bet + x.Chips;
+		long toCall = Math.Min(currentBet - x.Bet, Stack(x)), all = x.Bet + Stack(x);
 		if (flag.StartsWith("AllIn")) chip = all;
 		switch (flag)
 		{
@@ -935,7 +935,7 @@ public partial class CashTable
 			top.Bet -= back;
 			top.Committed -= back;
 			top.Chips += back;
-			top.AllIn = top.Chips == 0;
+			top.AllIn = Stack(top) == 0;
 			payload["uncalledChip"] = new JsonObject { ["seat"] = top.No, ["betChip"] = top.Bet, ["playerChip"] = top.Chips };
 		}
 		foreach (var x in hand) x.Bet = 0;
