@@ -487,6 +487,53 @@ public class TableTests
 		Assert.Equal(Format.ToString(Global.global.langGameView["padbutton_new"]["cap_pc"]["text"]) + ": (" + Format.CentFixFormat(0) + ")", Text(View().tableView.GetComponent<tableView>().capChipLabel));
 	}
 
+	// G15 Hi/Lo: at a 5-card Omaha Hi/Lo table, checked and called down until I hold a low on the river: the pad shows my
+	// low (the evaluator's: two hole cards and three of the board), and the pot goes half to the best high hand, half to
+	// the best low (the evaluator's on the hole cards and the board shown): my stack as the server's, both seats shown so.
+	[Fact]
+	public void HiLoPotSplitHighAndLow()
+	{
+		AddTable(1, 15, t => { t["gameType"] = "5Card Omaha H/L"; t["betLimitType"] = "Pot Limit"; t["sitters"] = 1; });
+		var table = SitDown(1001, 15, out int seat);
+		lock (ServerHost.State.Sync)
+			table.Pace = 12; // set back below
+		var pad = View().padView.GetComponent<padViewController>();
+		List<string> mine = null, theirs = null;
+		string[] river = null;
+		string lowText = null;
+		long pot = 0, start = 0;
+		bool first = false;
+		Client.RunUntil(() =>
+		{
+			if (river == null && Board().Length == 5 && Shown(pad.gameButtons, pad.BTN_ACTION_CHECK))
+				lock (ServerHost.State.Sync)
+					if (HandEvaluator.Low(table.Seats[seat].Hole, Board(), true) != null)
+					{
+						(mine, theirs, river) = (table.Seats[seat].Hole.ToList(), table.Seats.First(x => x != null && x.Bot).Hole.ToList(), Board());
+						(pot, start, first, lowText) = (table.Seats.Sum(x => x?.Committed ?? 0), table.Seats[seat].Chips, Model().dealerSeat != seat, pad.lowHandStrength.text);
+					}
+			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK))
+				TapWhenShown(pad, pad.BTN_ACTION_CALL);
+			lock (ServerHost.State.Sync)
+				return river != null && !table.Seats[seat].InHand;
+		}, "a hand where I hold a low, to its end", 240);
+		var rule = new lib_pokerrule();
+		var low = HandEvaluator.Low(mine, river, true);
+		Assert.Equal(Format.ToString(Global.global.langGameView["pokerrule"]["ch-lowcard"]) + " "
+			+ rule.winningString(rule.getStringConvertedCardArray(new JSONObject("[\"" + string.Join("\",\"", low.Cards) + "\"]")), "LowCard"), lowText);
+		// My share of a half: all of it when I win it, half (the odd chip to the seat after the dealer) on a tie.
+		long Share(long part, long me, long them) => me > them ? part : me < them ? 0 : part / 2 + (first ? part % 2 : 0);
+		var theirLow = HandEvaluator.Low(theirs, river, true);
+		long high = Share(pot - pot / 2, HandEvaluator.Best(mine, river, true).Score, HandEvaluator.Best(theirs, river, true).Score);
+		long lowShare = Share(pot / 2, -low.Score, theirLow == null ? long.MinValue : -theirLow.Score);
+		lock (ServerHost.State.Sync)
+		{
+			Assert.Equal(start + high + lowShare, table.Seats[seat].Chips);
+			table.Pace = 100;
+		}
+		Client.RunUntil(() => SeatsShowServer(table), "both stacks as the server's");
+	}
+
 	static long Cash()
 	{
 		lock (ServerHost.State.Sync)

@@ -1,6 +1,8 @@
 // Stand-in for the game server's other game types and betting rules at a cash table (the real server is not here): the
 // hand's bonus points (HandResult's bonusPoints); the cap table (the data's capMultiple: each player's total bet in a
-// hand is capped at that many big blinds, TableState's features.capMultiple, SelectionResult's capChip).
+// hand is capped at that many big blinds, TableState's features.capMultiple, SelectionResult's capChip); the Hi/Lo games
+// (Omaha H/L, 5Card Omaha H/L: each pot split between the best high hand and the best low of eight or better, the low's
+// strength in HoleCards and BoardCards, lowWinChip in HandResult).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -30,4 +32,9 @@ public partial class CashTable
 		if (CapMultiple > 0 && x.InHand) result["capChip"] = Math.Max(0, CapMultiple * BigBlind - x.Committed);
 		return result;
 	}
+
+	bool HiLo => ((string)Data["gameType"]).EndsWith("H/L");
+
+	/// <summary>The seat's best qualifying low on the cards, or null.</summary>
+	HandValue LowOf(TableSeat x, List<string> cards) => HandEvaluator.Low(x.Hole, cards, Omaha);
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game server's hand evaluator (the real server is not here): the best five-card poker hand of a
 // Hold'em player (any five of hole and board cards) or an Omaha player (two hole cards and three board cards). Cards
 // are "As", "Td", "7c", "2h". The hand's name and its cards come in the order the client's hand-strength text reads.
+// The low hand of a Hi/Lo game: eight or better, aces low.
 
 namespace GameServer;
 
@@ -38,6 +39,25 @@ public static class HandEvaluator
 		}
 		return best;
 	}
+
+	/// <summary>The best qualifying low (eight or better: five cards of different ranks, none above an eight, aces low), or
+	/// null; Omaha takes two of the hole cards and three of the board. The lower the Score, the better; the cards come
+	/// highest first.</summary>
+	public static HandValue Low(IList<string> hole, IList<string> board, bool omaha = false)
+	{
+		var hands = omaha ? Choose(hole.ToList(), 2).SelectMany(h => Choose(board.ToList(), 3).Select(b => h.Concat(b).ToList())) : Choose(hole.Concat(board).ToList(), 5);
+		HandValue best = null;
+		foreach (var five in hands)
+		{
+			var ordered = five.OrderByDescending(LowRank).ToList();
+			if (ordered.Select(LowRank).Distinct().Count() < 5 || LowRank(ordered[0]) > 8) continue;
+			long score = ordered.Aggregate(0L, (v, c) => v * 16 + LowRank(c));
+			if (best == null || score < best.Score) best = new HandValue("LowCard", score, ordered);
+		}
+		return best;
+	}
+
+	static int LowRank(string card) => card[0] == 'A' ? 1 : Rank(card);
 
 	/// <summary>Each hand's chance to win with the rest of the board still to come (a tie shares it): over every way the rest
 	/// can fall when it is two cards or fewer, else over 1,000 random draws of it.</summary>

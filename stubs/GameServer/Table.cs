@@ -100,7 +100,7 @@ public partial class CashTable
 	bool RandomBounty => Tour?.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "RandomBounty");
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
-	int HoleCount => (string)Data["gameType"] == "5Card Omaha" ? 5 : Omaha ? 4 : 2;
+	int HoleCount => ((string)Data["gameType"]).StartsWith("5Card") ? 5 : Omaha ? 4 : 2;
 
 	public CashTable(ServerState s, JsonObject data)
 	{
@@ -308,6 +308,7 @@ public partial class CashTable
 		if (mine == null || !hand.Contains(mine) || mine.Folded || (Omaha && board.Count < 3)) return;
 		var v = HandEvaluator.Best(mine.Hole, board, Omaha);
 		payload["highHandStrength"] = new JsonArray(v.Name, Cards(v.Cards));
+		if (HiLo && LowOf(mine, board) is HandValue low) payload["lowHandStrength"] = new JsonArray(low.Name, Cards(low.Cards));
 	}
 
 	// ---- Packets from the table's channel ----
@@ -973,18 +974,24 @@ public partial class CashTable
 		var won = new Dictionary<TableSeat, long>();
 		var entries = new List<JsonObject>();
 		// Each run's winners of its share of the pot (a player who played it safe has been paid: the share is the house's).
-		JsonArray Award(long amount, List<TableSeat> eligible, List<string> cards)
+		JsonArray Award(long amount, List<TableSeat> eligible, List<string> cards, JsonArray list = null, string field = "winChip")
 		{
-			var best = eligible.Select(x => (Seat: x, Value: HandEvaluator.Best(x.Hole, cards, Omaha).Score)).ToList();
+			list ??= new JsonArray();
+			// Hi/Lo: half of the pot to the best qualifying low when there is one (the odd chip to the high hand).
+			if (field == "winChip" && HiLo && eligible.Where(x => LowOf(x, cards) != null).ToList() is { Count: > 0 } lows)
+			{
+				Award(amount - amount / 2, eligible, cards, list, "highWinChip");
+				return Award(amount / 2, lows, cards, list, "lowWinChip");
+			}
+			var best = eligible.Select(x => (Seat: x, Value: field == "lowWinChip" ? -LowOf(x, cards).Score : HandEvaluator.Best(x.Hole, cards, Omaha).Score)).ToList();
 			long top = best.Max(b => b.Value);
 			var winners = Rotation(dealer).Where(x => best.Any(b => b.Seat == x && b.Value == top)).ToList();
-			var list = new JsonArray();
 			for (int i = 0; i < winners.Count; i++)
 			{
 				long share = amount / winners.Count + (i < amount % winners.Count ? 1 : 0);
 				if (!safe.Contains(winners[i])) winners[i].Chips += share;
 				won[winners[i]] = won.GetValueOrDefault(winners[i]) + share;
-				var entry = new JsonObject { ["seat"] = winners[i].No, ["winChip"] = share };
+				var entry = new JsonObject { ["seat"] = winners[i].No, [field] = share };
 				entries.Add(entry);
 				list.Add(entry);
 			}
