@@ -534,6 +534,54 @@ public class TableTests
 		Client.RunUntil(() => SeatsShowServer(table), "both stacks as the server's");
 	}
 
+	// G15 7-card Stud: antes, two cards down and one up, the lowest up card brings it in; checked and called to the
+	// showdown: the seats show the up cards (the other player's down cards hidden), the pot goes to the best hand of
+	// seven cards (the evaluator's): my stack as the server's, both seats shown so.
+	[Fact]
+	public void StudHandToTheShowdown()
+	{
+		AddTable(1, 16, t => { t["gameType"] = "7Stud"; t["betLimitType"] = "Pot Limit"; t["sitters"] = 1; t["ante"] = 5L; });
+		var table = SitDown(1001, 16, out int seat);
+		int bot;
+		lock (ServerHost.State.Sync)
+		{
+			table.Pace = 12; // set back below
+			bot = table.Seats.First(x => x != null && x.Bot).No;
+		}
+		var pad = View().padView.GetComponent<padViewController>();
+		string[] CardsShown(int n) => Seats().player[n].GetComponent<PlayerArea>().GetPlayerCard();
+		int bringIn = -1;
+		string[] ups = null, botShown = null;
+		List<string> mine = null, theirs = null;
+		long pot = 0, start = 0;
+		Client.RunUntil(() =>
+		{
+			foreach (var n in new[] { seat, bot })
+				if (bringIn < 0 && Seats().player[n].GetComponent<PlayerArea>().model_action == "BringIn")
+					(bringIn, ups) = (n, new[] { CardsShown(seat)[2], CardsShown(bot)[2] });
+			if (bringIn >= 0 && mine == null && CardsShown(seat).Length == 7 && Shown(pad.gameButtons, pad.BTN_ACTION_CHECK))
+				lock (ServerHost.State.Sync)
+					(mine, theirs, botShown, pot, start) = (table.Seats[seat].Hole.ToList(), table.Seats[bot].Hole.ToList(), CardsShown(bot),
+						table.Seats.Sum(x => x?.Committed ?? 0), table.Seats[seat].Chips);
+			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK))
+				TapWhenShown(pad, pad.BTN_ACTION_CALL);
+			lock (ServerHost.State.Sync)
+				return mine != null && !table.Seats[seat].InHand;
+		}, "a Stud hand to its end", 120);
+		// The bring-in: the lower up card (aces high, clubs lowest on a tie of ranks).
+		Assert.Equal(new[] { mine[2], theirs[2] }, ups);
+		int Low(string card) => HandEvaluator.Rank(card) * 4 + "cdhs".IndexOf(card[1]);
+		Assert.Equal(Low(mine[2]) < Low(theirs[2]) ? seat : bot, bringIn);
+		Assert.Equal(new[] { "-", "-" }.Concat(theirs.Skip(2).Take(4)).Append("-"), botShown);
+		long me = HandEvaluator.Best(mine, new List<string>()).Score, them = HandEvaluator.Best(theirs, new List<string>()).Score;
+		lock (ServerHost.State.Sync)
+		{
+			Assert.Equal(start + (me > them ? pot : me < them ? 0 : pot / 2 + (Model().dealerSeat != seat ? pot % 2 : 0)), table.Seats[seat].Chips);
+			table.Pace = 100;
+		}
+		Client.RunUntil(() => SeatsShowServer(table), "both stacks as the server's");
+	}
+
 	static long Cash()
 	{
 		lock (ServerHost.State.Sync)

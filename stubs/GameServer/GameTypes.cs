@@ -2,7 +2,9 @@
 // hand's bonus points (HandResult's bonusPoints); the cap table (the data's capMultiple: each player's total bet in a
 // hand is capped at that many big blinds, TableState's features.capMultiple, SelectionResult's capChip); the Hi/Lo games
 // (Omaha H/L, 5Card Omaha H/L: each pot split between the best high hand and the best low of eight or better, the low's
-// strength in HoleCards and BoardCards, lowWinChip in HandResult).
+// strength in HoleCards and BoardCards, lowWinChip in HandResult); 7-card Stud and Stud H/L (antes, two cards down and
+// one up, the bring-in by the lowest up card, an up card on 4th to 6th street and the 7th down, each street bet first by
+// the best hand showing, no board).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -37,4 +39,45 @@ public partial class CashTable
 
 	/// <summary>The seat's best qualifying low on the cards, or null.</summary>
 	HandValue LowOf(TableSeat x, List<string> cards) => HandEvaluator.Low(x.Hole, cards, Omaha);
+
+	bool Stud => ((string)Data["gameType"]).StartsWith("7Stud");
+
+	/// <summary>The seat that brought in the Stud hand.</summary>
+	TableSeat bringIn;
+
+	/// <summary>A Stud hand's cards dealt up: the third to the sixth (the seventh is dealt down).</summary>
+	bool UpCard(int i) => Stud && i >= 2 && i <= 5;
+
+	/// <summary>Third street's forced bet, of the small blind's amount: the lowest up card brings it in (aces high; on a
+	/// tie of ranks by suit, clubs lowest, then diamonds, hearts, spades).</summary>
+	void BringIn()
+	{
+		bringIn = hand.OrderBy(x => HandEvaluator.Rank(x.Hole[2])).ThenBy(x => "cdhs".IndexOf(x.Hole[2][1])).First();
+		Post(bringIn, "BringIn", SmallBlind);
+		currentBet = bringIn.Bet;
+		minRaise = BigBlind;
+	}
+
+	/// <summary>A Stud street (4th to 7th): a card to each player still in, up but the seventh (HoleCards with the one
+	/// card, hidden from the others when down).</summary>
+	void Street()
+	{
+		var live = Rotation(dealer).Where(x => !x.Folded).ToList();
+		foreach (var x in live) x.Hole.Add(Draw());
+		All("HoleCards", w =>
+		{
+			var mine = w.AccountId == null ? null : SeatOf(w.AccountId);
+			var p = new JsonObject { ["holeCards"] = new JsonArray(live.Select(x => (JsonNode)new JsonObject
+			{
+				["seat"] = x.No, ["cards"] = Cards(new[] { x == mine || UpCard(x.Hole.Count - 1) ? x.Hole[^1] : "-" })
+			}).ToArray()) };
+			AddStrength(p, mine);
+			return p;
+		});
+	}
+
+	/// <summary>The seat that bets first on a Stud street: left of the bring-in on third street, then the best hand showing
+	/// (on a tie the first from the dealer's left).</summary>
+	int StudFirst(int r) => r == 0 ? Next(bringIn.No).No
+		: Rotation(dealer).Where(x => !x.Folded).OrderByDescending(x => HandEvaluator.BestOf(x.Hole.Where((_, i) => UpCard(i)).ToList()).Score).First().No;
 }

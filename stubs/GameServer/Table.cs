@@ -96,11 +96,11 @@ public partial class CashTable
 	long Max => (long)Data["buyInMethods"]["max"];
 	long Default => (long)Data["buyInMethods"]["default"];
 	bool Real => (string)Data["buyInToPayout"] == "RealToReal";
-	long Ante => Tour == null ? 0 : Lobby.Long(Tour.Levels[Level]["ante"]);
+	long Ante => Tour == null ? Lobby.Long(Data["ante"]) : Lobby.Long(Tour.Levels[Level]["ante"]);
 	bool RandomBounty => Tour?.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "RandomBounty");
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
-	int HoleCount => ((string)Data["gameType"]).StartsWith("5Card") ? 5 : Omaha ? 4 : 2;
+	int HoleCount => ((string)Data["gameType"]).StartsWith("5Card") ? 5 : Omaha ? 4 : Stud ? 3 : 2;
 
 	public CashTable(ServerState s, JsonObject data)
 	{
@@ -275,7 +275,7 @@ public partial class CashTable
 		if (hand.Count > 0)
 			play["holeCards"] = new JsonArray(hand.Where(x => !x.Folded && x.Hole.Count > 0).Select(x => (JsonNode)HoleView(x, mine)).ToArray());
 		if (turn >= 0) play["turnSeat"] = new JsonObject { ["seats"] = new JsonArray(turn), ["timeout"] = TurnTimeout };
-		var level = Tour != null ? LevelView(Level) : new JsonObject { ["smallBlind"] = SmallBlind, ["bigBlind"] = BigBlind, ["ante"] = 0 };
+		var level = Tour != null ? LevelView(Level) : new JsonObject { ["smallBlind"] = SmallBlind, ["bigBlind"] = BigBlind, ["ante"] = Ante };
 		if (Data["minStakes"] != null) level["minStakes"] = Data["minStakes"].DeepClone();
 		if (Data["maxStakes"] != null) level["maxStakes"] = Data["maxStakes"].DeepClone();
 		var t = new JsonObject
@@ -301,7 +301,7 @@ public partial class CashTable
 
 	static JsonArray Cards(IEnumerable<string> cards) => new(cards.Select(c => (JsonNode)c).ToArray());
 
-	JsonObject HoleView(TableSeat x, TableSeat viewer) => new() { ["seat"] = x.No, ["cards"] = Cards(x == viewer ? x.Hole : x.Hole.Select(_ => "-")) };
+	JsonObject HoleView(TableSeat x, TableSeat viewer) => new() { ["seat"] = x.No, ["cards"] = Cards(x == viewer ? x.Hole : x.Hole.Select((c, i) => UpCard(i) ? c : "-")) };
 
 	void AddStrength(JsonObject payload, TableSeat mine)
 	{
@@ -633,8 +633,8 @@ public partial class CashTable
 			}
 			var sb = hand.Count == 2 ? hand.First(x => x.No == dealer) : Next(dealer);
 			var bb = Next(sb.No);
-			Post(sb, "SmallBlind", SmallBlind);
-			Post(bb, "BigBlind", BigBlind);
+			if (!Stud) Post(sb, "SmallBlind", SmallBlind);
+			if (!Stud) Post(bb, "BigBlind", BigBlind);
 			currentBet = BigBlind;
 			minRaise = BigBlind;
 			raiseCount = 0;
@@ -647,13 +647,14 @@ public partial class CashTable
 				AddStrength(p, mine);
 				return p;
 			});
+			if (Stud) BringIn();
 			round = "FirstBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
 		}
 		await Pause(1500);
-		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet" };
+		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet", "FifthBet" };
 		bool allIn = false;
-		for (int r = 0; r < rounds.Length; r++)
+		for (int r = 0; r < rounds.Length - (Stud ? 0 : 1); r++)
 		{
 			if (r > 0)
 			{
@@ -662,11 +663,12 @@ public partial class CashTable
 					if (Live().Count < 2) break;
 					round = rounds[r];
 					All("Round", new JsonObject { ["currentRound"] = round });
-					var cards = Enumerable.Range(0, r == 1 ? 3 : 1).Select(_ => Draw()).ToList();
+					var cards = Enumerable.Range(0, Stud ? 0 : r == 1 ? 3 : 1).Select(_ => Draw()).ToList();
 					board.AddRange(cards);
 					var cards2 = board2 == null ? null : cards.Select(_ => Draw()).ToList();
 					board2?.AddRange(cards2);
-					All("BoardCards", w =>
+					if (Stud) Street();
+					else All("BoardCards", w =>
 					{
 						var p = new JsonObject { ["cards"] = Cards(cards) };
 						if (cards2 != null) p["cardsInRunItMore"] = new JsonArray(Cards(cards2));
@@ -680,7 +682,7 @@ public partial class CashTable
 				await Pause(1200);
 			}
 			int first;
-			lock (s.Sync) first = r == 0 ? Next(Next(hand.Count == 2 ? dealer : Next(dealer).No).No).No : Next(dealer).No;
+			lock (s.Sync) first = Stud ? StudFirst(r) : r == 0 ? Next(Next(hand.Count == 2 ? dealer : Next(dealer).No).No).No : Next(dealer).No;
 			await Betting(first);
 			lock (s.Sync) Gather();
 			await Pause(600);
@@ -968,7 +970,7 @@ public partial class CashTable
 	{
 		var live = Live();
 		bool shown = live.Count > 1;
-		while (shown && board.Count < 5) board.Add(Draw());
+		while (shown && !Stud && board.Count < 5) board.Add(Draw());
 		while (shown && board2?.Count < 5) board2.Add(Draw());
 		var potResults = new JsonArray();
 		var won = new Dictionary<TableSeat, long>();
@@ -1049,7 +1051,7 @@ public partial class CashTable
 		lock (s.Sync)
 		{
 			live = Live();
-			if (Tour != null || live.Count < 2 || live.Count(x => !x.AllIn) > 1) return false;
+			if (Tour != null || Stud || live.Count < 2 || live.Count(x => !x.AllIn) > 1) return false;
 			asking = live.Where(x => !x.Bot && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
 		}
 		if (Limit != "All-in or Fold Limit" && Limit != "Fixed Limit")
