@@ -534,9 +534,9 @@ public class TableTests
 		Client.RunUntil(() => SeatsShowServer(table), "both stacks as the server's");
 	}
 
-	// G15 7-card Stud: antes, two cards down and one up, the lowest up card brings it in; checked and called to the
-	// showdown: the seats show the up cards (the other player's down cards hidden), the pot goes to the best hand of
-	// seven cards (the evaluator's): my stack as the server's, both seats shown so.
+	// G15 7-card Stud: antes, two cards down and one up, the lowest up card brings it in (mine through the pad's bring-in
+	// button); checked and called to the showdown: the seats show the up cards (the other player's down cards hidden),
+	// the pot goes to the best hand of seven cards (the evaluator's): my stack as the server's, both seats shown so.
 	[Fact]
 	public void StudHandToTheShowdown()
 	{
@@ -563,11 +563,12 @@ public class TableTests
 				lock (ServerHost.State.Sync)
 					(mine, theirs, botShown, pot, start) = (table.Seats[seat].Hole.ToList(), table.Seats[bot].Hole.ToList(), CardsShown(bot),
 						table.Seats.Sum(x => x?.Committed ?? 0), table.Seats[seat].Chips);
-			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK))
-				TapWhenShown(pad, pad.BTN_ACTION_CALL);
+			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK) && !TapWhenShown(pad, pad.BTN_ACTION_CALL))
+				TapWhenShown(pad, pad.BTN_ACTION_BRINGIN);
 			lock (ServerHost.State.Sync)
 				return mine != null && !table.Seats[seat].InHand;
 		}, "a Stud hand to its end", 120);
+		Assert.Equal(bringIn == seat, Sent("BringIn"));
 		// The bring-in: the lower up card (aces high, clubs lowest on a tie of ranks).
 		Assert.Equal(new[] { mine[2], theirs[2] }, ups);
 		int Low(string card) => HandEvaluator.Rank(card) * 4 + "cdhs".IndexOf(card[1]);

@@ -48,14 +48,35 @@ public partial class CashTable
 	/// <summary>A Stud hand's cards dealt up: the third to the sixth (the seventh is dealt down).</summary>
 	bool UpCard(int i) => Stud && i >= 2 && i <= 5;
 
-	/// <summary>Third street's forced bet, of the small blind's amount: the lowest up card brings it in (aces high; on a
-	/// tie of ranks by suit, clubs lowest, then diamonds, hearts, spades).</summary>
+	/// <summary>Third street's forced bet: the lowest up card (aces high; on a tie of ranks by suit, clubs lowest, then
+	/// diamonds, hearts, spades) acts first and brings it in for the small blind's amount or completes it to the big
+	/// blind's.</summary>
 	void BringIn()
 	{
 		bringIn = hand.OrderBy(x => HandEvaluator.Rank(x.Hole[2])).ThenBy(x => "cdhs".IndexOf(x.Hole[2][1])).First();
-		Post(bringIn, "BringIn", SmallBlind);
-		currentBet = bringIn.Bet;
+		currentBet = 0;
 		minRaise = BigBlind;
+	}
+
+	bool BringInDue(TableSeat x) => Stud && x == bringIn && round == "FirstBet" && currentBet == 0;
+
+	/// <summary>The bring-in seat's offer: the bring-in (BringIn) or a bet that completes it, no fold or check.</summary>
+	List<JsonObject> WithBringIn(TableSeat x, List<JsonObject> offer)
+	{
+		if (!BringInDue(x)) return offer;
+		offer.RemoveAll(a => (string)a["flag"] is "Fold" or "Check");
+		offer.Insert(0, new JsonObject { ["flag"] = "BringIn", ["chip"] = Math.Min(SmallBlind, Stack(x)) });
+		return offer;
+	}
+
+	/// <summary>The bring-in seat's act: any but a bet (the server's players check, a turn run out) posts the bring-in.
+	/// False when it is no such act.</summary>
+	bool BroughtIn(TableSeat x, string flag)
+	{
+		if (!BringInDue(x) || flag == "Bet" || flag.StartsWith("AllIn")) return false;
+		Post(x, "BringIn", SmallBlind);
+		currentBet = x.Bet;
+		return true;
 	}
 
 	/// <summary>A Stud street (4th to 7th): a card to each player still in, up but the seventh (HoleCards with the one
@@ -76,8 +97,8 @@ public partial class CashTable
 		});
 	}
 
-	/// <summary>The seat that bets first on a Stud street: left of the bring-in on third street, then the best hand showing
-	/// (on a tie the first from the dealer's left).</summary>
-	int StudFirst(int r) => r == 0 ? Next(bringIn.No).No
+	/// <summary>The seat that bets first on a Stud street: the bring-in on third street, then the best hand showing (on a
+	/// tie the first from the dealer's left).</summary>
+	int StudFirst(int r) => r == 0 ? bringIn.No
 		: Rotation(dealer).Where(x => !x.Folded).OrderByDescending(x => HandEvaluator.BestOf(x.Hole.Where((_, i) => UpCard(i)).ToList()).Score).First().No;
 }

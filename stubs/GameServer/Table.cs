@@ -812,7 +812,7 @@ public partial class CashTable
 			}
 			list.Add(new JsonObject { ["flag"] = currentBet == 0 ? "Bet" : "RaiseTo", ["chip"] = min, ["min"] = min, ["max"] = max });
 		}
-		return list;
+		return WithBringIn(x, list);
 	}
 
 	long PotAfterCall(TableSeat x) => hand.Sum(p => p.Committed) + (currentBet - x.Bet);
@@ -891,6 +891,7 @@ public partial class CashTable
 	void Apply(TableSeat x, string flag, long chip)
 	{
 		x.Acted = true;
+		if (BroughtIn(x, flag)) return;
 		long toCall = Math.Min(currentBet - x.Bet, Stack(x)), all = x.Bet + Stack(x);
 		if (flag.StartsWith("AllIn")) chip = all;
 		switch (flag)
