@@ -449,6 +449,146 @@ public class TableTests
 		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(amount), "my stack as the server's");
 	}
 
+	// G15 bonus points: after a hand the seats show the points HandResult gives them, one per big blind each put in
+	// the pot: all in for my stack of one big blind, called, my seat and the caller's show "+1 Pts".
+	[Fact]
+	public void BonusPointsShownAfterAHand()
+	{
+		var table = AllInTable(13, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		int bot;
+		lock (ServerHost.State.Sync)
+			bot = table.Seats.First(x => x != null && x.Bot).No;
+		string Points(int n) => Seats().player[n].GetComponent<PlayerArea>().beastPointGroup is var g && g.gameObject.activeSelf ? Text(g.GetComponent<BeastPoints>().pointAmountText) : null;
+		Client.RunUntil(() => { TapWhenShown(pad, pad.BTN_ACTION_ALLIN); return !string.IsNullOrEmpty(Points(seat)); }, "the points on my seat", 60);
+		Assert.Equal("+1 Pts", Points(seat));
+		Assert.Equal("+1 Pts", Points(bot));
+	}
+
+	// G15 cap table: the data's capMultiple (ten big blinds here): the slider offers the cap in place of all-in, and a
+	// raise for my whole stack is stopped at the cap: the server takes the cap, my seat shows "Cap", the table the
+	// cap left ($0).
+	[Fact]
+	public void CapTableAllInStoppedAtTheCap()
+	{
+		AddTable(1, 14, t => { t["sitters"] = 1; t["smallBlind"] = 50L; t["bigBlind"] = 100L; t["capMultiple"] = 10; t["capAmount"] = 1000L; });
+		var table = SitDown(1001, 14, out int seat);
+		var pad = View().padView.GetComponent<padViewController>();
+		var raise = pad.BTN_ACTION_RAISE.GetComponent<GameButton>();
+		Client.RunUntil(() => TapWhenShown(pad, pad.BTN_ACTION_RAISE), "my turn", 40);
+		Client.RunUntil(() => pad.sliderLayer.gameObject.activeSelf, "the bet slider");
+		Engine.Frame();
+		var slider = pad.sliderLayer.GetComponent<sliderController>();
+		Assert.True(slider.slider_cap.gameObject.activeSelf && !slider.slider_allin.gameObject.activeSelf, "the cap in place of all-in");
+		slider.keyPadBtn.onClick.Invoke();
+		var keypad = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiKeyPad>();
+		keypad.OnKeyPadBtnClicked("5");
+		keypad.OnKeyPadBtnClicked("0");
+		keypad.OnOKBtnClicked();
+		raise.btnFrame.onClick.Invoke();
+		Client.RunUntil(() => Sent("RaiseTo"), "the raise");
+		Client.RunUntil(() => Text(Box(seat).nickNameText) == Format.ToString(Global.global.langGameView["playerinfo"]["cap"]), "my seat at the cap");
+		lock (ServerHost.State.Sync)
+			Assert.Equal(1000, table.Seats[seat].Committed);
+		Assert.Equal(Format.ToString(Global.global.langGameView["padbutton_new"]["cap_pc"]["text"]) + ": (" + Format.CentFixFormat(0) + ")", Text(View().tableView.GetComponent<tableView>().capChipLabel));
+	}
+
+	// G15 Hi/Lo: at a 5-card Omaha Hi/Lo table, checked and called down until I hold a low on the river: the pad shows my
+	// low (the evaluator's: two hole cards and three of the board), and the pot goes half to the best high hand, half to
+	// the best low (the evaluator's on the hole cards and the board shown): my stack as the server's, both seats shown so.
+	[Fact]
+	public void HiLoPotSplitHighAndLow()
+	{
+		AddTable(1, 15, t => { t["gameType"] = "5Card Omaha H/L"; t["betLimitType"] = "Pot Limit"; t["sitters"] = 1; });
+		var table = SitDown(1001, 15, out int seat);
+		lock (ServerHost.State.Sync)
+			table.Pace = 12; // set back below
+		var pad = View().padView.GetComponent<padViewController>();
+		List<string> mine = null, theirs = null;
+		string[] river = null;
+		string lowText = null;
+		long pot = 0, start = 0;
+		bool first = false;
+		Client.RunUntil(() =>
+		{
+			if (river == null && Board().Length == 5 && Shown(pad.gameButtons, pad.BTN_ACTION_CHECK))
+				lock (ServerHost.State.Sync)
+					if (HandEvaluator.Low(table.Seats[seat].Hole, Board(), true) != null)
+					{
+						(mine, theirs, river) = (table.Seats[seat].Hole.ToList(), table.Seats.First(x => x != null && x.Bot).Hole.ToList(), Board());
+						(pot, start, first, lowText) = (table.Seats.Sum(x => x?.Committed ?? 0), table.Seats[seat].Chips, Model().dealerSeat != seat, pad.lowHandStrength.text);
+					}
+			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK))
+				TapWhenShown(pad, pad.BTN_ACTION_CALL);
+			lock (ServerHost.State.Sync)
+				return river != null && !table.Seats[seat].InHand;
+		}, "a hand where I hold a low, to its end", 240);
+		var rule = new lib_pokerrule();
+		var low = HandEvaluator.Low(mine, river, true);
+		Assert.Equal(Format.ToString(Global.global.langGameView["pokerrule"]["ch-lowcard"]) + " "
+			+ rule.winningString(rule.getStringConvertedCardArray(new JSONObject("[\"" + string.Join("\",\"", low.Cards) + "\"]")), "LowCard"), lowText);
+		// My share of a half: all of it when I win it, half (the odd chip to the seat after the dealer) on a tie.
+		long Share(long part, long me, long them) => me > them ? part : me < them ? 0 : part / 2 + (first ? part % 2 : 0);
+		var theirLow = HandEvaluator.Low(theirs, river, true);
+		long high = Share(pot - pot / 2, HandEvaluator.Best(mine, river, true).Score, HandEvaluator.Best(theirs, river, true).Score);
+		long lowShare = Share(pot / 2, -low.Score, theirLow == null ? long.MinValue : -theirLow.Score);
+		lock (ServerHost.State.Sync)
+		{
+			Assert.Equal(start + high + lowShare, table.Seats[seat].Chips);
+			table.Pace = 100;
+		}
+		Client.RunUntil(() => SeatsShowServer(table), "both stacks as the server's");
+	}
+
+	// G15 7-card Stud: antes, two cards down and one up, the lowest up card brings it in (mine through the pad's bring-in
+	// button); checked and called to the showdown: the seats show the up cards (the other player's down cards hidden),
+	// the pot goes to the best hand of seven cards (the evaluator's): my stack as the server's, both seats shown so.
+	[Fact]
+	public void StudHandToTheShowdown()
+	{
+		AddTable(1, 16, t => { t["gameType"] = "7Stud"; t["betLimitType"] = "Pot Limit"; t["sitters"] = 1; t["ante"] = 5L; });
+		var table = SitDown(1001, 16, out int seat);
+		int bot;
+		lock (ServerHost.State.Sync)
+		{
+			table.Pace = 12; // set back below
+			bot = table.Seats.First(x => x != null && x.Bot).No;
+		}
+		var pad = View().padView.GetComponent<padViewController>();
+		string[] CardsShown(int n) => Seats().player[n].GetComponent<PlayerArea>().GetPlayerCard();
+		int bringIn = -1;
+		string[] ups = null, botShown = null;
+		List<string> mine = null, theirs = null;
+		long pot = 0, start = 0;
+		Client.RunUntil(() =>
+		{
+			foreach (var n in new[] { seat, bot })
+				if (bringIn < 0 && Seats().player[n].GetComponent<PlayerArea>().model_action == "BringIn")
+					(bringIn, ups) = (n, new[] { CardsShown(seat)[2], CardsShown(bot)[2] });
+			if (bringIn >= 0 && mine == null && CardsShown(seat).Length == 7 && Shown(pad.gameButtons, pad.BTN_ACTION_CHECK))
+				lock (ServerHost.State.Sync)
+					(mine, theirs, botShown, pot, start) = (table.Seats[seat].Hole.ToList(), table.Seats[bot].Hole.ToList(), CardsShown(bot),
+						table.Seats.Sum(x => x?.Committed ?? 0), table.Seats[seat].Chips);
+			if (!TapWhenShown(pad, pad.BTN_ACTION_CHECK) && !TapWhenShown(pad, pad.BTN_ACTION_CALL))
+				TapWhenShown(pad, pad.BTN_ACTION_BRINGIN);
+			lock (ServerHost.State.Sync)
+				return mine != null && !table.Seats[seat].InHand;
+		}, "a Stud hand to its end", 120);
+		Assert.Equal(bringIn == seat, Sent("BringIn"));
+		// The bring-in: the lower up card (aces high, clubs lowest on a tie of ranks).
+		Assert.Equal(new[] { mine[2], theirs[2] }, ups);
+		int Low(string card) => HandEvaluator.Rank(card) * 4 + "cdhs".IndexOf(card[1]);
+		Assert.Equal(Low(mine[2]) < Low(theirs[2]) ? seat : bot, bringIn);
+		Assert.Equal(new[] { "-", "-" }.Concat(theirs.Skip(2).Take(4)).Append("-"), botShown);
+		long me = HandEvaluator.Best(mine, new List<string>()).Score, them = HandEvaluator.Best(theirs, new List<string>()).Score;
+		lock (ServerHost.State.Sync)
+		{
+			Assert.Equal(start + (me > them ? pot : me < them ? 0 : pot / 2 + (Model().dealerSeat != seat ? pot % 2 : 0)), table.Seats[seat].Chips);
+			table.Pace = 100;
+		}
+		Client.RunUntil(() => SeatsShowServer(table), "both stacks as the server's");
+	}
+
 	static long Cash()
 	{
 		lock (ServerHost.State.Sync)

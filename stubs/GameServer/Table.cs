@@ -96,11 +96,11 @@ public partial class CashTable
 	long Max => (long)Data["buyInMethods"]["max"];
 	long Default => (long)Data["buyInMethods"]["default"];
 	bool Real => (string)Data["buyInToPayout"] == "RealToReal";
-	long Ante => Tour == null ? BombPotAnte : Lobby.Long(Tour.Levels[Level]["ante"]);
+	long Ante => Tour == null ? BombPotAnte + Lobby.Long(Data["ante"]) : Lobby.Long(Tour.Levels[Level]["ante"]);
 	bool RandomBounty => Tour?.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "RandomBounty");
 	string Limit => (string)Data["betLimitType"];
 	bool Omaha => ((string)Data["gameType"]).Contains("Omaha");
-	int HoleCount => (string)Data["gameType"] == "5Card Omaha" ? 5 : Omaha ? 4 : 2;
+	int HoleCount => ((string)Data["gameType"]).StartsWith("5Card") ? 5 : Omaha ? 4 : Stud ? 3 : 2;
 
 	public CashTable(ServerState s, JsonObject data)
 	{
@@ -275,7 +275,7 @@ public partial class CashTable
 		if (hand.Count > 0)
 			play["holeCards"] = new JsonArray(hand.Where(x => !x.Folded && x.Hole.Count > 0).Select(x => (JsonNode)HoleView(x, mine)).ToArray());
 		if (turn >= 0) play["turnSeat"] = new JsonObject { ["seats"] = new JsonArray(turn), ["timeout"] = TurnTimeout };
-		var level = Tour != null ? LevelView(Level) : new JsonObject { ["smallBlind"] = SmallBlind, ["bigBlind"] = BigBlind, ["ante"] = 0 };
+		var level = Tour != null ? LevelView(Level) : new JsonObject { ["smallBlind"] = SmallBlind, ["bigBlind"] = BigBlind, ["ante"] = Ante };
 		if (Data["minStakes"] != null) level["minStakes"] = Data["minStakes"].DeepClone();
 		if (Data["maxStakes"] != null) level["maxStakes"] = Data["maxStakes"].DeepClone();
 		var t = new JsonObject
@@ -284,7 +284,7 @@ public partial class CashTable
 			["isParticipant"] = mine != null && hand.Contains(mine) && !mine.Folded,
 			["play"] = play,
 			["sitters"] = new JsonArray(Seats.Where(x => x != null).Select(x => (JsonNode)SeatView(x)).ToArray()),
-			["features"] = new JsonObject(), ["states"] = new JsonObject(), ["level"] = level, ["timestamp"] = Stamp()
+			["features"] = Features(), ["states"] = new JsonObject(), ["level"] = level, ["timestamp"] = Stamp()
 		};
 		if (mine != null) t["mySeat"] = mine.No;
 		if (Tour != null && NextLevel() is JsonObject next)
@@ -301,13 +301,14 @@ public partial class CashTable
 
 	static JsonArray Cards(IEnumerable<string> cards) => new(cards.Select(c => (JsonNode)c).ToArray());
 
-	JsonObject HoleView(TableSeat x, TableSeat viewer) => new() { ["seat"] = x.No, ["cards"] = Cards(x == viewer ? x.Hole : x.Hole.Select(_ => "-")) };
+	JsonObject HoleView(TableSeat x, TableSeat viewer) => new() { ["seat"] = x.No, ["cards"] = Cards(x == viewer ? x.Hole : x.Hole.Select((c, i) => UpCard(i) ? c : "-")) };
 
 	void AddStrength(JsonObject payload, TableSeat mine)
 	{
 		if (mine == null || !hand.Contains(mine) || mine.Folded || (Omaha && board.Count < 3)) return;
 		var v = HandEvaluator.Best(mine.Hole, board, Omaha);
 		payload["highHandStrength"] = new JsonArray(v.Name, Cards(v.Cards));
+		if (HiLo && LowOf(mine, board) is HandValue low) payload["lowHandStrength"] = new JsonArray(low.Name, Cards(low.Cards));
 	}
 
 	// ---- Packets from the table's channel ----
@@ -559,7 +560,7 @@ public partial class CashTable
 		latestActions[x.No.ToString()] = flag;
 		var action = new JsonObject { ["flag"] = flag };
 		if (chip > 0) action["chip"] = chip;
-		All("SelectionResult", new JsonObject { ["seat"] = x.No, ["action"] = action, ["playerChip"] = x.Chips, ["timestamp"] = Stamp() });
+		All("SelectionResult", WithCapChip(x, new JsonObject { ["seat"] = x.No, ["action"] = action, ["playerChip"] = x.Chips, ["timestamp"] = Stamp() }));
 	}
 
 	// ---- The hand ----
@@ -639,8 +640,8 @@ public partial class CashTable
 			}
 			var sb = hand.Count == 2 ? hand.First(x => x.No == dealer) : Next(dealer);
 			var bb = Next(sb.No);
-			if (!bombPot) Post(sb, "SmallBlind", SmallBlind);
-			if (!bombPot) Post(bb, "BigBlind", BigBlind);
+			if (!bombPot && !Stud) Post(sb, "SmallBlind", SmallBlind);
+			if (!bombPot && !Stud) Post(bb, "BigBlind", BigBlind);
 			currentBet = BigBlind;
 			minRaise = BigBlind;
 			raiseCount = 0;
@@ -653,13 +654,14 @@ public partial class CashTable
 				AddStrength(p, mine);
 				return p;
 			});
+			if (Stud) BringIn();
 			round = "FirstBet";
 			All("Round", new JsonObject { ["currentRound"] = round });
 		}
 		await Pause(1500);
-		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet" };
+		string[] rounds = { "FirstBet", "SecondBet", "ThirdBet", "FourthBet", "FifthBet" };
 		bool allIn = false;
-		for (int r = bombPot ? 1 : 0; r < rounds.Length; r++)
+		for (int r = bombPot ? 1 : 0; r < rounds.Length - (Stud ? 0 : 1); r++)
 		{
 			if (r > 0)
 			{
@@ -668,11 +670,12 @@ public partial class CashTable
 					if (Live().Count < 2) break;
 					round = rounds[r];
 					All("Round", new JsonObject { ["currentRound"] = round });
-					var cards = Enumerable.Range(0, r == 1 ? 3 : 1).Select(_ => Draw()).ToList();
+					var cards = Enumerable.Range(0, Stud ? 0 : r == 1 ? 3 : 1).Select(_ => Draw()).ToList();
 					board.AddRange(cards);
 					var cards2 = board2 == null ? null : cards.Select(_ => Draw()).ToList();
 					board2?.AddRange(cards2);
-					All("BoardCards", w =>
+					if (Stud) Street();
+					else All("BoardCards", w =>
 					{
 						var p = new JsonObject { ["cards"] = Cards(cards) };
 						if (cards2 != null) p["cardsInRunItMore"] = new JsonArray(Cards(cards2));
@@ -687,7 +690,7 @@ public partial class CashTable
 				await Pause(1200);
 			}
 			int first;
-			lock (s.Sync) first = r == 0 ? Next(Next(hand.Count == 2 ? dealer : Next(dealer).No).No).No : Next(dealer).No;
+			lock (s.Sync) first = Stud ? StudFirst(r) : r == 0 ? Next(Next(hand.Count == 2 ? dealer : Next(dealer).No).No).No : Next(dealer).No;
 			await Betting(first);
 			lock (s.Sync)
 				if (r == 0 && Abort()) return;
@@ -737,7 +740,7 @@ public partial class CashTable
 
 	void Post(TableSeat x, string flag, long amount)
 	{
-		long a = Math.Min(amount, x.Chips);
+		long a = Math.Min(amount, Stack(x));
 		Put(x, a);
 		Result(x, flag, a);
 	}
@@ -747,7 +750,7 @@ public partial class CashTable
 		x.Chips -= amount;
 		x.Bet += amount;
 		x.Committed += amount;
-		if (x.Chips == 0) x.AllIn = true;
+		if (Stack(x) == 0) x.AllIn = true;
 	}
 
 	/// <summary>One betting round from the seat first: each player who can act does until all bets are matched.</summary>
@@ -793,7 +796,7 @@ public partial class CashTable
 	/// <summary>The actions offered to a player: fold, check or call, and a bet or raise between min and max.</summary>
 	List<JsonObject> Offer(TableSeat x)
 	{
-		long toCall = Math.Min(currentBet - x.Bet, x.Chips), all = x.Bet + x.Chips;
+		long toCall = Math.Min(currentBet - x.Bet, Stack(x)), all = x.Bet + Stack(x);
 		var list = new List<JsonObject> { new() { ["flag"] = "Fold" } };
 		list.Add(toCall == 0 ? new JsonObject { ["flag"] = "Check" } : new JsonObject { ["flag"] = "Call", ["chip"] = toCall });
 		bool othersCanAct = Live().Any(p => p != x && !p.AllIn);
@@ -819,7 +822,7 @@ public partial class CashTable
 			}
 			list.Add(new JsonObject { ["flag"] = currentBet == 0 ? "Bet" : "RaiseTo", ["chip"] = min, ["min"] = min, ["max"] = max });
 		}
-		return list;
+		return WithBringIn(x, list);
 	}
 
 	long PotAfterCall(TableSeat x) => hand.Sum(p => p.Committed) + (currentBet - x.Bet);
@@ -898,7 +901,8 @@ public partial class CashTable
 	void Apply(TableSeat x, string flag, long chip)
 	{
 		x.Acted = true;
-		long toCall = Math.Min(currentBet - x.Bet, x.Chips), all = x.Bet + x.Chips;
+		if (BroughtIn(x, flag)) return;
+		long toCall = Math.Min(currentBet - x.Bet, Stack(x)), all = x.Bet + Stack(x);
 		if (flag.StartsWith("AllIn")) chip = all;
 		switch (flag)
 		{
@@ -945,7 +949,7 @@ public partial class CashTable
 			top.Bet -= back;
 			top.Committed -= back;
 			top.Chips += back;
-			top.AllIn = top.Chips == 0;
+			top.AllIn = Stack(top) == 0;
 			payload["uncalledChip"] = new JsonObject { ["seat"] = top.No, ["betChip"] = top.Bet, ["playerChip"] = top.Chips };
 		}
 		foreach (var x in hand) x.Bet = 0;
@@ -977,24 +981,30 @@ public partial class CashTable
 	{
 		var live = Live();
 		bool shown = live.Count > 1;
-		while (shown && board.Count < 5) board.Add(Draw());
+		while (shown && !Stud && board.Count < 5) board.Add(Draw());
 		while (shown && board2?.Count < 5) board2.Add(Draw());
 		var potResults = new JsonArray();
 		var won = new Dictionary<TableSeat, long>();
 		var entries = new List<JsonObject>();
 		// Each run's winners of its share of the pot (a player who played it safe has been paid: the share is the house's).
-		JsonArray Award(long amount, List<TableSeat> eligible, List<string> cards)
+		JsonArray Award(long amount, List<TableSeat> eligible, List<string> cards, JsonArray list = null, string field = "winChip")
 		{
-			var best = eligible.Select(x => (Seat: x, Value: HandEvaluator.Best(x.Hole, cards, Omaha).Score)).ToList();
+			list ??= new JsonArray();
+			// Hi/Lo: half of the pot to the best qualifying low when there is one (the odd chip to the high hand).
+			if (field == "winChip" && HiLo && eligible.Where(x => LowOf(x, cards) != null).ToList() is { Count: > 0 } lows)
+			{
+				Award(amount - amount / 2, eligible, cards, list, "highWinChip");
+				return Award(amount / 2, lows, cards, list, "lowWinChip");
+			}
+			var best = eligible.Select(x => (Seat: x, Value: field == "lowWinChip" ? -LowOf(x, cards).Score : HandEvaluator.Best(x.Hole, cards, Omaha).Score)).ToList();
 			long top = best.Max(b => b.Value);
 			var winners = Rotation(dealer).Where(x => best.Any(b => b.Seat == x && b.Value == top)).ToList();
-			var list = new JsonArray();
 			for (int i = 0; i < winners.Count; i++)
 			{
 				long share = amount / winners.Count + (i < amount % winners.Count ? 1 : 0);
 				if (!safe.Contains(winners[i])) winners[i].Chips += share;
 				won[winners[i]] = won.GetValueOrDefault(winners[i]) + share;
-				var entry = new JsonObject { ["seat"] = winners[i].No, ["winChip"] = share };
+				var entry = new JsonObject { ["seat"] = winners[i].No, [field] = share };
 				entries.Add(entry);
 				list.Add(entry);
 			}
@@ -1019,6 +1029,7 @@ public partial class CashTable
 		var lastChips = new JsonObject();
 		foreach (var x in hand.Where(x => Seats[x.No] == x)) lastChips[x.No.ToString()] = x.Chips;
 		result["lastChips"] = lastChips;
+		if (Tour == null) result["bonusPoints"] = BonusPoints();
 		round = "Showdown";
 		awaitingReady = hand.Where(x => !x.Bot && Seats[x.No] == x).Select(x => x.AccountId).ToHashSet();
 		result["timestamp"] = Stamp();
@@ -1052,7 +1063,7 @@ public partial class CashTable
 		lock (s.Sync)
 		{
 			live = Live();
-			if (Tour != null || live.Count < 2 || live.Count(x => !x.AllIn) > 1) return false;
+			if (Tour != null || Stud || live.Count < 2 || live.Count(x => !x.AllIn) > 1) return false;
 			Dealt();
 			asking = live.Where(x => !x.Bot && Watchers.Any(w => w.AccountId == x.AccountId)).ToList();
 		}
