@@ -87,4 +87,33 @@ public class BlitzTests
 		lock (State.Sync) Assert.Equal(6, next.Seats.Count(x => x != null));
 		Client.RunUntil(() => TableTests.SeatsShowServer(next), "the full table's seats");
 	}
+
+	// The Blitz satellite (a Sit&Go of the Zone display group), registered in its tournament lobby, starts when full: the
+	// invite opens its table. A hand ended with the prize's chips wins the prize, which is taken: its ticket shown and on
+	// my account, my entry ended.
+	[Fact]
+	public void SatelliteRegisteredInTheLobbyItsPrizeWonAndTaken()
+	{
+		Client.LogIn();
+		try
+		{
+			TournamentLobbyTests.TapRegister(TournamentLobbyTests.Open(3003, "SitGo"));
+			// The invite opens the game; the registered games name the entry, whose (Cyclone) channel plays it.
+			Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[1] != null && TableTests.Model(1).mySeat >= 0, "the satellite entry's table");
+			Assert.True(Kpoker.kpoker.gView[1].GetComponent<tournamentModel>().isBlitzSatellite);
+			var tour = Lobby.FindTournament(State, 3003);
+			lock (State.Sync) // folded (as my turns time out), I end a hand with at least the prize's 6,000 chips
+				State.CashTables.Values.Single(t => t.Tour == tour).Seats.Single(x => x?.AccountId == "alice").Chips = 7000;
+			var popup = Kpoker.kpoker.gView[1].GetComponentInChildren<CommonUiPopup>();
+			Client.RunUntil(() => popup.isOpened && popup.bodyText.text == "Congratulations! You won $5 Sit & Go seat.", "the prize won", 40);
+			lock (State.Sync)
+			{
+				var ticket = State.Accounts["alice"].Tickets[^1];
+				Assert.Equal(("$5 Sit & Go seat", 500L, false), (ticket.Name, ticket.Value, ticket.Used));
+				Assert.Equal(new[] { 3001 }, ticket.Games);
+				Assert.DoesNotContain(tour.Players, p => (string)p["account"] == "alice");
+			}
+		}
+		finally { TournamentLobbyTests.ResetServer(); }
+	}
 }

@@ -42,7 +42,8 @@ public class TournamentListTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// L6 Sit & Go: the list holds the Sit & Go games but not the jackpots; the filter panel's speed narrows it; a row opens its lobby.
+	// L6 Sit & Go: the list holds the Sit & Go games (and, for alice's next-phase account, the zone ones: the Blitz
+	// satellite) but not the jackpots; the filter panel's speed narrows it; a row opens its lobby.
 	[Fact]
 	public void L6_SitAndGoListFilterAndRow()
 	{
@@ -50,7 +51,7 @@ public class TournamentListTests
 		Lobby.OnClickSngGames();
 		Lobby.OnClickTournamentCategory("All");
 		Client.RunUntil(() => Rows().Length > 0, "the rows");
-		Assert.Equal(new[] { "$5 Sit & Go 6-Max 3 / 6 $4.50+$0.50" }, Rows());
+		Assert.Equal(new[] { "Blitz Satellite $5 2 $4.50+$0.50", "$5 Sit & Go 6-Max 3 / 6 $4.50+$0.50" }, Rows());
 		Chip("stakesplay");
 		Assert.Equal(new[] { "Heads-Up Play Money 0 / 2 10" }, Rows());
 
@@ -66,7 +67,7 @@ public class TournamentListTests
 		sng.searchSpeedDic["Turbo"].isOn = true;
 		sng.onClickFilterButton();
 
-		View.GetComponentsInChildren<TournamentBodyRowController>()[0].OnClickRow();
+		View.GetComponentsInChildren<TournamentBodyRowController>().First(r => r.title.text == "$5 Sit & Go 6-Max").OnClickRow();
 		Client.RunUntil(() => Global.global.currentIntroView == LobbyMenu.BigLobby && Lobby.bigLobbyView.GetComponent<LobbyperController>().titleTransform.text == "$5 Sit & Go 6-Max", "the Sit & Go's lobby");
 		Assert.Empty(Engine.Errors);
 	}

@@ -70,7 +70,7 @@ public class TournamentLobbyTests
 	}
 
 	// Taps Register, then the register popup's button once it shows what the entry costs.
-	static void TapRegister(LobbyperController page)
+	internal static void TapRegister(LobbyperController page)
 	{
 		page.OnClickRegisterBtn();
 		Client.RunUntil(() => Register.tonyRegisterPopupPanel.gameObject.activeSelf, "the register popup");

@@ -4,6 +4,11 @@
 // the entry out of its hand at once and seats it at a new table of the pool on the same channel (a new TableState);
 // Leave pays its stack back to the account and ends the entry. A pool with fewer players than a table's seats deals
 // short-handed (features.lessThanFullStarted, LessThanFullStarted) until it fills: LessThanFullEnd, then a full table.
+// A Blitz satellite (a Sit&Go of the Zone display group, registered and started as the other Sit&Gos) names its prize in
+// its details (zonePrizeChip, zonePrizeItem: a ticket): an entry that ends a hand with the prize's chips wins it
+// (ZonePrize); BuyPrize pays the rest in cash at the ticket's price per chip and takes it (BuyPrizeResult); before
+// the first hand (features.unregistrationAllowed) ZoneUnregister refunds the entry (ZoneUnregisterResult). Each ends
+// the entry, whose seat empties.
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -54,13 +59,19 @@ public partial class CashTable
 	void TakeOut(TableWatcher w, TableSeat x)
 	{
 		Watchers.Remove(w);
+		FoldOut(x);
+		Empty(x);
+		finished = true;
+	}
+
+	/// <summary>Out of its hand (folded) at once.</summary>
+	void FoldOut(TableSeat x)
+	{
 		if (hand.Contains(x) && !x.Folded)
 		{
 			if (turn == x.No && pending != null) pending.TrySetResult(new JsonObject { ["action"] = new JsonObject { ["flag"] = "Fold" } });
 			else Fold(x);
 		}
-		Empty(x);
-		finished = true;
 	}
 
 	/// <summary>The fast fold: the entry moves, with its stack, to a new table of the pool on the same channel.</summary>
@@ -99,6 +110,12 @@ public static class Blitz
 		if (type == "Enter" && FindPool(s, Lobby.Number(payload["gameNumber"])) is JsonObject pool)
 		{
 			Enter(s, conn, acc, pool, Lobby.Number(payload["entryIndex"]), replies);
+			return true;
+		}
+		if (channel != null && (type == "BuyPrize" || type == "ZoneUnregister")
+			&& s.CashTables.Values.FirstOrDefault(t => t.Satellite && t.Watchers.Any(x => x.Conn == conn && x.Channel == channel)) is CashTable satellite)
+		{
+			satellite.SatellitePacket(satellite.Watchers.First(x => x.Conn == conn && x.Channel == channel), acc, type);
 			return true;
 		}
 		if (channel == null || (type != "GiveUpPlayNow" && type != "Leave")) return false;
@@ -145,5 +162,97 @@ public partial class CashTable
 		TakeOut(w, x);
 		Credit(x, x.Chips);
 		s.ZoneEntries[GameNumber].Remove(x.Entry);
+	}
+}
+
+public partial class CashTable
+{
+	/// <summary>A Blitz satellite's table: a Sit&amp;Go of the Zone display group.</summary>
+	internal bool Satellite => (string)Tour?.Game["playType"] == "SitGo" && Tour.Game["displayGroup"] is JsonArray g && g.Any(x => (string)x == "Zone");
+
+	long PrizeChips => Lobby.Long(Tour.Details["zonePrizeChip"]);
+
+	/// <summary>TableState: a satellite's entries may unregister before its first hand.</summary>
+	void SatelliteFeatures(JsonObject state)
+	{
+		if (Satellite && HandNumber == 0) state["features"]["unregistrationAllowed"] = true;
+	}
+
+	/// <summary>After a satellite's hand: an entry with the prize's chips wins it (ZonePrize); one that asked to sit
+	/// out (as a reserved buy of the prize asks) sits out.</summary>
+	void SatelliteHand()
+	{
+		if (!Satellite) return;
+		foreach (var x in Seats.Where(x => x != null && !x.Bot).ToList())
+		{
+			if (x.Chips >= PrizeChips)
+			{
+				var prizes = new JsonArray(Tour.Details["zonePrizeItem"].DeepClone());
+				foreach (var w in Watchers.Where(w => w.AccountId == x.AccountId)) Send(w, "ZonePrize", new JsonObject { ["prizes"] = prizes.DeepClone() });
+				TakePrize(x);
+			}
+			else if (x.SitOutNext) SitOut(x);
+		}
+	}
+
+	/// <summary>The prize's ticket to the entry's account; the entry ends.</summary>
+	void TakePrize(TableSeat x)
+	{
+		var item = Tour.Details["zonePrizeItem"]["value"];
+		var ticket = new Ticket
+		{
+			Serial = (s.Accounts.Values.SelectMany(a => a.Tickets).Select(t => long.Parse(t.Serial)).DefaultIfEmpty(1000000).Max() + 1).ToString(),
+			Name = (string)item["name"]["text"], Value = Lobby.Long(item["buyIn"]) + Lobby.Long(item["buyInFee"]), GrantedTime = ServerState.Time(DateTime.UtcNow)
+		};
+		if (item["gameNumber"] != null) (ticket.Constraint, ticket.Games) = ("Bounded", new List<int> { (int)item["gameNumber"] });
+		AccountOf(x).Tickets.Add(ticket);
+		EndEntry(x);
+	}
+
+	void EndEntry(TableSeat x)
+	{
+		FoldOut(x);
+		Empty(x);
+		Tour.Players.Remove(x.Entry);
+	}
+
+	/// <summary>The cash for the chips the entry lacks, at the ticket's price per prize chip: at least 10, rounded up
+	/// to 5 (as the client shows it).</summary>
+	long PrizePrice(long chips)
+	{
+		var item = Tour.Details["zonePrizeItem"]["value"];
+		long price = Math.Max(10, (long)Math.Floor((PrizeChips - chips) * (double)(Lobby.Long(item["buyIn"]) + Lobby.Long(item["buyInFee"])) / PrizeChips));
+		return price % 5 == 0 ? price : price + 5 - price % 5;
+	}
+
+	/// <summary>BuyPrize: the price paid in cash, the prize taken; ZoneUnregister (before the first hand): the entry's
+	/// payment back.</summary>
+	internal void SatellitePacket(TableWatcher w, Account acc, string type)
+	{
+		var x = SeatOf(acc.Id);
+		if (x == null) return;
+		if (type == "ZoneUnregister")
+		{
+			if (HandNumber > 0)
+			{
+				Send(w, "ZoneUnregisterResult", new JsonObject { ["failure"] = "610 Unregistration is over" });
+				return;
+			}
+			EndEntry(x);
+			var result = new JsonObject();
+			if (Lobby.Refund(acc, Real, new List<JsonObject> { x.Entry }) is JsonObject currency) result["currency"] = currency;
+			Send(w, "ZoneUnregisterResult", result);
+			return;
+		}
+		long price = PrizePrice(x.Chips);
+		if (acc.Cash < price)
+		{
+			Send(w, "BuyPrizeResult", new JsonObject { ["failure"] = "602 Not enough cash" });
+			return;
+		}
+		acc.Cash -= price;
+		acc.Debits.Add((DateTime.UtcNow, price));
+		TakePrize(x);
+		Send(w, "BuyPrizeResult", new JsonObject());
 	}
 }

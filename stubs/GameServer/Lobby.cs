@@ -145,7 +145,9 @@ public static class Lobby
 			string playType = C(2) == "scheduled" ? "Scheduled" : "SitGo";
 			bool zone = C(1) == "zone-sit-and-go";
 			game ??= Number(C(3));
-			foreach (var t in s.Tournaments.Where(t => (string)t.Game["playType"] == playType && Has(t.Game["displayGroup"], "Zone") == zone && (game == null || t.GameNumber == game)))
+			// A zone Sit&Go (a Blitz satellite) is listed with the zone games only; asked for by its number (its lobby, its
+			// table), it is found as a Sit&Go too.
+			foreach (var t in s.Tournaments.Where(t => (string)t.Game["playType"] == playType && (Has(t.Game["displayGroup"], "Zone") == zone || game != null) && (game == null || t.GameNumber == game)))
 				Add(t.GameNumber.ToString(), GameElement(t));
 		}
 		else if (C(0) == "waiting-list" && Tables.Find(s, Number(C(2)), Number(C(3))) is CashTable cash)
@@ -464,7 +466,7 @@ public static class Lobby
 	}
 
 	/// <summary>Gives back what each removed entry paid: cash or tournament dollars, or the ticket.</summary>
-	static JsonObject Refund(Account acc, bool real, List<JsonObject> removed)
+	internal static JsonObject Refund(Account acc, bool real, List<JsonObject> removed)
 	{
 		JsonObject currency = null;
 		foreach (var e in removed)

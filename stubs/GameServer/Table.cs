@@ -294,6 +294,7 @@ public partial class CashTable
 		}
 		// The final table: every entry still in sits here.
 		if (Tour != null && Seats.Count(x => x != null) == Tour.Players.Count(p => p["rank"] == null)) t["features"]["finalTable"] = true;
+		SatelliteFeatures(t);
 		if (dealOpen) t["states"]["DealMakingWaiting"] = DealLeft();
 		if (DateTime.UtcNow < entranceUntil) t["states"]["EntranceWaiting"] = Math.Max(1, (int)(entranceUntil - DateTime.UtcNow).TotalSeconds);
 		return t;
@@ -1014,6 +1015,7 @@ public partial class CashTable
 		result["timestamp"] = Stamp();
 		All("HandResult", result);
 		if (Tour != null) HandForHand();
+		SatelliteHand();
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
 	}
