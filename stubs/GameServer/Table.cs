@@ -294,6 +294,7 @@ public partial class CashTable
 		}
 		// The final table: every entry still in sits here.
 		if (Tour != null && Seats.Count(x => x != null) == Tour.Players.Count(p => p["rank"] == null)) t["features"]["finalTable"] = true;
+		SatelliteFeatures(t);
 		if (dealOpen) t["states"]["DealMakingWaiting"] = DealLeft();
 		if (DateTime.UtcNow < entranceUntil) t["states"]["EntranceWaiting"] = Math.Max(1, (int)(entranceUntil - DateTime.UtcNow).TotalSeconds);
 		return t;
@@ -1036,6 +1037,7 @@ public partial class CashTable
 		All("HandResult", result);
 		if (Tour != null) HandForHand();
 		else Statistics(won);
+		SatelliteHand();
 		foreach (var x in hand) x.Committed = 0;
 		pots.Clear();
 	}
