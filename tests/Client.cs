@@ -21,12 +21,12 @@ public sealed class ServerFixture : IDisposable
 	{
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "poker-client-tests-" + Environment.ProcessId));
 		// GAMESERVER_PORT moves the server, the client's skin (its host and socket address) and the website config's
-		// addresses to another local port.
+		// addresses to another local port (from whichever port an earlier run wrote there).
 		string port = Environment.GetEnvironmentVariable("GAMESERVER_PORT") ?? "5180";
 		foreach (string file in new[] { "skin-info/mobile-skin.json", "config/website-config.js" })
 		{
 			string path = Path.Combine(AppContext.BaseDirectory, "Assets/StreamingAssets/local_www", file);
-			File.WriteAllText(path, File.ReadAllText(path).Replace("127.0.0.1:5180", "127.0.0.1:" + port));
+			File.WriteAllText(path, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(path), @"127\.0\.0\.1:\d+", "127.0.0.1:" + port));
 		}
 		url = "http://127.0.0.1:" + port;
 		app = OffTheLoop(() => ServerHost.StartAsync(url));
@@ -36,7 +36,7 @@ public sealed class ServerFixture : IDisposable
 	public static void Restart()
 	{
 		if (app == null) return;
-		OffTheLoop(() => app.StopAsync());
+		OffTheLoop(Stop);
 		app = OffTheLoop(() => ServerHost.StartAsync(url));
 	}
 
@@ -44,9 +44,17 @@ public sealed class ServerFixture : IDisposable
 	static T OffTheLoop<T>(Func<System.Threading.Tasks.Task<T>> start) => System.Threading.Tasks.Task.Run(start).GetAwaiter().GetResult();
 	static void OffTheLoop(Func<System.Threading.Tasks.Task> stop) => System.Threading.Tasks.Task.Run(stop).GetAwaiter().GetResult();
 
+	// Disposed, not only stopped: a stopped server keeps its configuration's file watchers (an inotify instance each,
+	// 128 at most for the user: a full run ran out of them).
+	static async System.Threading.Tasks.Task Stop()
+	{
+		await app.StopAsync();
+		await app.DisposeAsync();
+	}
+
 	public void Dispose()
 	{
-		OffTheLoop(() => app.StopAsync());
+		OffTheLoop(Stop);
 		app = null;
 	}
 }
