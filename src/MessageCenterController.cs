@@ -60,6 +60,11 @@ public class MessageCenterController : MonoBehaviour
     void setMessages(JSONObject messages, int unreadCount)
     {
         Global.global.globalMessageCenterData = messages;
+        // An answer that comes after the lobby is gone (a table opened meanwhile) only keeps the messages.
+        if (this == null)
+        {
+            return;
+        }
         GetComponentInParent<LobbyController>().footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>().setNewMsgIcon(unreadCount);
         if (gameObject.activeInHierarchy)
         {
