@@ -35,10 +35,13 @@ public class TournamentEventsTests
 	[Fact]
 	public void BreakAndAddonToldAhead()
 	{
-		Start(3002, 1, t =>
+		// The server at a fifth of its pauses: a notice ahead shows until the next action, which at a hundredth could come
+		// in the frame that shows it. The levels are shortened to keep the time.
+		Start(3002, 20, t =>
 		{
-			t.Breaks = new JsonArray(new JsonObject { ["interval"] = 5, ["duration"] = 1 });
-			t.Details["addonOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 3), ["chipToCharge"] = 10000, ["buyInMethods"] = price.DeepClone() };
+			foreach (var level in t.Levels) level["interval"] = 1;
+			t.Breaks = new JsonArray(new JsonObject { ["interval"] = 1, ["duration"] = 1 });
+			t.Details["addonOption"] = new JsonObject { ["allowedCount"] = 1, ["allowedLevel"] = new JsonArray(1, 2), ["chipToCharge"] = 10000, ["buyInMethods"] = price.DeepClone() };
 		}, 1000000);
 		var seen = Notices(() => NoticeText() == "The add-on break is on.", "the add-on break");
 		Assert.Contains("The break starts after this hand.", seen);

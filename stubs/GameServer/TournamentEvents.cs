@@ -14,6 +14,8 @@ public partial class CashTable
 	/// <summary>The add-on break: 0 not told, 1 told ahead, 2 taken.</summary>
 	int addonAhead;
 	bool endAhead, suspended;
+	/// <summary>A notice ahead was sent after this hand: the next hand waits a pause (its first action closes the notice).</summary>
+	bool toldAhead;
 	/// <summary>Whether the hand just played was dealt hand-for-hand.</summary>
 	bool handForHandHand;
 
@@ -38,6 +40,7 @@ public partial class CashTable
 		var b = NextBreak;
 		if (b["eventType"] != null) All("EventBreakTimeReady", new JsonObject { ["eventType"] = b["eventType"].DeepClone() });
 		else All("BreakTimeReady", new JsonObject { ["isMultiDay"] = (bool?)b["isMultiDay"] ?? false });
+		toldAhead = true;
 		return false;
 	}
 
@@ -53,6 +56,7 @@ public partial class CashTable
 		if (addonAhead == 0)
 		{
 			addonAhead = 1;
+			toldAhead = true;
 			All("AddonTimeReady", new JsonObject());
 		}
 		return false;
@@ -61,10 +65,17 @@ public partial class CashTable
 	/// <summary>The level waits while the add-on break is told and not yet taken.</summary>
 	bool AddonHeld => addonAhead == 1;
 
+	bool ToldAhead()
+	{
+		bool told = toldAhead;
+		toldAhead = false;
+		return told;
+	}
+
 	void EndReady()
 	{
 		if (endAhead) return;
-		endAhead = true;
+		endAhead = toldAhead = true;
 		All("TimeBasedFinishReady", new JsonObject());
 	}
 
