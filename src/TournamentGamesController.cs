@@ -26,6 +26,7 @@ public class TournamentGamesController : MonoBehaviour {
     private JSONObject zoneOriginListItem = new JSONObject();
     private List<JSONObject> tournamentListItem = new List<JSONObject>();
     private List<string> registeredGameNumbers = new List<string>();
+    private List<JSONObject> registeredBlitzSatelliteGames = new List<JSONObject>();
     private Coroutine pollingObj;
     private bool isGetFirstData;
     public string tournamentType = "scheduled";
@@ -119,6 +120,7 @@ public class TournamentGamesController : MonoBehaviour {
         }
         registeredGameNumbers = _registeredSngGames.Concat(_registeredScheduledGames).Concat(_registeredSngRunningGames).Concat(_registeredScheduledRunningGames)
             .Concat(_registeredBlitzSatelliteGames).Concat(_rankedSngGames).Concat(_rankedScheduledGames).Select(game => Format.ToString(game["gameNumber"])).ToList();
+        registeredBlitzSatelliteGames = _registeredBlitzSatelliteGames;
         if (isGetFirstData) {
             setFilteredData();
         }
@@ -507,11 +509,14 @@ public class TournamentGamesController : MonoBehaviour {
     }
 
     /// <summary>
-    /// A zone (Cyclone) game opens its table; any other game opens its tournament lobby.
+    /// A zone (Cyclone) game the player has running entries in opens its table with them; any other game
+    /// opens its tournament lobby (where a zone game is registered).
     /// </summary>
     public void OnClickRow(JSONObject selectedItem) {
-        if (Format.ToBool(selectedItem["isCyclone"])) {
-            gameTable.gtable.gameStart(selectedItem);
+        JSONObject runningEntries = registeredBlitzSatelliteGames.Where(game => Format.ToString(game["gameNumber"]) == Format.ToString(selectedItem["gameNumber"]))
+            .Select(game => game["entryIndexes"]).FirstOrDefault();
+        if (Format.ToBool(selectedItem["isCyclone"]) && runningEntries != null) {
+            gameTable.gtable.gameStart(selectedItem, runningEntries);
             return;
         }
         Global.global.selectedBigLobbyGameNumber = Format.ToInt(selectedItem["gameNumber"]);

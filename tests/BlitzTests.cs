@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using Xunit;
 
@@ -88,24 +90,44 @@ public class BlitzTests
 		Client.RunUntil(() => TableTests.SeatsShowServer(next), "the full table's seats");
 	}
 
-	// The Blitz satellite (a Sit&Go of the Zone display group), registered in its tournament lobby, starts when full: the
-	// invite opens its table. A hand ended with the prize's chips wins the prize, which is taken: its ticket shown and on
-	// my account, my entry ended.
+	// The Blitz satellite (a Sit&Go of the Zone display group): its row in the Sit & Go list opens its tournament lobby,
+	// where it is registered; started when full, the row opens its table with my entry (one channel, as the satellite).
+	static void OpenSatelliteTable()
+	{
+		Client.LogIn();
+		var list = Client.Lobby.tournamentGamesView;
+		TournamentBodyRowController Row() => list.GetComponentsInChildren<TournamentBodyRowController>().FirstOrDefault(r => r.title.text == "Blitz Satellite $5");
+		var running = typeof(TournamentGamesController).GetField("registeredBlitzSatelliteGames", BindingFlags.NonPublic | BindingFlags.Instance);
+		for (int open = 0; open < 2; open++)
+		{
+			Client.Lobby.OnClickSngGames();
+			Client.Lobby.OnClickTournamentCategory("All");
+			Client.RunUntil(() => Row() != null && (open == 0 || ((List<JSONObject>)running.GetValue(list.GetComponent<TournamentGamesController>())).Count > 0), "the row");
+			Row().OnClickRow();
+			if (open > 0) break;
+			var page = Client.Lobby.bigLobbyView.GetComponent<LobbyperController>();
+			Client.RunUntil(() => page.gameNumberValueTransform.GetComponent<TMPro.TMP_Text>().text == "3003" && !CommonUiLoading.loading.loadingPanel.gameObject.activeSelf, "its lobby");
+			TournamentLobbyTests.TapRegister(page);
+			Client.RunUntil(() => { lock (State.Sync) return Lobby.FindTournament(State, 3003).State == "Running"; }, "the satellite started");
+		}
+		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && TableTests.Model(0).mySeat >= 0, "my seat at the satellite's table");
+		Assert.True(Kpoker.kpoker.gView[0].GetComponent<tournamentModel>().isBlitzSatellite);
+		Assert.Single(Kpoker.kpoker.channelList);
+	}
+
+	static CommonUiPopup Popup => Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPopup>();
+
+	// A hand ended with the prize's chips wins the prize, which is taken: its ticket shown and on my account, my entry ended.
 	[Fact]
 	public void SatelliteRegisteredInTheLobbyItsPrizeWonAndTaken()
 	{
-		Client.LogIn();
 		try
 		{
-			TournamentLobbyTests.TapRegister(TournamentLobbyTests.Open(3003, "SitGo"));
-			// The invite opens the game; the registered games name the entry, whose (Cyclone) channel plays it.
-			Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[1] != null && TableTests.Model(1).mySeat >= 0, "the satellite entry's table");
-			Assert.True(Kpoker.kpoker.gView[1].GetComponent<tournamentModel>().isBlitzSatellite);
+			OpenSatelliteTable();
 			var tour = Lobby.FindTournament(State, 3003);
 			lock (State.Sync) // folded (as my turns time out), I end a hand with at least the prize's 6,000 chips
 				State.CashTables.Values.Single(t => t.Tour == tour).Seats.Single(x => x?.AccountId == "alice").Chips = 7000;
-			var popup = Kpoker.kpoker.gView[1].GetComponentInChildren<CommonUiPopup>();
-			Client.RunUntil(() => popup.isOpened && popup.bodyText.text == "Congratulations! You won $5 Sit & Go seat.", "the prize won", 40);
+			Client.RunUntil(() => Popup.isOpened && Popup.bodyText.text == "Congratulations! You won $5 Sit & Go seat.", "the prize won", 40);
 			lock (State.Sync)
 			{
 				var ticket = State.Accounts["alice"].Tickets[^1];
@@ -113,6 +135,33 @@ public class BlitzTests
 				Assert.Equal(new[] { 3001 }, ticket.Games);
 				Assert.DoesNotContain(tour.Players, p => (string)p["account"] == "alice");
 			}
+			Assert.Single(Kpoker.kpoker.channelList);
+			Assert.Empty(UnityEngine.Engine.Errors);
+		}
+		finally { TournamentLobbyTests.ResetServer(); }
+	}
+
+	// The pay button reserves the prize: my entry sits out after the hand; tapped again while sitting out, the price for
+	// the chips I lack is asked at once and, confirmed, paid from my cash for the prize.
+	[Fact]
+	public void SatellitePrizeBoughtForThePriceAsked()
+	{
+		try
+		{
+			OpenSatelliteTable();
+			var ftw = Pad(0).ftwLayer.GetComponent<FtwView>();
+			ftw.OnClickPayButton();
+			Client.RunUntil(() => TableTests.Model(0).sitState == 2, "sitting out after the hand", 40);
+			ftw.OnClickPayButton();
+			ftw.OnClickPayButton();
+			Client.RunUntil(() => Popup.isOpened && Popup.mlKey == "GC-confirm-ftw", "the price asked");
+			long price = Kpoker.kpoker.gView[0].GetComponent<tournamentModel>().ftwValue, cash;
+			lock (State.Sync) cash = State.Accounts["alice"].Cash;
+			Popup.OnClickTwoButtonRight();
+			Client.RunUntil(() => Popup.isOpened && Popup.bodyText.text == "Congratulations! You won $5 Sit & Go seat.", "the prize bought");
+			lock (State.Sync)
+				Assert.Equal((cash - price, "$5 Sit & Go seat"), (State.Accounts["alice"].Cash, State.Accounts["alice"].Tickets[^1].Name));
+			Assert.InRange(price, 10, 500);
 		}
 		finally { TournamentLobbyTests.ResetServer(); }
 	}

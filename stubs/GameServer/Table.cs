@@ -1495,7 +1495,7 @@ public static class Tables
 	}
 
 	/// <summary>Starts a Sit &amp; Go: the server's own players fill the free places, the game runs, every account with
-	/// an entry gets an Invite to its table.</summary>
+	/// an entry gets an Invite to its table (but at a Blitz satellite).</summary>
 	public static CashTable Start(ServerState s, Tournament t)
 	{
 		string[] names = { "Rex", "Mia", "Ozzy", "Lena", "Kai", "Nora", "Ivo", "Tess", "Ugo", "Vera", "Walt", "Xena" };
@@ -1507,7 +1507,8 @@ public static class Tables
 		t.Game["registrationState"] = (string)t.Game["playType"] == "Scheduled" && t.Details["lateRegistrableLevel"] != null ? "Registering" : "Closed";
 		t.Game["startedTime"] = ServerState.Time(DateTime.UtcNow);
 		var table = FindTournament(s, t, null);
-		foreach (var p in t.Players.Where(p => p["account"] != null))
+		// A zone Sit&Go (Blitz satellite) sends none: the client opens its entries from the registered games (Cyclone).
+		foreach (var p in t.Players.Where(p => p["account"] != null && !table.Satellite))
 		{
 			var invite = new JsonObject
 			{
