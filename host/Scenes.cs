@@ -152,9 +152,9 @@ public static class Scenes
 		"Skip", "Unregister" }.Select(type => (path + "/padView/" + type, new[] { "GameButton btnType=" + type })))
 		.Concat(new[] {
 		(path + "/padView/railTableView", new[] { "RailTableView" }), // the rail ticket's button and notice
-		(path + "/padView/ftwLayer", new[] { "FtwView" }), // a Blitz satellite's pay-to-win button (its channel broadcast to it)
 		(path + "/padView/railTableView/railTableBtn", new[] { "UnityEngine.UI.Image" }),
 		(path + "/padView/railTableView/railTableNotice", new string[0]),
+		(path + "/padView/ftwLayer", new[] { "FtwView" }), // a Blitz satellite's pay-to-win button (its channel broadcast to it)
 		(path + "/tableView", new[] { "tableView" }),
 		(path + "/frameView", new[] { "FrameView" }),
 		(path + "/animationView", new[] { "AnimationView" }),

@@ -105,9 +105,7 @@ public class BlitzTests
 			Client.RunUntil(() => Row() != null && (open == 0 || ((List<JSONObject>)running.GetValue(list.GetComponent<TournamentGamesController>())).Count > 0), "the row");
 			Row().OnClickRow();
 			if (open > 0) break;
-			var page = Client.Lobby.bigLobbyView.GetComponent<LobbyperController>();
-			Client.RunUntil(() => page.gameNumberValueTransform.GetComponent<TMPro.TMP_Text>().text == "3003" && !CommonUiLoading.loading.loadingPanel.gameObject.activeSelf, "its lobby");
-			TournamentLobbyTests.TapRegister(page);
+			TournamentLobbyTests.TapRegister(TournamentLobbyTests.Loaded(3003));
 			Client.RunUntil(() => { lock (State.Sync) return Lobby.FindTournament(State, 3003).State == "Running"; }, "the satellite started");
 		}
 		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && TableTests.Model(0).mySeat >= 0, "my seat at the satellite's table");

@@ -39,6 +39,12 @@ public class TournamentLobbyTests
 		Global.global.selectedBigLobbyGameNumber = game;
 		Global.global.selectedBigLobbyTournamentType = playType;
 		Lobby.OnClickBigLobby();
+		return Loaded(game);
+	}
+
+	// The tournament lobby once it shows the game and its data has come.
+	internal static LobbyperController Loaded(int game)
+	{
 		Client.RunUntil(() => Text(Page.gameNumberValueTransform) == game.ToString() && !CommonUiLoading.loading.loadingPanel.gameObject.activeSelf, "the lobby of " + game);
 		return Page;
 	}
