@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using TMPro;
 using UnityEngine;
 
@@ -127,6 +128,7 @@ public static class Scenes
 		(path + "/padView/BTN_ACTION_POSTBLIND", new[] { "GameButton btnType=PostBlind" }),
 		(path + "/padView/BTN_ACTION_WAIT_FOR_BBLIND", new[] { "GameButton btnType=WaitForBigBlind" }),
 		(path + "/padView/BTN_ACTION_BRINGIN", new[] { "GameButton btnType=BringIn" }),
+		(path + "/padView/BTN_FOLD_NOW", new[] { "GameButton btnType=FoldNow" }), // Blitz: fold before my turn
 		(path + "/padView/sliderLayer", new[] { "sliderController" }),
 		(path + "/padView/sliderLayer/slider_min", new[] { "PotButton btnType=min sliderLayer=.." }), // the slider's presets
 		(path + "/padView/sliderLayer/slider_oneQuartersPot", new[] { "PotButton btnType=oneQuartersPot sliderLayer=.." }),
@@ -209,10 +211,18 @@ public static class Scenes
 	{
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/dropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
 		["LobbyCanvas/Settings/soundsSetting/changeAllSoundsToDropdown"] = go => go.GetComponent<TMP_Dropdown>().options = soundSets.Select(n => new TMP_Dropdown.OptionData(n)).ToList(),
-		// The auto buy-in and top-up toggles, by the names the code reads them.
-		["LobbyCanvas/Settings/buyInAndTopUp"] = go => go.GetComponent<BuyInAndTopUpController>().buyInTopUp = Toggles(go, "isAutoBuyIn",
-			"BuyInNLPL", "BuyInFixedLimit", "BuyInMin", "BuyInMax", "BuyInBigBlinds", "isAutoTopUp", "TopUpNLPL", "TopUpFixedLimit", "TopUpMin",
-			"TopUpMax", "TopUpBigBlinds"),
+		// The auto buy-in and top-up toggles, by the names the code reads them; each amount's three choices are one of a group.
+		["LobbyCanvas/Settings/buyInAndTopUp"] = go =>
+		{
+			var toggles = Toggles(go, "isAutoBuyIn", "BuyInNLPL", "BuyInFixedLimit", "BuyInMin", "BuyInMax", "BuyInBigBlinds", "isAutoTopUp",
+				"TopUpNLPL", "TopUpFixedLimit", "TopUpMin", "TopUpMax", "TopUpBigBlinds");
+			foreach (var amount in new[] { "BuyIn", "TopUp" })
+			{
+				var group = Engine.NewSceneObject(amount + "Amount", go.transform).AddComponent<UnityEngine.UI.ToggleGroup>();
+				foreach (var choice in new[] { "Min", "Max", "BigBlinds" }) toggles[amount + choice].group = group;
+			}
+			go.GetComponent<BuyInAndTopUpController>().buyInTopUp = toggles;
+		},
 		// The game play toggles, by the names the code reads them.
 		["LobbyCanvas/Settings/gamePlay"] = go => go.GetComponent<GamePlayController>().gamePlayDic = Toggles(go, "BeastPoints", "Animations",
 			"ShowOpponentsAvatarHighlight", "HandWinAnimations"),
@@ -268,6 +278,10 @@ public static class Scenes
 			(path + "/soundsSetting/masterVolumeSlider", new[] { "UnityEngine.UI.Slider" }),
 			(path + "/gamePlay", new[] { "GamePlayController" }),
 			(path + "/AllinOptions", new[] { "AllInOptionsController" }),
+			// Its toggles tell it of each change; run it twice is one of two, play it safe one of three.
+			(path + "/AllinOptions/isUseAllinSuspense", new[] { "UnityEngine.UI.Toggle onValueChanged=..:AllInOptionsController.checkPreferenceDifference" }),
+			(path + "/AllinOptions/runItTwice", new[] { "UnityEngine.UI.ToggleGroup" }),
+			(path + "/AllinOptions/playItSafe", new[] { "UnityEngine.UI.ToggleGroup" }),
 			(path + "/playingToolsGamePlay", new[] { "PlayingToolsGamePlayController" }),
 			(path + "/buyInAndTopUp", new[] { "BuyInAndTopUpController" }),
 			(path + "/banGamesPanel", new[] { "BanGamesController" }),
@@ -282,6 +296,10 @@ public static class Scenes
 			(path + "/playingTools", new string[0]),
 			(path + "/responsibleGaming", new string[0]),
 		};
+		foreach (var (toggle, group) in new[] { ("alwaysRunitTwice", "runItTwice"), ("neverRunitTwice", "runItTwice"), ("alwaysPlayItSafe", "playItSafe"),
+			("neverPlayItSafe", "playItSafe"), ("alwaysAskMe", "playItSafe") })
+			list.Add((path + "/AllinOptions/" + toggle, new[] { "UnityEngine.UI.Toggle isOn=False group=../" + group +
+				" onValueChanged=..:AllInOptionsController.checkPreferenceDifference" }));
 		foreach (var game in new[] { "Casino", "Poker", "Sports" })
 			list.Add((path + "/banGamesPanel/" + game, new[] { "BanGamesItemController banGamesTransform=.." }));
 		foreach (var period in new[] { "P1D", "P7D", "P30D" })
@@ -356,8 +374,12 @@ public static class Scenes
 	{
 		string[] target = value.Split(':')[1].Split('.');
 		var add = evt.GetType().GetMethod("AddListener");
-		add.Invoke(evt, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType,
-			Reference(from, value.Split(':')[0], FindType(target[0])), target[1]) });
+		Type listener = add.GetParameters()[0].ParameterType;
+		object component = Reference(from, value.Split(':')[0], FindType(target[0]));
+		// A method without the event's argument is called without it, as a scene file may wire it.
+		add.Invoke(evt, new object[] { Delegate.CreateDelegate(listener, component, target[1], false, false)
+			?? Expression.Lambda(listener, Expression.Call(Expression.Constant(component), component.GetType().GetMethod(target[1], Type.EmptyTypes)),
+				listener.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType))).Compile() });
 	}
 
 	static Type FindType(string name)

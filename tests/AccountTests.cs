@@ -194,12 +194,15 @@ public class AccountTests
 			settings.OnClickAllinOptionsSetting();
 			Engine.RunFor(0.1);
 			var allIn = settings.AllinOptions.GetComponent<AllInOptionsController>();
-			Assert.True(allIn.neverRunitTwice.isOn);
-			allIn.alwaysRunitTwice.isOn = true;
-			allIn.checkPreferenceDifference();
+			Assert.Equal((false, true, true), (allIn.alwaysRunitTwice.isOn, allIn.neverRunitTwice.isOn, allIn.alwaysAskMe.isOn));
+			// Taps: each choice is one of its group.
+			allIn.alwaysRunitTwice.isOn = !allIn.alwaysRunitTwice.isOn;
+			allIn.neverPlayItSafe.isOn = !allIn.neverPlayItSafe.isOn;
+			Assert.Equal((false, false), (allIn.neverRunitTwice.isOn, allIn.alwaysAskMe.isOn));
 			allIn.OnClickApplyBtn();
 			Assert.Equal(0.5f, Volume("AllInAnimation"), 3);
 			Client.RunUntil(() => (string)saved()["runItTwiceV2"]["cash"] == "always", "saved run it twice");
+			Assert.Equal("never", (string)saved()["playItSafe"]["suggestion"]);
 			// Each save applies the sounds again: the master volume scales every sound once, not once per save.
 			Engine.RunFor(0.3);
 			Assert.Equal(0.2f, Volume("FoldingCard"), 3);
@@ -385,6 +388,7 @@ public class AccountTests
 		panel.buyInTopUp["isAutoTopUp"].isOn = true;
 		panel.buyInTopUp["TopUpNLPL"].isOn = true;
 		panel.buyInTopUp["TopUpBigBlinds"].isOn = true;
+		Assert.False(panel.buyInTopUp["TopUpMin"].isOn); // one amount of three
 		panel.topUpInputNLPL.text = "30";
 		Assert.False(panel.buyInDim.gameObject.activeSelf);
 		Assert.True(panel.applyBtn.enabled);

@@ -68,6 +68,26 @@ public class BlitzTests
 		}
 	}
 
+	// Fold now, tapped while another player acts (facing a bet before my turn), gives up the hand at once: the entry moves
+	// to a new table. A turn that comes first is folded (to the next table) and the next one waited for.
+	[Fact]
+	public void FoldNowBeforeMyTurnMovesToANewTable()
+	{
+		Client.LogIn();
+		LobbyTests.OpenBlitzBuyIn().OnClickedBuyInBtn();
+		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && TableTests.Model(0).tableNumber > 0, "the pool's table");
+		Client.RunUntil(() =>
+		{
+			if (TableTests.Shown(Pad(0).gameButtons, Pad(0).BTN_ACTION_FOLD)) Pad(0).BTN_ACTION_FOLD.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+			return TableTests.Shown(Pad(0).preActionButtons, Pad(0).BTN_FOLD_NOW);
+		}, "fold now", 60);
+		int table = TableTests.Model(0).tableNumber;
+		Assert.Equal(table, Seated(0).Table.TableNumber);
+		Pad(0).BTN_FOLD_NOW.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+		Client.RunUntil(() => TableTests.Model(0).tableNumber != table, "the next table", 10);
+		Assert.NotEqual(table, Seated(0).Table.TableNumber);
+	}
+
 	// A pool with fewer players than a table's seats deals short-handed (the server's players it has); once it fills
 	// (LessThanFullEnd) the entry moves to a full table, the short table's empty seats leaving with the others.
 	[Fact]
