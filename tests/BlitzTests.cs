@@ -88,7 +88,8 @@ public class BlitzTests
 		Assert.NotEqual(table, Seated(0).Table.TableNumber);
 	}
 
-	// A pool with fewer players than a table's seats deals short-handed (the server's players it has); once it fills
+	// A pool with fewer players than a table's seats deals short-handed (the server's players it has), each hand told so;
+	// once it fills
 	// (LessThanFullEnd) the entry moves to a full table, the short table's empty seats leaving with the others.
 	[Fact]
 	public void AShortPoolDealsShortHandedUntilItFills()
@@ -99,11 +100,14 @@ public class BlitzTests
 		LobbyTests.OpenBlitzBuyIn().OnClickedBuyInBtn();
 		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && TableTests.Model(0).handNumber > 0, "a hand at the short table");
 		var (table, _) = Seated(0);
-		lock (State.Sync)
-		{
-			Assert.Equal(3, table.Seats.Count(x => x != null));
-			pool["players"] = 37;
-		}
+		lock (State.Sync) Assert.Equal(3, table.Seats.Count(x => x != null));
+		// Short-handed, a fold at my turn is a plain fold: the next hand at the same table.
+		WaitMyTurn(0);
+		int hand = TableTests.Model(0).handNumber;
+		Pad(0).BTN_ACTION_FOLD.GetComponent<GameButton>().btnFrame.onClick.Invoke();
+		Client.RunUntil(() => TableTests.Model(0).handNumber > hand || TableTests.Model(0).tableNumber != table.TableNumber, "the next hand", 40);
+		Assert.Equal(table.TableNumber, TableTests.Model(0).tableNumber);
+		lock (State.Sync) pool["players"] = 37;
 		Client.RunUntil(() => TableTests.Model(0).tableNumber != table.TableNumber, "the next table", 40);
 		var (next, _) = Seated(0);
 		lock (State.Sync) Assert.Equal(6, next.Seats.Count(x => x != null));

@@ -3,7 +3,8 @@
 // players in the other seats and the entry's stack, on the channel of its Enter. GiveUpPlayNow (the fast fold) takes
 // the entry out of its hand at once and seats it at a new table of the pool on the same channel (a new TableState);
 // Leave pays its stack back to the account and ends the entry. A pool with fewer players than a table's seats deals
-// short-handed (features.lessThanFullStarted, LessThanFullStarted) until it fills: LessThanFullEnd, then a full table.
+// short-handed (features.lessThanFullStarted, LessThanFullStarted, each HandStart's lessThanFullStarted) until it
+// fills: LessThanFullEnd, then a full table.
 // A Blitz satellite (a Sit&Go of the Zone display group, registered and started as the other Sit&Gos) names its prize in
 // its details (zonePrizeChip, zonePrizeItem: a ticket): an entry that ends a hand with the prize's chips wins it
 // (ZonePrize); BuyPrize pays the rest in cash at the ticket's price per chip and takes it (BuyPrizeResult); before

@@ -626,9 +626,14 @@ public partial class CashTable
 				x.Hole.Clear();
 			}
 			All("DealerSeat", new JsonObject { ["dealerSeat"] = dealer });
-			All("HandStart", w => new JsonObject
+			All("HandStart", w =>
 			{
-				["handNumber"] = HandNumber, ["dealerSeat"] = dealer, ["isParticipant"] = hand.Any(x => x.AccountId == w.AccountId && w.AccountId != null), ["timestamp"] = Stamp()
+				var p = new JsonObject
+				{
+					["handNumber"] = HandNumber, ["dealerSeat"] = dealer, ["isParticipant"] = hand.Any(x => x.AccountId == w.AccountId && w.AccountId != null), ["timestamp"] = Stamp()
+				};
+				if (lessThanFull) p["lessThanFullStarted"] = true; // a Blitz table still short
+				return p;
 			});
 			BombPotHand();
 			round = "ForcedBet";
