@@ -101,6 +101,7 @@ public class BlitzTests
 		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && TableTests.Model(0).handNumber > 0, "a hand at the short table");
 		var (table, _) = Seated(0);
 		lock (State.Sync) Assert.Equal(3, table.Seats.Count(x => x != null));
+		Assert.Equal(3, TableTests.Seats(0).player.Count(p => p.gameObject.activeSelf)); // the empty seats hidden
 		// Short-handed, a fold at my turn is a plain fold: the next hand at the same table.
 		WaitMyTurn(0);
 		int hand = TableTests.Model(0).handNumber;
