@@ -350,7 +350,9 @@ public class TournamentGamesController : MonoBehaviour {
         string state = getString(_item, "state");
         string registrationState = getString(_item, "registrationState");
         string displayState = "Hidden";
-        if (state == "Running" && registrationState == "Registering") {
+        if (state == "Cancelled") { // a cancelled game keeps its registration state
+            displayState = state;
+        } else if (state == "Running" && registrationState == "Registering") {
             displayState = "Late Reg";
         } else if (registrationState == "Registering" || (state == "Announced" && registeredPlayers == maxRegistrationPlayers)) {
             displayState = "Registering";

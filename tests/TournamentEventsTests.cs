@@ -122,7 +122,8 @@ public class TournamentEventsTests
 		Assert.Equal(money + 900, PlayMoney()); // the second place's 30% of three 1000 buy-ins
 	}
 
-	// 8: the operator's notice to every table, the game suspended and resumed, then cancelled: the entry refunded.
+	// 8: the operator's notice to every table, the game suspended (told when the hand has ended, the notice kept) and
+	// resumed, then cancelled: the entry refunded, the popup's OK opens the game's lobby.
 	[Fact]
 	public void OperatorNoticeSuspensionAndCancellation()
 	{
@@ -137,14 +138,25 @@ public class TournamentEventsTests
 		var bubbleText = (TextMeshProUGUI)typeof(CommonUiBubblePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bubble);
 		Operate("notice", new JsonObject { ["text"] = "Servers restart at 3 am.", ["duration"] = 30 });
 		Client.RunUntil(() => bubbleText.text == "Servers restart at 3 am.", "the notice");
-		Operate("suspension", new JsonObject { ["gameNumber"] = Model().gameNumber });
+		var pad = View().padView.GetComponent<padViewController>();
+		Client.RunUntil(() => Shown(pad.gameButtons, pad.BTN_ACTION_FOLD), "my turn");
+		Operate("suspension", new JsonObject { ["gameNumber"] = Model().gameNumber }); // during the hand
 		Play(() => NoticeText() == "The tournament has been paused.", "the suspension");
+		var paused = DateTime.UtcNow.AddSeconds(3);
+		Play(() => DateTime.UtcNow > paused, "the pause");
+		Assert.Equal("The tournament has been paused.", NoticeText());
 		Assert.True(Tournament().isManagementSuspendGame);
 		Operate("resumption", new JsonObject { ["gameNumber"] = Model().gameNumber, ["remainedTime"] = 4 });
 		Play(() => !Tournament().isManagementSuspendGame && NoticeText() == "Break. Play resumes soon.", "the resumption");
 		Operate("game-cancellation", new JsonObject { ["gameNumber"] = Model().gameNumber });
 		Client.RunUntil(() => Popup().isOpened && Popup().bodyText.text.StartsWith("The game server stopped"), "the cancellation");
 		Assert.Equal(money + 1000, PlayMoney());
+		int game = Model().gameNumber;
+		Popup().OnClickOneButton();
+		Client.RunUntil(() => Client.InScene("IntroScene") && Client.Lobby.bigLobbyView.gameObject.activeInHierarchy, "the game's lobby");
+		var lobby = Client.Lobby.bigLobbyView.GetComponent<LobbyperController>();
+		Client.RunUntil(() => lobby.gameNumberValueTransform.GetComponent<TMP_Text>().text == game.ToString(), "the game's data in the lobby");
+		Assert.Empty(UnityEngine.Engine.Errors); // the lobby stops at a cancelled game's state
 	}
 
 	static void Operate(string action, JsonObject body)

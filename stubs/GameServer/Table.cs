@@ -576,6 +576,7 @@ public partial class CashTable
 			{
 				foreach (var x in Seats.Where(x => x != null && x.Reserved && x.ReservedUntil < DateTime.UtcNow).ToList()) Empty(x);
 				SitOutLapse();
+				SuspensionTold();
 				ready = Watchers.Count > 0 && Active().Count >= 2 && DateTime.UtcNow >= entranceUntil && !suspended;
 			}
 			if (!ready)

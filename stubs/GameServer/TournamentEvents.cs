@@ -14,6 +14,8 @@ public partial class CashTable
 	/// <summary>The add-on break: 0 not told, 1 told ahead, 2 taken.</summary>
 	int addonAhead;
 	bool endAhead, suspended;
+	/// <summary>The suspension asked during a hand: told (ManagementSuspendGame) when the hand has ended.</summary>
+	bool suspensionAhead;
 	/// <summary>A notice ahead was sent after this hand: the next hand waits a pause (its first action closes the notice).</summary>
 	bool toldAhead;
 	/// <summary>Whether the hand just played was dealt hand-for-hand.</summary>
@@ -201,17 +203,30 @@ public partial class CashTable
 		All("GameCancellation", new JsonObject { ["gameNumber"] = GameNumber });
 	}
 
-	/// <summary>Management suspends the game (ManagementSuspendGame): no hand is dealt until it resumes.</summary>
+	/// <summary>Management suspends the game (ManagementSuspendGame): no hand is dealt until it resumes. Asked during a
+	/// hand, it is told when the hand has ended (the next action would close its notice), as a break is taken.</summary>
 	public void Suspend()
 	{
 		suspended = true;
+		suspensionAhead = hand.Count > 0;
+		if (!suspensionAhead) All("ManagementSuspendGame", new JsonObject());
+	}
+
+	void SuspensionTold()
+	{
+		if (!suspensionAhead) return;
+		suspensionAhead = false;
 		All("ManagementSuspendGame", new JsonObject());
 	}
 
 	/// <summary>The game resumes in the given seconds (ResumeGameReady).</summary>
 	public async Task Resume(int seconds)
 	{
-		lock (s.Sync) All("ResumeGameReady", new JsonObject { ["remainedTime"] = seconds });
+		lock (s.Sync)
+		{
+			SuspensionTold();
+			All("ResumeGameReady", new JsonObject { ["remainedTime"] = seconds });
+		}
 		await Task.Delay(seconds * 1000);
 		lock (s.Sync) suspended = false;
 	}
@@ -261,7 +276,7 @@ public static class Operator
 					else acc.PlayMoney += Lobby.Long(p["currency"]["value"]);
 				}
 				t.Game["state"] = "Cancelled";
-				t.Game["registrationState"] = "Completed";
+				t.Game["registrationState"] = "Registering"; // as the client takes a cancelled game (its lobby stops at the state)
 				if (s.CashTables.Remove(t.GameNumber.ToString(), out var table)) table.Cancel();
 				return Results.Ok();
 			}
