@@ -122,6 +122,21 @@ public class TournamentEventsTests
 		Assert.Equal(money + 900, PlayMoney()); // the second place's 30% of three 1000 buy-ins
 	}
 
+	// 9: a Roundup game's table, its round over while the game's other table still plays its own, waits for it (told,
+	// then the notice gone) before the next round's first hand. (Its first round is its first level here.)
+	[Fact]
+	public void RoundupWaitsForTheOtherTables()
+	{
+		var table = Start(2005, 20, t =>
+		{
+			for (int i = 0; i < t.Levels.Count; i++) (t.Levels[i]["interval"], t.Levels[i]["matchRound"]) = (1, i == 0 ? 1 : 2);
+		});
+		lock (ServerHost.State.Sync) table.Tour.Players.Add(new JsonObject { ["name"] = "Walt", ["chips"] = 150000 }); // at another table
+		bool waited = false;
+		Play(() => (waited |= NoticeText() == "Please wait for the current hand to finish.") && NoticeText() == "", "the round's wait and its end", 60);
+		lock (ServerHost.State.Sync) Assert.Equal(1, table.Level);
+	}
+
 	// 8: the operator's notice to every table, the game suspended (told when the hand has ended, the notice kept) and
 	// resumed, then cancelled: the entry refunded, the popup's OK opens the game's lobby.
 	[Fact]

@@ -31,7 +31,7 @@ public class TournamentListTests
 		Chip("stakesmedium");
 		Assert.Equal(new[] { "Private Club Cup 3 $2+$0.20" }, Rows());
 		Chip("stakesmicro");
-		Assert.Equal(new[] { "Sunday Freeroll 5 $0" }, Rows());
+		Assert.Equal(new[] { "Roundup Freeroll 8 $0", "Sunday Freeroll 5 $0" }, Rows());
 
 		Chip("stakeshigh");
 		var filter = Lobby.transform.Find("TournamentFilter").GetComponent<TournamentFilterController>();

@@ -1203,7 +1203,7 @@ public partial class CashTable
 	/// the game completes; the level rises when its time is up (LevelUp, LevelUpReady); a break when one is due.</summary>
 	async Task TournamentStep()
 	{
-		int breakSeconds = 0;
+		int breakSeconds = 0, level = Level;
 		await HandForHandWait();
 		await RebuyTime();
 		await AddonTime();
@@ -1253,6 +1253,7 @@ public partial class CashTable
 			}
 			Events();
 		}
+		await RoundupWait(level);
 		if (finished)
 		{
 			await Pause(3000);

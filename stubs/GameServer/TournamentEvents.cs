@@ -1,8 +1,9 @@
 // Stand-in for the game server's tournament and operator events (the real server is not here): the notices ahead of a
 // break, an add-on break, a time-based game's end (sent after the hand in which their time comes; the event follows
-// the next hand), the end of late registration (FrozenPrizePool), the waits of hand-for-hand play, the kinds of breaks
-// (a multi-day stop, an event break), advanced payouts, and the operator's actions: a notice to every table, a table
-// deleted, a game cancelled (its entries refunded), a game suspended and resumed (POST /operator/...).
+// the next hand), the end of late registration (FrozenPrizePool), the waits of hand-for-hand play and of a Roundup
+// game's round (RoundupWaiting), the kinds of breaks (a multi-day stop, an event break), advanced payouts, and the
+// operator's actions: a notice to every table, a table deleted, a game cancelled (its entries refunded), a game
+// suspended and resumed (POST /operator/...).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -155,6 +156,21 @@ public partial class CashTable
 		}
 		await Pause(2500);
 		lock (s.Sync) All("HandForHandWaiting", new JsonObject { ["remainedTime"] = 0 });
+	}
+
+	/// <summary>A Roundup game (matchType Roundup, levels with matchRound): when the level rises into the next round while
+	/// the game's other entries (not seated here) still play theirs, the table waits for them before the next round's
+	/// first hand, told by RoundupWaiting {remainedTime}, then {remainedTime: 0}.</summary>
+	async Task RoundupWait(int from)
+	{
+		lock (s.Sync)
+		{
+			if (finished || (string)Tour.Game["matchType"] != "Roundup" || ((int?)Tour.Levels[Level]["matchRound"] ?? 0) <= ((int?)Tour.Levels[from]["matchRound"] ?? 0)
+				|| Tour.Players.All(p => p["rank"] != null || Seats.Any(x => x?.Entry == p))) return;
+			All("RoundupWaiting", new JsonObject { ["remainedTime"] = Math.Max(1, 25 * Pace / 1000) });
+		}
+		await Pause(2500);
+		lock (s.Sync) All("RoundupWaiting", new JsonObject { ["remainedTime"] = 0 });
 	}
 
 	/// <summary>An advance-payout game (displayGroup AdvancePayout): those still in are paid, ahead, the prize of the
