@@ -1260,7 +1260,7 @@ public partial class CashTable
 			lock (s.Sync) All("GameCompletion", new JsonObject { ["gameNumber"] = GameNumber });
 		}
 		else if (breakSeconds > 0) await Break(breakSeconds);
-		else if (ToldAhead()) await Pause(2500);
+		else if (ToldAhead()) await Task.Delay(2500);
 	}
 
 	/// <summary>The details' rebuyOption {allowedCount, allowedLevel [from, to], chipToCharge, buyInMethods {buyIn,

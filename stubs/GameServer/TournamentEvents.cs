@@ -17,7 +17,8 @@ public partial class CashTable
 	bool endAhead, suspended;
 	/// <summary>The suspension asked during a hand: told (ManagementSuspendGame) when the hand has ended.</summary>
 	bool suspensionAhead;
-	/// <summary>A notice ahead was sent after this hand: the next hand waits a pause (its first action closes the notice).</summary>
+	/// <summary>A notice ahead was sent after this hand: the next hand waits 2.5 s at any pace (its first action closes the
+	/// notice; at a test's pace the client, still showing the hand's end, took the notice and that action in one frame).</summary>
 	bool toldAhead;
 	/// <summary>Whether the hand just played was dealt hand-for-hand.</summary>
 	bool handForHandHand;
