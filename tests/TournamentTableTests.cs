@@ -60,15 +60,16 @@ public class TournamentTableTests
 
 	internal static string NoticeText() => ((TextMeshProUGUI)typeof(CommonUiSystemWidePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Notice())).text;
 
-	// G7: a scheduled game that I register for in its lobby starts at its start time: the invite opens its table, me seated.
+	// G7: a scheduled game that I register for in its lobby starts at its start time: the invite opens its table, me
+	// seated (the Roundup Freeroll: more entries than its table's seats).
 	[Fact]
 	public void RegisteredScheduledGameStartsOnTime()
 	{
 		Client.LogIn();
-		lock (ServerHost.State.Sync) Lobby.FindTournament(ServerHost.State, 2001).Game["startTime"] = ServerState.Time(DateTime.UtcNow.AddSeconds(4));
-		TournamentLobbyTests.Open(2001).OnClickRegisterBtn(); // a freeroll: no payment popup
-		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && Model().gameNumber == 2001 && Model().mySeat >= 0, "the game's table");
-		lock (ServerHost.State.Sync) Assert.Equal("Running", Lobby.FindTournament(ServerHost.State, 2001).State);
+		lock (ServerHost.State.Sync) Lobby.FindTournament(ServerHost.State, 2005).Game["startTime"] = ServerState.Time(DateTime.UtcNow.AddSeconds(4));
+		TournamentLobbyTests.Open(2005).OnClickRegisterBtn(); // a freeroll: no payment popup
+		Client.RunUntil(() => Client.InScene("GameScene") && Kpoker.kpoker.gView[0] != null && Model().gameNumber == 2005 && Model().mySeat >= 0, "the game's table");
+		lock (ServerHost.State.Sync) Assert.Equal("Running", Lobby.FindTournament(ServerHost.State, 2005).State);
 	}
 
 	// G7: the blinds rise with the level (the table's level and blinds, the notice), and a break stops the game with its

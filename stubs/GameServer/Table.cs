@@ -576,7 +576,6 @@ public partial class CashTable
 			{
 				foreach (var x in Seats.Where(x => x != null && x.Reserved && x.ReservedUntil < DateTime.UtcNow).ToList()) Empty(x);
 				SitOutLapse();
-				SuspensionTold();
 				ready = Watchers.Count > 0 && Active().Count >= 2 && DateTime.UtcNow >= entranceUntil && !suspended;
 			}
 			if (!ready)
@@ -595,7 +594,11 @@ public partial class CashTable
 			}
 			finally
 			{
-				lock (s.Sync) EndHand();
+				lock (s.Sync)
+				{
+					EndHand();
+					SuspensionTold();
+				}
 			}
 			await BetweenHands();
 		}
@@ -1513,7 +1516,7 @@ public static class Tables
 		// A scheduled game with late registration keeps registering while it runs (until the level closes it).
 		t.Game["registrationState"] = (string)t.Game["playType"] == "Scheduled" && t.Details["lateRegistrableLevel"] != null ? "Registering" : "Closed";
 		t.Game["startedTime"] = ServerState.Time(DateTime.UtcNow);
-		var table = FindTournament(s, t, null);
+		var table = FindTournament(s, t, (string)t.Players.FirstOrDefault(p => p["account"] != null)?["account"]); // the invited entry seated
 		// A zone Sit&Go (Blitz satellite) sends none: the client opens its entries from the registered games (Cyclone).
 		foreach (var p in t.Players.Where(p => p["account"] != null && !table.Satellite))
 		{
