@@ -356,7 +356,7 @@ public class TournamentGamesController : MonoBehaviour {
             displayState = "Late Reg";
         } else if (registrationState == "Registering" || (state == "Announced" && registeredPlayers == maxRegistrationPlayers)) {
             displayState = "Registering";
-        } else if (state == "Announced" || state == "Running" || state == "Finished" || state == "Cancelled") {
+        } else if (state == "Announced" || state == "Running" || state == "Finished") {
             displayState = state;
         }
         _item.SetField("displayState", displayState);

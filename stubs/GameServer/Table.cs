@@ -1240,7 +1240,7 @@ public partial class CashTable
 						});
 			}
 			// The entries of the game's other tables move in as seats free up, down to the final table.
-			foreach (var entry in Tour.Players.Where(p => p["rank"] == null && Seats.All(x => x?.Entry != p)).ToList())
+			foreach (var entry in EntriesElsewhere().ToList())
 				if (Array.IndexOf(Seats, null) is int free && free >= 0) SendSeat(Seat(free, entry));
 			if (!finished && LevelLeft() == 0 && Level + 1 < Tour.Levels.Count && !AddonHeld)
 			{

@@ -143,6 +143,9 @@ public partial class CashTable
 		All("TimeBasedFinish", new JsonObject());
 	}
 
+	/// <summary>The game's entries still in that are not seated here (at its other tables).</summary>
+	IEnumerable<JsonObject> EntriesElsewhere() => Tour.Players.Where(p => p["rank"] == null && Seats.All(x => x?.Entry != p));
+
 	/// <summary>Hand-for-hand: a hand over while the game's other tables (the entries not seated here) still play theirs.
 	/// They deal no hands here: they finish theirs in a pause between hands, while this table waits, told by
 	/// HandForHandWaiting ("Inf", then 0).</summary>
@@ -152,7 +155,7 @@ public partial class CashTable
 		{
 			bool played = handForHandHand;
 			handForHandHand = handForHand;
-			if (!played || !handForHand || Tour.Players.All(p => p["rank"] != null || Seats.Any(x => x?.Entry == p))) return;
+			if (!played || !handForHand || !EntriesElsewhere().Any()) return;
 			All("HandForHandWaiting", new JsonObject { ["remainedTime"] = "Inf" });
 		}
 		await Pause(2500);
@@ -167,7 +170,7 @@ public partial class CashTable
 		lock (s.Sync)
 		{
 			if (finished || (string)Tour.Game["matchType"] != "Roundup" || ((int?)Tour.Levels[Level]["matchRound"] ?? 0) <= ((int?)Tour.Levels[from]["matchRound"] ?? 0)
-				|| Tour.Players.All(p => p["rank"] != null || Seats.Any(x => x?.Entry == p))) return;
+				|| !EntriesElsewhere().Any()) return;
 			All("RoundupWaiting", new JsonObject { ["remainedTime"] = Math.Max(1, 25 * Pace / 1000) });
 		}
 		await Pause(2500);
@@ -224,9 +227,8 @@ public partial class CashTable
 	/// hand, it is told when the hand has ended (the next action would close its notice), as a break is taken.</summary>
 	public void Suspend()
 	{
-		suspended = true;
-		suspensionAhead = hand.Count > 0;
-		if (!suspensionAhead) All("ManagementSuspendGame", new JsonObject());
+		suspended = suspensionAhead = true;
+		if (hand.Count == 0) SuspensionTold();
 	}
 
 	void SuspensionTold()
