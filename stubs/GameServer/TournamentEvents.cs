@@ -171,9 +171,9 @@ public partial class CashTable
 		{
 			if (finished || (string)Tour.Game["matchType"] != "Roundup" || ((int?)Tour.Levels[Level]["matchRound"] ?? 0) <= ((int?)Tour.Levels[from]["matchRound"] ?? 0)
 				|| !EntriesElsewhere().Any()) return;
-			All("RoundupWaiting", new JsonObject { ["remainedTime"] = Math.Max(1, 25 * Pace / 1000) });
+			All("RoundupWaiting", new JsonObject { ["remainedTime"] = 2 });
 		}
-		await Pause(2500);
+		await Task.Delay(2500); // at any pace: the client may still show the hand's end, and take both in one frame
 		lock (s.Sync) All("RoundupWaiting", new JsonObject { ["remainedTime"] = 0 });
 	}
 
