@@ -260,8 +260,11 @@ public class TableTests
 		var table = SitDown(1006, 1, out int seat);
 		var pad = View().padView.GetComponent<padViewController>();
 		RectTransform ticked = null;
-		Client.RunUntil(() => (ticked = new[] { pad.PREACTION_CHECKFOLD, pad.PREACTION_FOLD }.FirstOrDefault(b => Shown(pad.preActionButtons, b))) != null,
-			"a pre-action while another player acts", 40);
+		Client.RunUntil(() =>
+		{
+			TapWhenShown(pad, pad.BTN_ACTION_CALL); // first to act in the hand: called, the others act before me on the flop
+			return (ticked = new[] { pad.PREACTION_CHECKFOLD, pad.PREACTION_FOLD }.FirstOrDefault(b => Shown(pad.preActionButtons, b))) != null;
+		}, "a pre-action while another player acts", 40);
 		var button = ticked.GetComponent<PreCheckButton>();
 		button.btnFrame.onClick.Invoke();
 		Assert.True(button.isChecked);
