@@ -84,9 +84,11 @@ public class AccountTests
 		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
 		Client.RunUntil(() => badge.newMessageCntText.text == "3", "unread count");
 		Assert.True(badge.newMessage.gameObject.activeSelf);
+		var held = Global.global.globalMessageCenterData;
 		badge.OnClickInbox();
 		var center = Lobby.messageCenterView.GetComponent<MessageCenterController>();
-		Client.RunUntil(() => center.contents.childCount == 3, "three rows");
+		// The rows as the inbox's own fetch answered (an answer after the tap's would show the count before the read).
+		Client.RunUntil(() => Global.global.globalMessageCenterData != held && center.contents.childCount == 3, "three rows");
 		var first = center.contents.GetChild(0);
 		Assert.Equal("Your ticket", first.Find("title").GetComponent<TextMeshProUGUI>().text);
 		first.GetComponent<Button>().onClick.Invoke();
