@@ -606,6 +606,10 @@ public partial class CashTable
 
 	Task Pause(int ms) => Task.Delay(ms * Pace / 100);
 
+	/// <summary>2.5 s at any pace, between two packets that the client must show one after the other: at a test's pace it
+	/// could still be showing the hand's end and take both in one frame.</summary>
+	static Task ClientPause() => Task.Delay(2500);
+
 	async Task PlayHand()
 	{
 		lock (s.Sync)
@@ -1263,7 +1267,7 @@ public partial class CashTable
 			lock (s.Sync) All("GameCompletion", new JsonObject { ["gameNumber"] = GameNumber });
 		}
 		else if (breakSeconds > 0) await Break(breakSeconds);
-		else if (ToldAhead()) await Task.Delay(2500);
+		else if (ToldAhead()) await ClientPause();
 	}
 
 	/// <summary>The details' rebuyOption {allowedCount, allowedLevel [from, to], chipToCharge, buyInMethods {buyIn,

@@ -17,8 +17,8 @@ public partial class CashTable
 	bool endAhead, suspended;
 	/// <summary>The suspension asked during a hand: told (ManagementSuspendGame) when the hand has ended.</summary>
 	bool suspensionAhead;
-	/// <summary>A notice ahead was sent after this hand: the next hand waits 2.5 s at any pace (its first action closes the
-	/// notice; at a test's pace the client, still showing the hand's end, took the notice and that action in one frame).</summary>
+	/// <summary>A notice ahead was sent after this hand: the next hand waits a ClientPause (its first action closes the
+	/// notice).</summary>
 	bool toldAhead;
 	/// <summary>Whether the hand just played was dealt hand-for-hand.</summary>
 	bool handForHandHand;
@@ -173,7 +173,7 @@ public partial class CashTable
 				|| !EntriesElsewhere().Any()) return;
 			All("RoundupWaiting", new JsonObject { ["remainedTime"] = 2 });
 		}
-		await Task.Delay(2500); // at any pace: the client may still show the hand's end, and take both in one frame
+		await ClientPause();
 		lock (s.Sync) All("RoundupWaiting", new JsonObject { ["remainedTime"] = 0 });
 	}
 
