@@ -428,7 +428,7 @@ public class BuyInAndTopUpController : MonoBehaviour
         CommonUiLoading.loading.spinOn();
 
         // The global preference is replaced before the server confirms the save. If the request
-        // fails, it keeps the unsaved values.
+        // fails, the last saved values are put back.
         Global.global.preference["buyInTopUp"] = buyInTopUpData;
         RestConfiguration.restConfiguration.setPreference(Global.global.preference).Then(() =>
         {
@@ -439,6 +439,7 @@ public class BuyInAndTopUpController : MonoBehaviour
             buyInTopUpData = originalBuyInTopUpData.Copy();
         }).Catch(rej =>
         {
+            Global.global.preference["buyInTopUp"] = originalBuyInTopUpData;
         }).Finally(() =>
         {
             CommonUiLoading.loading.spinOff();
