@@ -229,7 +229,7 @@ public class Card : MonoBehaviour
         targetForForward = _target;
         float distance = Vector2.Distance (transform.position, targetForForward);
         movePerDistanceForForward = distance / 1.02f;
-        cardAniDurationForForward = Vector2.Distance (transform.position, targetForForward) / movePerDistanceForForward;
+        cardAniDurationForForward = distance > 0f ? distance / movePerDistanceForForward : 1.02f;
         timePassedForForward = 0f;
     }
     // Fold and ShowDown時に呼び出す
@@ -242,7 +242,7 @@ public class Card : MonoBehaviour
         targetForBack = _target;
         float distance = Vector2.Distance (transform.position, targetForBack);
         movePerDistanceForBack = distance / 1.02f;
-        cardAniDurationForBack = Vector2.Distance (transform.position, targetForBack) / movePerDistanceForBack;
+        cardAniDurationForBack = distance > 0f ? distance / movePerDistanceForBack : 1.02f;
         timePassedForBack = 0f;
     }
     public void setCard(pokerCards _myCardIndex){
