@@ -72,6 +72,9 @@ public static class Scenes
 		}).Concat(new[] { "searchHideTables_FullTables", "searchHideTables_EmptyTables", "searchStakes_MinChecked", "searchStakes_MaxChecked",
 			"searchSeatedPlayers_MinChecked", "searchSeatedPlayers_MaxChecked" }.Select(box => ("LobbyCanvas/CashFilter/" + box,
 			new[] { "UnityEngine.UI.Toggle isOn=False" }))).Concat(new[] {
+			// The seated-players bounds list the seat counts that a saved bound snaps to (sceneData).
+			("LobbyCanvas/CashFilter/searchSeatedPlayers_Min", new[] { "UnityEngine.UI.Dropdown" }),
+			("LobbyCanvas/CashFilter/searchSeatedPlayers_Max", new[] { "UnityEngine.UI.Dropdown" }),
 			// The side menu (its rows are made from the two prefabs), the footer's five tabs and the header.
 			("LobbyCanvas/SideNavigation", new[] { "SideNaviController" }),
 			("LobbyCanvas/SideNavigation/MainMenuPrefab", new[] { "SideNaviMainMenuController" }),
@@ -206,6 +209,9 @@ public static class Scenes
 	static IEnumerable<(string, string[])> List(string path, int count, params string[] components) =>
 		new[] { (path, new string[0]) }.Concat(Enumerable.Range(1, count).Select(i => (path + "/" + i, components)));
 
+	static void SeatCounts(GameObject go) =>
+		go.GetComponent<UnityEngine.UI.Dropdown>().options = new[] { "2", "4", "6", "8", "9" }.Select(n => new UnityEngine.UI.Dropdown.OptionData(n)).ToList();
+
 	// Values of the scene file that are not fields of the project's components.
 	static readonly Dictionary<string, Action<GameObject>> sceneData = new Dictionary<string, Action<GameObject>>
 	{
@@ -226,6 +232,8 @@ public static class Scenes
 		// The game play toggles, by the names the code reads them.
 		["LobbyCanvas/Settings/gamePlay"] = go => go.GetComponent<GamePlayController>().gamePlayDic = Toggles(go, "BeastPoints", "Animations",
 			"ShowOpponentsAvatarHighlight", "HandWinAnimations"),
+		["LobbyCanvas/CashFilter/searchSeatedPlayers_Min"] = SeatCounts,
+		["LobbyCanvas/CashFilter/searchSeatedPlayers_Max"] = SeatCounts,
 		// Volumes are 0 to 100.
 		["LobbyCanvas/Settings/soundsSetting/generalSoundPrefab/slider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,
 		["LobbyCanvas/Settings/soundsSetting/masterVolumeSlider"] = go => go.GetComponent<UnityEngine.UI.Slider>().maxValue = 100,

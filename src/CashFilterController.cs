@@ -296,6 +296,7 @@ public class CashFilterController : MonoBehaviour
         seatedPlayer.AddField("MinValue", 2);
         seatedPlayer.AddField("MaxValue", 9);
 
+        filter = new JSONObject();
         filter.AddField("title", "");
         filter.AddField("maxPlayers", maxPlayers);
         filter.AddField("hideTables", hideTables);
@@ -325,7 +326,7 @@ public class CashFilterController : MonoBehaviour
         searchBuyInTypeDic["AllInOrFold"].isOn = Format.ToBool(filter["buyinType"]["AllInOrFold"]);
 
         searchStakes_MinChecked.isOn = Format.ToBool(filter["stakes"]["Min"]);
-        // Only the ints are set here. The dropdown indices are derived from them in
+        // The ints are set here. The dropdown indices are derived from them in
         // stakesDropdownInit.
         searchStakes_MinValue = Format.ToInt(filter["stakes"]["MinValue"]);
         searchStakes_MaxChecked.isOn = Format.ToBool(filter["stakes"]["Max"]);
@@ -338,6 +339,11 @@ public class CashFilterController : MonoBehaviour
         searchSeatedPlayers_MinValue = Format.ToInt(filter["seatedPlayer"]["MinValue"]);
         searchSeatedPlayers_MaxChecked.isOn = Format.ToBool(filter["seatedPlayer"]["Max"]);
         searchSeatedPlayers_MaxValue = Format.ToInt(filter["seatedPlayer"]["MaxValue"]);
+
+        if (searchStakesInitialized)
+            stakesDropdownInit();
+        if (searchSeatedPlayersInitialized)
+            seatedPlayersDropdownInit();
     }
 
     private void saveFilterToFile()
