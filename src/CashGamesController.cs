@@ -755,8 +755,9 @@ public class CashGamesController : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.2f);
 
-        int i = targetBindingIndex;
-        // Rows are appended in batches of DEFAULT_TABLE_ADD_ROW starting at targetBindingIndex.
+        int i = Math.Min(targetBindingIndex, tableList.Count);
+        // Rows are appended in batches of DEFAULT_TABLE_ADD_ROW starting at targetBindingIndex,
+        // or at the first missing row when that comes earlier.
         // When the next batch would reach the last key, targetCount snaps to the full count, so
         // the final batch can be shorter: with 30 keys and index 25, 35 >= 29 gives targetCount
         // 30.
@@ -956,7 +957,7 @@ public class CashGamesController : MonoBehaviour {
                 }
             }
             // add row for dynamic loading
-            if (i > DEFAULT_TABLE_LIST_ROW)
+            if (i >= DEFAULT_TABLE_LIST_ROW)
             {
                 targetBindingIndex = DEFAULT_TABLE_LIST_ROW;
                 callAddFilteredDataForDynamicLoad();
