@@ -139,8 +139,8 @@ public class CommonUiBubblePopup : MonoBehaviour, IPointerClickHandler {
             }
             else {
                 var linkFormat = "<link=\"%1\">";
-                foreach (Match n in Regex.Matches(m.Value, link_tagRegex))
-                    linkTagList.Add(linkFormat.Replace("%1", n.Value));
+                var n = Regex.Match(m.Value, link_tagRegex);
+                linkTagList.Add(n.Success ? linkFormat.Replace("%1", n.Value) : "");
             }
         }
 
@@ -155,8 +155,8 @@ public class CommonUiBubblePopup : MonoBehaviour, IPointerClickHandler {
                 msg = msg.Replace("</span>", "</u></color>");
             }
             else {
-                // Each plain span uses one link per URL it held, in order; a plain span with no
-                // URL makes linkTagList run short of entries for the spans after it.
+                // Each plain span has exactly one entry: a link to the first URL it held, or an
+                // empty string when it held none.
                 msg = msg.Replace(spanTagList[i], linkTagList[linkTagIndex++] + "<color=#00B3ED><u>");
                 msg = msg.Replace("</span>", "</u></color>");
             }
