@@ -1201,6 +1201,7 @@ public class CommonUiBuyInPopup : MonoBehaviour
                 tableEntryValueText.text = numberOftables;
 
                 betSlider.value = balance;
+                requestBuyChip = balance;
             }
             else
             {
@@ -1245,7 +1246,7 @@ public class CommonUiBuyInPopup : MonoBehaviour
                 requestBuyChip = (int)defaultAmount;
             }
 
-            ValidateValueOfAmount(defaultAmount);
+            ValidateValueOfAmount(requestBuyChip);
 
         }
         catch (System.Exception e)
