@@ -98,7 +98,7 @@ public class CommonUiKeyPad : MonoBehaviour {
         clickedFirst = true;
         // Strips every character except digits and dots before parsing, so formatted text such as
         // "1,250.50" becomes 1250.50. A value with no digits left throws here.
-        double value = double.Parse(System.Text.RegularExpressions.Regex.Replace(keyPadValue, "[^0-9\\.]", ""));
+        double value = double.Parse(System.Text.RegularExpressions.Regex.Replace(keyPadValue, "[^0-9\\.]", ""), System.Globalization.CultureInfo.InvariantCulture);
 
         // The callback runs before the panel closes, so it still sees the keypad open.
         keyPadPopupCallback(value);
@@ -279,7 +279,7 @@ public class CommonUiKeyPad : MonoBehaviour {
         if (keyPadValue.Length > 0) {
             // Replace takes a literal string here, not a pattern, so this only works because the
             // text never contains that exact sequence. A value like "12." still parses as 12.
-            double value = (double)decimal.Parse(keyPadValue.Replace("/[\\$,]/gi",""));
+            double value = (double)decimal.Parse(keyPadValue.Replace("/[\\$,]/gi",""), System.Globalization.CultureInfo.InvariantCulture);
 
             if (_options["min"] && _options["max"]) {
                 double min;
