@@ -38,8 +38,8 @@ public class CommonUiMysteryBountyTableInfoPopup : MonoBehaviour, EventSystem.IP
         this.bountyPrizes = bountyPrizes_;
         // At most 20 prize rows are shown; longer lists are cut off.
         this.maxCnt = (this.bountyPrizes.Count > 20) ? 20 : this.bountyPrizes.Count;
-        // Boxes are created only on the first show. Later shows reuse them, so a list longer than
-        // the first one indexes past the boxes that exist.
+        // Boxes are created only on the first show. Later shows reuse them, add any missing ones
+        // and hide the rows beyond the current count.
         if (this.prizeInfoBoxList == null || this.prizeInfoBoxList.Count == 0) {
             for (var i = 0; i < this.maxCnt; i++) {
                 createPrizeInfoBox(i + 1, this.bountyPrizes[i]);
@@ -47,7 +47,16 @@ public class CommonUiMysteryBountyTableInfoPopup : MonoBehaviour, EventSystem.IP
         }
         else {
             for (var i = 0; i < this.maxCnt; i++) {
+                if (i >= this.prizeInfoBoxList.Count) {
+                    createPrizeInfoBox(i + 1, this.bountyPrizes[i]);
+                    continue;
+                }
+                this.prizeInfoBoxList[i].gameObject.SetActive(true);
                 this.prizeInfoBoxList[i].GetComponent<MysteryBountyTableInfoBoxController>().initPrizeBox(this.bountyPrizes[i]);
+                this.prizeInfoBoxList[i].transform.localPosition = this.getPrizeInfoBoxPos_(i + 1, this.maxCnt);
+            }
+            for (var i = this.maxCnt; i < this.prizeInfoBoxList.Count; i++) {
+                this.prizeInfoBoxList[i].gameObject.SetActive(false);
             }
         }
 
