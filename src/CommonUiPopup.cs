@@ -106,6 +106,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     void Awake()
     {
         popup = this;
+        defaultTitle = title.text;
     }
     // Use this for initialization
     void Start()
@@ -317,6 +318,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     {
         // The callback is stored before SetPopupBtn. Whether it is ever called depends on the type
         // mapping to TYPE_CALLBACK.
+        CancelInvoke("setTimeout");
         isOpened = true;
         oneButtonCallback = _callback;
         bodyText.text = confirmMsg;
@@ -352,6 +354,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void openPopUpWithTwoButtons(string confirmMsg, int type, callbackOpenPopUpWithTwoButtonLeft _callbackLeft, callbackOpenPopUpWithTwoButtonRight _callbackRight, int timeout = 0)
     {
+        CancelInvoke("setTimeout");
         isOpened = true;
         twoButtonLeftCallback = _callbackLeft;
         twoButtonRightCallback = _callbackRight;
@@ -381,6 +384,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     }
 
     int timeout = 0;
+    string defaultTitle = "";
     void setTimeout()
     {
         // Once the count reaches 0 the popup closes. This tick still writes the title and
@@ -445,12 +449,13 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     {
         // The checkbox callback stays in the field after close. Later one- or two-button clicks
         // still report the checkbox state to it until a checkbox popup replaces it.
+        isOpened = true;
         openPopUpWithCheckBoxIsChecekedBtn = _callback;
         twoButtonLeftCallback = _callbackLeft;
         twoButtonRightCallback = _callbackRight;
         setInitSizeAndScale();
-        // Its result is discarded, so this line only reads the old body text.
-        MigrateMsg();
+        // The message is migrated here so span links work.
+        bodyText.text = Format.MigrateMsg(confirmMsg);
 
         GetComponent<CommonUiLoading>().showDim(true);
         UpdateSkinColor();
@@ -458,7 +463,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
         oneButtonPanel.gameObject.SetActive(false);
         twoButtonPanel.gameObject.SetActive(true);
         CheckBoxPannel.gameObject.SetActive(true);
-        confirmMsg = Format.replaceNewLine(confirmMsg);
+        confirmMsg = Format.replaceNewLine(bodyText.text);
         bodyTextTrick.text = confirmMsg;
         this.checkBoxText.text = checkBoxText;
         StartCoroutine(adjustHeightSize(confirmMsg));
@@ -560,6 +565,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
         bodyText.rectTransform.sizeDelta = new Vector2(bodyText.rectTransform.rect.width, 410);
         TextContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 410);
         popupPanel.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+        title.text = defaultTitle;
         isMoving = true;
     }
 
