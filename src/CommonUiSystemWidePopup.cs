@@ -135,10 +135,8 @@ public class CommonUiSystemWidePopup : MonoBehaviour, IPointerClickHandler
         {
             spanLst.Add(spanMatch.Value);
             string linkHeader = "<link=\"%1\">";
-            foreach (Match urlMatch in Regex.Matches(spanMatch.Value, urlPattern))
-            {
-                urlLst.Add(linkHeader.Replace("%1", urlMatch.Value));
-            }
+            Match urlMatch = Regex.Match(spanMatch.Value, urlPattern);
+            urlLst.Add(linkHeader.Replace("%1", urlMatch.Success ? urlMatch.Value : ""));
         }
 
         for ( int i = 0; i< spanLst.Count; i++ ) 
@@ -192,9 +190,8 @@ public class CommonUiSystemWidePopup : MonoBehaviour, IPointerClickHandler
     {
         string alertText = Format.ToString(Global.global.langCommonMessage["GC-bomb-pot-start-alert"]);
         int utcOffset;
-        Int32.TryParse(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).ToString(), out utcOffset);
-        utcOffset = Math.Abs(utcOffset);
-        int isPM = promotionHour + utcOffset;
+        utcOffset = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours;
+        int isPM = (promotionHour + utcOffset) % 24;
         String currentTime = null;
 
         // A negative hour wraps around the day, e.g. -3 becomes 21.
