@@ -137,9 +137,9 @@ public class CtrUIAniCombination : MonoBehaviour {
         }
 
         Kpoker.kpoker.gView[channel].GetComponent<GameView>().animationView.GetComponent<AnimationView>().mysteryBountyView.GetComponent<MysteryBountyView>().clearMysteryBountyAnimationObjs();
-		// This uses gameChannel, not the channel argument, so the player view that is cleared is
-		// the current table's even when another channel is passed.
-		Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().playerView.GetComponent<PlayView>().clearMysteryBountyAnimation();
+		// This uses the channel argument, so the player view that is cleared is
+		// the requested table's, whichever table is currently focused.
+		Kpoker.kpoker.gView[channel].GetComponent<GameView>().playerView.GetComponent<PlayView>().clearMysteryBountyAnimation();
 	}
 
 	// UI 애니 - 미스터리 바운티 애니메이션 완료시 CALLBACK 
