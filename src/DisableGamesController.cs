@@ -82,13 +82,13 @@ public class DisableGamesController : MonoBehaviour
     }
 
     /// <summary>
-    /// The whole preference object is sent, with the working copy placed in it first. On failure
-    /// the Catch is empty, so the working copy stays as it was and Apply keeps its state.
+    /// The whole preference object is sent, with a copy of the working copy placed in it first. On
+    /// failure the saved value is put back, so the working copy stays as it was and Apply keeps its state.
     /// </summary>
     public void OnClickApplyButton()
     {
         CommonUiLoading.loading.spinOn();
-        Global.global.preference["disableGames"] = disableGamesData;
+        Global.global.preference["disableGames"] = disableGamesData.Copy();
 
         RestConfiguration.restConfiguration.setPreference(Global.global.preference).Then(() =>
         {
@@ -101,7 +101,7 @@ public class DisableGamesController : MonoBehaviour
             lobbyCanvas.GetComponent<LobbyController>().setDisableGames();
         }).Catch(rej =>
         {
-
+            Global.global.preference["disableGames"] = originalDisableGamesData;
         }).Finally(() =>
         {
             CommonUiLoading.loading.spinOff();
