@@ -11,25 +11,25 @@ public class Format : MonoBehaviour
     public static string CentFixFormatWithCent(int amount, bool isCurrency = true, int channel = -1)
     {
         // A channel of zero or more reads that table's gameModel, and a "TOURN" table drops the
-        // "$". Cents become a float, so large amounts can show wrong cents. 123456 gives
+        // "$". Cents become a decimal, so large amounts keep exact cents. 123456 gives
         // "$1,234.56" with current-culture separators; -150 gives "$-1.50".
         if (channel >= 0 && Kpoker.kpoker.gView[channel].GetComponent<gameModel>().currencyType == "TOURN")
         {
             isCurrency = false;
         }
-        float amountFloatValue = amount / 100f;
+        decimal amountFloatValue = amount / 100m;
         return (isCurrency ? "$" : "") + amountFloatValue.ToString("N2");
     }
 
     // 通貨表記フォーマット(セント表記を正しくする対応)long
     public static string CentFixFormatWithCent(long amount, bool isCurrency = true, int channel = -1)
     {
-        // Same as the int overload; long amounts lose more precision once cast to float.
+        // Same as the int overload.
         if (channel >= 0 && Kpoker.kpoker.gView[channel].GetComponent<gameModel>().currencyType == "TOURN")
         {
             isCurrency = false;
         }
-        float amountFloatValue = amount / 100f;
+        decimal amountFloatValue = amount / 100m;
         return (isCurrency ? "$" : "") + amountFloatValue.ToString("N2");
     }
 
@@ -41,7 +41,7 @@ public class Format : MonoBehaviour
         {
             isCurrency = false;
         }
-        float amountFloatValue = amount / 100f;
+        decimal amountFloatValue = amount / 100m;
         var s = amountFloatValue % 1 == 0 ? amountFloatValue.ToString("N0") : amountFloatValue.ToString("N2");
         return (isCurrency ? "$" : "") + s;
     }
@@ -53,7 +53,7 @@ public class Format : MonoBehaviour
         {
             isCurrency = false;
         }
-        float amountFloatValue = amount / 100f;
+        decimal amountFloatValue = amount / 100m;
         return (isCurrency ? "$" : "") + amountFloatValue.ToString("N2");
     }
 
@@ -69,7 +69,7 @@ public class Format : MonoBehaviour
         {
             isCurrency = false;
         }
-        float amountFloatValue = amount / 100f;
+        decimal amountFloatValue = amount / 100m;
         var s = amountFloatValue % 1 == 0 ? amountFloatValue.ToString("N0") : amountFloatValue.ToString("N2");
         return (isCurrency ? "$" : "") + s;
     }
@@ -243,8 +243,8 @@ public class Format : MonoBehaviour
     public static decimal ToDecimal(JSONObject obj)
     {
         // NumberStyles.Any also accepts currency symbols, group separators and exponents of the
-        // current culture.
-        return decimal.Parse(obj.ToString().Replace("\"", ""), NumberStyles.Any);
+        // invariant culture.
+        return decimal.Parse(obj.ToString().Replace("\"", ""), NumberStyles.Any, CultureInfo.InvariantCulture);
     }
 
     public static long ToLong(JSONObject obj)
@@ -254,8 +254,8 @@ public class Format : MonoBehaviour
 
     public static float ToFloat(JSONObject obj)
     {
-        // float.Parse follows the current culture's decimal separator.
-        return float.Parse(obj.ToString().Replace("\"", ""));
+        // float.Parse follows the invariant culture's decimal separator.
+        return float.Parse(obj.ToString().Replace("\"", ""), CultureInfo.InvariantCulture);
     }
 
     public static string ToString(JSONObject obj)
@@ -779,11 +779,15 @@ public class Format : MonoBehaviour
             {
                 dstList.Add(baseStr.Replace("%1", urlItem.Value));
             }
+            if (dstList.Count < srcList.Count)
+            {
+                dstList.Add("");
+            }
         }
 
         for (var i = 0; i < srcList.Count; i++)
         {
-            if (dstList.Count > 0)
+            if (dstList[i] != "")
             {
                 msg = msg.Replace(srcList[i], dstList[i] + "<color=#00B3ED><u>");
                 msg = msg.Replace("</span>", "</u></color></link>");
