@@ -65,12 +65,11 @@ public class FrameView : MonoBehaviour
             isAtmItmAni = false;
         }
 
-        // This branch clears isAtmItmAni rather than isBombPotAni, so BombPot_Run is set again on
-        // every frame until stopBomtPotAnimation runs.
+        // The bomb-pot trigger is likewise set once, one frame after activation.
         if (isBombPotAni)
         {
             bombPotObject.GetComponent<Animator>().SetTrigger("BombPot_Run");
-            isAtmItmAni = false;
+            isBombPotAni = false;
         }
     }
 
@@ -221,9 +220,9 @@ public class FrameView : MonoBehaviour
             yield break;
         }
         yield return new WaitForSeconds(0.006f);
-        // Each step starts a new coroutine, so the stored handle points only to the first one and
-        // StopCoroutine cannot halt the later links.
-        StartCoroutine(
+        // Each step starts a new coroutine and stores its handle, so StopCoroutine halts the
+        // current link.
+        splashPotHandCoroutine = StartCoroutine(
                 SplashPotHandAnimationCoroutine()
             );
     }
