@@ -693,8 +693,8 @@ public class GameButton : MonoBehaviour {
     /** 依照不同效果類型切換按鈕顯示狀態 */
     public void setEffectButton(string effectType_,bool isShowed_,bool isEnabled_)
     {
-        // Before any mode is set, the button changes at once. Afterwards the state is only saved,
-        // and toggleActionBtn(ACTION) applies it. This mirrors the ACTION path.
+        // Before any mode is set, the button changes at once. Afterwards the state is saved, applied
+        // at once in ACTION mode, and toggleActionBtn(ACTION) applies it. This mirrors the ACTION path.
         switch (effectType_)
         {
             case "SplashThePot":
@@ -707,6 +707,11 @@ public class GameButton : MonoBehaviour {
                 {
                     canShowSplashPotBtn = isShowed_;
                     isEnabledSplashPotBtn = isEnabled_;
+                    if (currentOptionMode == BTN_OPTION_MODE.ACTION && splashPotBtn != null)
+                    {
+                        splashPotBtn.gameObject.SetActive(isShowed_);
+                        splashPotBtn.interactable = isEnabled_;
+                    }
                 }
                 break;
         }
