@@ -180,19 +180,19 @@ public class GamePlayController : MonoBehaviour
     public void OnClickApplyButton()
     {
         CommonUiLoading.loading.spinOn();
-        // The working copy goes into Global before the request is sent, so Global already holds
-        // the edits even if the request is rejected.
+        // The working copy goes into Global before the request is sent; a rejection puts the
+        // snapshot back into Global.
         Global.global.preference["general"] = generalOptionsData;
 
-        // A rejection is swallowed. The spinner is cleared in Finally either way, and the snapshot
-        // is refreshed only on success.
+        // A rejection restores the snapshot in Global. The spinner is cleared in Finally either
+        // way, and the snapshot is refreshed only on success.
         RestConfiguration.restConfiguration.setPreference(Global.global.preference).Then(() =>
         {
             setApplyBtn(false);
             originalGeneralOptionsData = Global.global.preference["general"];
             generalOptionsData = originalGeneralOptionsData.Copy();
             
-        }).Catch((rej) => { }).Finally(() =>
+        }).Catch((rej) => { Global.global.preference["general"] = originalGeneralOptionsData; }).Finally(() =>
         {
             CommonUiLoading.loading.spinOff();
         });
@@ -208,6 +208,11 @@ public class GamePlayController : MonoBehaviour
         // Puts the picker back to the colour it opened with, then closes it.
         ColorPicker.modifiedColor = ColorPicker.originalColor;
         ColorPicker.Done();
+        // The working copy drops the colour typed in the cancelled picker.
+        if (originalGeneralOptionsData["game-options"].HasField("custom-opponent-avatar-highlight-color"))
+            generalOptionsData["game-options"].SetField("custom-opponent-avatar-highlight-color", originalGeneralOptionsData["game-options"]["custom-opponent-avatar-highlight-color"]);
+        else
+            generalOptionsData["game-options"].RemoveField("custom-opponent-avatar-highlight-color");
     }
 
     public void OnClickOkButtnoForColorPicker()
@@ -226,7 +231,7 @@ public class GamePlayController : MonoBehaviour
             originalGeneralOptionsData = Global.global.preference["general"];
             generalOptionsData = originalGeneralOptionsData.Copy();
 
-        }).Catch((rej) => { }).Finally(() =>
+        }).Catch((rej) => { Global.global.preference["general"] = originalGeneralOptionsData; }).Finally(() =>
         {
             CommonUiLoading.loading.spinOff();
         });
