@@ -143,13 +143,13 @@ public class GameView : MonoBehaviour
         GetComponent<GameView>().frameView.GetComponent<FrameView>().stopTimersAndAnimations();
         GetComponent<GameView>().animationView.GetComponent<AnimationView>().stopTimersAndAnimations();
         
-        GetComponent<GameView>().GetComponentInChildren<CommonUiBubblePopup>().stopTimersAndAnimations();
-        GetComponent<GameView>().GetComponentInChildren<CommonUiBuyInPopup>().stopTimersAndAnimations();
-        GetComponent<GameView>().GetComponentInChildren<CommonUiJackpotDealMakingPopup>().stopTimersAndAnimations();
-        GetComponent<GameView>().GetComponentInChildren<CommonUiLevelUpPopup>().stopTimersAndAnimations();
-        GetComponent<GameView>().GetComponentInChildren<CommonUiPopup>().stopTimersAndAnimations();
-        GetComponent<GameView>().GetComponentInChildren<CommonUiSystemWidePopup>().stopTimersAndAnimations();
-        GetComponent<GameView>().GetComponentInChildren<CommonUiOpenSimilarPopup>().stopTimersAndAnimations();
+        GetComponent<GameView>().GetComponentInChildren<CommonUiBubblePopup>()?.stopTimersAndAnimations();
+        GetComponent<GameView>().GetComponentInChildren<CommonUiBuyInPopup>()?.stopTimersAndAnimations();
+        GetComponent<GameView>().GetComponentInChildren<CommonUiJackpotDealMakingPopup>()?.stopTimersAndAnimations();
+        GetComponent<GameView>().GetComponentInChildren<CommonUiLevelUpPopup>()?.stopTimersAndAnimations();
+        GetComponent<GameView>().GetComponentInChildren<CommonUiPopup>()?.stopTimersAndAnimations();
+        GetComponent<GameView>().GetComponentInChildren<CommonUiSystemWidePopup>()?.stopTimersAndAnimations();
+        GetComponent<GameView>().GetComponentInChildren<CommonUiOpenSimilarPopup>()?.stopTimersAndAnimations();
 		
 		//All-In 애니메이션 제거
         CtrUIAniCombination.ctrUIAniCombination.clearSplashPotHandAnimation(channel);
