@@ -127,9 +127,7 @@ public class GamesApiCo : MonoBehaviour
                 kpoker.gView[channel].GetComponent<GameView>().playerView.GetComponent<PlayView>().moveOutSeatsForRush(newMySeat, () =>
                 {
                     setTableState(channel, payload);
-                    // This reads payload["play"] with no HasField check, so on rush tables this
-                    // branch expects "play" to be present.
-                    bool bHoleCards = payload["play"].HasField("holeCards");
+                    bool bHoleCards = payload.HasField("play") && payload["play"].HasField("holeCards");
                     if (kpoker.gView[channel].GetComponent<GameView>().playerView.GetComponent<PlayView>().moveInSeatsForRush(newMySeat, () =>
                     {
                         MessageController.messageManager.nextDelayPacketTurnWithWaiting(channel, 0.4f);
@@ -142,7 +140,7 @@ public class GamesApiCo : MonoBehaviour
             else
             {
                 setTableState(channel, payload);
-                bool bHoleCards = payload["play"].HasField("holeCards");
+                bool bHoleCards = payload.HasField("play") && payload["play"].HasField("holeCards");
                 if (kpoker.gView[channel].GetComponent<GameView>().playerView.GetComponent<PlayView>().moveInSeatsForRush(newMySeat, () =>
                 {
                     MessageController.messageManager.nextDelayPacketTurnWithWaiting(channel, 0.4f);
@@ -600,9 +598,9 @@ public class GamesApiCo : MonoBehaviour
         else
             CtrUI.ctrUI.OnSetAllBButtonsDisabled(channel, true);
 
-        // This reads payload["play"] with no HasField check, unlike the "play" checks earlier in
-        // this method.
-        if (!payload["play"].HasField("checkPlayItSafe"))
+        // A payload without "play" counts as having no checkPlayItSafe, like the "play" checks
+        // earlier in this method.
+        if (!payload.HasField("play") || !payload["play"].HasField("checkPlayItSafe"))
             kpoker.gView[channel].GetComponent<GameView>().playerView.GetComponent<PlayView>().setPlayersPosition(true);
 
         // Rush tables show the dealer button only when the table number is positive and the
