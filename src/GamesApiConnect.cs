@@ -415,10 +415,9 @@ public class GamesApiConnect : MonoBehaviour
 
         int tempChannel = -1;
         // Only the front queued game is taken per call; each later connection pulls the next one,
-        // so the queue drains one table at a time. Below five channels it may still be refused by
-        // addNewChannel, which caps at four, and then the entry is already removed and -1 is
-        // returned.
-        if (Kpoker.kpoker.registeredGames.Count > 0 && Kpoker.kpoker.channelList.Count < 5)
+        // so the queue drains one table at a time. The entry is taken only while fewer than four
+        // channels are open, so addNewChannel, which caps at four, has a free slot for it.
+        if (Kpoker.kpoker.registeredGames.Count > 0 && Kpoker.kpoker.channelList.Count < 4)
         {
             JSONObject infoObj = Kpoker.kpoker.registeredGames[0].Copy();
             Kpoker.kpoker.registeredGames.RemoveAt(0);
