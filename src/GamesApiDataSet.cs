@@ -1149,8 +1149,8 @@ public class GamesApiDataSet : MonoBehaviour
                 else
                 {
                     // Rows without a server rank are ranked by their position in the sorted walk.
-                    // That position is 1-based and counts from the first sorted key.
-                    myRanking = idxTmp + 1;
+                    // That position is 1-based and counts from the last sorted key, so the largest stack is 1.
+                    myRanking = sortChipName.Count - idxTmp;
                 }
             }
             
@@ -1400,7 +1400,8 @@ public class GamesApiDataSet : MonoBehaviour
         }
         else
         {
-            Kpoker.kpoker.gView[channel].GetComponent<gameModel>().railTableTickets = new JSONObject(JSONObject.Type.ARRAY);
+            payload.AddField("tickets", new JSONObject(JSONObject.Type.ARRAY));
+            Kpoker.kpoker.gView[channel].GetComponent<gameModel>().railTableTickets = payload["tickets"];
         }
 
         string latestTime = null;
@@ -1547,6 +1548,7 @@ public class GamesApiDataSet : MonoBehaviour
             }
             else
             {
+                Global.global.useableGameToTickets.Clear();
                 if (cb_ownedTicketsResult != null)
                 {
                     cb_ownedTicketsResult();
