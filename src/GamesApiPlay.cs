@@ -644,7 +644,7 @@ public class GamesApiPlay : MonoBehaviour
                     lowwinner.AddField("seat", Format.ToInt(winner["seat"]));
                     lowwinner.AddField("playerChip", Format.ToLong(winner["playerChip"]));
                     lowwinner.AddField("winChip", Format.ToLong(winner["lowWinChip"]));
-                    highwinners.Add(lowwinner);
+                    lowwinners.Add(lowwinner);
                 }
 
                 // Plain winChip entries are merged into the same high list as highWinChip entries.
@@ -876,7 +876,7 @@ public class GamesApiPlay : MonoBehaviour
 
     /// <summary>
     /// Returns the seat's equity before the latest board card, or 0 when none is stored. Counts
-    /// below 3 map to 0 (preflop), so the flop at 3 compares with 0, the turn at 4 with 3 and the
+    /// up to 3 map to 0 (preflop), so the flop at 3 compares with 0, the turn at 4 with 3 and the
     /// river at 5 with 4.
     /// </summary>
     public float getPrevEquityScore(int channel, int boardCardCount, int seat)
@@ -884,7 +884,7 @@ public class GamesApiPlay : MonoBehaviour
         float prevScore = 0;
         if (boardCardCount > 0)
         {
-            int prevCount = boardCardCount < 3 ? 0 : boardCardCount - 1;
+            int prevCount = boardCardCount <= 3 ? 0 : boardCardCount - 1;
             
             if(Kpoker.kpoker.gView[channel].GetComponent<gameModel>().handEquites.ContainsKey(prevCount))
             {
@@ -1007,7 +1007,7 @@ public class GamesApiPlay : MonoBehaviour
         try
         {
             var boardCardCount = Kpoker.kpoker.gView[channel].GetComponent<GameView>().boardCardLayer.GetComponent<BoardCardLayer>().cardCount;
-            // Uses <= 3 here where getPrevEquityScore uses < 3, so a flop at 3 maps to 0 in both.
+            // Uses <= 3 here as getPrevEquityScore does, so a flop at 3 maps to 0 in both.
             var prevBoardCardCount = boardCardCount <= 3 ? 0 : boardCardCount - 1;
             
             gameModel g = null;
