@@ -137,6 +137,7 @@ public class GamesApiSelection : MonoBehaviour {
             return;
         }
 
+        Kpoker.kpoker.gView[channel].GetComponent<gameModel>().isCheckAutoSend = false;
         if (!ATonBtnSel) {
             if (Kpoker.kpoker.gView[channel].GetComponent<gameModel>().isPerformedPreAction) {
                 Kpoker.kpoker.gView[channel].GetComponent<gameModel>().isPerformedPreAction = false;
