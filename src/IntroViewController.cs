@@ -122,6 +122,7 @@ public class IntroViewController : MonoBehaviour {
         // inactive.
         if (pollingObj != null) {
             StopCoroutine(pollingObj);
+            pollingObj = null;
         }
     }
 
@@ -217,8 +218,8 @@ public class IntroViewController : MonoBehaviour {
                     holdemPlayers.text = holdemPlayerCount;
 
                     // If entry [1] is already an Omaha classification, its own count is the whole
-                    // Omaha/Stud total. Otherwise the total is entries [1] to [4] added, e.g.
-                    // 10+5+3+2 shows "20".
+                    // Omaha/Stud total. Otherwise the total is entries [1] to [6] added, e.g.
+                    // 10+5+3+2+1+1 shows "22".
                     if(Format.ToString(packet["payload"]["datum"]["details"][0]["details"][0]["details"][1]["classification"]).Contains("Omaha") && packet["payload"]["datum"]["details"][0]["details"][0]["details"][1]["classification"].Count > 1) {
                         string omahaStudPlayerCount = Format.appendComma(
                             Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][1]["livePlayers"])
@@ -230,7 +231,9 @@ public class IntroViewController : MonoBehaviour {
                             Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][1]["livePlayers"]) +
                             Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][2]["livePlayers"]) +
                             Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][3]["livePlayers"]) +
-                            Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][4]["livePlayers"])
+                            Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][4]["livePlayers"]) +
+                            Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][5]["livePlayers"]) +
+                            Format.ToInt(packet["payload"]["datum"]["details"][0]["details"][0]["details"][6]["livePlayers"])
                         );
 
                         omahaStudPlayers.text = omahaStudPlayerCount;
@@ -293,13 +296,16 @@ public class IntroViewController : MonoBehaviour {
             } catch (System.Exception) {
             }
         }
-        // Always runs, even for other packet types or after a parse error, so each incoming
-        // message reschedules the next request 10 seconds later.
-        callpollLiveConnectivityResultDataSet();
+        // Runs for any packet type, even after a parse error; a request is scheduled 10 seconds
+        // later only when none is already pending.
+        if (pollingObj == null) {
+            callpollLiveConnectivityResultDataSet();
+        }
     }
 
     public IEnumerator pollingLiveConnectivityResultDataSet() {
         yield return new WaitForSeconds(10.0f);
+        pollingObj = null;
         SocketController.socketManager.sendCorePacket("LiveConnectivity", new JSONObject(JSONObject.Type.OBJECT));
     }
 

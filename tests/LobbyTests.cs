@@ -129,7 +129,7 @@ public class LobbyTests
 			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem"), intro.holdemPlayers.text);
 			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem" && (string)t["betLimitType"] == "No Limit"),
 				intro.noLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
-			Assert.Equal(Seated(t => ((string)t["gameType"]).Contains("Omaha")), intro.omahaStudPlayers.text);
+			Assert.Equal(Seated(t => ((string)t["gameType"]).Contains("Omaha") || ((string)t["gameType"]).StartsWith("7Stud")), intro.omahaStudPlayers.text);
 			lock (State.Sync)
 				Assert.Equal(State.Tables.Where(t => t["tableNumber"] == null).Sum(t => GameServer.Lobby.ZonePlayers(State, t)).ToString(), intro.blitzPlayers.text);
 			var shown = intro.categoryItemTransformDic.Where(c => c.Value.gameObject.activeSelf).Select(c => c.Key);
