@@ -649,9 +649,11 @@ public class JackpotsController : MonoBehaviour {
             Format.ToString(packet["payload"]["classes"][2]) == "sit-and-go")
         {
             tableListData = Ws_common.wscommon.dataSetOriginListItem(tableListData, packet["payload"]);
-            // Only the Cash Holdem group is rebuilt here; the other groups change only when the
-            // limit option changes.
+            // Every group is rebuilt here so the group shown by the limit option stays current.
             setJackpotItems(false, JackpotItemType.CashHoldem);
+            setJackpotItems(false, JackpotItemType.CashOmaha);
+            setJackpotItems(false, JackpotItemType.SpecialHoldem);
+            setJackpotItems(false, JackpotItemType.SpecialOmaha);
 
             if (isGetFirstItem == false)
             {
@@ -728,6 +730,7 @@ public class JackpotsController : MonoBehaviour {
             else
             {
                 //티켓이 없는 케이스
+                this.useableGameToTickets.Clear();
                 if (this.isOwnedRequested)
                 {
                     CommonUiLoading.loading.spinOff();
@@ -1019,7 +1022,7 @@ public class JackpotsController : MonoBehaviour {
 
         JSONObject options = new JSONObject(PlayerPrefs.GetString(saveKey));
 
-        balanceSwitch = Global.global.balanceSwitchForMaximizer;
+        balanceSwitch = false;
 
         string limitType = Format.ToString(options["betLimitTypes"][0]) == "No Limit" ?
             "noLimit_" : "potLimit_";
@@ -1035,12 +1038,13 @@ public class JackpotsController : MonoBehaviour {
         optionIsSaveForPreferredStake.isOn = Format.ToInt(options["reservedSpacesForPreferredStakes"]) == 1;
 
         // Balance type is restored through the click handlers, which do nothing while
-        // balanceSwitch is on, so a saved type is only applied when maximizing is off.
+        // balanceSwitch is on, so the saved switch state is loaded only after them.
         if (Format.ToString(options["maxStakes"]["type"]) == "Cash") {
             this.OnClickMaximizerRealMoney();
         } else {
             this.OnClickMaximierTourneyBucks();
         }
+        balanceSwitch = Global.global.balanceSwitchForMaximizer;
         
         setMaximizerTransformDisplay();
     }
