@@ -465,7 +465,7 @@ public class Kpoker : MonoBehaviour
         // Camera offset is the world x gap between the two tables, so the camera keeps the same
         // framing relative to the new table.
         gameView_x_range = gView[targetChannel].transform.position.x -
-        gView[gameChannel].transform.position.x;
+        (gView[gameChannel] != null ? gView[gameChannel].transform.position.x : transform.TransformPoint(new Vector3(-0.15f + (6 * gameChannel), -0.77f, 0)).x);
 
         targetCamera = new Vector3(currentCamera.x + gameView_x_range,
         currentCamera.y,

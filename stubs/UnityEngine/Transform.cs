@@ -93,6 +93,13 @@ namespace UnityEngine
             set { local = value; hasChanged = true; }
         }
 
+        /// <summary>A local point of this transform in world space (no scale or rotation held here).</summary>
+        public Vector3 TransformPoint(Vector3 point)
+        {
+            Vector3 p = position;
+            return new Vector3(p.x + point.x, p.y + point.y, p.z + point.z);
+        }
+
         public Vector3 position
         {
             get
