@@ -67,7 +67,7 @@ public class LiveUpdate : MonoBehaviour
         var url = Format.ToString(skinInfo["host"]) + "/updapp/mobile-skin.json?timestamp=" + _timestamp;
         HTTPRequest request = new HTTPRequest(new Uri(url), HTTPMethods.Get, (req, resp) =>
         {
-            if (resp.IsSuccess && resp.StatusCode == 200)
+            if (resp != null && resp.IsSuccess && resp.StatusCode == 200)
             {
                 JSONObject obj = new JSONObject(resp.DataAsText);
                 if (obj.HasField("version") == true) {
