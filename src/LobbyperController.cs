@@ -287,6 +287,24 @@ public class LobbyperController : MonoBehaviour {
 		isRegistered = false;
 		isBreakTime = false;
 		isSuspended = false;
+		isLiveEvent = false;
+		isTimeBased = false;
+		isMultiday = false;
+		isCashBack = false;
+		isPrivateTony = false;
+		isFreeBuy = false;
+		isTargetBounty = false;
+		isStaking = false;
+		isSatellite = false;
+		isOndemand = false;
+		isGuaranteedTT = false;
+		isFlightPrize = false;
+		isSavingPrize = false;
+		isStreamingFinalTable = false;
+		isStreamingFinalTableAvailable = false;
+		isSameChips = true;
+		isParticipated = false;
+		displayBreakTime = null;
 
 		isReEnterPossible = false;
 		isReEnterNotAllowed = false;
@@ -337,6 +355,10 @@ public class LobbyperController : MonoBehaviour {
 		tableDataSet.Clear();
 		breakDataSet.Clear();
 		lowerTournaments.Clear();
+		levelDataSetOrigin.Clear();
+		rankDataSetOrigin = new JSONObject();
+		tableDataSetOrigin = new JSONObject();
+		prizeDataSetOrigin = new JSONObject();
 		// Child panels are static singletons that may never have been created. The null checks
 		// avoid closing a panel that does not exist.
 		if (TournamentMoreInfoPanelController.ctrl != null) {
@@ -804,8 +826,8 @@ public class LobbyperController : MonoBehaviour {
 					titleTransform.text = Format.ToString(gameDataSet["title"]["text"]);
 				}
 				gameState = Format.ToString(gameDataSet["state"]);
-				// These flags are only ever set to true here, never back. TargetBounty is the
-				// exception and follows each reply.
+				// These flags are only set to true here; OnDisable clears them for the next
+				// lobby. TargetBounty follows each reply.
 				if (Format.indexOf(gameDataSet["displayGroup"], "LiveEvent") >= 0) {
 					isLiveEvent = true;
 				}
@@ -1370,7 +1392,11 @@ public class LobbyperController : MonoBehaviour {
 				}
 				// The enrollment-band table is built once. Later replies only re-sort the keys.
 				if (prizeStructureList.Count == 0) {
-					if (isLiveEvent) {
+					if (gameDataSet == null) {
+						// Asked again with the next details reply, once the game dataset is known.
+						isReqPrizeStruecure = false;
+					}
+					else if (isLiveEvent) {
 						displayRatesPerEnrollments.Clear();
 					}
 					else if (gameDetailSet.HasField("prizeStructure") && gameDetailSet["prizeStructure"].HasField("prize") && gameDetailSet["prizeStructure"]["prize"].HasField("type") && Format.ToString(gameDetailSet["prizeStructure"]["prize"]["type"]) == "Ticket") {
@@ -1726,7 +1752,7 @@ public class LobbyperController : MonoBehaviour {
 						dealMakingDealt = false;
 					}
 					// && binds first: chips differ from the previous row, or the row has finished.
-					// Once false it never turns true again in this class.
+					// Once false it stays false until OnDisable resets it.
 					if (zz >= 0 && Format.ToLong(rankItem["chip"]) != zz || rankItem.HasField("rank")) {
 						isSameChips = false;
 					}
@@ -1749,7 +1775,7 @@ public class LobbyperController : MonoBehaviour {
 					// open. The answer arrives as ReentranceStateResult.
 					if ((gameDataSet == null || Format.ToString(gameDataSet["registrationState"]) == "Registering")) {
 						JSONObject sendObj = new JSONObject(JSONObject.Type.OBJECT);
-						sendObj.AddField("gameNumber", Format.ToInt(gameDataSet["gameNumber"]));
+						sendObj.AddField("gameNumber", gameNumber);
 						SocketController.socketManager.sendCorePacket("ReentranceState", sendObj);
 					}
 				}
@@ -1777,7 +1803,12 @@ public class LobbyperController : MonoBehaviour {
 							// Rate in hundredths of a percent: a prize of 2500 from a pool of
 							// 10000 gives 2500 * 10000 / 10000 = 2500, shown through the cent
 							// formatter as a percentage.
-							prizeDataSet[i].AddField("rate", prizeValue * 10000 / (Format.ToLong(gameDetailSet["prizePool"]["value"])));
+							if (Format.ToLong(gameDetailSet["prizePool"]["value"]) == 0) {
+								prizeDataSet[i].AddField("rate", 0);
+							}
+							else {
+								prizeDataSet[i].AddField("rate", prizeValue * 10000 / (Format.ToLong(gameDetailSet["prizePool"]["value"])));
+							}
 							prizeDataSet[i].AddField("displayRate", Format.CentLongFlexFormatWithCent(Format.ToLong(prizeDataSet[i]["rate"]), false, -1) + "%");
 						}
 					}
@@ -2148,6 +2179,8 @@ public class LobbyperController : MonoBehaviour {
 				else {
 					// With no active tickets there is no second reply, so the pending join
 					// continues here.
+					useableGameToTickets.Clear();
+					useableGameToStructureTickets.Clear();
 					if (isOwnedRequested) {
 						calculateTryJoinMethod();
 						isOwnedRequested = false;
