@@ -77,8 +77,8 @@ public class MysteryBountyFireController : MonoBehaviour
 		SpriteRenderer componentInChildren = ((Component)obj).GetComponent<SpriteRenderer>();
 		instantiatedFire = obj;
 		
-		// Both coroutines restart themselves by index, so these stored handles cover only the
-		// first step; later steps run as separate coroutines.
+		// Both coroutines restart themselves by index and store each later step's handle in these
+		// fields, so the stored handles always refer to the current step.
 		fireCoroutine = ((MonoBehaviour)this).StartCoroutine(fireAni(componentInChildren, 0));
 		fireScalingCoroutine = ((MonoBehaviour)this).StartCoroutine(fireScaleAni(isFirstSeat, 0));
 	}
@@ -101,7 +101,7 @@ public class MysteryBountyFireController : MonoBehaviour
 		yield return (object)new WaitForSeconds(0.2f);
 		byte b = (byte)(idx + 1);
 		idx = b;
-		((MonoBehaviour)this).StartCoroutine(fireAni(_spriteRenderer, b));
+		fireCoroutine = ((MonoBehaviour)this).StartCoroutine(fireAni(_spriteRenderer, b));
 	}
 
 	/// <summary>
@@ -126,7 +126,7 @@ public class MysteryBountyFireController : MonoBehaviour
 		yield return (object)new WaitForSeconds(0.05f);
 		byte b = (byte)(idx + 1);
 		idx = b;
-		((MonoBehaviour)this).StartCoroutine(fireScaleAni(isFirstSeat, b));
+		fireScalingCoroutine = ((MonoBehaviour)this).StartCoroutine(fireScaleAni(isFirstSeat, b));
 	}
     
 	/// <summary>
@@ -137,8 +137,9 @@ public class MysteryBountyFireController : MonoBehaviour
 	{
 		if (isFirstSeat)
 		{
-			CtrUIAniCombination.ctrUIAniCombination.finishMysteryBountyAnimation(Kpoker.kpoker.gameChannel);
-			CtrUIAniCombination.ctrUIAniCombination.clearMysteryBountyAnimation(Kpoker.kpoker.gameChannel);
+			int channel = base.gameObject.GetComponentInParent<PlayerArea>().getId();
+			CtrUIAniCombination.ctrUIAniCombination.finishMysteryBountyAnimation(channel);
+			CtrUIAniCombination.ctrUIAniCombination.clearMysteryBountyAnimation(channel);
 		}
 	}
 	
