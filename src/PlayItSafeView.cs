@@ -213,8 +213,8 @@ public class PlayItSafeView : MonoBehaviour
         {
             stopTimer();
             closeLayer();
-            // When the countdown runs out, the layer closes and a NoShowCards selection is sent.
-            GamesApiSelection.gamesApiSelection.sendMessage_Selection(this.getId(), "NoShowCards", -1, "");
+            // When the countdown runs out, the layer closes and a NoPlayItSafe selection is sent.
+            GamesApiSelection.gamesApiSelection.sendMessage_Selection(this.getId(), "NoPlayItSafe", -1, "");
         }
     }
 
