@@ -952,7 +952,10 @@ public class PlayView : MonoBehaviour
         resetAllWinPotAnimation();
         stopAllPlayersTimer();
         dealerChip.GetComponent<DealerChip>().stopTimersAndAnimations();
-        playerArea.GetComponent<PlayerArea>().stopTimersAndAnimations();
+        foreach (Transform _seat in player)
+        {
+            _seat.GetComponent<PlayerArea>().stopTimersAndAnimations();
+        }
         if (bombpotDealerAniObj != null)
         {
             this.StopCoroutine(bombpotDealerAniObj);
