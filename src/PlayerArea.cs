@@ -1082,6 +1082,7 @@ public class PlayerArea : MonoBehaviour
     private bool isUnfinished__GetCard;
     private float timeoutVar__GetCard;
     private string[] cards__GetCard = {""};
+    private List<Coroutine> coroutines__GetCard = new List<Coroutine>();
 
     // 카드 이동에 시간을 두기 위해 Coroutine 사용
     public void GetCard(string[] cards, CallbackGetCard _callback, bool isUnfinished = false)
@@ -1109,9 +1110,9 @@ public class PlayerArea : MonoBehaviour
 
             for (int i = 0; i < cards.Length - 1; i++)
             {
-                StartCoroutine(getCardWithWaitTime(cards, timeout * (i + 1), isUnfinished));
+                coroutines__GetCard.Add(StartCoroutine(getCardWithWaitTime(cards, timeout * (i + 1), isUnfinished)));
             }
-            // Kept so stopTimersAndAnimations can refer to the pending deal steps.
+            // Kept as the arguments of the last multi-card deal.
             cards__GetCard = cards;
             isUnfinished__GetCard = isUnfinished;
             timeoutVar__GetCard = timeout;
@@ -2354,10 +2355,11 @@ public class PlayerArea : MonoBehaviour
             CancelInvoke("RunScheduleWithSec");
             CancelInvoke("disableBeastPoints");
             CancelInvoke("foldAndShowCardsAnimationForBack");
-            for (int i = 0; i < cards__GetCard.Length - 1; i++)
+            foreach (Coroutine c in coroutines__GetCard)
             {
-                StopCoroutine(getCardWithWaitTime(cards__GetCard, timeoutVar__GetCard * (i + 1), isUnfinished__GetCard));
+                if (c != null) StopCoroutine(c);
             }
+            coroutines__GetCard.Clear();
         }
     }
 
