@@ -173,8 +173,7 @@ public class PlayingToolsGamePlayController : MonoBehaviour
     public void OnClickApplyButton()
     {
         CommonUiLoading.loading.spinOn();
-        // Global takes the edits before the request, so on rejection Global holds unsaved values
-        // while the snapshot keeps the old ones.
+        // Global takes the edits before the request; on rejection Global gets the snapshot back.
         Global.global.preference["general"] = generalOptionsData;
 
         RestConfiguration.restConfiguration.setPreference(Global.global.preference).Then(() =>
@@ -185,7 +184,7 @@ public class PlayingToolsGamePlayController : MonoBehaviour
 
         }).Catch((rej) =>
         {
-
+            Global.global.preference["general"] = originalGeneralOptionsData;
         }).Finally(() =>
         {
             CommonUiLoading.loading.spinOff();
