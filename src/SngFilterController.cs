@@ -374,6 +374,7 @@ public class SngFilterController : MonoBehaviour
 
         // Keys here must match those used in bindTransformByFilterModel and saveFilterToFile, and
         // the group keys must match the ToggleBtnDictionary keys.
+        this.filter = new JSONObject();
         this.filter.AddField("title", "");
         this.filter.AddField("tournamentId", "");
         this.filter.AddField("gameType", gameType);
@@ -430,11 +431,12 @@ public class SngFilterController : MonoBehaviour
         this.searchMaxPlayersDic["7/8/9Max"].isOn = Format.ToBool(this.filter["maxPlayers"]["7/8/9Max"]);
 
         this.searchBuyIn_MinCheckBox.isOn = Format.ToBool(this.filter["buyin"]["Min"]);
-        // The buy-in values are copied into the int fields only. The dropdown indexes are derived
-        // from them in buyInDropdownInit.
+        // The buy-in values are copied into the int fields, and the dropdown indexes are derived
+        // from them in buyInDropdownInit below.
         this.searchBuyIn_MinValue = Format.ToInt(this.filter["buyin"]["MinValue"]);
         this.searchBuyIn_MaxCheckBox.isOn = Format.ToBool(this.filter["buyin"]["Max"]);
         this.searchBuyIn_MaxValue = Format.ToInt(this.filter["buyin"]["MaxValue"]);
+        this.buyInDropdownInit();
     }
 
     /// <summary>
