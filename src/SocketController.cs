@@ -86,7 +86,7 @@ public class SocketController : MonoBehaviour
         if (webView != null) {
             connectSocketIO();
         } else {
-            UniWebView.SetWebContentsDebuggingEnabled(true);
+            UniWebView.SetWebContentsDebuggingEnabled(Debug.isDebugBuild);
             var webViewGameObject = new GameObject("UniWebView");
             webView = webViewGameObject.AddComponent<UniWebView>();
             webView.Frame = new Rect(-Screen.width*3, 0, Screen.width / 2, Screen.height / 2);
@@ -700,7 +700,7 @@ public class SocketController : MonoBehaviour
                                                        out pdt );
 
                                                     // Date check
-                                                    int subMs = (int)(pdt.AddMilliseconds(ms) - DateTime.Now).TotalMilliseconds;
+                                                    double subMs = (pdt.AddMilliseconds(ms) - DateTime.Now).TotalMilliseconds;
                                                     if (subMs > 0) {
                                                         restrictions_["games"]["temporary"].SetField(key2, true);
                                                     }

@@ -7,6 +7,8 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        // A release player, not a development build.
+        public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { Console.Out.WriteLine(message); }
         public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
