@@ -376,6 +376,7 @@ public class TournamentFilterController : MonoBehaviour {
 		buyin.AddField ("MinValue", 100);
 		buyin.AddField ("MaxValue", 200);
 
+		filter = new JSONObject ();
 		filter.AddField ("title", "");
 		filter.AddField ("tournamentId", "");
 		filter.AddField ("gameType", gameType);
@@ -436,11 +437,12 @@ public class TournamentFilterController : MonoBehaviour {
 		searchMaxPlayersDic ["7/8/9Max"].isOn = Format.ToBool(filter ["maxPlayers"] ["7/8/9Max"]);
 
 		searchBuyIn_MinCheckBox.isOn = Format.ToBool(filter ["buyin"] ["Min"]);
-		// Only the stored numbers are set here. The dropdown indexes are matched to these values
-		// in buyInDropdownInit, which runs only on the first enable.
+		// The stored numbers are set here. The dropdown indexes are matched to these values
+		// in buyInDropdownInit below.
 		searchBuyIn_MinValue = Format.ToInt(filter ["buyin"] ["MinValue"]);
 		searchBuyIn_MaxCheckBox.isOn = Format.ToBool(filter ["buyin"]["Max"]);
 		searchBuyIn_MaxValue = Format.ToInt(filter ["buyin"]["MaxValue"]);
+		buyInDropdownInit();
 	}
 
 	void saveFilterToFile() {
