@@ -188,17 +188,15 @@ public class TournamentMoreInfoPanelController : MonoBehaviour, IPointerClickHan
         List<string> listOne = new List<string>();
         List<string> listTwo = new List<string>();
 
-        // Each span open tag is paired by index with the URLs found in it; a tag with no URL
-        // leaves listTwo short and throws at listTwo[i].
+        // Each span open tag is paired by index with the first URL found in it; a tag with no URL
+        // gets an empty link id.
         foreach (Match m in Regex.Matches(text, patternStyle, options))
         {
             listOne.Add(m.Value);
 
             string replacementUrl = "<link=\"%1\">";
-            foreach (Match mInner in Regex.Matches(m.Value, patternUrl))
-            {
-                listTwo.Add(replacementUrl.Replace("%1", mInner.Value));
-            }
+            Match mInner = Regex.Match(m.Value, patternUrl);
+            listTwo.Add(replacementUrl.Replace("%1", mInner.Success ? mInner.Value : string.Empty));
         }
 
         for (int i = 0; i < listOne.Count; i++)
