@@ -180,7 +180,7 @@ public class AccountApi : MonoBehaviour
             // object is then saved.
             if (autoType != "" && buyInTopUp["topUp"].HasField(autoType))
             {
-                buyInTopUp["topUp"].AddField(autoType, false);
+                buyInTopUp["topUp"].SetField(autoType, false);
 
                 RestConfiguration.restConfiguration.setPreference(Global.global.preference)
                 .Then(() => {
