@@ -299,10 +299,10 @@ public class GamesApi : MonoBehaviour
             case "902":
             case "903":
             default:
-                // int.Parse throws on a non-numeric reason, which stops the method before the
-                // popup; an empty key skips the log only.
-                if (key != null && key.ToString().Length > 0) {
-                    CtrLog.ctr.requestErrorLogToServer(channel, int.Parse(key), "");
+                // A non-numeric or empty reason skips the log only; the popup is still shown.
+                int logCode;
+                if (key != null && key.ToString().Length > 0 && int.TryParse(key, out logCode)) {
+                    CtrLog.ctr.requestErrorLogToServer(channel, logCode, "");
                 }
                 msg = Format.ToString(langCommonMessage["WL-interrupted"]);
                 Kpoker.kpoker.gView[channel].GetComponentInChildren<CommonUiPopup>().openPopUpWithOneButton(msg, 3,
