@@ -44,10 +44,10 @@ public class GamesApiBalance : MonoBehaviour
 	}
 	public void RequestBalanceForCustomCallback( int channel,CallbackRequestBalance_success cbs, CallbackRequestBalance_failure cbf = null)
 	{
-		// Callbacks live in shared fields, so a second call before the first reply arrives
-		// replaces them, and the earlier request then reports to the newer callbacks.
-		custom_successCallback = cbs;
-		custom_failureCallback = cbf;
+		// Callbacks are kept per call, so a second call before the first reply arrives
+		// does not replace the callbacks of the earlier request.
+		CallbackRequestBalance_success custom_successCallback = cbs;
+		CallbackRequestBalance_failure custom_failureCallback = cbf;
 
 		RestCash.restCash.getCashBalance()
 		.Then(() => {
@@ -77,8 +77,8 @@ public class GamesApiBalance : MonoBehaviour
 
 	public void RequestBalanceForCustomCallbackRetry( int channel,CallbackRequestBalance_success cbs, CallbackRequestBalance_failure cbf = null)
 	{
-		custom_successCallback = cbs;
-		custom_failureCallback = cbf;
+		CallbackRequestBalance_success custom_successCallback = cbs;
+		CallbackRequestBalance_failure custom_failureCallback = cbf;
 
 		RestCash.restCash.getCashBalance()
 		.Then(() => {
