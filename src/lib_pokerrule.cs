@@ -123,7 +123,7 @@ public class lib_pokerrule : MonoBehaviour
     public bool isHighLow(string gameType)
     {
         if ((gameType == "omaha h/l") || (gameType == "5card omaha h/l") || (gameType == "7stud h/l") ||
-            (gameType == "omaha+h/l") || (gameType == "7stud+h/l"))
+            (gameType == "omaha+h/l") || (gameType == "7stud+h/l") || (gameType == "5card+omaha+h/l"))
         {
             return true;
         } return false;
