@@ -1272,8 +1272,8 @@ public class padViewController : MonoBehaviour
         }
 
         /// <summary>
-        /// Slots are indexed by BTN_MODE's value. A ticked all-in returns true even when no Bet,
-        /// Raise or Call matched, which ends the caller's search on its first action.
+        /// Slots are indexed by BTN_MODE's value. A ticked all-in returns true only when a Bet,
+        /// Raise or Call matched.
         /// </summary>
         private bool performAOFLButton_(JSONObject action, AOFLButton.BTN_MODE checkedAOFLButton)
         {
@@ -1303,7 +1303,7 @@ public class padViewController : MonoBehaviour
                                                         return true;
                                         }
                                 }
-                                return true;
+                                break;
                         default:
                                 break;
                 }
