@@ -405,13 +405,13 @@ public class RegisteredGamesController : MonoBehaviour
             }
         }
 
-        // With no tournament entries, it returns before the waiting cash list is unjoined too.
-        if (dic.keys == null || dic.keys.Count == 0)
+        // With no tournament entries and no waiting cash entries, there is nothing to unjoin.
+        if ((dic.keys == null || dic.keys.Count == 0) && this.registeredWaitCashGames.Count == 0)
         {
             return;
         }
 
-        foreach (var key in dic.keys)
+        foreach (var key in dic.keys ?? new List<string>())
         {
             if (Format.ToInt(dic[key]) > 0)
             {
