@@ -49,7 +49,11 @@ public class restAccount : MonoBehaviour
 					if (_result.HasField("sessionToken"))
 					{
 						resolve(_result);
-					}				
+					}
+					else
+					{
+						reject(new Exception(_response.StatusCode.ToString()));
+					}
                 }
 				else if(_response.StatusCode == 202 && new JSONObject(_response.DataAsText).HasField("id") && new JSONObject(_response.DataAsText).HasField("iv"))
 				{
