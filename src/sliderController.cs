@@ -257,7 +257,7 @@ public class sliderController : MonoBehaviour
     {
         // Maps the value to a 0..1 scroll position rounded to nine decimals, e.g. 500 with min 0
         // and max 1000 gives 0.5.
-        double v = Math.Round((double)(decimal)(ValidateValue(_value) / (maxValue - minValue)) * 1000000000);
+        double v = Math.Round((double)(decimal)((ValidateValue(_value) - minValue) / (maxValue - minValue)) * 1000000000);
         v = v / 1000000000;
 
         scrollRect.verticalNormalizedPosition = (float)v;
