@@ -212,11 +212,13 @@ public class tableView : MonoBehaviour
         void FrameNotDealMaking()
         {
             // Range(1, 100) on ints yields 1..99, and the modulo maps it to an index in
-            // 0..Count-1. The first pick never repeats index 0, because preRandom starts at 0.
+            // 0..Count-1. With several entries, the first pick never repeats index 0, because
+            // preRandom starts at 0.
             int randomArray = UnityEngine.Random.Range(1, 100) % money.Count;
 
-            // Consecutive frames always show different entries, so the roll visibly moves.
-            while (preRandom == randomArray)
+            // With more than one entry, consecutive frames show different entries, so the roll
+            // visibly moves.
+            while (money.Count > 1 && preRandom == randomArray)
             {
                 randomArray = UnityEngine.Random.Range(1, 100) % money.Count;
             }
