@@ -130,13 +130,13 @@ public class MysteryBountyView : MonoBehaviour
 			if (!isShortAnimation)
 			{
 				((Component)this).GetComponent<MysteryBountyAniIntroCoinController>().moveIntroCoinFrame();
-				((Component)((Component)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]).GetComponent<GameView>().padView).GetComponent<padViewController>().runMysteryBoxGlowAni();
+				((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().padView).GetComponent<padViewController>().runMysteryBoxGlowAni();
 				((Component)this).GetComponent<MysteryBountyView>().runMysteryBountyAwardCoinAnimation();
 			}
 			else
 			{
-				CtrUIAniCombination.ctrUIAniCombination.finishMysteryBountyAnimation(Kpoker.kpoker.gameChannel);
-				CtrUIAniCombination.ctrUIAniCombination.clearMysteryBountyAnimation(Kpoker.kpoker.gameChannel);
+				CtrUIAniCombination.ctrUIAniCombination.finishMysteryBountyAnimation(getId());
+				CtrUIAniCombination.ctrUIAniCombination.clearMysteryBountyAnimation(getId());
 			}
 		});
 	}
@@ -218,8 +218,8 @@ public class MysteryBountyView : MonoBehaviour
 	{
 		((Component)this).GetComponent<MysteryBountyAwardCoinController>().stopAllAnimations();
 		((Component)this).GetComponent<MysteryBountyAniIntroCoinController>().stopAllAnimations();
-		((Component)((Component)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]).GetComponent<GameView>().playerView).GetComponent<PlayView>().clearMysteryBountyAnimation();
-		((Component)((Component)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]).GetComponent<GameView>().padView).GetComponent<padViewController>().stopMysteryBoxGlowAni();
+		((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().playerView).GetComponent<PlayView>().clearMysteryBountyAnimation();
+		((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().padView).GetComponent<padViewController>().stopMysteryBoxGlowAni();
 	}
     
 	/**
