@@ -870,15 +870,12 @@ public class PlayerBox : MonoBehaviour
             spanList.Add(m.Value);
 
             string link = "<link=\"%1\">";
-            // link
-            foreach (Match link_m in Regex.Matches(m.Value, patternURL))
-            {
-                linkList.Add(link.Replace("%1", link_m.Value));
-            }
+            // link: the first URL of the span, or an empty link when it holds none
+            Match link_m = Regex.Match(m.Value, patternURL);
+            linkList.Add(link.Replace("%1", link_m.Success ? link_m.Value : ""));
         }
 
-        // The pairing assumes each span holds exactly one URL, so spanList and linkList line up by
-        // index. A span with no URL makes linkList shorter, and linkList[i] then throws.
+        // spanList and linkList line up by index: one link entry per span.
         for (int i = 0; i < spanList.Count; i++)
         {
             msg = msg.Replace(spanList[i], linkList[i] + "<color=#00B3ED><u>");
