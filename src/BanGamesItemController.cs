@@ -197,7 +197,7 @@ public class BanGamesItemController : MonoBehaviour
         switch(restrictionType)
         {
             case BanGamesController.RESTRICT_TEMPORARY:
-                this.banGames[restrictionType].AddField("banDays", int.Parse(temporaryBanDayInput.text));
+                this.banGames[restrictionType].SetField("banDays", int.Parse(temporaryBanDayInput.text));
                 confirmPopup.AddField("restrictionType", restrictionType);
                 confirmPopup.AddField("banGamesMode", banGameMode);
                 confirmPopup.AddField("confirmWord", confirmWord[restrictionType]);
