@@ -1037,9 +1037,9 @@ public class BoardCardLayer : MonoBehaviour {
             if (idx == 13) yield break;
             idx++;
             yield return new WaitForSeconds(0.1f);
-            // Each frame starts a new coroutine, so stopping the one stored below does not stop
-            // the later frames.
-            StartCoroutine(loop());
+            // Each frame starts a new coroutine and stores its handle, so stopping it halts the
+            // current frame.
+            splashPotHandCoroutine = StartCoroutine(loop());
         }
 
         splashPotHandCoroutine = StartCoroutine(loop());
