@@ -2335,7 +2335,13 @@ public class PlayerArea : MonoBehaviour
     {
         initializeAnimationVariables();
         stopTimers();
-        card.GetComponent<Card>().stopTimerAndAnimations();
+        for (int i = 0; i < playercards.Length; i++)
+        {
+            if (playercards[i] != null)
+            {
+                playercards[i].GetComponent<Card>().stopTimerAndAnimations();
+            }
+        }
         playerBox.GetComponent<PlayerBox>().stopTimersAndAnimations();
         chipAmountGroup.GetComponent<ChipAmount>().stopTimersAndAnimations();
         beastPointGroup.GetComponent<BeastPoints>().stopTimersAndAnimations();
