@@ -231,8 +231,8 @@ public class AccountTests
 		lock (State.Sync) return State.Accounts["alice"].PlayRestriction.DeepClone();
 	}
 
-	// L14: a temporary ban of poker, typed in days and confirmed with the confirm word: saved, shown back with its time
-	// remaining, and the poker categories hidden.
+	// L14: a temporary ban of poker, typed in days (a first count cancelled and typed again) and confirmed with the
+	// confirm word: saved, shown back with its time remaining, and the poker categories hidden.
 	[Fact]
 	public void L14_TemporaryBan()
 	{
@@ -241,11 +241,16 @@ public class AccountTests
 		var poker = panel.banGamesItems["Poker"].GetComponent<BanGamesItemController>();
 		try
 		{
+			var popup = panel.confirmPopupPanel.GetComponent<BanGamesConfirmPopupController>();
+			poker.temporaryBanDayInput.text = "3"; // a count asked for, then cancelled and typed again
+			poker.OnValueChangedTemporaryBanDayInput();
+			poker.OnClickTemporaryBan();
+			Engine.RunFor(0.1);
+			popup.OnClickCancelBtn();
 			poker.temporaryBanDayInput.text = "7";
 			poker.OnValueChangedTemporaryBanDayInput();
 			Assert.True(poker.okBtn.interactable);
 			poker.OnClickTemporaryBan();
-			var popup = panel.confirmPopupPanel.GetComponent<BanGamesConfirmPopupController>();
 			Assert.True(popup.banGamesConfirmPopupPanel.gameObject.activeSelf);
 			Engine.RunFor(0.1);
 			popup.confirmWordInput.text = "restrict";

@@ -113,7 +113,7 @@ public class LobbyTests
 		long cash = alice.Cash;
 		lock (State.Sync)
 		{
-			alice.Cash = 123456;
+			alice.Cash = 1234567891;
 			alice.Preference = new JsonObject { ["general"] = new JsonObject(), ["disableGames"] = new JsonObject { ["blitz"] = true, ["casino"] = true } };
 		}
 		string Seated(System.Func<JsonNode, bool> which)
@@ -125,7 +125,7 @@ public class LobbyTests
 		{
 			Client.LogIn();
 			var intro = Lobby.introView.GetComponent<IntroViewController>();
-			Client.RunUntil(() => intro.holdemPlayers.text != "" && intro.balanceAvailableAmountText.text == "$1,234.56", "the live counts and the balance");
+			Client.RunUntil(() => intro.holdemPlayers.text != "" && intro.balanceAvailableAmountText.text == "$12,345,678.91", "the live counts and the balance");
 			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem"), intro.holdemPlayers.text);
 			Assert.Equal(Seated(t => (string)t["gameType"] == "Holdem" && (string)t["betLimitType"] == "No Limit"),
 				intro.noLimitPlayers.GetComponentInChildren<TextMeshProUGUI>().text);
@@ -207,7 +207,7 @@ public class LobbyTests
 	}
 
 	// L3: the filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
-	// "hide full tables" then hides the full table, and is kept for the next visit.
+	// "hide full tables" then hides the full table, and is kept for the next visit; Reset shows it again.
 	[Fact]
 	public void L3_FilterPanelHidesFullTables()
 	{
@@ -225,6 +225,11 @@ public class LobbyTests
 		Assert.True(Format.ToBool(new JSONObject(PlayerPrefs.GetString("pokerCashFilter5"))["hideTables"]["FullTable"]));
 		Lobby.setActiveView(LobbyMenu.Intro);
 		OpenHoldem("Micro", "Eagle");
+		Filter.openCashFilter();
+		Engine.Frame();
+		Filter.OnClickResetButton();
+		Filter.OnClickFilterButton();
+		WaitRows("Finch", "Eagle");
 	}
 
 	// The filter panel shows a saved minimum stake that its list no longer holds as the list's first entry, and applies that.
@@ -266,6 +271,28 @@ public class LobbyTests
 		var popup = CommonUiBuyInPopup.buyInPopup;
 		Client.RunUntil(() => popup.isCompletelyOpened, "the buy-in popup");
 		return popup;
+	}
+
+	// L5: with less than the pool's default in the account, the buy-in starts at the whole balance and buys in.
+	[Fact]
+	public void L5_BlitzBuyInWithLessThanTheDefault()
+	{
+		var alice = State.Accounts["alice"];
+		long cash = alice.Cash;
+		lock (State.Sync) alice.Cash = 1500;
+		try
+		{
+			Client.LogIn();
+			var popup = OpenBlitzBuyIn();
+			Assert.Equal(("$15", true), (popup.buyInAmountValueInput.text, popup.buyInBtn.interactable));
+			popup.OnClickedBuyInBtn();
+			Client.RunUntil(() => Client.InScene("GameScene"), "GameScene");
+			lock (State.Sync) Assert.Equal(0, alice.Cash);
+		}
+		finally
+		{
+			lock (State.Sync) { State.ZoneEntries.Remove(5001); alice.Cash = cash; }
+		}
 	}
 
 	// L5: a Blitz pool's row opens the buy-in popup; two tables at the default $25 join the pool and open GameScene.

@@ -173,9 +173,9 @@ public class TableTests
 				&& (chip < 0 || (long?)r.Packet["payload"]["action"]["chip"] == chip) && (cards == null || r.Packet["payload"]["action"]["cards"]?.ToJsonString() == cards));
 	}
 
-	// G3: a hand played through the pad: the pot preset's amount, a raise to the keypad's amount, then check or call to
-	// the end: the player's cards, the board, the hand strength, the pot, and after the result every stack as the server
-	// holds it; a fold in the next hand.
+	// G3: a hand played through the pad: the pot preset's amount and the slider set at it, a raise to the keypad's amount,
+	// then check or call to the end: the player's cards, the board, the hand strength, the pot, and after the result every
+	// stack as the server holds it; a fold in the next hand.
 	[Fact]
 	public void PlayAHand()
 	{
@@ -195,9 +195,11 @@ public class TableTests
 			long bet = table.Seats.Max(x => x?.Bet ?? 0);
 			potRaise = bet + table.Seats.Sum(x => x?.Committed ?? 0) + bet - table.Seats[seat].Bet;
 		}
-		pad.sliderLayer.GetComponent<sliderController>().slider_pot.GetComponent<PotButton>().btnFrame.onClick.Invoke();
+		var slider = pad.sliderLayer.GetComponent<sliderController>();
+		slider.slider_pot.GetComponent<PotButton>().btnFrame.onClick.Invoke();
 		Assert.Equal(potRaise, raise.betAmount);
-		pad.sliderLayer.GetComponent<sliderController>().keyPadBtn.onClick.Invoke();
+		Assert.Equal((double)(potRaise - slider.minValue) / (slider.maxValue - slider.minValue), slider.scrollRect.verticalNormalizedPosition, 5);
+		slider.keyPadBtn.onClick.Invoke();
 		var keypad = Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiKeyPad>();
 		keypad.OnKeyPadBtnClicked("1");
 		keypad.OnOKBtnClicked();
@@ -318,6 +320,25 @@ public class TableTests
 		allIn.btnFrame.onClick.Invoke();
 		Client.RunUntil(() => Sent("Bet", stack) || Sent("RaiseTo", stack), "the all-in");
 		Client.RunUntil(() => Text(Box(seat).infoText) == "$0", "the seat all in");
+	}
+
+	// G4: on an all-in-or-fold table, all-in ticked while another player acts is sent when the turn comes.
+	[Fact]
+	public void AllInTickedAheadIsSentOnTheTurn()
+	{
+		SitDown(1020, 1, out _);
+		var pad = View().padView.GetComponent<padViewController>();
+		AOFLButton fold = pad.AOFLBtns[(int)AOFLButton.BTN_MODE.FOLD], allIn = pad.AOFLBtns[(int)AOFLButton.BTN_MODE.ALL_IN];
+		bool Showing(AOFLButton.ACTION_MODE mode) => pad.AOFLButtons.gameObject.activeSelf && allIn.gameObject.activeSelf && allIn.ActionMode == mode;
+		Engine.Frame();
+		Client.RunUntil(() =>
+		{
+			if (Showing(AOFLButton.ACTION_MODE.ACTION))
+				fold.btnFrame.onClick.Invoke(); // the turn came before the tick: folded, and a later hand is waited for
+			else if (Showing(AOFLButton.ACTION_MODE.PRE_ACTION) && !pad.WasPerformedAOFL && !allIn.getChecked())
+				allIn.btnFrame.onClick.Invoke(); // ticked again in a later hand when the others folded to me
+			return Sent("Bet") || Sent("RaiseTo") || Sent("Call");
+		}, "all-in ticked ahead and sent on my turn", 60);
 	}
 
 	// The hand names of the hand-strength text (lib_pokerrule): a straight by its top card (an ace low in A-5), a full
