@@ -23,9 +23,9 @@ public class AccountTests
 		foreach (var e in Engine.Errors) output.WriteLine(e.ToString());
 	}
 
-	// S8: a version published while the app runs gives the update notice 101; the balance is fetched again.
+	// A version published while the app runs gives the update notice 101; the balance is fetched again.
 	[Fact]
-	public void S8_SessionKeepsBalanceAndNoticesNewVersion()
+	public void SessionKeepsBalanceAndNoticesNewVersion()
 	{
 		Client.LogIn();
 		lock (State.Sync) { State.Accounts["alice"].Cash = 123400; State.Skin["version"] = "1.0.1"; }
@@ -43,9 +43,9 @@ public class AccountTests
 		Dump();
 	}
 
-	// S10: a ban that the server pushes (PlayerRestrictions) hides the poker categories of the home view and the side menu.
+	// A ban that the server pushes (PlayerRestrictions) hides the poker categories of the home view and the side menu.
 	[Fact]
-	public void S10_PushedRestrictionHidesPoker()
+	public void PushedRestrictionHidesPoker()
 	{
 		Client.LogIn();
 		var intro = Lobby.introView.GetComponent<IntroViewController>();
@@ -76,9 +76,9 @@ public class AccountTests
 		Dump();
 	}
 
-	// L11: the messages come with the login (footer badge), show in the inbox, and a tapped one is read on the server.
+	// The messages come with the login (footer badge), show in the inbox, and a tapped one is read on the server.
 	[Fact]
-	public void L11_MessagesFetchedOnLoginAndRead()
+	public void MessagesFetchedOnLoginAndRead()
 	{
 		Client.LogIn();
 		var badge = Lobby.footerView.GetComponent<FooterController>().inbox.GetComponent<FooterButtonController>();
@@ -110,9 +110,9 @@ public class AccountTests
 		Dump();
 	}
 
-	// S7: "Log out" in the side menu: the server's session ends, the tokens are cleared and the login view shows.
+	// "Log out" in the side menu: the server's session ends, the tokens are cleared and the login view shows.
 	[Fact]
-	public void S7_LogOut()
+	public void LogOut()
 	{
 		Client.LogIn();
 		string token = Global.global.internalToken;
@@ -138,9 +138,9 @@ public class AccountTests
 		return settings;
 	}
 
-	// L12: a language row saves the language to the profile, and the lobby's texts are read again in it.
+	// A language row saves the language to the profile, and the lobby's texts are read again in it.
 	[Fact]
-	public void L12_LanguageChangeRelabelsTheLobby()
+	public void LanguageChangeRelabelsTheLobby()
 	{
 		Client.LogIn();
 		var settings = OpenSettings();
@@ -161,10 +161,10 @@ public class AccountTests
 		Dump();
 	}
 
-	// L13: a sound's volume and set, the master volume and an all-in option, applied: saved in the preference and
+	// A sound's volume and set, the master volume and an all-in option, applied: saved in the preference and
 	// applied to the sounds.
 	[Fact]
-	public void L13_SoundAndAllInOptionsSavedAndApplied()
+	public void SoundAndAllInOptionsSavedAndApplied()
 	{
 		Client.LogIn();
 		var settings = OpenSettings();
@@ -231,10 +231,10 @@ public class AccountTests
 		lock (State.Sync) return State.Accounts["alice"].PlayRestriction.DeepClone();
 	}
 
-	// L14: a temporary ban of poker, typed in days (a first count cancelled and typed again) and confirmed with the
+	// A temporary ban of poker, typed in days (a first count cancelled and typed again) and confirmed with the
 	// confirm word: saved, shown back with its time remaining, and the poker categories hidden.
 	[Fact]
-	public void L14_TemporaryBan()
+	public void TemporaryBan()
 	{
 		Client.LogIn();
 		var panel = OpenResponsibleGaming("banGames").banGamesPanel.GetComponent<BanGamesController>();
@@ -269,10 +269,10 @@ public class AccountTests
 		Dump();
 	}
 
-	// L14: a daily loss limit and a cash stake limit typed in dollars: saved in cents, shown back with the amount still
+	// A daily loss limit and a cash stake limit typed in dollars: saved in cents, shown back with the amount still
 	// available; then the loss limit raised.
 	[Fact]
-	public void L14_LossAndStakeLimits()
+	public void LossAndStakeLimits()
 	{
 		List<(System.DateTime, long)> spent;
 		lock (State.Sync) { spent = State.Accounts["alice"].Debits.ToList(); State.Accounts["alice"].Debits.Clear(); } // nothing spent yet today
@@ -315,9 +315,9 @@ public class AccountTests
 		Dump();
 	}
 
-	// L14: a game category switched off and applied: saved in the preference and hidden on the home view.
+	// A game category switched off and applied: saved in the preference and hidden on the home view.
 	[Fact]
-	public void L14_DisableGameCategory()
+	public void DisableGameCategory()
 	{
 		Client.LogIn();
 		var panel = OpenResponsibleGaming("disableGames").disableGamesPanel.GetComponent<DisableGamesController>();
@@ -343,9 +343,9 @@ public class AccountTests
 		Dump();
 	}
 
-	// L14: disabling the account, confirmed by the word and a reason: the server closes it and signs the player out.
+	// Disabling the account, confirmed by the word and a reason: the server closes it and signs the player out.
 	[Fact]
-	public void L14_DisableAccount()
+	public void DisableAccount()
 	{
 		Client.LogIn();
 		var panel = OpenResponsibleGaming("disableAccount").disableAccountPanel.GetComponent<DisableAccountController>();
@@ -378,10 +378,10 @@ public class AccountTests
 		Dump();
 	}
 
-	// L15: auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
+	// Auto buy-in at the table minimum and auto top-up to 30 big blinds, switched on and applied: saved in the
 	// preference, and sent to the game server on entering a cash table.
 	[Fact]
-	public void L15_AutoBuyInAndTopUpSavedAndSent()
+	public void AutoBuyInAndTopUpSavedAndSent()
 	{
 		Client.LogIn();
 		var settings = OpenSettings();
@@ -429,9 +429,9 @@ public class AccountTests
 		Dump();
 	}
 
-	// L14: the ban view shows a ban that ran out as none (open to a new one) and the rows after it still show theirs.
+	// The ban view shows a ban that ran out as none (open to a new one) and the rows after it still show theirs.
 	[Fact]
-	public void L14_EndedBanShowsAsNone()
+	public void EndedBanShowsAsNone()
 	{
 		lock (State.Sync)
 			State.Accounts["alice"].PlayRestriction = new JsonObject { ["games"] = new JsonObject {
@@ -456,9 +456,9 @@ public class AccountTests
 		Dump();
 	}
 
-	// S11: an error at a table (here the server's redirection) is reported to the server, with the table's numbers.
+	// An error at a table (here the server's redirection) is reported to the server, with the table's numbers.
 	[Fact]
-	public void S11_TableErrorReportedToTheServer()
+	public void TableErrorReportedToTheServer()
 	{
 		int before;
 		lock (State.Sync) before = State.ClientReports.Count;

@@ -4,7 +4,7 @@ using System.Reflection;
 using GameServer;
 using Xunit;
 
-// G11: Blitz play, through the lobby's pool row and the table's pad, against the server stand-in.
+// Blitz play, through the lobby's pool row and the table's pad, against the server stand-in.
 [Collection("client")]
 public class BlitzTests
 {

@@ -13,7 +13,7 @@ public class CashEventsTests
 {
 	static PlayerArea Area(int seat) => Seats().player[seat].GetComponent<PlayerArea>();
 
-	// G16 hand abort: heads-up with bob (an account of the server's state), bob leaves before the flop: the hand is
+	// Hand abort: heads-up with bob (an account of the server's state), bob leaves before the flop: the hand is
 	// aborted (HandAbort), my blinds come back (the seat shows the buy-in again, as the server's stack), bob's to his
 	// account, and the client holds no hand.
 	[Fact]
@@ -44,7 +44,7 @@ public class CashEventsTests
 		}
 	}
 
-	// G16 all-in equities and session statistics: all in at the blinds and called; the cards opened, each seat shows
+	// All-in equities and session statistics: all in at the blinds and called; the cards opened, each seat shows
 	// its chance to win with the board shown (the evaluator's over every rest of the board); after the hand the
 	// client's statistics of the session are the server's: one hand, its flop, my win or loss, my buy-in.
 	[Fact]
@@ -84,7 +84,7 @@ public class CashEventsTests
 		Assert.Equal(100, stats["totalBuyin"]);
 	}
 
-	// G16 sit-out time bank and keep-alive: sitting out (sit out next hand, a fold), the table's sit-out time starts:
+	// Sit-out time bank and keep-alive: sitting out (sit out next hand, a fold), the table's sit-out time starts:
 	// the popup and the seat's timer; the idle seat is asked whether the client is there and the client's answer is
 	// taken; the popup's I'm back brings me back in.
 	[Fact]
@@ -111,7 +111,7 @@ public class CashEventsTests
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return Model().sitState == 1 && table.Seats[seat].SitIn; }, "back in");
 	}
 
-	// G16 seats kept for the wait list: at a full table with bob waiting, a seat frees: I (watching, not on the list)
+	// Seats kept for the wait list: at a full table with bob waiting, a seat frees: I (watching, not on the list)
 	// see it kept for the waiting players (RESERVED).
 	[Fact]
 	public void SeatsKeptForTheWaitingPlayers()
@@ -134,7 +134,7 @@ public class CashEventsTests
 		}, "the freed seat kept for the waiting players", 60);
 	}
 
-	// G16 table recovery: a fault in the hand (a server player's cards lost): the client shows the failover notice,
+	// Table recovery: a fault in the hand (a server player's cards lost): the client shows the failover notice,
 	// then the table's state comes back with my chips in the hand returned.
 	[Fact]
 	public void TableRecoveredAfterAFault()
@@ -161,7 +161,7 @@ public class CashEventsTests
 		Client.RunUntil(() => Text(Box(seat).infoText) == "$50", "the table's state back, my chips returned");
 	}
 
-	// G16 bomb pots: a tap on a seat of a bomb-pot table asks for its bomb pots (RequestBombPotInfo) and the notice
+	// Bomb pots: a tap on a seat of a bomb-pot table asks for its bomb pots (RequestBombPotInfo) and the notice
 	// shows the server's count per hour and multiplier before the buy-in; the promotion is announced (the bubble), and
 	// the first hand is a bomb pot: the animation plays out, every seat posts two big blinds, and the hand starts at
 	// the flop (no one acts before it).

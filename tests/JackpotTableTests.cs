@@ -12,7 +12,7 @@ public class JackpotTableTests
 {
 	static JsonObject Rates(string first, string second, string third) => new() { ["rates"] = new JsonObject { ["1"] = first, ["2"] = second, ["3"] = third } };
 
-	// G8: a jackpot whose lottery offers a deal: after the roll the popup shows the deal's and
+	// A jackpot whose lottery offers a deal: after the roll the popup shows the deal's and
 	// the no-deal payouts; its Deal button accepts, the server's players accept too, the notice shows the deal and the
 	// game now pays by the deal's rates.
 	[Fact]
@@ -36,7 +36,7 @@ public class JackpotTableTests
 			Assert.Equal(new long[] { 150, 90, 60 }, Lobby.Prizes(table.Tour).Select(p => Lobby.Long(p["prizes"][0]["value"])));
 	}
 
-	// G8: busted out of a jackpot's game, the table offers to play again at the buy-in; yes registers me (paid) in the
+	// Busted out of a jackpot's game, the table offers to play again at the buy-in; yes registers me (paid) in the
 	// jackpot the game came from, where two players wait: a new game of it starts and its table opens.
 	[Fact]
 	public void PlayAgainAfterBust()

@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// L9: the jackpots (pooled Sit & Go lotteries) of the lobby, logged in as alice against the server stand-in.
+// The jackpots (pooled Sit & Go lotteries) of the lobby, logged in as alice against the server stand-in.
 [Collection("client")]
 public class JackpotTests
 {
@@ -33,9 +33,9 @@ public class JackpotTests
 		Client.RunUntil(() => Rows().Length > 0, "the jackpots");
 	}
 
-	// L9: the Hold'em jackpots by buy-in; four entries of the $5 one paid in tournament dollars wait to start; one is withdrawn.
+	// The Hold'em jackpots by buy-in; four entries of the $5 one paid in tournament dollars wait to start; one is withdrawn.
 	[Fact]
-	public void L9_RegisterFourEntriesAndWithdrawOne()
+	public void RegisterFourEntriesAndWithdrawOne()
 	{
 		TournamentLobbyTests.ResetServer();
 		try
@@ -62,9 +62,9 @@ public class JackpotTests
 		finally { TournamentLobbyTests.ResetServer(); }
 	}
 
-	// L9: the Omaha jackpots show for the other limit; the Maximizer's settings are kept for the next visit.
+	// The Omaha jackpots show for the other limit; the Maximizer's settings are kept for the next visit.
 	[Fact]
-	public void L9_OmahaJackpotsAndMaximizerSettings()
+	public void OmahaJackpotsAndMaximizerSettings()
 	{
 		OpenJackpots();
 		var jackpots = Jackpots;
@@ -87,9 +87,9 @@ public class JackpotTests
 		Assert.True(jackpots.maximizerTourneyBucksOnPanel.gameObject.activeSelf);
 	}
 
-	// S10: a jackpot announced while the list is open takes its place by buy-in at the next poll; the rows after it move down.
+	// A jackpot announced while the list is open takes its place by buy-in at the next poll; the rows after it move down.
 	[Fact]
-	public void S10_NewJackpotTakesItsPlaceAtThePoll()
+	public void NewJackpotTakesItsPlaceAtThePoll()
 	{
 		TournamentLobbyTests.ResetServer();
 		try

@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// L1-L5, L16: the lobby of IntroScene after a login, against the server stand-in.
+// The lobby of IntroScene after a login, against the server stand-in.
 [Collection("client")]
 public class LobbyTests
 {
@@ -40,9 +40,9 @@ public class LobbyTests
 	static T Row<T>(string title) where T : Component =>
 		Cash.contents.GetComponentsInChildren<BodyRowController>().Single(r => r.title.text.StartsWith(title + " ")).GetComponent<T>();
 
-	// L1: the side menu's Hold'em entry, a limit, back twice, the footer's inbox and home: each shows its view and title.
+	// The side menu's Hold'em entry, a limit, back twice, the footer's inbox and home: each shows its view and title.
 	[Fact]
-	public void L1_SideMenuHeaderAndFooterSwitchViews()
+	public void SideMenuHeaderAndFooterSwitchViews()
 	{
 		var alice = State.Accounts["alice"];
 		long cash = alice.Cash;
@@ -93,9 +93,9 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// L16: the footer's Cashier tab opens the cashier's page that the website config's wpnPage gives for the session.
+	// The footer's Cashier tab opens the cashier's page that the website config's wpnPage gives for the session.
 	[Fact]
-	public void L16_CashierTabOpensTheCashierPage()
+	public void CashierTabOpensTheCashierPage()
 	{
 		Client.LogIn();
 		Lobby.footerView.GetComponent<FooterController>().cashier.GetComponent<FooterButtonController>().OnClickCashier();
@@ -105,9 +105,9 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// L2: the home view's balance, the live player counts of the server's tables, and the games the preference disables hidden.
+	// The home view's balance, the live player counts of the server's tables, and the games the preference disables hidden.
 	[Fact]
-	public void L2_HomeShowsBalanceLiveCountsAndHidesDisabledGames()
+	public void HomeShowsBalanceLiveCountsAndHidesDisabledGames()
 	{
 		var alice = State.Accounts["alice"];
 		long cash = alice.Cash;
@@ -142,9 +142,9 @@ public class LobbyTests
 		}
 	}
 
-	// L2: the restrictions that come with the login (erin's Poker and Casino bans) hide their categories.
+	// The restrictions that come with the login (erin's Poker and Casino bans) hide their categories.
 	[Fact]
-	public void L2_RestrictedAccountsHomeHidesPokerAndCasino()
+	public void RestrictedAccountsHomeHidesPokerAndCasino()
 	{
 		Client.LogIn("erin", "secret5");
 		var intro = Lobby.introView.GetComponent<IntroViewController>();
@@ -152,10 +152,10 @@ public class LobbyTests
 		Assert.Equal(new[] { "Sports" }, intro.categoryItemTransformDic.Where(c => c.Value.gameObject.activeSelf).Select(c => c.Key));
 	}
 
-	// L3: the No Limit Hold'em list: the high-stakes row with its texts; the micro chip shows the micro tables, busiest first;
+	// The No Limit Hold'em list: the high-stakes row with its texts; the micro chip shows the micro tables, busiest first;
 	// a player seated on the server shows at the next poll.
 	[Fact]
-	public void L3_CashListRowsNarrowedByStakesChipAndPolled()
+	public void CashListRowsNarrowedByStakesChipAndPolled()
 	{
 		Client.LogIn();
 		OpenHoldem("High", "Dragon");
@@ -197,19 +197,19 @@ public class LobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// L3: a short-buy-in table (its buy-in 20 to 50 big blinds) is titled with "(Short)" after its name.
+	// A short-buy-in table (its buy-in 20 to 50 big blinds) is titled with "(Short)" after its name.
 	[Fact]
-	public void L3_ShortBuyInTableTitled()
+	public void ShortBuyInTableTitled()
 	{
 		lock (State.Sync) State.Tables.First(t => (int)t["gameNumber"] == 1003)["buyInMethods"]["max"] = 50000L;
 		Client.LogIn();
 		OpenHoldem("High", "Dragon (Short)");
 	}
 
-	// L3: the filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
+	// The filter panel, applied, keeps the tables of its buy-in types (game 1001's 40-200 BB buy-in is none of them); its
 	// "hide full tables" then hides the full table, and is kept for the next visit; Reset shows it again.
 	[Fact]
-	public void L3_FilterPanelHidesFullTables()
+	public void FilterPanelHidesFullTables()
 	{
 		Client.LogIn();
 		OpenHoldem("Micro", "Boa", "Anaconda", "Finch", "Eagle");
@@ -249,9 +249,9 @@ public class LobbyTests
 		WaitRows("Finch", "Eagle");
 	}
 
-	// L4: a tap on a cash row opens GameScene with that game and table.
+	// A tap on a cash row opens GameScene with that game and table.
 	[Fact]
-	public void L4_RowTapOpensTheTable()
+	public void RowTapOpensTheTable()
 	{
 		Client.LogIn();
 		OpenHoldem("Micro", "Boa", "Anaconda", "Finch", "Eagle");
@@ -273,9 +273,9 @@ public class LobbyTests
 		return popup;
 	}
 
-	// L5: with less than the pool's default in the account, the buy-in starts at the whole balance and buys in.
+	// With less than the pool's default in the account, the buy-in starts at the whole balance and buys in.
 	[Fact]
-	public void L5_BlitzBuyInWithLessThanTheDefault()
+	public void BlitzBuyInWithLessThanTheDefault()
 	{
 		var alice = State.Accounts["alice"];
 		long cash = alice.Cash;
@@ -295,9 +295,9 @@ public class LobbyTests
 		}
 	}
 
-	// L5: a Blitz pool's row opens the buy-in popup; two tables at the default $25 join the pool and open GameScene.
+	// A Blitz pool's row opens the buy-in popup; two tables at the default $25 join the pool and open GameScene.
 	[Fact]
-	public void L5_BlitzJoinsTwoTables()
+	public void BlitzJoinsTwoTables()
 	{
 		Client.LogIn();
 		var alice = State.Accounts["alice"];

@@ -4,7 +4,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// S3-S6 and S9: logging in from the login view of IntroScene, against the server stand-in.
+// Logging in from the login view of IntroScene, against the server stand-in.
 [Collection("client")]
 public class LoginTests
 {
@@ -43,7 +43,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void S3_RightPasswordLogsInToTheLobbyHome()
+	public void RightPasswordLogsInToTheLobbyHome()
 	{
 		Client.StartAtLogin();
 		LogIn("alice", "secret1");
@@ -59,7 +59,7 @@ public class LoginTests
 
 	// A refused login shows its reason and stays at the login view: a wrong password, a suspended account, down time.
 	[Fact]
-	public void S3_RefusedLoginShowsWhy()
+	public void RefusedLoginShowsWhy()
 	{
 		Client.StartAtLogin();
 		void Refused(string id, string password, string message)
@@ -84,7 +84,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void S4_SavedAutoLoginLogsInWithoutTyping()
+	public void SavedAutoLoginLogsInWithoutTyping()
 	{
 		Client.Start();
 		PlayerPrefs.SetString("isAutoLogin", "True");
@@ -96,7 +96,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void S5_OneTimeCodeWrongResendRight()
+	public void OneTimeCodeWrongResendRight()
 	{
 		Client.StartAtLogin();
 		LogIn("bob", "secret2");
@@ -119,7 +119,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void S6_AcceptedTermsStayLoggedIn()
+	public void AcceptedTermsStayLoggedIn()
 	{
 		Terms("carol");
 		Client.StartAtLogin();
@@ -132,7 +132,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void S6_DeclinedTermsLogOut()
+	public void DeclinedTermsLogOut()
 	{
 		Terms("carol");
 		Client.StartAtLogin();
@@ -147,7 +147,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void S9_KickOutSignsOutToTheLoginView()
+	public void KickOutSignsOutToTheLoginView()
 	{
 		Client.StartAtLogin();
 		LogIn("frank", "secret6");
@@ -161,7 +161,7 @@ public class LoginTests
 
 	// Each server error shows its mapped message; OK goes back to the login view.
 	[Fact]
-	public void S9_ServerErrorsRedirectionAndLostConnectionShowTheirPopups()
+	public void ServerErrorsRedirectionAndLostConnectionShowTheirPopups()
 	{
 		Client.StartAtLogin();
 		LogIn("frank", "secret6");

@@ -9,7 +9,7 @@ using static TournamentTableTests;
 [Collection("client")]
 public class MysteryBountyTests
 {
-	// G9: a mystery bounty table opens with its intro, which holds the table's packets until the bounty title's clip has
+	// A mystery bounty table opens with its intro, which holds the table's packets until the bounty title's clip has
 	// run (its events reach AnimationReceiver); then the game goes on, the bounty box shows the pool and its tap opens
 	// the prize table with the distribution.
 	[Fact]
@@ -33,7 +33,7 @@ public class MysteryBountyTests
 		Assert.Equal(new[] { "$500", "$10" }, boxes.Select(b => b.prizeLabel.text));
 	}
 
-	// G9: a knock-out reveals the mystery bounty drawn for the knocked-out seat, on the first hand: three players of one
+	// A knock-out reveals the mystery bounty drawn for the knocked-out seat, on the first hand: three players of one
 	// big blind each go all in. (MessageController keeps a Bounties' losers when it arrives, and the HandStart of its
 	// hand clears them when the client deals it: a server that runs a hand ahead of the client's queue loses the
 	// reveal. The first hand has nothing queued before it, and the server plays at half the client's speed.)

@@ -5,7 +5,7 @@ using Xunit;
 [Collection("client")]
 public class StartupTests
 {
-	// S1 and S2: the first scene reads the four kinds of config file, asks the server for the skin and the
+	// The first scene reads the four kinds of config file, asks the server for the skin and the
 	// attributes, and goes on to the login scene when no newer version is out.
 	[Fact]
 	public void StartLoadsSettingsAndGoesToIntroScene()
@@ -20,7 +20,7 @@ public class StartupTests
 		Client.RunUntil(() => global.attributes != null, "attributes");
 	}
 
-	// S1: a newer version on the server stops at the update popup instead of going on.
+	// A newer version on the server stops at the update popup instead of going on.
 	[Fact]
 	public void NewerVersionShowsTheUpdatePopup()
 	{

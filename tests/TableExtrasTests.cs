@@ -10,7 +10,7 @@ public class TableExtrasTests
 {
 	static CommonUiPlayerNote Note() => Kpoker.kpoker.gView[0].GetComponentInChildren<CommonUiPlayerNote>();
 
-	// G10: a tap on another player's seat opens the notes; a marker chosen is saved on the server and shown on the
+	// A tap on another player's seat opens the notes; a marker chosen is saved on the server and shown on the
 	// seat, and the next tap on the seat opens the notes with that marker on.
 	[Fact]
 	public void PlayerNoteSavedAndShown()
@@ -38,7 +38,7 @@ public class TableExtrasTests
 		Assert.True(Note().Up.isOn, "the saved marker on");
 	}
 
-	// G10: a tap on my own seat opens the avatar wheel; the face chosen is my seat's avatar, saved in the profile and
+	// A tap on my own seat opens the avatar wheel; the face chosen is my seat's avatar, saved in the profile and
 	// told to the table.
 	[Fact]
 	public void AvatarChanged()
@@ -58,7 +58,7 @@ public class TableExtrasTests
 		Client.RunUntil(() => { lock (ServerHost.State.Sync) return ServerHost.State.FindAccount("alice").Avatar == avatar && table.Seats[mine].Avatar == avatar; }, "the avatar saved");
 	}
 
-	// G10: the table's settings button opens the settings over the lobby; a game play option applied is saved in the
+	// The table's settings button opens the settings over the lobby; a game play option applied is saved in the
 	// preference, and going back returns to the table.
 	[Fact]
 	public void TableSettingsSaved()
@@ -80,7 +80,7 @@ public class TableExtrasTests
 		Client.RunUntil(() => Client.InScene("GameScene") && Model().gameNumber == 1001 && Model().tableNumber == 2, "back at the table");
 	}
 
-	// G10: the table's lobby button goes back to the lobby's list of the table's game.
+	// The table's lobby button goes back to the lobby's list of the table's game.
 	[Fact]
 	public void BackToLobby()
 	{

@@ -15,7 +15,7 @@ public class TableMoneyTests
 			return ServerHost.State.FindAccount("alice").Cash;
 	}
 
-	// G5 top up: busted, the player sits out and the pad offers "Rebuy-In"; its popup sends the typed amount: the stack
+	// Top up: busted, the player sits out and the pad offers "Rebuy-In"; its popup sends the typed amount: the stack
 	// on the server and in the seat's box, the balance less the amount.
 	[Fact]
 	public void TopUpAfterABust()
@@ -42,7 +42,7 @@ public class TableMoneyTests
 			Assert.Equal((2000L, cash - 2000), (table.Seats[seat].Chips, ServerHost.State.FindAccount("alice").Cash));
 	}
 
-	// G5 cash out (all-in or fold table): after a won hand the stack is above the table's max; the pad's cash-out
+	// Cash out (all-in or fold table): after a won hand the stack is above the table's max; the pad's cash-out
 	// popup keeps the max at the table and pays the rest back to the balance.
 	[Fact]
 	public void CashOutKeepsTheMax()
@@ -74,7 +74,7 @@ public class TableMoneyTests
 			Assert.Equal((5000L, cash + stack - 5000), (table.Seats[seat].Chips, ServerHost.State.FindAccount("alice").Cash));
 	}
 
-	// G5 rail table: watching a table unseated, the pad offers "View players" with the tickets left; a tap spends one
+	// Rail table: watching a table unseated, the pad offers "View players" with the tickets left; a tap spends one
 	// ticket on the table: the notice with the rail time and the wait to sit, the button gone, the empty seats closed.
 	[Fact]
 	public void RailTicketViewsPlayers()
@@ -102,8 +102,8 @@ public class TableMoneyTests
 		}
 	}
 
-	// G5 rail table: a ticket spent on this table four hours ago: the notice counts down what is left of its five hours
-	// of rail time and seven hours of waiting to sit (slip CtrUiSeat S3: the elapsed time was added, "5 h" and "7 h").
+	// Rail table: a ticket spent on this table four hours ago: the notice counts down what is left of its five hours
+	// of rail time and seven hours of waiting to sit (the elapsed time was added, "5 h" and "7 h").
 	[Fact]
 	public void RailTicketInUseShowsTheTimeLeft()
 	{

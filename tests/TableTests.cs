@@ -97,7 +97,7 @@ public class TableTests
 				: Seats(channel).player[i].GetComponent<PlayerArea>().externalId == x.Id && Text(Box(i, channel).infoText) == Dollars(x.Chips)).All(ok => ok);
 	}
 
-	// G1: the table opens from the lobby row: the title, the blinds, the seats with their players and stacks as the
+	// The table opens from the lobby row: the title, the blinds, the seats with their players and stacks as the
 	// server holds them, and the dealer button once a hand starts.
 	[Fact]
 	public void OpenTableShowsTitleSeatsStacksAndBlinds()
@@ -113,7 +113,7 @@ public class TableTests
 			Assert.NotNull(table.Seats[Model().dealerSeat]);
 	}
 
-	// G2: a tap on an empty seat reserves it, the buy-in popup sends the typed amount; sit out next hand,
+	// A tap on an empty seat reserves it, the buy-in popup sends the typed amount; sit out next hand,
 	// I'm back, and leave through the close-table confirmation, the stack returned.
 	[Fact]
 	public void SeatBuyInSitOutBackAndLeave()
@@ -173,7 +173,7 @@ public class TableTests
 				&& (chip < 0 || (long?)r.Packet["payload"]["action"]["chip"] == chip) && (cards == null || r.Packet["payload"]["action"]["cards"]?.ToJsonString() == cards));
 	}
 
-	// G3: a hand played through the pad: the pot preset's amount and the slider set at it, a raise to the keypad's amount,
+	// A hand played through the pad: the pot preset's amount and the slider set at it, a raise to the keypad's amount,
 	// then check or call to the end: the player's cards, the board, the hand strength, the pot, and after the result every
 	// stack as the server holds it; a fold in the next hand.
 	[Fact]
@@ -231,7 +231,7 @@ public class TableTests
 			table.Pace = 100;
 	}
 
-	// G3: a turn let run out asks for the time bank (SelectionTimeout useTimeBank); the server gives the turn the bank
+	// A turn let run out asks for the time bank (SelectionTimeout useTimeBank); the server gives the turn the bank
 	// (RequestSelection useTimeBank, timeBank 0), the seat's timer runs again in the time-bank colour, and a tap in that
 	// time plays the turn on.
 	[Fact]
@@ -255,7 +255,7 @@ public class TableTests
 			Assert.False(table.Seats[seat].Folded || table.Seats[seat].SitOutNext, "played on, not timed out");
 	}
 
-	// G4: a pre-action ticked while others act (fold, or check/fold) is sent by itself when the turn comes.
+	// A pre-action ticked while others act (fold, or check/fold) is sent by itself when the turn comes.
 	[Fact]
 	public void PreActionIsSentWhenTheTurnComes()
 	{
@@ -274,7 +274,7 @@ public class TableTests
 		Client.RunUntil(() => !button.isChecked, "the pre-action done");
 	}
 
-	// G4: a player who folds may show the cards: the pad's show-card buttons; a tap on the first card's sends ShowCards
+	// A player who folds may show the cards: the pad's show-card buttons; a tap on the first card's sends ShowCards
 	// with its index, and the seat shows that card (out in front, the other card left in place).
 	[Fact]
 	public void ShowCardsAfterAFold()
@@ -296,7 +296,7 @@ public class TableTests
 		Assert.Equal(at1, cards[1].position);
 	}
 
-	// G4: on an all-in-or-fold table the turn shows the fold and all-in buttons: a tap on fold sends the fold, in the next
+	// On an all-in-or-fold table the turn shows the fold and all-in buttons: a tap on fold sends the fold, in the next
 	// hand a tap on all-in sends the whole stack, and the seat shows it all in.
 	[Fact]
 	public void AllInOrFoldButtons()
@@ -322,7 +322,7 @@ public class TableTests
 		Client.RunUntil(() => Text(Box(seat).infoText) == "$0", "the seat all in");
 	}
 
-	// G4: on an all-in-or-fold table, all-in ticked while another player acts is sent when the turn comes.
+	// On an all-in-or-fold table, all-in ticked while another player acts is sent when the turn comes.
 	[Fact]
 	public void AllInTickedAheadIsSentOnTheTurn()
 	{
@@ -342,7 +342,7 @@ public class TableTests
 	}
 
 	// The hand names of the hand-strength text (lib_pokerrule): a straight by its top card (an ace low in A-5), a full
-	// house by its trips and pair, a flush by its top card, two pair by the pairs (slip S11: a six read "Sixe"); the order
+	// house by its trips and pair, a flush by its top card, two pair by the pairs (a six read "Sixe"); the order
 	// of a seat's cards.
 	[Fact]
 	public void HandNamesNameTheRightCards()
@@ -361,7 +361,7 @@ public class TableTests
 		Assert.Equal(new[] { "As", "Ah", "Kd", "2c", "-" }, sorted.list.Select(c => Format.ToString(c)));
 	}
 
-	// G6: with a seat kept at one table (back to the lobby), a second table opened from the lobby reopens the first
+	// With a seat kept at one table (back to the lobby), a second table opened from the lobby reopens the first
 	// beside it (RegisteredGames after Joined); a tap on the bar's slot moves the focus there; closing that table gives
 	// up its seat and leaves the other.
 	[Fact]
@@ -385,7 +385,7 @@ public class TableTests
 		Assert.Equal(1005, Model(0).gameNumber);
 	}
 
-	// G6: seated at a cash table, a Sit & Go of mine starts: its invite opens the table beside, in the bar's second slot,
+	// Seated at a cash table, a Sit & Go of mine starts: its invite opens the table beside, in the bar's second slot,
 	// seated and dealt, while the cash seat stays.
 	[Fact]
 	public void InviteOpensTheTournamentBeside()
@@ -421,7 +421,7 @@ public class TableTests
 	static string[] BoardShown(string boardField) => ((Transform[])typeof(BoardCardLayer).GetField(boardField, BindingFlags.NonPublic | BindingFlags.Instance)
 		.GetValue(View().boardCardLayer.GetComponent<BoardCardLayer>())).Select(c => c != null && c.gameObject.activeSelf ? c.GetComponent<Card>().myCard : null).ToArray();
 
-	// G14 run it twice: the book's run-it-twice ticked, the client answers the server's question at the all-in with
+	// Run it twice: the book's run-it-twice ticked, the client answers the server's question at the all-in with
 	// RunItTwice; the board is dealt twice and both are shown; each half of the pot goes to its run's winner (the
 	// evaluator on the hole cards and the boards shown), my stack as the server's.
 	[Fact]
@@ -453,7 +453,7 @@ public class TableTests
 		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(stack), "my stack as the server's");
 	}
 
-	// G14 play it safe: at the all-in the pad offers to play it safe for the server's amount; a tap on it sends
+	// Play it safe: at the all-in the pad offers to play it safe for the server's amount; a tap on it sends
 	// PlayItSafe with the amount, the seat shows it, and after the hand my stack is that amount, as the server's.
 	[Fact]
 	public void AllInPlayItSafe()
@@ -473,7 +473,7 @@ public class TableTests
 		Client.RunUntil(() => Text(Box(seat).infoText) == Dollars(amount), "my stack as the server's");
 	}
 
-	// G15 bonus points: after a hand the seats show the points HandResult gives them, one per big blind each put in
+	// Bonus points: after a hand the seats show the points HandResult gives them, one per big blind each put in
 	// the pot: all in for my stack of one big blind, called, my seat and the caller's show "+1 Pts".
 	[Fact]
 	public void BonusPointsShownAfterAHand()
@@ -489,7 +489,7 @@ public class TableTests
 		Assert.Equal("+1 Pts", Points(bot));
 	}
 
-	// G15 cap table: the data's capMultiple (ten big blinds here): the slider offers the cap in place of all-in, and a
+	// Cap table: the data's capMultiple (ten big blinds here): the slider offers the cap in place of all-in, and a
 	// raise for my whole stack is stopped at the cap: the server takes the cap, my seat shows "Cap", the table the
 	// cap left ($0).
 	[Fact]
@@ -517,7 +517,7 @@ public class TableTests
 		Assert.Equal(Format.ToString(Global.global.langGameView["padbutton_new"]["cap_pc"]["text"]) + ": (" + Format.CentFixFormat(0) + ")", Text(View().tableView.GetComponent<tableView>().capChipLabel));
 	}
 
-	// G15 Hi/Lo: at a 5-card Omaha Hi/Lo table, checked and called down until I hold a low on the river: the pad shows my
+	// Hi/Lo: at a 5-card Omaha Hi/Lo table, checked and called down until I hold a low on the river: the pad shows my
 	// low (the evaluator's: two hole cards and three of the board), and the pot goes half to the best high hand, half to
 	// the best low (the evaluator's on the hole cards and the board shown): my stack as the server's, both seats shown so.
 	[Fact]
@@ -564,7 +564,7 @@ public class TableTests
 		Client.RunUntil(() => SeatsShowServer(table), "both stacks as the server's");
 	}
 
-	// G15 7-card Stud: antes, two cards down and one up, the lowest up card brings it in (mine through the pad's bring-in
+	// 7-card Stud: antes, two cards down and one up, the lowest up card brings it in (mine through the pad's bring-in
 	// button); checked and called to the showdown: the seats show the up cards (the other player's down cards hidden),
 	// the pot goes to the best hand of seven cards (the evaluator's): my stack as the server's, both seats shown so.
 	[Fact]
@@ -619,7 +619,7 @@ public class TableTests
 			return ServerHost.State.FindAccount("alice").Cash;
 	}
 
-	// G2 wait list: at a full table the pad offers "WaitList"; a tap puts alice on the server's wait list and the pad
+	// Wait list: at a full table the pad offers "WaitList"; a tap puts alice on the server's wait list and the pad
 	// shows "LeaveWaitList"; when a seat frees she is invited, takes the seat and buys in.
 	[Fact]
 	public void WaitListAtAFullTableThenSeated()
@@ -647,7 +647,7 @@ public class TableTests
 			Assert.Empty(table.WaitList);
 	}
 
-	// G2 password table: a tap on a seat asks for the password; a wrong one keeps the prompt with the incorrect-password
+	// Password table: a tap on a seat asks for the password; a wrong one keeps the prompt with the incorrect-password
 	// text (614 Wrong password), the right one goes on to the buy-in popup and seats her.
 	[Fact]
 	public void PasswordTableAsksForThePassword()
@@ -675,7 +675,7 @@ public class TableTests
 		Assert.False(popup.privatePopup.gameObject.activeSelf);
 	}
 
-	// G2/G5 buy-in below the table's minimum: the message's OK closes only the message (not the table), the amount is
+	// Buy-in below the table's minimum: the message's OK closes only the message (not the table), the amount is
 	// back at the minimum, and a right amount then seats her.
 	[Fact]
 	public void BuyInBelowTheMinimumKeepsTheTable()

@@ -10,7 +10,7 @@ using Xunit;
 using static TableTests;
 using static TournamentTableTests;
 
-// G13: the tournament and operator events of the server, as the tournament table shows them.
+// The tournament and operator events of the server, as the tournament table shows them.
 [Collection("client")]
 public class TournamentEventsTests
 {

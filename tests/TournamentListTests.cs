@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// L6: the tournament and Sit & Go lists of the lobby, their chips and filter panels, logged in as alice.
+// The tournament and Sit & Go lists of the lobby, their chips and filter panels, logged in as alice.
 [Collection("client")]
 public class TournamentListTests
 {
@@ -17,9 +17,9 @@ public class TournamentListTests
 
 	static void Chip(string name) => View.GetComponentsInChildren<CategoryButtonController>(true).First(c => c.name == name).OnClickButton();
 
-	// L6 scheduled: the state and stakes chips pick the rows; the filter panel (speed) narrows them further.
+	// Scheduled: the state and stakes chips pick the rows; the filter panel (speed) narrows them further.
 	[Fact]
-	public void L6_TournamentListByChipsAndFilter()
+	public void TournamentListByChipsAndFilter()
 	{
 		Client.LogIn();
 		Lobby.OnClickTournamentGames();
@@ -42,10 +42,10 @@ public class TournamentListTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// L6 Sit & Go: the list holds the Sit & Go games (and, for alice's next-phase account, the zone ones: the Blitz
+	// Sit & Go: the list holds the Sit & Go games (and, for alice's next-phase account, the zone ones: the Blitz
 	// satellite) but not the jackpots; the filter panel's speed narrows it; a row opens its lobby.
 	[Fact]
-	public void L6_SitAndGoListFilterAndRow()
+	public void SitAndGoListFilterAndRow()
 	{
 		Client.LogIn();
 		Lobby.OnClickSngGames();

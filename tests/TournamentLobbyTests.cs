@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// L7, L8, L10: the tournament lobby of a game from the lobby canvas, logged in as alice against the server stand-in.
+// The tournament lobby of a game from the lobby canvas, logged in as alice against the server stand-in.
 [Collection("client")]
 public class TournamentLobbyTests
 {
@@ -101,9 +101,9 @@ public class TournamentLobbyTests
 		return notice;
 	}
 
-	// L7: the lobby of a running tournament and its panels, as the server holds it.
+	// The lobby of a running tournament and its panels, as the server holds it.
 	[Fact]
-	public void L7_TournamentLobbyShowsTheGameAndItsPanels()
+	public void TournamentLobbyShowsTheGameAndItsPanels()
 	{
 		Client.LogIn();
 		var page = Open(2003);
@@ -146,9 +146,9 @@ public class TournamentLobbyTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// L8: registering takes the best way to pay (a usable ticket, else tournament dollars); unregistering gives it back.
+	// Registering takes the best way to pay (a usable ticket, else tournament dollars); unregistering gives it back.
 	[Fact]
-	public void L8_RegisterPaysAndUnregisterRefunds()
+	public void RegisterPaysAndUnregisterRefunds()
 	{
 		ResetServer();
 		try
@@ -180,9 +180,9 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
-	// L8 password: a private game asks for its password after the payment popup; a wrong one is refused, the right one pays cash.
+	// Password: a private game asks for its password after the payment popup; a wrong one is refused, the right one pays cash.
 	[Fact]
-	public void L8_PrivateGameTakesTheRightPassword()
+	public void PrivateGameTakesTheRightPassword()
 	{
 		ResetServer();
 		try
@@ -206,9 +206,9 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
-	// L8 re-enter: a busted player of a running game in late registration re-enters from the re-entry popup.
+	// Re-enter: a busted player of a running game in late registration re-enters from the re-entry popup.
 	[Fact]
-	public void L8_BustedPlayerReEnters()
+	public void BustedPlayerReEnters()
 	{
 		ResetServer();
 		try
@@ -230,9 +230,9 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
-	// L8 free, S3: a freeroll registers without the payment popup; "don't show again" on the unregister notice is kept.
+	// Free: a freeroll registers without the payment popup; "don't show again" on the unregister notice is kept.
 	[Fact]
-	public void S3_FreerollUnregisterNoticeCanBeTurnedOff()
+	public void FreerollUnregisterNoticeCanBeTurnedOff()
 	{
 		ResetServer();
 		try
@@ -258,9 +258,9 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
-	// L8 free after paid: the freeroll's notice names no price (not the paid game's entry registered before it).
+	// Free after paid: the freeroll's notice names no price (not the paid game's entry registered before it).
 	[Fact]
-	public void L8_FreerollAfterAPaidGameShowsNoPrice()
+	public void FreerollAfterAPaidGameShowsNoPrice()
 	{
 		ResetServer();
 		try
@@ -279,9 +279,9 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
-	// L10: My tournaments lists the games alice is in and opens their lobby; a fifth game is refused with the limit's notice.
+	// My tournaments lists the games alice is in and opens their lobby; a fifth game is refused with the limit's notice.
 	[Fact]
-	public void L10_MyTournamentsAndTheFourGameLimit()
+	public void MyTournamentsAndTheFourGameLimit()
 	{
 		ResetServer();
 		try
@@ -310,9 +310,9 @@ public class TournamentLobbyTests
 		finally { ResetServer(); }
 	}
 
-	// S4: the lobby asks again every 10 seconds; the tables panel then still lists each table once.
+	// The lobby asks again every 10 seconds; the tables panel then still lists each table once.
 	[Fact]
-	public void S4_TablesStayOnceAfterThePoll()
+	public void TablesStayOnceAfterThePoll()
 	{
 		Client.LogIn();
 		var page = Open(2003);

@@ -60,7 +60,7 @@ public class TournamentTableTests
 
 	internal static string NoticeText() => ((TextMeshProUGUI)typeof(CommonUiSystemWidePopup).GetField("popupText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Notice())).text;
 
-	// G7: a scheduled game that I register for in its lobby starts at its start time: the invite opens its table, me
+	// A scheduled game that I register for in its lobby starts at its start time: the invite opens its table, me
 	// seated (the Roundup Freeroll: more entries than its table's seats).
 	[Fact]
 	public void RegisteredScheduledGameStartsOnTime()
@@ -72,7 +72,7 @@ public class TournamentTableTests
 		lock (ServerHost.State.Sync) Assert.Equal("Running", Lobby.FindTournament(ServerHost.State, 2005).State);
 	}
 
-	// G7: the blinds rise with the level (the table's level and blinds, the notice), and a break stops the game with its
+	// The blinds rise with the level (the table's level and blinds, the notice), and a break stops the game with its
 	// countdown notice.
 	[Fact]
 	public void LevelUpAndBreak()
@@ -84,7 +84,7 @@ public class TournamentTableTests
 		Assert.True(Notice().systemWideMsgPanel.gameObject.activeSelf);
 	}
 
-	// G7: busted out of a heads-up Sit & Go, my rank and prize are shown (and paid), then the offer to play a similar
+	// Busted out of a heads-up Sit & Go, my rank and prize are shown (and paid), then the offer to play a similar
 	// one again; yes registers me for it.
 	[Fact]
 	public void EliminatedWithRankAndPrizeThenReplay()
@@ -111,7 +111,7 @@ public class TournamentTableTests
 			Assert.Equal(money + 600 - 1000, ServerHost.State.FindAccount("alice").PlayMoney);
 	}
 
-	// G7: busted within the rebuy levels, the pad offers a rebuy; the tap pays it and brings the chips back.
+	// Busted within the rebuy levels, the pad offers a rebuy; the tap pays it and brings the chips back.
 	[Fact]
 	public void Rebuy()
 	{
@@ -129,7 +129,7 @@ public class TournamentTableTests
 			Assert.Equal(dollars - 1000, ServerHost.State.FindAccount("alice").TournamentDollars); // the client pays with tournament dollars first
 	}
 
-	// G7: when the rebuy levels end, the add-on break's notice and the pad's add-on button; the tap and the confirmation
+	// When the rebuy levels end, the add-on break's notice and the pad's add-on button; the tap and the confirmation
 	// pay the add-on and bring its chips.
 	[Fact]
 	public void Addon()
@@ -163,7 +163,7 @@ public class TournamentTableTests
 		Assert.Equal("Add-on done: 100 chips for $10.", popup.bodyText.text);
 	}
 
-	// G7, G13: at the money bubble, with an entry still at the game's other tables, hand-for-hand play begins (after each
+	// At the money bubble, with an entry still at the game's other tables, hand-for-hand play begins (after each
 	// hand, the wait for the other tables' hands); my elimination
 	// bursts the bubble and ends it. (At the normal pace: the notices show between hands, until the next hand's first
 	// action.)
