@@ -25,31 +25,29 @@ public class MysteryBountyFireController : MonoBehaviour
 	{
 		// Scale is driven per frame here while the coroutines only flip the flags, so growth and
 		// shrink speed follow frame time, not the 0.05 s ticks.
-		if (isExpanding && (Object)(object)instantiatedFire != (Object)null)
+		if (isExpanding && instantiatedFire != null)
 		{
 			// Stops at 0.35; starting from 0.22 at 2 units per second this takes about 0.065 s,
 			// well before shrinking begins.
-			if (((Component)instantiatedFire).transform.localScale.y >= 0.35f)
+			if (instantiatedFire.transform.localScale.y >= 0.35f)
 			{
 				isExpanding = false;
 				return;
 			}
-			Transform transform = ((Component)instantiatedFire).transform;
-			transform.localScale += Vector3.one * Time.deltaTime * 2f;
+			instantiatedFire.transform.localScale += Vector3.one * Time.deltaTime * 2f;
 		}
-		if (isShrinking && (Object)(object)instantiatedFire != (Object)null)
+		if (isShrinking && instantiatedFire != null)
 		{
 			// Shrinks at 3 units per second until below the 0.22 start size, then blanks the
 			// sprite instead of destroying the object.
-			if (((Component)instantiatedFire).transform.localScale.y < 0.22f)
+			if (instantiatedFire.transform.localScale.y < 0.22f)
 			{
 				isShrinking = false;
-				((Component)instantiatedFire).GetComponent<SpriteRenderer>().sprite = null;
+				instantiatedFire.GetComponent<SpriteRenderer>().sprite = null;
 			}
 			else
 			{
-				Transform transform2 = ((Component)instantiatedFire).transform;
-				transform2.localScale -= Vector3.one * Time.deltaTime * 3f;
+				instantiatedFire.transform.localScale -= Vector3.one * Time.deltaTime * 3f;
 			}
 		}
 	}
@@ -61,26 +59,26 @@ public class MysteryBountyFireController : MonoBehaviour
 	public void startFireAnimation(Transform participant, bool isFirstSeat)
 	{
 		Transform obj = Object.Instantiate<Transform>(fire);
-		((Component)obj).transform.SetParent(participant);
-		((Component)obj).gameObject.layer = ((Component)this).gameObject.layer;
+		obj.transform.SetParent(participant);
+		obj.gameObject.layer = gameObject.layer;
 		obj.localScale = new Vector3(0.22f, 0.22f, 1f);
 		
 		// Needs a PlayerArea above this object; without one, avatarBox access throws before any
 		// sprite is set up.
-		PlayerArea playerArea = base.gameObject.GetComponentInParent<PlayerArea>();
+		PlayerArea playerArea = gameObject.GetComponentInParent<PlayerArea>();
 		obj.localPosition = playerArea.avatarBox.localPosition;
 		
-		((Component)obj).gameObject.AddComponent<SpriteRenderer>();
-		((Renderer)((Component)obj).GetComponent<SpriteRenderer>()).sortingLayerName = "PlayView";
-		((Renderer)((Component)obj).GetComponent<SpriteRenderer>()).sortingOrder = 0;
+		obj.gameObject.AddComponent<SpriteRenderer>();
+		obj.GetComponent<SpriteRenderer>().sortingLayerName = "PlayView";
+		obj.GetComponent<SpriteRenderer>().sortingOrder = 0;
 		
-		SpriteRenderer componentInChildren = ((Component)obj).GetComponent<SpriteRenderer>();
+		SpriteRenderer componentInChildren = obj.GetComponent<SpriteRenderer>();
 		instantiatedFire = obj;
 		
 		// Both coroutines restart themselves by index and store each later step's handle in these
 		// fields, so the stored handles always refer to the current step.
-		fireCoroutine = ((MonoBehaviour)this).StartCoroutine(fireAni(componentInChildren, 0));
-		fireScalingCoroutine = ((MonoBehaviour)this).StartCoroutine(fireScaleAni(isFirstSeat, 0));
+		fireCoroutine = StartCoroutine(fireAni(componentInChildren, 0));
+		fireScalingCoroutine = StartCoroutine(fireScaleAni(isFirstSeat, 0));
 	}
 
 	/// <summary>
@@ -93,15 +91,12 @@ public class MysteryBountyFireController : MonoBehaviour
 		{
 			yield break;
 		}
-		if ((Object)(object)_spriteRenderer != (Object)null)
+		if (_spriteRenderer != null)
 		{
-			Sprite sprite = fireSprites[idx];
-			_spriteRenderer.sprite = sprite;
+			_spriteRenderer.sprite = fireSprites[idx];
 		}
-		yield return (object)new WaitForSeconds(0.2f);
-		byte b = (byte)(idx + 1);
-		idx = b;
-		fireCoroutine = ((MonoBehaviour)this).StartCoroutine(fireAni(_spriteRenderer, b));
+		yield return new WaitForSeconds(0.2f);
+		fireCoroutine = StartCoroutine(fireAni(_spriteRenderer, (byte)(idx + 1)));
 	}
 
 	/// <summary>
@@ -123,10 +118,8 @@ public class MysteryBountyFireController : MonoBehaviour
 			finally_(isFirstSeat);
 			yield break;
 		}
-		yield return (object)new WaitForSeconds(0.05f);
-		byte b = (byte)(idx + 1);
-		idx = b;
-		fireScalingCoroutine = ((MonoBehaviour)this).StartCoroutine(fireScaleAni(isFirstSeat, b));
+		yield return new WaitForSeconds(0.05f);
+		fireScalingCoroutine = StartCoroutine(fireScaleAni(isFirstSeat, (byte)(idx + 1)));
 	}
     
 	/// <summary>
@@ -137,7 +130,7 @@ public class MysteryBountyFireController : MonoBehaviour
 	{
 		if (isFirstSeat)
 		{
-			int channel = base.gameObject.GetComponentInParent<PlayerArea>().getId();
+			int channel = gameObject.GetComponentInParent<PlayerArea>().getId();
 			CtrUIAniCombination.ctrUIAniCombination.finishMysteryBountyAnimation(channel);
 			CtrUIAniCombination.ctrUIAniCombination.clearMysteryBountyAnimation(channel);
 		}
@@ -153,12 +146,12 @@ public class MysteryBountyFireController : MonoBehaviour
 	{
 		if (fireCoroutine != null)
 		{
-			((MonoBehaviour)this).StopCoroutine(fireCoroutine);
+			StopCoroutine(fireCoroutine);
 			fireCoroutine = null;
 		}
 		if (fireScalingCoroutine != null)
 		{
-			((MonoBehaviour)this).StopCoroutine(fireScalingCoroutine);
+			StopCoroutine(fireScalingCoroutine);
 			fireScalingCoroutine = null;
 		}
 		isExpanding = false;
@@ -172,9 +165,9 @@ public class MysteryBountyFireController : MonoBehaviour
 
 	private void destroyFire()
 	{
-		if ((bool)(Object)instantiatedFire)
+		if (instantiatedFire != null)
 		{
-			Object.Destroy((Object)(object)((Component)instantiatedFire).gameObject);
+			Object.Destroy(instantiatedFire.gameObject);
 		}
 		instantiatedFire = null;
 	}

@@ -30,7 +30,7 @@ public class MysteryBountyView : MonoBehaviour
 	{
 		if (channel < 0)
 		{
-			return ((Component)this).GetComponentInParent<gameModel>().channel;
+			return GetComponentInParent<gameModel>().channel;
 		}
 		return channel;
 	}
@@ -46,10 +46,10 @@ public class MysteryBountyView : MonoBehaviour
 		// Any knockout animation already on this seat is stopped and destroyed first, so a seat
 		// never holds two.
 		clearMysteryBountyKoVillainsObj(fromSeat);
-		if ((Object)(object)mysteryBountyKoVillains[fromSeat] == (Object)null)
+		if (mysteryBountyKoVillains[fromSeat] == null)
 		{
 			GameObject val = Object.Instantiate<GameObject>(mysteryBountyKoVillain);
-			val.GetComponent<Transform>().SetParent(((Component)this).transform);
+			val.GetComponent<Transform>().SetParent(transform);
 			mysteryBountyKoVillains[fromSeat] = val;
 		}
 		mysteryBountyKoVillains[fromSeat].GetComponent<MysteryBountyKoVillainController>().runAnimation(getId(), displayBounty, fromSeat, getSeatPosition(fromSeat));
@@ -64,7 +64,7 @@ public class MysteryBountyView : MonoBehaviour
 		bool ret = false;
 		for (int i = 0; i < mysteryBountyKoVillains.Length; i++)
 		{
-			if ((Object)(object)mysteryBountyKoVillains[i] != (Object)null)
+			if (mysteryBountyKoVillains[i] != null)
 			{
 				ret = true;
 				break;
@@ -75,11 +75,11 @@ public class MysteryBountyView : MonoBehaviour
 
 	public void clearMysteryBountyKoVillainsObj(int fromSeat)
 	{
-		if ((Object)(object)mysteryBountyKoVillains[fromSeat] != (Object)null)
+		if (mysteryBountyKoVillains[fromSeat] != null)
 		{
 			mysteryBountyKoVillains[fromSeat].GetComponent<MysteryBountyKoVillainController>().stopAllAnimations();
 			mysteryBountyKoVillains[fromSeat].GetComponent<MysteryBountyKoVillainController>().destroyAllObjects();
-			Object.Destroy((Object)(object)mysteryBountyKoVillains[fromSeat]);
+			Object.Destroy(mysteryBountyKoVillains[fromSeat]);
 		}
 		mysteryBountyKoVillains[fromSeat] = null;
 	}
@@ -94,14 +94,14 @@ public class MysteryBountyView : MonoBehaviour
 		// intro.
 		clearMysteryBountyAnimationObjs();
 		base.GetComponentInChildren<MysteryBountyAniIntroCoinController>().runIntroCoinAnimation();
-		((TMP_Text)((Component)((Component)((Component)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]).GetComponent<GameView>().padView).GetComponent<padViewController>().mysteryBountyBoxBtn).GetComponentInChildren<TextMeshProUGUI>()).SetText(displayBounty, true);
-		if ((object)mysteryBountyPublishAniObj != null)
+		Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBountyBoxBtn.GetComponentInChildren<TextMeshProUGUI>().SetText(displayBounty, true);
+		if (mysteryBountyPublishAniObj != null)
 		{
 			this.StopCoroutine(mysteryBountyPublishAniObj);
 		}
 		// The prize box starts 2.8 s after the intro coin; the handle is kept so a new intro or a
 		// clear can cancel it.
-		mysteryBountyPublishAniObj = StartCoroutine(callAfteRunMysteryBountyPublishAnimation(((Component)Kpoker.kpoker.gView[getId()]).GetComponent<tournamentModel>().randomBountyDistribution));
+		mysteryBountyPublishAniObj = StartCoroutine(callAfteRunMysteryBountyPublishAnimation(Kpoker.kpoker.gView[getId()].GetComponent<tournamentModel>().randomBountyDistribution));
 	}
 	
 	/**
@@ -109,8 +109,8 @@ public class MysteryBountyView : MonoBehaviour
 	 */
 	public void setMysteryBountyBoxSnapshot(string displayBounty)
 	{
-		((Component)((Component)((Component)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]).GetComponent<GameView>().padView).GetComponent<padViewController>().mysteryBountyBoxBtn).gameObject.SetActive(true);
-		((TMP_Text)((Component)((Component)((Component)Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]).GetComponent<GameView>().padView).GetComponent<padViewController>().mysteryBountyBoxBtn).GetComponentInChildren<TextMeshProUGUI>()).SetText(displayBounty, true);
+		Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBountyBoxBtn.gameObject.SetActive(true);
+		Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel].GetComponent<GameView>().padView.GetComponent<padViewController>().mysteryBountyBoxBtn.GetComponentInChildren<TextMeshProUGUI>().SetText(displayBounty, true);
 	}
 	
 	/**
@@ -119,19 +119,19 @@ public class MysteryBountyView : MonoBehaviour
 	public void runMysteryBountyPublishAnimation(List<JSONObject> bountyPrizes, bool isShortAnimation = false)
 	{
 		// Leftover prize-box children are cleared before a new run so two runs do not overlap.
-		if (((Component)mysteryBountyPublish).GetComponent<MysteryBountyAniBountyPublishController>().GetChildCount() > 0)
+		if (mysteryBountyPublish.GetComponent<MysteryBountyAniBountyPublishController>().GetChildCount() > 0)
 		{
-			((Component)mysteryBountyPublish).GetComponent<MysteryBountyAniBountyPublishController>().clearObjectsNotParentClearCall();
+			mysteryBountyPublish.GetComponent<MysteryBountyAniBountyPublishController>().clearObjectsNotParentClearCall();
 		}
-		((Component)mysteryBountyPublish).GetComponent<MysteryBountyAniBountyPublishController>().runAnimation(bountyPrizes, false, delegate
+		mysteryBountyPublish.GetComponent<MysteryBountyAniBountyPublishController>().runAnimation(bountyPrizes, false, delegate
 		{
 			// Full mode hands on to the intro coin frame, box glow and award coin; short mode ends
 			// the combined animation right away.
 			if (!isShortAnimation)
 			{
-				((Component)this).GetComponent<MysteryBountyAniIntroCoinController>().moveIntroCoinFrame();
-				((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().padView).GetComponent<padViewController>().runMysteryBoxGlowAni();
-				((Component)this).GetComponent<MysteryBountyView>().runMysteryBountyAwardCoinAnimation();
+				GetComponent<MysteryBountyAniIntroCoinController>().moveIntroCoinFrame();
+				Kpoker.kpoker.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().runMysteryBoxGlowAni();
+				GetComponent<MysteryBountyView>().runMysteryBountyAwardCoinAnimation();
 			}
 			else
 			{
@@ -146,7 +146,7 @@ public class MysteryBountyView : MonoBehaviour
 	/// </summary>
 	public IEnumerator callAfteRunMysteryBountyPublishAnimation(List<JSONObject> bountyPrizes)
 	{
-		yield return (object)new WaitForSeconds(2.8f);
+		yield return new WaitForSeconds(2.8f);
 		runMysteryBountyPublishAnimation(bountyPrizes);
 	}
 
@@ -159,32 +159,32 @@ public class MysteryBountyView : MonoBehaviour
 	{
 		if (isVisible)
 		{
-			if (((Component)mysteryBountyPublish).GetComponent<MysteryBountyAniBountyPublishController>().GetChildCount() > 0)
+			if (mysteryBountyPublish.GetComponent<MysteryBountyAniBountyPublishController>().GetChildCount() > 0)
 			{
-				if (!((Component)mysteryBountyPublish).GetComponent<MysteryBountyAniBountyPublishController>().getIsSnapShot())
+				if (!mysteryBountyPublish.GetComponent<MysteryBountyAniBountyPublishController>().getIsSnapShot())
 				{
 					try
 					{
-						((Component)mysteryBountyPublish).GetComponent<MysteryBountyAniBountyPublishController>().clearObjectsNotParentClearCall();
+						mysteryBountyPublish.GetComponent<MysteryBountyAniBountyPublishController>().clearObjectsNotParentClearCall();
 					}
 					catch (System.Exception)
 					{
 					}
-					((Component)Kpoker.kpoker.gView[getId()]).GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().showBountyTableInfoPopup(bountyPrizes);
+					Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().showBountyTableInfoPopup(bountyPrizes);
 				}
 				else
 				{
-					((Component)Kpoker.kpoker.gView[getId()]).GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().showBountyTableInfoPopup(bountyPrizes);
+					Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().showBountyTableInfoPopup(bountyPrizes);
 				}
 			}
 			else
 			{
-				((Component)Kpoker.kpoker.gView[getId()]).GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().showBountyTableInfoPopup(bountyPrizes);
+				Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().showBountyTableInfoPopup(bountyPrizes);
 			}
 		}
 		else
 		{
-			((Component)Kpoker.kpoker.gView[getId()]).GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().hideBountyTableInfoPopup();
+			Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().hideBountyTableInfoPopup();
 		}
 	}
 	
@@ -193,7 +193,7 @@ public class MysteryBountyView : MonoBehaviour
 	 */
 	public void runMysteryBountyAwardCoinAnimation()
 	{
-		((Component)this).GetComponent<MysteryBountyAwardCoinController>().startCoinAnimation();
+		GetComponent<MysteryBountyAwardCoinController>().startCoinAnimation();
 	}
 
 	/// <summary>
@@ -201,14 +201,14 @@ public class MysteryBountyView : MonoBehaviour
 	/// </summary>
 	public void clearMysteryBountyAnimationObjs()
 	{
-		if ((object)mysteryBountyPublishAniObj != null)
+		if (mysteryBountyPublishAniObj != null)
 		{
 			this.StopCoroutine(mysteryBountyPublishAniObj);
 		}
-		((Component)this).GetComponent<MysteryBountyAwardCoinController>().clearObjectsNotParentClearCall();
-		((Component)this).GetComponent<MysteryBountyAniIntroCoinController>().clearObjectsNotParentClearCall();
-		((Component)mysteryBountyPublish).GetComponent<MysteryBountyAniBountyPublishController>().clearObjectsNotParentClearCall();
-		((Component)Kpoker.kpoker.gView[getId()]).GetComponent<gameModel>().isMysteryBountyMusicOn = false;
+		GetComponent<MysteryBountyAwardCoinController>().clearObjectsNotParentClearCall();
+		GetComponent<MysteryBountyAniIntroCoinController>().clearObjectsNotParentClearCall();
+		mysteryBountyPublish.GetComponent<MysteryBountyAniBountyPublishController>().clearObjectsNotParentClearCall();
+		Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().isMysteryBountyMusicOn = false;
 	}
 	
 	/**
@@ -216,10 +216,10 @@ public class MysteryBountyView : MonoBehaviour
 	 */
 	public void stopTimersAndAnimations()
 	{
-		((Component)this).GetComponent<MysteryBountyAwardCoinController>().stopAllAnimations();
-		((Component)this).GetComponent<MysteryBountyAniIntroCoinController>().stopAllAnimations();
-		((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().playerView).GetComponent<PlayView>().clearMysteryBountyAnimation();
-		((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().padView).GetComponent<padViewController>().stopMysteryBoxGlowAni();
+		GetComponent<MysteryBountyAwardCoinController>().stopAllAnimations();
+		GetComponent<MysteryBountyAniIntroCoinController>().stopAllAnimations();
+		Kpoker.kpoker.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().clearMysteryBountyAnimation();
+		Kpoker.kpoker.gView[getId()].GetComponent<GameView>().padView.GetComponent<padViewController>().stopMysteryBoxGlowAni();
 	}
     
 	/**
@@ -228,8 +228,8 @@ public class MysteryBountyView : MonoBehaviour
 	public Vector3 getSeatPosition(int fromSeat)
 	{
 		// Uses the seat's local position with z forced to 0.
-		float x = ((Component)((Component)((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().playerView).GetComponent<PlayView>().player[fromSeat]).GetComponent<PlayerArea>()).transform.localPosition.x;
-		float y = ((Component)((Component)((Component)((Component)Kpoker.kpoker.gView[getId()]).GetComponent<GameView>().playerView).GetComponent<PlayView>().player[fromSeat]).GetComponent<PlayerArea>()).transform.localPosition.y;
+		float x = Kpoker.kpoker.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player[fromSeat].GetComponent<PlayerArea>().transform.localPosition.x;
+		float y = Kpoker.kpoker.gView[getId()].GetComponent<GameView>().playerView.GetComponent<PlayView>().player[fromSeat].GetComponent<PlayerArea>().transform.localPosition.y;
 		return new Vector3(x, y, 0f);
 	}
 
@@ -239,9 +239,9 @@ public class MysteryBountyView : MonoBehaviour
 	/// </summary>
 	public void updateBountyPublishSnapshot()
 	{
-		if (((Component)Kpoker.kpoker.gView[getId()]).GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().isOpenedSnapshotPopup())
+		if (Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().isOpenedSnapshotPopup())
 		{
-			((Component)Kpoker.kpoker.gView[getId()]).GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().updateBountyTableInfo(((Component)Kpoker.kpoker.gView[getId()]).GetComponent<tournamentModel>().randomBountyDistribution);
+			Kpoker.kpoker.gView[getId()].GetComponentInChildren<CommonUiMysteryBountyTableInfoPopup>().updateBountyTableInfo(Kpoker.kpoker.gView[getId()].GetComponent<tournamentModel>().randomBountyDistribution);
 		}
 	}
 }
