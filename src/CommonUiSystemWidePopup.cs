@@ -191,30 +191,30 @@ public class CommonUiSystemWidePopup : MonoBehaviour, IPointerClickHandler
         string alertText = Format.ToString(Global.global.langCommonMessage["GC-bomb-pot-start-alert"]);
         int utcOffset;
         utcOffset = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours;
-        int isPM = (promotionHour + utcOffset) % 24;
+        int localHour = (promotionHour + utcOffset) % 24;
         String currentTime = null;
 
         // A negative hour wraps around the day, e.g. -3 becomes 21.
-        if (isPM < 0)
-            isPM = 24 + isPM;
+        if (localHour < 0)
+            localHour = 24 + localHour;
 
         // Hour 0 shows as "12 AM", 12 as "12 PM" and 15 as "3 PM". Hours 1 to 11 get "AM" with no
         // space.
-        if (isPM == 12)
+        if (localHour == 12)
         {
             currentTime = "12 PM";
         }
-        else if (isPM == 0)
+        else if (localHour == 0)
         {
             currentTime = "12 AM";
         }
-        else if (isPM > 12)
+        else if (localHour > 12)
         {
-            currentTime = (isPM - 12).ToString() + " PM";
+            currentTime = (localHour - 12).ToString() + " PM";
         }
         else
         {
-            currentTime = isPM.ToString() + "AM";
+            currentTime = localHour.ToString() + "AM";
         }
 
         string smallBets = null;

@@ -633,8 +633,7 @@ public class CtrUI : MonoBehaviour
                 _prizeArr[_prizeIdx] = _prize;
                 _prizeIdx++;
             }
-            float _prizeMultiplier = float.Parse(_prizeArr[0]) / float.Parse(_prizeArr[1]);
-            return _prizeMultiplier;
+            return float.Parse(_prizeArr[0]) / float.Parse(_prizeArr[1]);
         }
         var mode = Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mode;
         var jackpotPrize = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().jackpotDealPrize;

@@ -495,13 +495,11 @@ public class JackpotsController : MonoBehaviour {
         setJackpotItems(false, JackpotItemType.SpecialOmaha);
     }
 
-    private bool sngFilterController(JSONObject item) {
-        bool isAble = gameTable.gtable.isLotteryInstance(item["displayGroup"]) && gameTable.gtable.isPooledInstance(item["displayGroup"]);
-        return isAble;
+    private bool lotteryPooledFilter(JSONObject item) {
+        return gameTable.gtable.isLotteryInstance(item["displayGroup"]) && gameTable.gtable.isPooledInstance(item["displayGroup"]);
     }
     private bool pooledFilter(JSONObject item) {
-        bool isAble = gameTable.gtable.isPooledInstance(item["displayGroup"]);
-        return isAble;
+        return gameTable.gtable.isPooledInstance(item["displayGroup"]);
     }
 
     private bool holdemFilter(JSONObject item) {

@@ -1625,7 +1625,7 @@ public class LobbyperController : MonoBehaviour {
 				}
 				int tmpRank = 1;
 				string profileName = Format.ToString(Global.global.profile["externalName"]);
-				long zz = -1;
+				long prevChip = -1;
 				int rankCnt = 0;
 				// Merges this update into the kept full rank list, so partial updates still give a
 				// complete list.
@@ -1753,10 +1753,10 @@ public class LobbyperController : MonoBehaviour {
 					}
 					// && binds first: chips differ from the previous row, or the row has finished.
 					// Once false it stays false until OnDisable resets it.
-					if (zz >= 0 && Format.ToLong(rankItem["chip"]) != zz || rankItem.HasField("rank")) {
+					if (prevChip >= 0 && Format.ToLong(rankItem["chip"]) != prevChip || rankItem.HasField("rank")) {
 						isSameChips = false;
 					}
-					zz = Format.ToLong(rankItem["chip"]);
+					prevChip = Format.ToLong(rankItem["chip"]);
 					idMaker++;
 				}
 				hasFlight = isFlightTourney;
@@ -2772,7 +2772,7 @@ public class LobbyperController : MonoBehaviour {
     /// <summary>
     /// Sends the unjoin with the spinner on. The spinner is cleared by UnjoinResult.
     /// </summary>
-    private void aco()
+    private void sendUnjoin()
     {
         CommonUiLoading.loading.spinOn();
         ws_tournament.wtournament.unJoin(gameNumber);
@@ -2790,14 +2790,14 @@ public class LobbyperController : MonoBehaviour {
 
         // The confirmation is skipped once the player ticked "don't show".
         if (PlayerPrefs.HasKey("isDontShowCheckBox_unJoin") && bool.Parse(PlayerPrefs.GetString("isDontShowCheckBox_unJoin"))) {
-            aco();
+            sendUnjoin();
             return;
         }
 
         CommonUiPopup.popup.openPopUpWithCheckBoxTwoButton(unjoinPopupString, Format.ToString(Global.global.langCommonMessage["GT-jackpot-rejoin-check"]), 101, (isChecked) => {
 			PlayerPrefs.SetString("isDontShowCheckBox_unJoin", isChecked.ToString());            
         }, null, () => {
-            aco();
+            sendUnjoin();
         });
 	}
 

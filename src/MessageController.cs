@@ -134,10 +134,10 @@ public class MessageController : MonoBehaviour {
 				case "Invite":
 					// The acknowledgement is sent before the invite is processed and echoes the
 					// invite timestamp, which stays null when the field is absent.
-					string _tiaa = packet["payload"].HasField("timestamp") ? Format.ToString(packet["payload"]["timestamp"]) : null;
+					string inviteTimestamp = packet["payload"].HasField("timestamp") ? Format.ToString(packet["payload"]["timestamp"]) : null;
 
 					JSONObject _obj = new JSONObject();
-					_obj.AddField("timestamp", _tiaa);
+					_obj.AddField("timestamp", inviteTimestamp);
 					SocketController.socketManager.sendCorePacket("InvitationAcknowledgement", _obj);
 
 					inviteRun(packet);

@@ -58,26 +58,26 @@ public class MysteryBountyFireController : MonoBehaviour
 	/// </summary>
 	public void startFireAnimation(Transform participant, bool isFirstSeat)
 	{
-		Transform obj = Object.Instantiate<Transform>(fire);
-		obj.transform.SetParent(participant);
-		obj.gameObject.layer = gameObject.layer;
-		obj.localScale = new Vector3(0.22f, 0.22f, 1f);
+		Transform newFire = Object.Instantiate<Transform>(fire);
+		newFire.transform.SetParent(participant);
+		newFire.gameObject.layer = gameObject.layer;
+		newFire.localScale = new Vector3(0.22f, 0.22f, 1f);
 		
 		// Needs a PlayerArea above this object; without one, avatarBox access throws before any
 		// sprite is set up.
 		PlayerArea playerArea = gameObject.GetComponentInParent<PlayerArea>();
-		obj.localPosition = playerArea.avatarBox.localPosition;
+		newFire.localPosition = playerArea.avatarBox.localPosition;
 		
-		obj.gameObject.AddComponent<SpriteRenderer>();
-		obj.GetComponent<SpriteRenderer>().sortingLayerName = "PlayView";
-		obj.GetComponent<SpriteRenderer>().sortingOrder = 0;
+		newFire.gameObject.AddComponent<SpriteRenderer>();
+		newFire.GetComponent<SpriteRenderer>().sortingLayerName = "PlayView";
+		newFire.GetComponent<SpriteRenderer>().sortingOrder = 0;
 		
-		SpriteRenderer componentInChildren = obj.GetComponent<SpriteRenderer>();
-		instantiatedFire = obj;
+		SpriteRenderer spriteRenderer = newFire.GetComponent<SpriteRenderer>();
+		instantiatedFire = newFire;
 		
 		// Both coroutines restart themselves by index and store each later step's handle in these
 		// fields, so the stored handles always refer to the current step.
-		fireCoroutine = StartCoroutine(fireAni(componentInChildren, 0));
+		fireCoroutine = StartCoroutine(fireAni(spriteRenderer, 0));
 		fireScalingCoroutine = StartCoroutine(fireScaleAni(isFirstSeat, 0));
 	}
 
@@ -115,7 +115,7 @@ public class MysteryBountyFireController : MonoBehaviour
 		}
 		else if (idx == 45)
 		{
-			finally_(isFirstSeat);
+			finishAnimation(isFirstSeat);
 			yield break;
 		}
 		yield return new WaitForSeconds(0.05f);
@@ -126,7 +126,7 @@ public class MysteryBountyFireController : MonoBehaviour
 	/// Only the first seat notifies, so the combined animation is finished and cleared once, not
 	/// once per seat.
 	/// </summary>
-	private void finally_(bool isFirstSeat)
+	private void finishAnimation(bool isFirstSeat)
 	{
 		if (isFirstSeat)
 		{

@@ -48,9 +48,9 @@ public class MysteryBountyView : MonoBehaviour
 		clearMysteryBountyKoVillainsObj(fromSeat);
 		if (mysteryBountyKoVillains[fromSeat] == null)
 		{
-			GameObject val = Object.Instantiate<GameObject>(mysteryBountyKoVillain);
-			val.GetComponent<Transform>().SetParent(transform);
-			mysteryBountyKoVillains[fromSeat] = val;
+			GameObject koVillain = Object.Instantiate<GameObject>(mysteryBountyKoVillain);
+			koVillain.GetComponent<Transform>().SetParent(transform);
+			mysteryBountyKoVillains[fromSeat] = koVillain;
 		}
 		mysteryBountyKoVillains[fromSeat].GetComponent<MysteryBountyKoVillainController>().runAnimation(getId(), displayBounty, fromSeat, getSeatPosition(fromSeat));
 	}

@@ -909,8 +909,7 @@ public class PlayerArea : MonoBehaviour
 
     private List<JSONObject> IsProPlayer(string nickName)
     {
-        List<JSONObject> proPlayerList = new List<JSONObject>();
-        return proPlayerList;
+        return new List<JSONObject>();
     }
 
     private void setAvatarPosition()

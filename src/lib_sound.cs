@@ -202,9 +202,9 @@ public class lib_sound : MonoBehaviour
 		var onPlayingRoom = channel == kpoker.gameChannel;
 		// Mode 27 still plays when its channel is not the game in view. Every other mode plays
 		// only for the current game channel.
-		var notSlotBeat127Playing = mode != 27;
+		var notMysteryBountyBackground = mode != 27;
 
-		if (onPlayingRoom == false && notSlotBeat127Playing == true)
+		if (onPlayingRoom == false && notMysteryBountyBackground == true)
 		{
 			return;
 		}
