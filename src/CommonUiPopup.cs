@@ -205,7 +205,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
                 lib_path.path.closeWindow(this.GetComponentInParent<gameModel>().channel);
                 break;
             case TYPE_SOUNDON:
-                lib_sound.sound.playSound(this.GetComponentInParent<gameModel>().channel, 9);
+                lib_sound.sound.playSound(this.GetComponentInParent<gameModel>().channel, inc_mode.SOUND_SILENT);
                 break;
             case TYPE_SOUNDOFF:
                 PokerModel.kpokerModel.isSoundOn = false;

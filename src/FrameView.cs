@@ -115,7 +115,7 @@ public class FrameView : MonoBehaviour
     // atmitm2 사운드 플레이 매서드
     void playAtmItm2Sound()
     {
-        sound.playSound(getId(), 20);
+        sound.playSound(getId(), inc_mode.SOUND_ATMITMANIMATION2);
     }
 
     // atmItm 애니메이션 멈춤
@@ -165,9 +165,9 @@ public class FrameView : MonoBehaviour
         isBombPotAni = true;
 
         // The bomb-pot sound plays only when the object is first created, not when it is reused.
-        sound.setSoundTime(21, 2.3f);
+        sound.setSoundTime(inc_mode.SOUND_BOMB_POT, 2.3f);
         //  밤팟 사운드 재생
-        sound.playSound(GetComponentInParent<gameModel>().channel, 21); 
+        sound.playSound(GetComponentInParent<gameModel>().channel, inc_mode.SOUND_BOMB_POT); 
     }
 
     // BombPot 애니메이션 멈춤
@@ -268,7 +268,7 @@ public class FrameView : MonoBehaviour
         // atmItm 사운드
         else if (name == "AtmItmSound")
         {
-            sound.playSound(getId(), 19);
+            sound.playSound(getId(), inc_mode.SOUND_ATMITMANIMATION1);
             // The second sound starts one second after the first one's length.
             Invoke("playAtmItm2Sound", sound.getSoundLength(19) + 1);
         }

@@ -47,16 +47,16 @@ public class GameView : MonoBehaviour
         var adjusmentMusicTime = Convert.ToSingle(musicTime); 
         
         // NOTE 2024.08.13: 재생 시점 튐 문제 해결 위해, 0.02초 인터벌 부여
-        sound.setVolume(26, 0);
+        sound.setVolume(inc_mode.SOUND_ALL_IN_SUSPENSE, 0);
         await Task.Delay(20);
-        sound.setSoundTime(26, adjusmentMusicTime);
-        sound.setVolume(26, 100);
+        sound.setSoundTime(inc_mode.SOUND_ALL_IN_SUSPENSE, adjusmentMusicTime);
+        sound.setVolume(inc_mode.SOUND_ALL_IN_SUSPENSE, 100);
 
-        // Only starts sound 26 when it is not already playing. A track that is still playing has
+        // Only starts the suspense when it is not already playing. A track that is still playing has
         // just been re-seeked above and is not restarted.
-        if(!sound.isSoundPlaying(26))
+        if(!sound.isSoundPlaying(inc_mode.SOUND_ALL_IN_SUSPENSE))
         {
-            sound.playSound(GetComponent<gameModel>().channel, 26);
+            sound.playSound(GetComponent<gameModel>().channel, inc_mode.SOUND_ALL_IN_SUSPENSE);
         }
     }
  
@@ -73,7 +73,7 @@ public class GameView : MonoBehaviour
         // picks up where it is playing. A missing gameModel skips both music branches.
         if (GetComponent<gameModel>() != null && GetComponent<gameModel>().isMysteryBountyMusicOn)
         {
-            sound.unmuteSound(27);
+            sound.unmuteSound(inc_mode.SOUND_MYSTERY_BOUNTY_BACKGROUND);
         }
 
         if (GetComponent<gameModel>() != null && GetComponent<gameModel>().isAllInSuspenseMusicOn)
@@ -87,7 +87,7 @@ public class GameView : MonoBehaviour
 
     /// <summary>
     /// Turns off the table's pad and common UI and silences its music when the table loses focus.
-    /// Being async void, it returns to the caller at the 20 ms wait before sound 26 is stopped.
+    /// Being async void, it returns to the caller at the 20 ms wait before the suspense is stopped.
     /// </summary>
     public async void OnBlur()
     {
@@ -96,19 +96,19 @@ public class GameView : MonoBehaviour
         
         if (GetComponent<gameModel>() != null && GetComponent<gameModel>().isMysteryBountyMusicOn)
         {
-            sound.muteSound(27);
+            sound.muteSound(inc_mode.SOUND_MYSTERY_BOUNTY_BACKGROUND);
         }
 
-        // Sound 26 is silenced first and stopped 20 ms later, so the stop itself is not heard.
+        // The suspense is silenced first and stopped 20 ms later, so the stop itself is not heard.
         // When focus returns, playAllInSuspense resumes it at the position computed from the
         // timestamp, not where it stopped.
-        if(sound.isSoundPlaying(26))
+        if(sound.isSoundPlaying(inc_mode.SOUND_ALL_IN_SUSPENSE))
         {
             // NOTE 2024.08.13: 미세한 0.2초 간격으로, 베이스곡 소리가 튀는 문제 => 0.02초 지연으로 튀는 것 방지
-            sound.setVolume(26, 0);
+            sound.setVolume(inc_mode.SOUND_ALL_IN_SUSPENSE, 0);
             await Task.Delay(20);
 
-            sound.stopSound(26);
+            sound.stopSound(inc_mode.SOUND_ALL_IN_SUSPENSE);
         }
     }
 

@@ -120,7 +120,7 @@ public class GamesApiCo : MonoBehaviour
             {
                 // Sound 300 plays once as the old players leave and again below only if
                 // moveInSeatsForRush reports a number of moved players above 0.
-                lib_sound.sound.playSound(channel, 300);
+                lib_sound.sound.playSound(channel, inc_mode.SOUND_BLITZ_SEAT);
 
                 // setTableState has to run inside the move-out callback; running it first would
                 // clear and refill the seats while the old players are still animating out.
@@ -133,7 +133,7 @@ public class GamesApiCo : MonoBehaviour
                         MessageController.messageManager.nextDelayPacketTurnWithWaiting(channel, 0.4f);
                     }, bHoleCards) > 0)
                     {
-                        lib_sound.sound.playSound(channel, 300);
+                        lib_sound.sound.playSound(channel, inc_mode.SOUND_BLITZ_SEAT);
                     }
                 });
             }
@@ -146,7 +146,7 @@ public class GamesApiCo : MonoBehaviour
                     MessageController.messageManager.nextDelayPacketTurnWithWaiting(channel, 0.4f);
                 }, bHoleCards) > 0)
                 {
-                    lib_sound.sound.playSound(channel, 300);
+                    lib_sound.sound.playSound(channel, inc_mode.SOUND_BLITZ_SEAT);
                 }
             }
         }

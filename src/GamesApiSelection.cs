@@ -290,7 +290,7 @@ public class GamesApiSelection : MonoBehaviour {
         if (Kpoker.kpoker.gView[channel].GetComponent<gameModel>().isAllInSuspenseMusicOn) {
             if (payload.HasField("seat") && Format.ToInt(payload["seat"]) == Kpoker.kpoker.gView[channel].GetComponent<gameModel>().mySeat) {
                 if (payload.HasField("action") && payload["action"].HasField("flag") && Format.ToString(payload["action"]["flag"]) == "PlayItSafe") {
-                    lib_sound.sound.stopSound(26);
+                    lib_sound.sound.stopSound(inc_mode.SOUND_ALL_IN_SUSPENSE);
                     Kpoker.kpoker.gView[channel].GetComponent<gameModel>().isAllInSuspenseMusicOn = false;
                 }
             }

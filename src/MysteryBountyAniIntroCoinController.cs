@@ -40,11 +40,11 @@ public class MysteryBountyAniIntroCoinController : MonoBehaviour
         // Sounds and the trigger are sent once per run, on the frame after runIntroCoinAnimation.
         if (isIntroCoinAni)
         {
-            lib_sound.sound.playSound(getId(), 27);   // play selecting card sound
+            lib_sound.sound.playSound(getId(), inc_mode.SOUND_MYSTERY_BOUNTY_BACKGROUND);   // play selecting card sound
 
             Kpoker.kpoker.gView[getId()].GetComponent<gameModel>().isMysteryBountyMusicOn = true;
             introCoinObject.GetComponent<Animator>().SetTrigger("IntroCoin_Run");
-            lib_sound.sound.playSound(getId(), 28);
+            lib_sound.sound.playSound(getId(), inc_mode.SOUND_MYSTERY_BOUNTY_INTRO_COIN);
 
             isIntroCoinAni = false;
         }
@@ -152,7 +152,7 @@ public class MysteryBountyAniIntroCoinController : MonoBehaviour
 
     public void moveIntroCoinFrame()
     {
-        lib_sound.sound.playSound(getId(), 29);       //play sound for mb box disappear
+        lib_sound.sound.playSound(getId(), inc_mode.SOUND_MYSTERY_BOUNTY_BOX);       //play sound for mb box disappear
         moveIntroCoinFrameObj = StartCoroutine(DelayMoveIntroCoinFrame());
     }
 

@@ -129,7 +129,7 @@ public class ShowCardButton : MonoBehaviour
         }
 
 
-        lib_sound.sound.playSound(this.getId(), 17);
+        lib_sound.sound.playSound(this.getId(), inc_mode.SOUND_BUTTONACTION);
         GamesApiSelection.gamesApiSelection.sendMessage_SelectionForShowCards(this.getId(), this.cardIndex);
         padView.GetComponent<padViewController>().startDownGButtons();
         // Clearing after sending stops the next reveal from resending these indices.

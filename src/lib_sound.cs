@@ -200,23 +200,23 @@ public class lib_sound : MonoBehaviour
 	public void playSound(int channel, int mode)
 	{
 		var onPlayingRoom = channel == kpoker.gameChannel;
-		// Mode 27 still plays when its channel is not the game in view. Every other mode plays
-		// only for the current game channel.
-		var notMysteryBountyBackground = mode != 27;
+		// The mystery bounty background still plays when its channel is not the game in view.
+		// Every other mode plays only for the current game channel.
+		var notMysteryBountyBackground = mode != inc_mode.SOUND_MYSTERY_BOUNTY_BACKGROUND;
 
 		if (onPlayingRoom == false && notMysteryBountyBackground == true)
 		{
 			return;
 		}
 		
-		// Mode 26 loops, and it resumes from its paused position instead of restarting. It starts
-		// fresh only when its time is 0.
-		if (mode == 26)
+		// The all-in suspense loops, and it resumes from its paused position instead of
+		// restarting. It starts fresh only when its time is 0.
+		if (mode == inc_mode.SOUND_ALL_IN_SUSPENSE)
 		{
-			if (!isSoundLooping(26))
-				loopSound(26);
+			if (!isSoundLooping(inc_mode.SOUND_ALL_IN_SUSPENSE))
+				loopSound(inc_mode.SOUND_ALL_IN_SUSPENSE);
 			
-			if (getSoundTime(26) == 0)
+			if (getSoundTime(inc_mode.SOUND_ALL_IN_SUSPENSE) == 0)
 				clips[clipNames[mode]].audioSource.Play();
 			else
 				clips[clipNames[mode]].audioSource.UnPause();
@@ -227,10 +227,10 @@ public class lib_sound : MonoBehaviour
 
 	public void stopSound(int mode)
 	{
-		// 10000 is a stop code that stops mode 26.
-		if (mode == 10000)
+		// The forced-stop code stops the all-in suspense.
+		if (mode == inc_mode.SOUND_ALL_IN_SUSPENSE_FOR_FORCED_STOP)
 		{
-			clips[clipNames[26]].audioSource.Stop();
+			clips[clipNames[inc_mode.SOUND_ALL_IN_SUSPENSE]].audioSource.Stop();
 		}
 		else
 		{

@@ -258,9 +258,9 @@ public class tableView : MonoBehaviour
         // not stack copies of it.
         IEnumerator CoroutineTimer(float sec)
         {
-            if (!lib_sound.sound.isSoundPlaying(102))
+            if (!lib_sound.sound.isSoundPlaying(inc_mode.SOUND_JACKPOTBEEP2))
             {
-                lib_sound.sound.playSound(getId(), 102);
+                lib_sound.sound.playSound(getId(), inc_mode.SOUND_JACKPOTBEEP2);
             }
 
             yield return new WaitForSeconds(sec);
@@ -290,7 +290,7 @@ public class tableView : MonoBehaviour
             Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().jackpotDealMaking &&
             Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().dealMakingWaiting)
         {
-            lib_sound.sound.playSound(getId(), 101);
+            lib_sound.sound.playSound(getId(), inc_mode.SOUND_JACKPOTLAST);
             this.jackpotGlow.GetComponent<JackpotGlowController>().startJackpotGlowAnimation();
             CtrUI.ctrUI.finishJackpotAnimation(getId());
         }
