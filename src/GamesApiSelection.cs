@@ -165,7 +165,6 @@ public class GamesApiSelection : MonoBehaviour {
                 payload["actions"] = newActions.Copy();
             }
             Kpoker.kpoker.gView[channel].GetComponent<gameModel>().bPreRaise = false;
-            Kpoker.kpoker.gView[channel].GetComponent<gameModel>().isCheckAutoSend = false;
             // bPreRaise marks a prompt that offered Call, RaiseTo or AllInRaise. isCheckAutoSend
             // marks one that offered Check, which is what sendMessage_SelectionTimeout uses to
             // auto-check.

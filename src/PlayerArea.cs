@@ -1078,9 +1078,6 @@ public class PlayerArea : MonoBehaviour
     public delegate void CallbackGetCard(int playerNum);
 
     private CallbackGetCard getCardCallback;
-    private bool isUnfinished__GetCard;
-    private float timeoutVar__GetCard;
-    private string[] cards__GetCard = {""};
     private List<Coroutine> coroutines__GetCard = new List<Coroutine>();
 
     // 카드 이동에 시간을 두기 위해 Coroutine 사용
@@ -1111,10 +1108,6 @@ public class PlayerArea : MonoBehaviour
             {
                 coroutines__GetCard.Add(StartCoroutine(getCardWithWaitTime(cards, timeout * (i + 1), isUnfinished)));
             }
-            // Kept as the arguments of the last multi-card deal.
-            cards__GetCard = cards;
-            isUnfinished__GetCard = isUnfinished;
-            timeoutVar__GetCard = timeout;
         }
     }
 

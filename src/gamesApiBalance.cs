@@ -12,8 +12,6 @@ public class GamesApiBalance : MonoBehaviour
 	public delegate void CallbackRequestBalance_failure();
 
 	public static GamesApiBalance gamesApiBalance;
-	CallbackRequestBalance_success custom_successCallback;
-	CallbackRequestBalance_failure custom_failureCallback;
 	void Awake()
 	{
 		gamesApiBalance = this;
