@@ -41,13 +41,13 @@ public class CommonUiOpenSimilarPopup : MonoBehaviour
         timestamp = Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().timestamp;
 
         isOpened = true;
-        // The coroutine starts before the texts are filled in. With no time left it calls
-        // OnClickNoButton right away, and the panel is still shown afterwards.
-        openSimiarPopupCoroutine = StartCoroutine(openTimeCheck());
         setBuyViewReMatch();
         openSimilarPopupPanel.gameObject.SetActive(true);
         // A dark, partly see-through dim here, unlike the clear dim the plain overload sets.
         GetComponent<CommonUiLoading>().showDim(true, "#000000C8");
+        // The countdown starts once the panel is shown: with no time left it declines at once and
+        // closes it again.
+        openSimiarPopupCoroutine = StartCoroutine(openTimeCheck());
     }
 
     public void setBuyViewReMatch() {
