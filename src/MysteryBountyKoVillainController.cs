@@ -89,11 +89,12 @@ public class MysteryBountyKoVillainController : MonoBehaviour
 
     public void runAnimation(int channel_, string displayBounty_, int fromSeat_, Vector3 fromSeatPos_)
     {
+        // Activated first, so that OnEnable's reset comes before this run's values.
+        this.gameObject.SetActive(true);
         displayBounty = displayBounty_;
         fromSeat = fromSeat_;
         fromSeatPos=fromSeatPos_;
         this.channel = channel_;
-        this.gameObject.SetActive(true);
 
         // Moves this whole animation to the knocked-out seat; the player and box sit at the origin
         // of koVillaninNode under it.
