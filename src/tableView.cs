@@ -189,7 +189,7 @@ public class tableView : MonoBehaviour
 
         int preRandom = 0;
         // Index of the winning multiplier in the list. It is -1 when mul is not among the
-        // multipliers.
+        // multipliers: the roll then ends on mul's colour and the prize itself.
         int lastNum = Kpoker.kpoker.gView[getId()].GetComponent<tournamentModel>().multiplier.IndexOf(mul);
         int aniIndex = 0;
 
@@ -244,7 +244,7 @@ public class tableView : MonoBehaviour
             // chain through CoroutineTimer with increasing delays.
             if (aniIndex == (timeArray.Length - 2))
             {
-                inc_mode.JACKPOT_COLOR.TryGetValue(frameArray[lastNum], out color);
+                inc_mode.JACKPOT_COLOR.TryGetValue(mul, out color);
                 this.jackpotTable.GetComponent<SpriteRenderer>().color = Format.ParseColor32(color + "AA");
                 StartCoroutine(CoroutineLastNumTimer((float)timeArray[aniIndex]));
             }
@@ -275,7 +275,7 @@ public class tableView : MonoBehaviour
             yield return new WaitForSeconds(sec);
 
             this.prizePool.GetComponent<TextMeshPro>().text =
-                Format.CentLongFlexFormatWithCent(money[lastNum], true);
+                Format.CentLongFlexFormatWithCent(lastNum < 0 ? Kpoker.kpoker.gView[channel].GetComponent<tournamentModel>().jackpotPrize : money[lastNum], true);
             stopJeckpotFrame();
         }
     }
