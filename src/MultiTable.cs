@@ -20,12 +20,11 @@ public class MultiTable : MonoBehaviour
     {
         turnInfo.AddField("status", "");
         turnInfo.AddField("sec", -1);
+        btnFrame.onClick.AddListener(OnClickTable);
     }
 
     void Update()
     {
-        // A listener is added every frame, so the same handler accumulates on the button.
-        btnFrame.onClick.AddListener(OnClickTable);
     }
 
     public void OnClickTable()
