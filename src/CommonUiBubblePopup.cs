@@ -55,9 +55,9 @@ public class CommonUiBubblePopup : MonoBehaviour, IPointerClickHandler {
                         SceneManager.LoadScene("IntroScene");
                         // LoadScene does not switch scenes until the end of the frame, so the cash
                         // table read below still comes from the current game view.
-                        Global.global.isSystemWideInCashGame = true;
                         if (pokerrule.isCashGame(Kpoker.kpoker.gameChannel) &&
                             !pokerrule.isRushPoker(Kpoker.kpoker.gameChannel)) {
+                            Global.global.isSystemWideInCashGame = true;
                             Global.global.gameNumber = Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]
                                 .GetComponent<gameModel>().gameNumber;
                             Global.global.tableNumber = Kpoker.kpoker.gView[Kpoker.kpoker.gameChannel]
