@@ -245,9 +245,9 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
         if (openPopUpWithCheckBoxIsChecekedBtn != null)
             openPopUpWithCheckBoxIsChecekedBtn(checkBox.isOn);
 
-        // The callback runs only for TYPE_CALLBACK. Any other type falls through to the built-in
-        // action, even when a callback was given.
-        if (oneBtnType == TYPE_CALLBACK && oneButtonCallback != null)
+        // The callback runs only for TYPE_CALLBACK and TYPE_RESTRICTED_CALLBACK. Any other type
+        // falls through to the built-in action, even when a callback was given.
+        if ((oneBtnType == TYPE_CALLBACK || oneBtnType == TYPE_RESTRICTED_CALLBACK) && oneButtonCallback != null)
             oneButtonCallback();
         else
             btnActionHandler(oneBtnType);
@@ -317,7 +317,7 @@ public class CommonUiPopup : MonoBehaviour, IPointerClickHandler
     public void openPopUpWithOneButton(string confirmMsg, int type = 0, callbackOpenPopUpWithOneButton _callback = null)
     {
         // The callback is stored before SetPopupBtn. Whether it is ever called depends on the type
-        // mapping to TYPE_CALLBACK.
+        // mapping to TYPE_CALLBACK or TYPE_RESTRICTED_CALLBACK.
         CancelInvoke("setTimeout");
         isOpened = true;
         oneButtonCallback = _callback;
