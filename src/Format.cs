@@ -640,18 +640,19 @@ public class Format : MonoBehaviour
         }
         else
         {
-            // N2 rounds to two decimals, then a ".00" ending is removed: 1000000 cents gives "10".
+            // N2 rounds to two decimals, then a ".00" ending is removed and a ".50" one trimmed to
+            // ".5": 1000000 cents gives "10K", 1550000 gives "15.5K".
             var matches = System.Text.RegularExpressions.Regex.Match((num / si[i].value).ToString("N2"),
                   regex,
                   System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             if (matches.Success)
             {
-                return (num / si[i].value).ToString("N2").Replace(matches.Value, "");
+                return (num / si[i].value).ToString("N2").Replace(matches.Value, matches.Groups[1].Value) + si[i].symbol;
             }
             else
             {
-                return (num / si[i].value).ToString("N2");
+                return (num / si[i].value).ToString("N2") + si[i].symbol;
             }
         }
 
@@ -724,7 +725,7 @@ public class Format : MonoBehaviour
 
             if (matches.Success)
             {
-                return (num / si[i].value).ToString("N2").Replace(matches.Value, "") + si[i].symbol;
+                return (num / si[i].value).ToString("N2").Replace(matches.Value, matches.Groups[1].Value) + si[i].symbol;
             }
             else
             {
