@@ -386,7 +386,7 @@ public class GameRestrictionsController : MonoBehaviour
 		{
 			foreach (string key in restrictionPayload[STAKES_RESTRICTION_TYPE].keys)
 			{
-				playRestrictionData[STAKES_RESTRICTION_TYPE].AddField(key, restrictionPayload[STAKES_RESTRICTION_TYPE][key]);
+				playRestrictionData[STAKES_RESTRICTION_TYPE].SetField(key, restrictionPayload[STAKES_RESTRICTION_TYPE][key]);
 			}
 		}
 		
@@ -439,15 +439,15 @@ public class GameRestrictionsController : MonoBehaviour
 
                 if (stakesData.HasField("buyIn"))
                 {
-                    stakesRestrictionsData[key].AddField("buyIn", Format.centToDollar(Format.ToInt(stakesData["buyIn"]["value"])));
+                    stakesRestrictionsData[key].SetField("buyIn", Format.centToDollar(Format.ToInt(stakesData["buyIn"]["value"])));
                 }
                 if (stakesData.HasField("minStake"))
                 {
-                    stakesRestrictionsData[key].AddField("minStake", Format.centToDollar(Format.ToInt(stakesData["minStake"]["value"])));
+                    stakesRestrictionsData[key].SetField("minStake", Format.centToDollar(Format.ToInt(stakesData["minStake"]["value"])));
                 }
                 if (stakesData.HasField("maxStake"))
                 {
-                    stakesRestrictionsData[key].AddField("maxStake" , Format.centToDollar(Format.ToInt(stakesData["maxStake"]["value"])));
+                    stakesRestrictionsData[key].SetField("maxStake" , Format.centToDollar(Format.ToInt(stakesData["maxStake"]["value"])));
                 }
             }
         }

@@ -270,7 +270,7 @@ public class AccountTests
 	}
 
 	// A daily loss limit and a cash stake limit typed in dollars: saved in cents, shown back with the amount still
-	// available; then the loss limit raised.
+	// available; then the loss limit and the stake limit raised.
 	[Fact]
 	public void LossAndStakeLimits()
 	{
@@ -307,6 +307,12 @@ public class AccountTests
 			Client.RunUntil(() => (long)Restrictions()["debits"]["P1D"]["max"]["value"] == 15000, "raised limit saved");
 			Client.RunUntil(() => daily.balanceValue.text == "$150", "raised limit shown");
 			Assert.Equal("150", daily.restrictionInput.text);
+
+			cash.restrictionInput.text = "8";
+			cash.OnValueChangedRestrictionInput();
+			Assert.True(cash.editBtn.interactable);
+			cash.onClickRGGameRestrictions("edit");
+			Client.RunUntil(() => (long)Restrictions()["stakes"]["Cash"]["maxStake"]["value"] == 800, "raised stake limit saved");
 		}
 		finally
 		{
