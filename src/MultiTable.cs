@@ -23,10 +23,6 @@ public class MultiTable : MonoBehaviour
         btnFrame.onClick.AddListener(OnClickTable);
     }
 
-    void Update()
-    {
-    }
-
     public void OnClickTable()
     {
         if (Kpoker.kpoker.gView[channel] == null)
